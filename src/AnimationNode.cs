@@ -1,0 +1,11 @@
+using UnityEngine;
+/// <summary>
+/// Empty node that adds nothing to ExecuteNode.
+/// </summary>
+public class AnimationNode : ExecuteNode
+{
+    public AnimationNode() 
+    {
+
+    }
+}

@@ -1,0 +1,26 @@
+using U2D.ViewModel.Dlgs.Ctrls;
+using UnityEngine;
+using U2D.DesignPattern;
+using U2D.Data.Config;
+
+public class GuideCoverDlg : Dialog
+{
+    private GameObject imgs = null;
+
+    public GuideCoverDlg(string name, CmdTarget parent)
+        : base(name, parent)
+    {
+        // The atlas is taken in the constructor, so it is already there when Create sets the
+        // sprite.
+        imgs = Singleton<ProjectObjectMgr>.Instance.Take("runeImg9");
+    }
+
+    public override bool Create()
+    {
+        if (!base.Create())
+            return false;
+        SendMsg("CoverSprite", (int)UnityMsg.SetAtlas, imgs.GetComponent<UIAtlas>(), 0);
+        SendMsg("CoverSprite", (int)UnityMsg.SetSprite, "00113", 0);
+        return true;
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Only card items are defined; 0 matches no member.
+/// </summary>
+public enum ItemType
+{
+    ItemTypeCard = 1,
+}

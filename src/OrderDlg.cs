@@ -1,0 +1,59 @@
+using System.Collections;
+using U2D.Kernel;
+using U2D.Util;
+using U2D.ViewModel.Dlgs.Ctrls;
+using U2D.ViewModel.Dlgs.Ctrls.Context;
+using U2D.ViewModel.Dlgs.UITween;
+using U2D.ViewModel.ViewMgrs;
+using System.Collections.Generic;
+
+public class OrderDlg : Dialog
+{
+    private string dlgName;
+
+    public OrderDlg(string name, CmdTarget parent) : base(name, parent)
+    {
+        AddCoroutineMsg((int)CtlDefine.DefaultCtlMsgId.MB_BTNCLICK, "2", OnDetialBtn);
+        AddCoroutineMsg((int)CtlDefine.DefaultCtlMsgId.MB_BTNCLICK, "1", onSimpleBtn);
+    }
+
+    public override bool Create()
+    {
+        if (!base.Create())
+        {
+            return false;
+        }
+        AudioClipUtil.AddUISound("OrderDlg", "2", "button_click");
+        AudioClipUtil.AddUISound("OrderDlg", "1", "button_click");
+        return true;
+    }
+
+
+
+    public void SetInfo(string _dlgName)
+    {
+        dlgName = "GeneralListDlg";
+        DlgMgr.SendMsg("OrderDlg",null, (int)CtlDefine.DefaultCtlMsgId.CTL_ORDERDLG, true);
+    }
+
+    public IEnumerator OnDetialBtn(object param, object paramEx)
+    {
+        if (!DlgMgr.SendMsg(dlgName, null, (int)CtlDefine.DefaultCtlMsgId.CTL_GENERAL_IS_SHEN_LONG).GetValue<bool>())
+        {
+            yield return StartCoroutine(LoadUtil.CoroutineTryOpenDlg(dlgName));
+        }
+        DlgMgr.SendMsg(dlgName, null, (int)CtlDefine.DefaultCtlMsgId.CTL_SET_INFO, "ChangeOrderType", 1);
+        Cleanup();
+    }
+
+    public IEnumerator onSimpleBtn(object param, object paramEx)
+    {
+        if (!DlgMgr.SendMsg(dlgName, null, (int)CtlDefine.DefaultCtlMsgId.CTL_GENERAL_IS_SHEN_LONG).GetValue<bool>())
+        {
+            yield return StartCoroutine(LoadUtil.CoroutineTryOpenDlg(dlgName));
+        }
+        DlgMgr.SendMsg(dlgName, null, (int)CtlDefine.DefaultCtlMsgId.CTL_SET_INFO, "ChangeOrderType", 0);
+        Cleanup();
+    }
+
+}

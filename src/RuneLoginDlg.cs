@@ -1,0 +1,358 @@
+using System.Collections.Generic;
+using U2D.Kernel;
+using U2D.DesignPattern;
+using U2D.ViewModel.Dlgs.Ctrls;
+using U2D.ViewModel.Dlgs.UITween;
+using U2D.Util;
+using U2D.ViewModel.Dlgs.Ctrls.Context;
+
+/// <summary>
+/// 符文登录对话框
+/// </summary>
+public class RuneLoginDlg : Dialog
+{
+    const int SHOW_ACCOUT_NUM = 8;
+
+    private Dictionary<string, string> accountList = null;
+    private List<string> accountOrderList = null;
+
+    public RuneLoginDlg(string name, CmdTarget parent) : base(name, parent)
+    {
+    }
+
+    public override bool Create()
+    {
+        if (!base.Create())
+        {
+            return false;
+        }
+
+        ShowEnterGroup();
+        return true;
+    }
+
+
+    public override void Cleanup(CtlContext ctx)
+    {
+        if (IsInit)
+        {
+            SaveLocalInfo();
+        }
+        GlobalFunction.HideLoadingDlg(name);
+        base.Cleanup(ctx);
+    }
+
+    public void ShowEnterGroup()
+    {
+        SendMsg("ShowEnter", (int)CtlDefine.DefaultCtlMsgId.CTL_SHOW, true);
+        SendMsg("ShowLogin", (int)CtlDefine.DefaultCtlMsgId.CTL_SHOW, false);
+        
+        CmdTarget enterGroupCmd = GetCmdTarget("ShowEnter");
+        enterGroupCmd.AddMsg((int)CtlDefine.DefaultCtlMsgId.MB_BTNCLICK, "EnterBtn", OnEnterBtn);
+        enterGroupCmd.AddMsg((int)CtlDefine.DefaultCtlMsgId.MB_BTNCLICK, "ExitBtn", OnExitBtn);
+    }
+
+    public CtlMsgObject OnEnterBtn(object param, object paramEx)
+    {
+        SdkHelper.LoginSdk();
+        SendMsg("ShowEnter/EnterBtn", (int)CtlDefine.DefaultCtlMsgId.CTL_SHOW, false);
+        SendMsg("ShowEnter/ExitBtn", (int)CtlDefine.DefaultCtlMsgId.CTL_SHOW, false);
+        return null;
+    }
+
+    public CtlMsgObject OnExitBtn(object param, object paramEx)
+    {
+        UnityEngine.Application.Quit();
+        return null;
+    }
+
+    public void ShowLoginGroup()
+    {
+        SendMsg("ShowLogin/AccountPopupList/Label", (int)CtlDefine.DefaultCtlMsgId.CTL_SET_LABEL, "点击输入账号");
+        SendMsg("ShowLogin/Password/label", (int)CtlDefine.DefaultCtlMsgId.CTL_SET_LABEL, "点击输入密码");
+        SendMsg("ShowEnter", (int)CtlDefine.DefaultCtlMsgId.CTL_SHOW, false);
+        SendMsg("ShowLogin", (int)CtlDefine.DefaultCtlMsgId.CTL_SHOW, true);
+        AudioClipUtil.AddUISound(GetCmdTarget("ShowLogin/Connect"), "button_click");
+        AudioClipUtil.AddUISound(GetCmdTarget("ShowLogin/Reg"), "button_click");
+        UITweenUtil.AddButtonTween(GetCmdTarget("ShowLogin/Connect"));
+        UITweenUtil.AddButtonTween(GetCmdTarget("ShowLogin/Reg"));
+        SendMsg("ShowLogin/AccountList", (int)CtlDefine.DefaultCtlMsgId.CTL_SET_SELECTED, false);
+        LoadLocalInfo();
+        CmdTarget loginGroupCmd = GetCmdTarget("ShowLogin");
+        loginGroupCmd.AddMsg((int)CtlDefine.DefaultCtlMsgId.MB_BTNCLICK, "Connect", OnEnterGame);
+        loginGroupCmd.AddMsg((int)CtlDefine.DefaultCtlMsgId.MB_BTNCLICK, "Reg", OnRegAccount);
+        loginGroupCmd.AddMsg((int)CtlDefine.DefaultCtlMsgId.CTL_UISELECTION_CHANGE, "Account", OnAccountSelect);
+        loginGroupCmd.AddMsg((int)CtlDefine.DefaultCtlMsgId.CTL_UITOGGLE_CHECK, "AccountList", OnAccountCk);
+        loginGroupCmd.AddMsg((int)CtlDefine.DefaultCtlMsgId.CTL_UITOGGLE_UNCHECK, "AccountList", OnAccountUnCk);
+        loginGroupCmd.AddMsg((int)CtlDefine.DefaultCtlMsgId.CTL_UISELECTION_CHANGE, "AccountList", OnAccountSelect);
+        loginGroupCmd.AddMsg((int)CtlDefine.DefaultCtlMsgId.CTL_UITEXT_CHANGE, "AccountPopupList", OnAccountSelectChange);
+        SendMsg("ShowLogin/ServerIp", (int)CtlDefine.DefaultCtlMsgId.CTL_SET_TEXT, string.Empty);
+        SendMsg("ShowLogin/ServerIp", (int)CtlDefine.DefaultCtlMsgId.CTL_SET_ACTIVE, false);
+        SendMsg("ShowLogin/Tips", (int)CtlDefine.DefaultCtlMsgId.CTL_SET_TEXT, string.Empty);
+        SendMsg("ShowLogin/Tips", (int)CtlDefine.DefaultCtlMsgId.CTL_SET_ACTIVE, false);
+    }
+
+    CtlMsgObject OnEnterGame(object param, object paramEx)
+    {
+        bool canLogin = true;
+
+        SendMsg("ShowLogin/Connect", (int)CtlDefine.DefaultCtlMsgId.CTL_BUTTON_ENABLED, true);
+        string account = SendMsg("ShowLogin/Account", (int)CtlDefine.DefaultCtlMsgId.CTL_GET_TEXT, string.Empty).GetValue<string>();
+        string password = SendMsg("ShowLogin/Password", (int)CtlDefine.DefaultCtlMsgId.CTL_GET_TEXT, string.Empty).GetValue<string>();
+        string ip = SendMsg("ShowLogin/ServerIp", (int)CtlDefine.DefaultCtlMsgId.CTL_GET_TEXT, string.Empty).GetValue<string>();
+
+        if (string.IsNullOrEmpty(account) || string.IsNullOrEmpty(password))
+        {
+            GlobalFunction.Prompt("账户、密码不能为空", 2);
+        }
+        else
+        {
+            int port = 8000;
+            
+            if (string.IsNullOrEmpty(ip))
+            {
+                ip = Global.GetProperty("aaa_ip");
+                port = int.Parse(Global.GetProperty("aaa_port"));
+                SendMsg("ShowLogin/Tips", (int)CtlDefine.DefaultCtlMsgId.CTL_SET_TEXT, string.Format("ip不输入则为默认服务器({0})！", ip));
+            }
+
+            if (SendMsg("ShowLogin/SavePassword", (int)CtlDefine.DefaultCtlMsgId.CTL_UITOGGLE_IS_CHECKED).GetValue<bool>())
+            {
+                SaveAccount(account, password);
+            }
+            else
+            {
+                SaveAccount(account, string.Empty);
+            }
+
+            SaveLocalInfo();
+            string[] ipAddr = ip.Split(':');
+            if (ipAddr != null && ipAddr.Length == 2)
+            {
+                ip = ipAddr[0];
+                port = int.Parse(ipAddr[1]);
+            }
+
+            
+            GlobalFunction.ShowLoadingDlg(name, true,()=>
+            {
+                LoginMgr.Instance.DisconnectAll();       
+                SendMsg("ShowLogin/Connect", (int)CtlDefine.DefaultCtlMsgId.CTL_BUTTON_ENABLED, false);
+            });
+            canLogin = false;
+        }
+
+        if (canLogin)
+        {
+            SendMsg("ShowLogin/Connect", (int)CtlDefine.DefaultCtlMsgId.CTL_BUTTON_ENABLED, false);
+        }
+        return null;
+    }
+
+
+    private void LoadLocalInfo()
+    {
+        SendMsg("ShowLogin/AccountPopupList", (int)CtlDefine.DefaultCtlMsgId.CTL_UITEXT_CLEARLIST);
+        accountList = new System.Collections.Generic.Dictionary<string, string>();
+        accountOrderList = new System.Collections.Generic.List<string>();
+        int count = 0;
+        if (LocalStoreUtil.HasKey("acc_count"))
+        {
+            count = (int)LocalStoreUtil.Get("acc_count");
+        }
+
+        string strKey = string.Empty;
+        string account = string.Empty;
+        string password = string.Empty;
+        for (int i = 0; i < count; i++)
+        {
+            strKey = string.Format("account_{0}", i);
+            account = LocalStoreUtil.Get(strKey) as string;
+            strKey = string.Format("password_{0}", i);
+
+            if (LocalStoreUtil.HasKey(strKey))
+            {
+                password = LocalStoreUtil.Get(strKey) as string;
+            }
+            else
+            {
+                password = string.Empty;
+            }
+            password = password == null ? string.Empty : password;
+
+            if (!accountList.ContainsKey(account))
+            {
+                accountList.Add(account, password);
+            }
+
+            if (!accountOrderList.Contains(account))
+            {
+                accountOrderList.Add(account);
+            }
+
+            if (i < SHOW_ACCOUT_NUM)
+            {
+                SendMsg("ShowLogin/AccountPopupList", (int)CtlDefine.DefaultCtlMsgId.CTL_UITEXT_ADDITEM, account);
+            }
+        }
+
+        account = (string)LocalStoreUtil.Get("account");
+        if (account != null)
+        {
+            SendMsg("ShowLogin/Account", (int)CtlDefine.DefaultCtlMsgId.CTL_SET_TEXT, account);
+            SendMsg("ShowLogin/AccountPopupList", (int)CtlDefine.DefaultCtlMsgId.CTL_UITEXT_SELECT, account);
+        }
+
+        password = (string)LocalStoreUtil.Get("password");
+        if (password != null)
+        {
+            SendMsg("ShowLogin/Password", (int)CtlDefine.DefaultCtlMsgId.CTL_SET_TEXT, password);
+        }
+
+        string tempIP = (string)LocalStoreUtil.Get("ip");
+        if (tempIP != null)
+        {
+            SendMsg("ShowLogin/ServerIp", (int)CtlDefine.DefaultCtlMsgId.CTL_SET_TEXT, tempIP);
+        }
+
+        if (LocalStoreUtil.HasKey("SavePassword"))
+        {
+            SendMsg("ShowLogin/SavePassword", (int)CtlDefine.DefaultCtlMsgId.CTL_UITOGGLE_SET_CHECK, (bool)LocalStoreUtil.Get("SavePassword"));
+        }
+    }
+
+    private void SaveLocalInfo()
+    {
+        if (null == accountList || null == accountOrderList)
+        {
+            return;
+        }
+
+        int count = accountOrderList.Count;
+        LocalStoreUtil.Put("acc_count", count);
+        string strKey = string.Empty;
+        string password = string.Empty;
+
+
+        int tempCount = 0;
+        foreach (string str in accountOrderList)
+        {
+            strKey = string.Format("account_{0}", tempCount);
+            LocalStoreUtil.Put(strKey, str);
+
+            strKey = string.Format("password_{0}", tempCount);
+            password = accountList[str];
+
+            if (!string.IsNullOrEmpty(password))
+            {
+                LocalStoreUtil.Put(strKey, password);
+            }
+            else
+            {
+                LocalStoreUtil.Remove(strKey);
+            }
+
+            tempCount++;
+        }
+
+        string account = SendMsg("ShowLogin/Account", (int)CtlDefine.DefaultCtlMsgId.CTL_GET_TEXT).GetValue<string>();
+        password = SendMsg("ShowLogin/Password", (int)CtlDefine.DefaultCtlMsgId.CTL_GET_TEXT).GetValue<string>();
+        bool isSavePassword = SendMsg("ShowLogin/SavePassword", (int)CtlDefine.DefaultCtlMsgId.CTL_UITOGGLE_IS_CHECKED).GetValue<bool>();
+        string ip = SendMsg("ShowLogin/ServerIp", (int)CtlDefine.DefaultCtlMsgId.CTL_GET_TEXT).GetValue<string>();
+
+        LocalStoreUtil.Put("account", account);
+        if (isSavePassword)
+        {
+            LocalStoreUtil.Put("password", password);
+        }
+        else
+        {
+            LocalStoreUtil.Remove("password");
+        }
+
+        if (string.IsNullOrEmpty(ip))
+        {
+            LocalStoreUtil.Remove("ip");
+        }
+        else
+        {
+            LocalStoreUtil.Put("ip", ip);
+        }
+
+        LocalStoreUtil.Put("SavePassword", isSavePassword);
+
+        LocalStoreUtil.Save();
+    }
+
+    private void SaveAccount(string account, string password)
+    {
+        if (accountOrderList.Contains(account))
+        {
+            accountOrderList.Remove(account);
+        }
+        accountOrderList.Insert(0, account);
+
+        if (accountList.ContainsKey(account))
+        {
+            accountList[account] = password;
+        }
+        else
+        {
+            accountList.Add(account, password);
+        }
+
+
+    }
+
+    public CtlMsgObject OnRegAccount(object param, object paramEx)
+    {
+        GlobalFunction.Prompt("直接输入账号和密码即可注册", 2);
+        return null;
+    }
+
+    public CtlMsgObject OnAccountSelect(object param, object paramEx)
+    {
+        bool bSelect = (bool)paramEx;
+        if (!bSelect)
+        {
+            SendMsg("ShowLogin/AccountPopupList", (int)CtlDefine.DefaultCtlMsgId.CTL_UITEXT_DROPDOWN, false);
+            SendMsg("ShowLogin/AccountList", (int)CtlDefine.DefaultCtlMsgId.CTL_SET_SELECTED, false);
+        }
+        return null;
+    }
+
+    public CtlMsgObject OnAccountCk(object param, object paramEx)
+    {
+        string account = SendMsg("ShowLogin/Account", (int)CtlDefine.DefaultCtlMsgId.CTL_GET_TEXT).GetValue<string>();
+        SendMsg("ShowLogin/AccountPopupList", (int)CtlDefine.DefaultCtlMsgId.CTL_UITEXT_SELECT, account);
+        SendMsg("ShowLogin/AccountPopupList", (int)CtlDefine.DefaultCtlMsgId.CTL_UITEXT_SHOWLIST);
+        return null;
+    }
+
+    public CtlMsgObject OnAccountUnCk(object param, object paramEx)
+    {
+        SendMsg("ShowLogin/AccountPopupList", (int)CtlDefine.DefaultCtlMsgId.CTL_UITEXT_DROPDOWN, false);
+        return null;
+    }
+
+    public CtlMsgObject OnAccountSelectChange(object param, object paramEx)
+    {
+        string account = paramEx as string;
+        SendMsg("ShowLogin/Account", (int)CtlDefine.DefaultCtlMsgId.CTL_SET_TEXT, paramEx);
+        string password;
+        if (accountList.TryGetValue(account, out password))
+        {
+            SendMsg("ShowLogin/Password", (int)CtlDefine.DefaultCtlMsgId.CTL_SET_TEXT, password);
+        }
+        else
+        {
+            SendMsg("ShowLogin/Password", (int)CtlDefine.DefaultCtlMsgId.CTL_SET_TEXT, string.Empty);
+        }
+        return null;
+    }
+
+    private void SetGrayButton(bool gray)
+    {
+        SendMsg("ShowLogin/Connect", (int)CtlDefine.DefaultCtlMsgId.MB_DISABLE, gray);
+    }
+}

@@ -1,0 +1,32 @@
+using UnityEngine;
+using U2D.ViewModel;
+using U2D.ViewModel.Dlgs.Ctrls;
+
+/// <summary>
+/// A monster fighter; a click sends the monster command to the fight dialog.
+/// </summary>
+public class ShowMonster : ShowPlayer
+{
+    string _monsterDiffculty;
+    public ShowMonster()
+    {
+    }
+
+    #region 属性
+    public string monsterDiffculty {
+        set { _monsterDiffculty = value;}
+        get { return _monsterDiffculty; } 
+    }
+    #endregion
+
+    public bool IsMonster()
+    {
+        return true;
+    }
+
+    public void OnClick()
+    {
+        CtlMsgObject msg = ViewMgrs.DlgMgr.SendMsg("FightDlg", null, (int)FightDlg.EventID.FightCommand, "OnMonsterClick", null);
+    }
+
+}

@@ -1,0 +1,265 @@
+using System;
+using UnityEngine;
+using U2D.ViewModel.Dlgs.Ctrls.Context;
+using System.IO;
+
+namespace U2D.ViewModel.Dlgs.Ctrls
+{
+    /// <summary>
+    /// Wraps a UISprite; size is kept in the transform's local scale, so Width and Height read the
+    /// scale.
+    /// </summary>
+    public class Sprite : CmdTarget
+    {
+
+        private UISprite uiSprite;
+
+        public Sprite(string name, CmdTarget parent)
+            : base(name, parent)
+        {
+            AddMsg((int)MsgSystem.eSystem.spr_SetSprite, null, OnSetSprite);
+            AddMsg((int)MsgSystem.eSystem.spr_GetSprite, null, OnGetSprite);
+            AddMsg((int)MsgSystem.eSystem.spr_SetNromal, null, OnSetNormal);
+            AddMsg((int)MsgSystem.eSystem.spr_SetGray, null, OnSetGray);
+            AddMsg((int)MsgSystem.eSystem.spr_SetHighLight, null, OnSetHightLight);
+            AddMsg((int)MsgSystem.eSystem.spr_SetUIAtlas, null, OnSetUIAtlas);
+            AddMsg((int)MsgSystem.eSystem.spr_GetUIAtlas, null, OnGetUIAtlas);
+            AddMsg((int)MsgSystem.eSystem.spr_SetScale, null, OnSetScale);
+            AddMsg((int)MsgSystem.eSystem.spr_SetRotation, null, OnSetRotation);
+            AddMsg((int)MsgSystem.eSystem.spr_FlipHorizontal, null, OnFlipHorizontal);
+            AddMsg((int)MsgSystem.eSystem.spr_FlipVertical, null, OnFlipVertical);
+        }
+
+        public override bool Create(CtlContext ctx)
+        {
+            if (!base.Create(ctx))
+                return false;
+
+            uiSprite = GetComponent<UISprite>();
+            return true;
+        }
+
+        public override void Cleanup(CtlContext ctx)
+        {
+            uiSprite = null;
+            base.Cleanup(ctx);
+        }
+
+        public override Rect Rect
+        {
+            get
+            {
+                return base.Rect;
+            }
+            set
+            {
+                base.Rect = value;
+                if (null != uiSprite)
+                {
+                    // Width and height become scale and x, y become position; z is kept so draw
+                    // depth stays.
+                    uiSprite.transform.localScale = new Vector3(value.width, value.height, 1.0f);
+                    uiSprite.transform.localPosition = new Vector3(value.x, value.y, uiSprite.transform.localPosition.z);
+                }
+            }
+        }
+
+        public override float Width
+        {
+            get
+            {
+                // Width is the x scale, not pixel size; 0 when the component is missing.
+                return (null == uiSprite) ? 0.0f : uiSprite.transform.localScale.x;
+            }
+        }
+
+        public override float Height
+        {
+            get
+            {
+                return (null == uiSprite) ? 0.0f : uiSprite.transform.localScale.y;
+            }
+        }
+
+        public override Color Color
+        {
+            get
+            {
+                // White is returned as a neutral tint when no sprite is present.
+                return (null == uiSprite) ? Color.white : uiSprite.color;
+            }
+
+            set
+            {
+                if (null == uiSprite)
+                    return;
+
+                uiSprite.color = value;
+            }
+        }
+
+        public virtual bool flipHorizontal
+        {
+            get
+            {
+                if (null == uiSprite)
+                    return false;
+
+                return uiSprite.flipHorizontal;
+            }
+
+            set
+            {
+                if (null != uiSprite)
+                {
+                    uiSprite.flipHorizontal = value;
+                }
+            }
+        }
+        public virtual bool flipVertical
+        {
+            get
+            {
+                if (null == uiSprite)
+                    return false;
+
+                return uiSprite.flipVertical;
+            }
+
+            set
+            {
+                if (null != uiSprite)
+                {
+                    uiSprite.flipVertical = value;
+                }
+            }
+        }
+
+        public CtlMsgObject OnSetSprite(System.Object param, System.Object paramEx)
+        {
+            if (null != uiSprite)
+            {
+                uiSprite.spriteName = (string)param;
+                // paramEx must be a boxed int; 1 resizes the sprite to its pixel size after the
+                // change, any other value keeps the current scale.
+                if ((int)paramEx == 1)
+                {
+                    uiSprite.MakePixelPerfect();
+                }
+            }
+            return null;
+        }
+
+        public CtlMsgObject OnGetSprite(System.Object param, System.Object paramEx)
+        {
+            if (null != uiSprite)
+            {
+                return CtlMsgObject.Create(uiSprite.spriteName);
+            }
+            return CtlMsgObject.Empty;
+        }
+
+        public CtlMsgObject OnSetNormal(System.Object param, System.Object paramEx)
+        {
+            if (null != uiSprite)
+            {
+                uiSprite.SetNormal();
+            }
+            return null;
+        }
+
+        public CtlMsgObject OnSetGray(System.Object param, System.Object paramEx)
+        {
+            if (null != uiSprite)
+            {
+                uiSprite.SetGray();
+            }
+            return null;
+        }
+
+        public CtlMsgObject OnSetHightLight(System.Object param, System.Object paramEx)
+        {
+            if (null != uiSprite)
+            {
+                uiSprite.SetHighLight();
+            }
+            return null;
+        }
+
+        public CtlMsgObject OnSetUIAtlas(System.Object param, System.Object paramEx)
+        {
+            if (null != uiSprite)
+            {
+                uiSprite.atlas = (UIAtlas)param;
+            }
+            return null;
+        }
+        public CtlMsgObject OnGetUIAtlas(System.Object param, System.Object paramEx)
+        {
+            if (null != uiSprite)
+            {
+                // Unlike the other getters this returns null rather than a default when the
+                // component is missing.
+                return CtlMsgObject.Create(uiSprite.atlas);
+            }
+            return null;
+        }
+
+        public CtlMsgObject OnSetScale(System.Object param, System.Object paramEx)
+        {
+            if (null != uiSprite)
+            {
+                // Resets to pixel size first, so a value of 0 or below keeps that axis at native
+                // size, not the old scale.
+                uiSprite.MakePixelPerfect();
+
+                Vector3 scale = uiSprite.transform.localScale;
+                float x = (float)param;
+                float y = (float)paramEx;
+                // For example (64, 0) on a 32x48 sprite gives a scale of 64 by 48.
+                if (x <= 0) x = scale.x;
+                if (y <= 0) y = scale.y;
+                uiSprite.transform.localScale = new Vector3(x, y, scale.z);
+            }
+            return null;
+        }
+
+        public CtlMsgObject OnSetRotation(System.Object param, System.Object paramEx)
+        {
+            if (null != uiSprite)
+            {
+                // Replaces the whole world rotation with a z rotation in degrees, so any x or y
+                // tilt is cleared.
+                uiSprite.transform.eulerAngles = new Vector3(0f, 0f, (float)param);
+            }
+            return null;
+        }
+
+        public CtlMsgObject OnFlipHorizontal(System.Object param, System.Object paramEx)
+        {
+            // param must be a boxed bool; goes through the property so a missing sprite is
+            // ignored.
+            bool bFlip = (bool)param;
+            flipHorizontal = bFlip;
+            return null;
+        }
+
+        public CtlMsgObject OnFlipVertical(System.Object param, System.Object paramEx)
+        {
+            bool bFlip = (bool)param;
+            flipVertical = bFlip;
+            return null;
+        }
+
+        protected override void OnClick()
+        {
+            NotifyParent((int)MsgSystem.eSystem.spr_Click, name);
+        }
+
+        protected override void OnPress(bool isPressed)
+        {
+            // Sends both press and release, with isPressed telling which.
+            NotifyParent((int)MsgSystem.eSystem.spr_OnPress, name, isPressed);
+        }
+    }
+}

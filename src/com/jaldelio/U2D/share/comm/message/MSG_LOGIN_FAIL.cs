@@ -1,0 +1,47 @@
+using U2D.Communication;
+
+namespace com.jaldelio.U2D.share.comm.message
+{
+	/// <summary>
+	/// Carries one reason string under number 24. It is processed automatically.
+	/// </summary>
+	public class MSG_LOGIN_FAIL : FunctionMessageSerialize
+	{
+		public MSG_LOGIN_FAIL ()
+		{}
+
+		public void Serialize( PackOutstream packStream, params object[] args )
+		{
+			packStream.WriteUint8(77);
+			packStream.WriteUint8(90);
+			packStream.WriteUint8(0);   //length0
+			packStream.WriteUint16(24);   //msgNo
+			int beginSeek = packStream.GetSeek();
+			packStream.WriteUint16(0);   //length1
+
+			packStream.WriteString( (string)args[0] );
+
+			int endSeek = packStream.GetSeek();
+
+			packStream.SetSeek( beginSeek );
+			// Excludes the two bytes of length1 from the patched length.
+			packStream.WriteUint16( (uint)(endSeek -beginSeek -2) );
+			packStream.SetSeek( endSeek );
+		}
+
+		public void Deserialize( Channel channel, int msgNo, PackInstream packStream )
+		{
+			string reason = packStream.ReadString();
+
+			U2D.Communication.MessageDispatcher.ProcessCommand(
+			      channel,
+			      msgNo,
+			      reason );
+		}
+
+		public int GetPolicy()
+		{
+		    return (int)U2D.Communication.MessagePolicy.MSG_POLICY_AUTO_PROCESS;
+		}
+	}
+}
