@@ -1,22 +1,6 @@
-using LitJson;
-using UnityEngine;
-using U2D.LoadRes.Context;
 using U2D.Kernel;
-using U2D.Mgrs;
 using U2D.Mgrs.Log;
-using U2D.LoadRes;
-using U2D.Mgrs.Notify;
-using U2D.Factory;
-using U2D.Mgrs.Asset;
-using U2D.UI;
-using U2D.Mgrs.Data;
-using U2D.UI.Cell;
-using U2D.ViewModel.Dlgs.Ctrls;
-using U2D.Mgrs.Config;
-using U2D.WorkFlow;
-using U2D.Mgrs.Http.UTransmission;
 using U2D.DesignPattern;
-using U2D.ViewModel.ViewMgrs;
 
 /// <summary>
 /// Startup listener that subscribes to every manager lifecycle event and logs each phase.

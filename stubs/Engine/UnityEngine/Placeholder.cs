@@ -1,0 +1,50 @@
+// The stand-in engine's blank placeholder art: objects made from an asset that does not exist as a
+// file. A placeholder makes any child path looked up in it, and answers GetComponent for the
+// toolkit types registered here with a new blank component.
+using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+
+namespace UnityEngine
+{
+	public static class Placeholder
+	{
+		private static readonly ConditionalWeakTable<GameObject, object> marked = new ConditionalWeakTable<GameObject, object>();
+
+		/// <summary>Tells which component types a placeholder makes on demand (NGUI widgets, tk2d types).</summary>
+		public static readonly List<Func<Type, bool>> AutoComponentTypes = new List<Func<Type, bool>>();
+
+		public static GameObject Create(string name)
+		{
+			GameObject go = new GameObject(name);
+			Mark(go);
+			return go;
+		}
+
+		public static void Mark(GameObject go)
+		{
+			marked.AddOrUpdate(go, null);
+		}
+
+		public static bool IsPlaceholder(GameObject go)
+		{
+			return go != null && marked.TryGetValue(go, out _);
+		}
+
+		internal static Component MakeComponent(GameObject go, Type type)
+		{
+			if (type.IsAbstract || !typeof(Component).IsAssignableFrom(type))
+			{
+				return null;
+			}
+			foreach (Func<Type, bool> rule in AutoComponentTypes)
+			{
+				if (rule(type))
+				{
+					return go.AddComponent(type);
+				}
+			}
+			return null;
+		}
+	}
+}

@@ -1,0 +1,217 @@
+// The Player's part of the host: the scenes the engine would load from its assets, the frame
+// loop's state, and the typed commands.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+
+namespace Player
+{
+	public class Host
+	{
+		private readonly PlayerOptions options;
+		private float waitLeft;
+
+		public Host(PlayerOptions options)
+		{
+			this.options = options;
+		}
+
+		public bool Quit { get; private set; }
+
+		public bool Waiting
+		{
+			get { return waitLeft > 0; }
+		}
+
+		public int FrameRate
+		{
+			get { return Application.targetFrameRate > 0 ? Application.targetFrameRate : 30; }
+		}
+
+		/// <summary>What the commands print; standard output unless a test gives another.</summary>
+		public TextWriter Out { get; set; } = Console.Out;
+
+		/// <summary>Sets the engine's paths and loads the first scene.</summary>
+		public void Start()
+		{
+			Directory.CreateDirectory(options.PersistentDir);
+			Application.streamingAssetsPath = options.DataDir;
+			Application.persistentDataPath = options.PersistentDir;
+			Debug.logFile = Path.Combine(options.PersistentDir, "Player.log");
+			File.WriteAllText(Debug.logFile, string.Empty);
+			U2D.DesignPattern.Singleton<U2D.Mgrs.Log.LogManager>.Instance.Append(new PlayerLogAppend(this));
+			EngineLoop.Levels.Clear();
+			EngineLoop.Levels.AddRange(new[] { "InitGame", "Login", "Game" });
+			EngineLoop.LevelBuilder = BuildLevel;
+			EngineLoop.LoadFirstLevel("InitGame");
+		}
+
+		public void Frame(float dt)
+		{
+			EngineLoop.Frame(dt);
+			if (waitLeft > 0)
+			{
+				waitLeft -= dt;
+			}
+			if (EngineLoop.QuitRequested)
+			{
+				Quit = true;
+			}
+		}
+
+		/// <summary>Runs frames of dt seconds, without waiting in real time, for tests.</summary>
+		public void RunFor(float seconds, float dt = 1f / 30)
+		{
+			for (float t = 0; t < seconds && !Quit; t += dt)
+			{
+				Frame(dt);
+			}
+		}
+
+		private static Type FindType(string name)
+		{
+			foreach (System.Reflection.Assembly assembly in new[] { typeof(U2D.Kernel.U2dStartup).Assembly, typeof(GameObject).Assembly })
+			{
+				Type type = assembly.GetType(name);
+				if (type != null)
+				{
+					return type;
+				}
+			}
+			return null;
+		}
+
+		/// <summary>Makes a root object holding the named component, when that type is in the build.</summary>
+		private static GameObject Make(string objectName, string typeName, Action<Component> setup = null)
+		{
+			GameObject go = new GameObject(objectName);
+			Type type = typeName == null ? null : FindType(typeName);
+			if (type != null)
+			{
+				go.SetActive(false);
+				Component component = go.AddComponent(type);
+				setup?.Invoke(component);
+				go.SetActive(true);
+			}
+			return go;
+		}
+
+		private void BuildLevel(string level)
+		{
+			switch (level)
+			{
+				case "InitGame":
+					Make("U2dStartup", "U2D.Kernel.U2dStartup", c => ((U2D.Kernel.U2dStartup)c).listener = options.Listener);
+					Make("CSharpInterpreter", "CSharpInterpreter");
+					Make("tk2dxInstance", "tk2dxNS.tk2dxInstance");
+					Make("PreLoader", "PreLoader");
+					break;
+				case "Login":
+					Make("LoginLoader", "LoginLoader");
+					break;
+				case "Game":
+					Make("Normal UI Root (2D)", "UIRoot");
+					Make("Fight UI Root (2D)", "UIRoot");
+					Make("UI Root (3D)", "UIRoot");
+					Make("Back UI Root (2D)", "UIRoot");
+					Make("tk2dCamera", "tk2dCamera");
+					Make("Background", "tk2dSprite");
+					Make("GameLoader", "GameLoader");
+					break;
+			}
+		}
+
+		public void Execute(string line)
+		{
+			string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0 || words[0].StartsWith("#"))
+			{
+				return;
+			}
+			string rest = words.Length > 1 ? words[1] : string.Empty;
+			Out.WriteLine("> " + line.Trim());
+			switch (words[0])
+			{
+				case "wait":
+					waitLeft = float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture);
+					break;
+				case "screen":
+					Out.Write(Screen());
+					break;
+				case "quit":
+					Application.Quit();
+					Quit = true;
+					break;
+				default:
+					Out.WriteLine("unknown command: " + words[0]);
+					break;
+			}
+		}
+
+		/// <summary>Each active object's path with what it shows.</summary>
+		public string Screen()
+		{
+			StringBuilder sb = new StringBuilder();
+			foreach (GameObject root in EngineLoop.AllGameObjects().Where(g => g.transform.parent == null && g.activeInHierarchy))
+			{
+				Describe(root.transform, root.name, sb);
+			}
+			return sb.ToString();
+		}
+
+		private static void Describe(Transform t, string path, StringBuilder sb)
+		{
+			List<string> shown = new List<string>();
+			foreach (Component c in t.gameObject.GetComponents<Component>())
+			{
+				if (c is Behaviour b && !b.enabled)
+				{
+					continue;
+				}
+				foreach ((string member, string label) in new[] { ("text", "text"), ("spriteName", "sprite"), ("isChecked", "checked"), ("value", "value") })
+				{
+					System.Reflection.PropertyInfo p = c.GetType().GetProperty(member);
+					System.Reflection.FieldInfo f = p == null ? c.GetType().GetField(member) : null;
+					object v = p != null ? p.GetValue(c) : f?.GetValue(c);
+					if (v != null && (v is string || v is bool))
+					{
+						shown.Add(label + "=" + v);
+					}
+				}
+			}
+			sb.AppendLine(path + (shown.Count > 0 ? "  " + string.Join("  ", shown) : string.Empty));
+			foreach (Transform child in t)
+			{
+				if (child.gameObject.activeSelf)
+				{
+					Describe(child, path + "/" + child.name, sb);
+				}
+			}
+		}
+
+		/// <summary>Prints every LogManager line.</summary>
+		private class PlayerLogAppend : U2D.Mgrs.Log.LogAppend
+		{
+			private readonly Host host;
+
+			public PlayerLogAppend(Host host)
+			{
+				this.host = host;
+			}
+
+			private void Write(string level, object log)
+			{
+				host.Out.WriteLine("[" + level + "] " + log);
+				host.Out.Flush();
+			}
+
+			public override void Log(object log) { Write("DEBUG", log); }
+			public override void LogWarning(object log) { Write("WARNING", log); }
+			public override void LogError(object log) { Write("ERROR", log); }
+			public override void LogException(Exception log) { Write("ERROR", log); }
+		}
+	}
+}

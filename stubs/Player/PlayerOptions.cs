@@ -1,0 +1,61 @@
+// The Player's command-line options.
+using System;
+using System.IO;
+
+namespace Player
+{
+	public class PlayerOptions
+	{
+		public const string Usage = "usage: Player [--listener NAME] [--script FILE] [--data DIR] [--persistent DIR]";
+
+		/// <summary>The AppListener the first scene's U2dStartup makes.</summary>
+		public string Listener = "TestAppListener";
+
+		public string Script;
+
+		/// <summary>Application.streamingAssetsPath: src/StreamingAssets.</summary>
+		public string DataDir;
+
+		/// <summary>Application.persistentDataPath.</summary>
+		public string PersistentDir = Path.Combine(Path.GetTempPath(), "client-player");
+
+		public static PlayerOptions Parse(string[] args)
+		{
+			PlayerOptions o = new PlayerOptions();
+			for (int i = 0; i < args.Length; i++)
+			{
+				string value = i + 1 < args.Length ? args[i + 1] : null;
+				switch (args[i])
+				{
+					case "--listener": o.Listener = value; i++; break;
+					case "--script": o.Script = value; i++; break;
+					case "--data": o.DataDir = value; i++; break;
+					case "--persistent": o.PersistentDir = value; i++; break;
+					default: return null;
+				}
+			}
+			if (o.DataDir == null)
+			{
+				o.DataDir = FindData();
+			}
+			return o;
+		}
+
+		/// <summary>Finds src/StreamingAssets from the program's folder or the current one.</summary>
+		private static string FindData()
+		{
+			foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+			{
+				for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
+				{
+					string candidate = Path.Combine(d.FullName, "src", "StreamingAssets");
+					if (Directory.Exists(candidate))
+					{
+						return candidate;
+					}
+				}
+			}
+			return Path.Combine(Directory.GetCurrentDirectory(), "src", "StreamingAssets");
+		}
+	}
+}
