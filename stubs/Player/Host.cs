@@ -40,6 +40,7 @@ namespace Player
 			Directory.CreateDirectory(options.PersistentDir);
 			Application.streamingAssetsPath = options.DataDir;
 			Application.persistentDataPath = options.PersistentDir;
+			Resources.root = Path.Combine(options.DataDir, "..", "Resources");
 			Debug.logFile = Path.Combine(options.PersistentDir, "Player.log");
 			File.WriteAllText(Debug.logFile, string.Empty);
 			U2D.DesignPattern.Singleton<U2D.Mgrs.Log.LogManager>.Instance.Append(new PlayerLogAppend(this));
