@@ -62,9 +62,22 @@ namespace UnityEngine
 			this.shader = shader;
 		}
 
+		public Material(Material source)
+		{
+			shader = source.shader;
+			mainTexture = source.mainTexture;
+			mainTextureScale = source.mainTextureScale;
+			mainTextureOffset = source.mainTextureOffset;
+			color = source.color;
+		}
+
 		public Shader shader { get; set; }
 
 		public Texture mainTexture { get; set; }
+
+		public Vector2 mainTextureScale { get; set; } = Vector2.one;
+
+		public Vector2 mainTextureOffset { get; set; }
 
 		public Color color { get; set; } = Color.white;
 	}

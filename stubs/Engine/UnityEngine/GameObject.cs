@@ -92,6 +92,7 @@ namespace UnityEngine
 
 		public Component AddComponent(Type type)
 		{
+			RequireComponent.AddRequired(this, type);
 			Component component = (Component)Activator.CreateInstance(type, true);
 			component.Attach(this);
 			components.Add(component);

@@ -1,0 +1,95 @@
+// Stand-in for the Orthello 2D toolkit's sprite containers: OTContainer (frames cut from its
+// textures, rebuilt from GetFrames when marked dirty), OTSpriteAtlas and OTAtlasData.
+using UnityEngine;
+
+public class OTContainer : MonoBehaviour
+{
+	public struct Frame
+	{
+		public string name;
+		public Vector2 size;
+		public Vector2 imageSize;
+		public Vector2 offset;
+		public float rotation;
+		public Vector2[] uv;
+		public int index;
+	}
+
+	public Texture[] texture;
+
+	protected bool dirtyContainer = true;
+
+	private Frame[] frames = new Frame[0];
+
+	public int frameCount
+	{
+		get { return frames.Length; }
+	}
+
+	public Frame GetFrame(int index)
+	{
+		return frames[index];
+	}
+
+	protected virtual Frame[] GetFrames()
+	{
+		return new Frame[0];
+	}
+
+	protected void Start()
+	{
+		Update();
+	}
+
+	protected void Update()
+	{
+		if (dirtyContainer)
+		{
+			dirtyContainer = false;
+			frames = GetFrames() ?? new Frame[0];
+		}
+	}
+
+	public virtual void Reset()
+	{
+		dirtyContainer = true;
+	}
+}
+
+public class OTAtlasData
+{
+	public string name;
+	public Vector2 position;
+	public Vector2 size;
+	public Vector2 frameSize;
+	public Vector2 offset;
+	public bool rotated;
+	public int textureIndex;
+}
+
+public class OTSpriteAtlas : OTContainer
+{
+	/// <summary>False while atlasData is being replaced.</summary>
+	protected bool atlasReady;
+
+	public OTAtlasData[] atlasData = new OTAtlasData[0];
+
+	protected override Frame[] GetFrames()
+	{
+		if (!atlasReady || atlasData == null)
+		{
+			return new Frame[0];
+		}
+		Frame[] result = new Frame[atlasData.Length];
+		for (int i = 0; i < atlasData.Length; ++i)
+		{
+			OTAtlasData d = atlasData[i];
+			if (d == null)
+			{
+				continue;
+			}
+			result[i] = new Frame { name = d.name, size = d.size, imageSize = d.frameSize, offset = d.offset, rotation = d.rotated ? 90 : 0, index = d.textureIndex };
+		}
+		return result;
+	}
+}
