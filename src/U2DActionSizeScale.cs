@@ -1,5 +1,5 @@
 using UnityEngine;
-using U2D.Extension.Tween;
+using Ease = U2D.Extension.Tween.Ease;
 
 public class U2DActionSizeScale : U2DActionTween
 {

@@ -1,6 +1,6 @@
 using UnityEngine;
 using U2D.DesignPattern;
-using U2D.Extension.Tween;
+using Ease = U2D.Extension.Tween.Ease;
 using U2D.Mgrs.Log;
 
 //-------------------------------------------------

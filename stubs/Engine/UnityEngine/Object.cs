@@ -58,6 +58,11 @@ namespace UnityEngine
 			EngineLoop.DestroyLater(obj, t);
 		}
 
+		public static void DestroyObject(Object obj)
+		{
+			Destroy(obj, 0f);
+		}
+
 		public static void DestroyImmediate(Object obj)
 		{
 			if (obj == null)
