@@ -135,7 +135,7 @@ public class AiTacticMgr : U2D.Mgrs.BaseMgrSingleton<AiTacticMgr> {
 		// SelectTactics46_50. The three bands 56-65, 71-75 and 81-90 all share SelectTactics56_60,
 		// and 91-100 goes to SelectTactics91_95. Any floor outside 1-100 falls to the common
 		// tactics.
-		if (room.GetCombatType () == (int)GameType.CombatType.DUNGEON) {
+		if (room.GetCombatType () == GlobalConst.COMBAT_TYPE_DJWS) {
 			int stair = room.GetDungeonLevel ();
 			if(stair >=1 && stair <= 5) {
 				SelectTactics1_5 (player, allMoveResult);
@@ -164,7 +164,7 @@ public class AiTacticMgr : U2D.Mgrs.BaseMgrSingleton<AiTacticMgr> {
 			} else {
 				SelectCommonTactics(player, allMoveResult);
 			}
-		} else if(room.GetCombatType () == (int)GameType.CombatType.LINHUALUSU) {
+		} else if(room.GetCombatType () == GlobalConst.COMBAT_TYPE_LHLS) {
 			linHuaiLuSuAiTactics (player, allMoveResult);
 		} else {
 			SelectCommonTactics(player, allMoveResult);
@@ -871,7 +871,7 @@ public class AiTacticMgr : U2D.Mgrs.BaseMgrSingleton<AiTacticMgr> {
 			if (opRune1 == null) {
 				continue;
 			}
-			int index2 = RuneMgr.Instance.GetIndexByDir (index, (int)GameType.Direction.EAST);
+			int index2 = RuneMgr.Instance.GetIndexByDir (index, ALLDIR.RIGHT);
 			if(index2 == -1) {
 				continue;
 			}

@@ -429,10 +429,10 @@ public abstract class BaseCombatRoom : Basic
                 runeWeight = new Dictionary<int, int>(runeWeights);
             }
             // 遍历4个方向：上下左右
-            UnsetRuneWeight(Singleton<RuneMgr>.Instance.GetIndexByDir(index, (int)Dir.UP), runeList, runeWeight);
-            UnsetRuneWeight(Singleton<RuneMgr>.Instance.GetIndexByDir(index, (int)Dir.DOWN), runeList, runeWeight);
-            UnsetRuneWeight(Singleton<RuneMgr>.Instance.GetIndexByDir(index, (int)Dir.LEFT), runeList, runeWeight);
-            UnsetRuneWeight(Singleton<RuneMgr>.Instance.GetIndexByDir(index, (int)Dir.RIGHT), runeList, runeWeight);
+            UnsetRuneWeight(Singleton<RuneMgr>.Instance.GetIndexByDir(index, ALLDIR.TOP), runeList, runeWeight);
+            UnsetRuneWeight(Singleton<RuneMgr>.Instance.GetIndexByDir(index, ALLDIR.BOTTOM), runeList, runeWeight);
+            UnsetRuneWeight(Singleton<RuneMgr>.Instance.GetIndexByDir(index, ALLDIR.LEFT), runeList, runeWeight);
+            UnsetRuneWeight(Singleton<RuneMgr>.Instance.GetIndexByDir(index, ALLDIR.RIGHT), runeList, runeWeight);
 
             classId = GetFRandom().RandomSelect<int, int>(runeWeight);
         }
@@ -526,14 +526,14 @@ public abstract class BaseCombatRoom : Basic
     protected void SendBeginAction()
     {
         Hashtable hash = new Hashtable();
-        hash["type"] = (int)Announce.MessageType.gameOperate;
+        hash["type"] = GameMessageType.DoBeginAction;
         CombatMgr.Instance.SetGameMessage(hash);
     }
 
     protected void SendEndAction()
     {
         Hashtable hash = new Hashtable();
-        hash["type"] = (int)Announce.MessageType.gameEnd;
+        hash["type"] = GameMessageType.DoEndAction;
         CombatMgr.Instance.SetGameMessage(hash);
     }
     #endregion
@@ -656,7 +656,7 @@ public abstract class BaseCombatRoom : Basic
     public void SendEndGame(Hashtable info)
     {
         Hashtable hash = new Hashtable();
-        hash["type"] = (int)Announce.MessageType.endGame;
+        hash["type"] = GameMessageType.EndGame;
         hash["endInfo"] = info;
         CombatMgr.Instance.SetGameMessage(hash);
     }
@@ -789,39 +789,39 @@ public abstract class BaseCombatRoom : Basic
         int sendDamageType = 0;
         switch (damageType)
         {
-            case (int)DamageType.RUNE:
-                sendDamageType = (int)Announce.MessageType.destoryRuneSubtractBlood;
+            case GsConst.DAMAGE_TYPE_RUNE_OPERATE:
+                sendDamageType = PlayerAniType.InvaildOperate;
                 damager = attacker;
                 break;
-            case (int)DamageType.SKILL:
-                sendDamageType = (int)Announce.MessageType.skillSubtractBlood;
+            case GsConst.DAMAGE_TYPE_SKILL_ME:
+                sendDamageType = PlayerAniType.RuneAttack;
                 damager = attacker;
                 break;
-            case (int)DamageType.STATUS:
-                sendDamageType = (int)Announce.MessageType.skillSubtractBlood;
+            case GsConst.DAMAGE_TYPE_INVAILD_OPERATE:
+                sendDamageType = PlayerAniType.RuneAttack;
                 damager = attacker;
                 break;
-            case (int)DamageType.EQUIP:
-                sendDamageType = (int)Announce.MessageType.equipSubtractBlood;
+            case GsConst.DAMAGE_TYPE_TIME_OUT:
+                sendDamageType = PlayerAniType.InvaildOperate;
                 damager = attacker;
                 break;
-            case (int)DamageType.ATTACK:
-                sendDamageType = (int)Announce.MessageType.skillSubtractBlood;
+            case GsConst.DAMAGE_TYPE_SKELETON:
+                sendDamageType = PlayerAniType.RuneAttack;
                 attackIdPId = (PId)IdMgr.Instance.GetObjectById(attacker.OpponentId);
                 damager = attackIdPId.GetParents<SgmrzCombatCharacter>();
                 break;
-            case (int)DamageType.RESEND:
-                sendDamageType = (int)Announce.MessageType.skillSubtractBlood;
+            case GsConst.DAMAGE_TYPE_SKILL_OP:
+                sendDamageType = PlayerAniType.RuneAttack;
                 attackIdPId = (PId)IdMgr.Instance.GetObjectById(attacker.OpponentId);
                 damager = attackIdPId.GetParents<SgmrzCombatCharacter>();
                 break;
-            case (int)DamageType.UNDER_ATTACK:
-                sendDamageType = (int)Announce.MessageType.skillSubtractBlood;
+            case GsConst.DAMAGE_TYPE_POISON:
+                sendDamageType = PlayerAniType.RuneAttack;
                 attackIdPId = (PId)IdMgr.Instance.GetObjectById(attacker.OpponentId);
                 damager = attackIdPId.GetParents<SgmrzCombatCharacter>();
                 break;
-            case (int)DamageType.REBOUND:
-                sendDamageType = (int)Announce.MessageType.skillSubtractBlood;
+            case GsConst.DAMAGE_TYPE_COMBO:
+                sendDamageType = PlayerAniType.RuneAttack;
                 attackIdPId = (PId)IdMgr.Instance.GetObjectById(attacker.OpponentId);
                 damager = attackIdPId.GetParents<SgmrzCombatCharacter>();
                 break;
@@ -835,11 +835,11 @@ public abstract class BaseCombatRoom : Basic
         damager.ReceiveDamage = damage;
         // Only ATTACK and RESEND damage goes through the immunity, absorb and violent-flow status
         // effects, which may change the pending value in ReceiveDamage before it is read back.
-        if (damageType == (int)DamageType.ATTACK || damageType ==
-            (int)DamageType.RESEND)
+        if (damageType == GsConst.DAMAGE_TYPE_SKELETON || damageType ==
+            GsConst.DAMAGE_TYPE_SKILL_OP)
         {
             Singleton<CombatCharacterStatusMgr>.Instance.
-            statusEffect(damager, new int[] { (int)CombatCharacterStatus.IMMUNITY, (int)CombatCharacterStatus.ABSORB, (int)CombatCharacterStatus.VIOLENT_FLOW });
+            statusEffect(damager, new int[] { GsConst.STATUS_JSJG, GsConst.STATUS_SS, GsConst.STATUS_WS });
         }
         damage = damager.ReceiveDamage;
         // The pending value is reset so a later hit never starts from a left-over amount.
@@ -858,7 +858,7 @@ public abstract class BaseCombatRoom : Basic
         Hashtable hash = new Hashtable();
         hash["type"] = (int)sendDamageType;
 
-        if (sendDamageType == (int)Announce.MessageType.skillSubtractBlood)
+        if (sendDamageType == PlayerAniType.RuneAttack)
         {
             PId idPId = (PId)IdMgr.Instance.GetObjectById(attackId);
             SgmrzCombatCharacter character= idPId.GetParents<SgmrzCombatCharacter>();
@@ -906,7 +906,7 @@ public abstract class BaseCombatRoom : Basic
     protected void SendRecover(int id, int targetId, int recoverNum)
     {
         Hashtable hash = new Hashtable();
-        hash["type"] = (int)Announce.MessageType.recover;
+        hash["type"] = PlayerAniType.Recover;
         hash["id"] = id;
         hash["recoverId"] = targetId;
         hash["recover"] = recoverNum;
@@ -916,7 +916,7 @@ public abstract class BaseCombatRoom : Basic
     public void SendChangePlayerMaxLife(int targetId,int num)
     {
         Hashtable hash = new Hashtable();
-        hash["type"] = (int)Announce.MessageType.maxLifeChange;
+        hash["type"] = PlayerAniType.ChangePlayerMaxLife;
         hash["id"] = curId;
         hash["damageId"] = targetId;
         hash["maxLife"] = num;
@@ -978,7 +978,7 @@ public abstract class BaseCombatRoom : Basic
     {
 
         Hashtable hash = new Hashtable();
-        hash["type"] = (int)Announce.MessageType.addPolar;
+        hash["type"] = PlayerAniType.AddPolar;
         hash["id"] = playerId;
         hash["info"] = addPolarMap;
         hash["RefreshDlg"] = refreshDlg;
@@ -1003,7 +1003,7 @@ public abstract class BaseCombatRoom : Basic
     {
 
         Hashtable hash = new Hashtable();
-        hash["type"] = (int)Announce.MessageType.clearPolar;
+        hash["type"] = PlayerAniType.RefreshPolar;
         hash["id"] = player.Id;
         hash["polarValue"] = player.GetFPolar().PolarMap;
         CombatMgr.Instance.AddPlayerAni(hash);

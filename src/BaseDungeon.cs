@@ -56,7 +56,7 @@ public class BaseDungeon : BaseCombatRoom {
 
     protected void SendStartGame() {
         Hashtable msgInfo = new Hashtable() ;
-        msgInfo["type"] = (int)GAME_MSG_TYPE.START_GAME ;
+        msgInfo["type"] = GameMessageType.StartGame ;
         Singleton<CombatMgr>.Instance.SetGameMessage(msgInfo);
     }
 
@@ -73,7 +73,7 @@ public class BaseDungeon : BaseCombatRoom {
 
     protected void SendStartNewRound(int id, bool changeFlag) {
         Hashtable msgInfo = new Hashtable() ;
-        msgInfo["type"] = (int)GAME_MSG_TYPE.START_NEW_ROUND ;
+        msgInfo["type"] = GameMessageType.StartNewRound ;
         msgInfo["id"] = id ;
         msgInfo["isChange"] = changeFlag ;
         Singleton<CombatMgr>.Instance.SetGameMessage(msgInfo);
@@ -99,7 +99,7 @@ public class BaseDungeon : BaseCombatRoom {
     protected void SendPlayerInfo() {
         foreach (int id in CombatCharacterIdList) {
             Hashtable msgInfo = new Hashtable() ;
-            msgInfo["type"] = (int)GAME_MSG_TYPE.ADD_PLAYER ;
+            msgInfo["type"] = PlayerAniType.SetPlayerInfo ;
             msgInfo["id"] = id ;
             Singleton<CombatMgr>.Instance.AddPlayerAni(msgInfo);
         }

@@ -31,7 +31,7 @@ public class CcshDungeon : BaseDungeon {
     FightDlg fightDlg ;
 
     public CcshDungeon(int classId): base(classId) {
-        combatType = (int)Constant.COMBAT_TYPE.CCSH ;
+        combatType = GlobalConst.COMBAT_TYPE_CCSH ;
     }
 
     public override void Dispose() {
@@ -180,7 +180,7 @@ public class CcshDungeon : BaseDungeon {
 
     void updateEnergy(int curEnergy, int maxEnergy) {
         Hashtable msgInfo = new Hashtable() ;
-        msgInfo["type"] = (int)GAME_MSG_TYPE.UPDATE_ENERGY ;
+        msgInfo["type"] = PlayerAniType.CurEnergy ;
         msgInfo["id"] = curId ;
         msgInfo["curEnergy"] = curEnergy ;
         msgInfo["maxEnergy"] = maxEnergy ;

@@ -8,7 +8,6 @@ using U2D.DesignPattern;
 using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.DataModel.PackageG;
 using U2D.Model.Feature.Common;
-using com.u2d.type.evt;
 using U2D.Util;
 using GameCacheSystem;
 
@@ -425,7 +424,7 @@ public class CombatMgr : BaseMgrSingleton<CombatMgr>
             return;
         }
         BaseCombatRoom room = CombatRoomMgr.Instance.GetRoom();
-        if (room.GetCombatType() != (int)SceneType.NEWBIE_ONE)
+        if (room.GetCombatType() != GlobalConst.COMBAT_TYPE_G1)
         {
             return;
         }
@@ -470,7 +469,7 @@ public class CombatMgr : BaseMgrSingleton<CombatMgr>
             return;
         }
         BaseCombatRoom room = CombatRoomMgr.Instance.GetRoom();
-        if (room.GetCombatType() != (int)SceneType.NEWBIE_TWO)
+        if (room.GetCombatType() != GlobalConst.COMBAT_TYPE_G2)
         {
             return;
         }
@@ -534,7 +533,7 @@ public class CombatMgr : BaseMgrSingleton<CombatMgr>
             return;
         }
         BaseCombatRoom room = CombatRoomMgr.Instance.GetRoom();
-        if (room.GetCombatType() != (int)SceneType.NEWBIE_THREE)
+        if (room.GetCombatType() != GlobalConst.COMBAT_TYPE_G3)
         {
             return;
         }
@@ -887,28 +886,28 @@ public class CombatMgr : BaseMgrSingleton<CombatMgr>
 
         switch (type)
         {
-            case (int)EventKey.RUNE_HUNDUN_CHANGE_NEW_TYPE:
+            case RuneAniType.ChangeRuneInfo:
                 {
                     List<Dictionary<int, Hashtable>> infos = (List<Dictionary<int, Hashtable>>)table["info"];
                     ShowRuneMgr.Instance.MoveRuneEx(infos, false,false);
                 }
                 break;
-            case (int)EventKey.CREATE_BOMB:
+            case RuneAniType.ChangeBomb:
                 ShowRuneMgr.Instance.ChangeBomb(table);
                 break;
-            case (int)EventKey.CREATE_LASER:
+            case RuneAniType.ChangeLaser:
                 ShowRuneMgr.Instance.ChangeLaser(table);
                 break;
-            case (int)EventKey.ADD_RUNE_BUFF:
+            case RuneAniType.StatusByRune:
                 ShowRuneMgr.Instance.AddStatusByRune(table);
                 break;
-            case (int)EventKey.UPDATA_RUNE_BUFF:
+            case RuneAniType.RefreshStatusByIndex:
                 ShowRuneMgr.Instance.RefreshStatusByIndex(table);
                 break;
-            case (int)EventKey.RUNE_REFRESH_ALL:
+            case RuneAniType.CheckRuneInfo:
                 ShowRuneMgr.Instance.CheckRuneInfo(table);
                 break;
-            case (int)EventKey.RUNE_MESSAGE:
+            case RuneAniType.TipMessage:
                 ShowRuneMgr.Instance.TipMessage(table);
                 break;
             default:
@@ -922,61 +921,61 @@ public class CombatMgr : BaseMgrSingleton<CombatMgr>
 
         switch (type)
         {
-            case (int)EventKey.CHANGE_ANGER:
+            case PlayerAniType.AddPolar:
                 //修改玩家怒气值
                 DlgMgr.SendMsg(FightDlg.Name, null, (int)FightDlg.CMD.DO_SOME_THING, "AddAnger", table); ;
                 break;
-            case (int)EventKey.ATTACK_ANIMATION:
+            case PlayerAniType.RuneAttack:
                 //处理玩家动画
                 DlgMgr.SendMsg(FightDlg.Name, null, (int)FightDlg.CMD.DO_SOME_THING, "AttackAni", table); ;
                 break;
-            case (int)EventKey.DEAL_WITH_GENERAL_DAMAGE:
+            case PlayerAniType.InvaildOperate:
                 //处理单个武将展示
                 DlgMgr.SendMsg(FightDlg.Name, null, (int)FightDlg.CMD.DO_SOME_THING, "DealWithDamage", table); ;
                 break;
-            case (int)EventKey.USE_SKILL_SUCCESS:
+            case PlayerAniType.RefreshAfterUseSkill:
                 RefreshAfterUseSkill(table);
                 break;
-            case (int)EventKey.REFRESH_SKILL:
+            case PlayerAniType.RefreshSingleSkill:
                 RefreshSingleSkill(table);
                 break;
-            case (int)EventKey.REFRESH_ALL_SKILL:
+            case PlayerAniType.RefreshAllSkill:
                 RefreshAllSkill(table);
                 break;
-            case (int)EventKey.TIME_OUT:
+            case PlayerAniType.OverTime:
                 TimeOutResult(table);
                 break;
-            case (int)EventKey.ADD_PLAYER_START_POLAR:
+            case PlayerAniType.RefreshPolar:
                 RefreshPlayerPolar(table);
                 break;
-            case (int)EventKey.INIT_PLAYER_MESSAGE:
+            case PlayerAniType.SetPlayerInfo:
                 DlgMgr.SendMsg(FightDlg.Name, null, (int)FightDlg.CMD.DO_SOME_THING, "SetPlayerInitInfo", table);
                 break;
-            case (int)EventKey.DEAL_WITH_HUIXUE:
+            case PlayerAniType.Recover:
                 DlgMgr.SendMsg(FightDlg.Name, null, (int)FightDlg.CMD.DO_SOME_THING, "DealWithRecover", table);
                 break;
-            case (int)EventKey.PLAYER_SET_CHANGEHP: ///设置玩家hp
+            case PlayerAniType.UpdatePlayer: ///设置玩家hp
                 break;
-            case (int)EventKey.PLAYER_CHANGE_ENERGY:///改变怒气值
+            case PlayerAniType.UpdateMonster:///改变怒气值
                 break;
-            case (int)EventKey.PLAYER_ADD_BUFF: ////增加玩家buff
+            case PlayerAniType.RefreshCard: ////增加玩家buff
                 break;
-            case (int)EventKey.CHANGE_COMBAT_INFO:  ///改变战斗数据信息
+            case PlayerAniType.AddScore:  ///改变战斗数据信息
                 DlgMgr.SendMsg(FightDlg.Name, null, (int)FightDlg.CMD.DO_SOME_THING, "AddScore", table);
                 break;
-            case (int)EventKey.PLAYER_CHANGE_ARMOR://设置护盾
+            case PlayerAniType.Arm://设置护盾
                 DlgMgr.SendMsg(FightDlg.Name, null, (int)FightDlg.CMD.DO_SOME_THING, "RefreshArm", table);
                 break;
-            case (int)EventKey.PLAYER_CHANGE_ENERGYSHIELD://设置能量护盾
+            case PlayerAniType.CurEnergy://设置能量护盾
                 DlgMgr.SendMsg(FightDlg.Name, null, (int)FightDlg.CMD.DO_SOME_THING, "RefreshEnergy", table);
                 break;
-            case (int)EventKey.PLAYER_DEAD://玩家死亡
+            case PlayerAniType.SetMonsterInfo://玩家死亡
                 break;
-            case (int)EventKey.STRENGTH_CHANGED://玩家战力值改变
+            case PlayerAniType.SetHeroInfo://玩家战力值改变
                 break;
-            case (int)EventKey.PLAYER_DELETE_BUFF://丢弃指定功能id的buff
+            case PlayerAniType.RefreshItemAfterUse://丢弃指定功能id的buff
                 break;
-            case (int)EventKey.PLAYER_MAX_HP://最大生命值改变
+            case PlayerAniType.ChangePlayerMaxLife://最大生命值改变
                 DlgMgr.SendMsg(FightDlg.Name, null, (int)FightDlg.CMD.DO_SOME_THING, "ChangePlayerMaxLife", table);
                 break;
         }
@@ -990,23 +989,23 @@ public class CombatMgr : BaseMgrSingleton<CombatMgr>
         switch (type)
         {
             //重新进入战斗，对战斗界面进行重新初始化
-            case (int)EventKey.RESTART:
+            case GameMessageType.StartGame:
                 ReStart();
                 break;
-            case (int)EventKey.GAME_OVER:
+            case GameMessageType.EndGame:
                 //战斗结束公用方法 
                 GameOver((Hashtable)table["endInfo"]);
                 break;
-            case (int)EventKey.BEGIN_ACTION:
+            case GameMessageType.DoBeginAction:
                 DoBeginAction();
                 break;
-            case (int)EventKey.END_ACTION:
+            case GameMessageType.DoEndAction:
                 DoEndAction();
                 break;
-            case (int)EventKey.NEW_ROUND:
+            case GameMessageType.StartNewRound:
                 StartNewRound(table);
                 break;
-            case (int)EventKey.COMBAT_ROUND:
+            case GameMessageType.SetCombatRound:
                 //轮数显示
                 SetCombatRound(table);
                 break;

@@ -24,7 +24,7 @@ public class CxbzDungeon : BaseDungeon {
     PId monsterId ;
 
     public CxbzDungeon(int classId): base(classId) {
-        combatType = (int)Constant.COMBAT_TYPE.CXBZ ;
+        combatType = GlobalConst.COMBAT_TYPE_CXBZ ;
     }
 
     public override void Dispose() {
@@ -104,7 +104,7 @@ public class CxbzDungeon : BaseDungeon {
         round ++ ;
 
         Hashtable msgInfo = new Hashtable() ;
-        msgInfo["type"] = (int)GAME_MSG_TYPE.ADD_ENERGY ;
+        msgInfo["type"] = GameMessageType.SetCombatRound ;
         // Both values are sent as they are: the remaining rounds as leftRound - round, and the
         // maximum as leftRound.
         msgInfo["round"] = leftRound - round ;

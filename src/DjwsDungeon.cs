@@ -24,7 +24,7 @@ public class DjwsDungeon : BaseDungeon {
     Dictionary<string, int> addPolarMap ;
 
     public DjwsDungeon(int classId): base(classId) {
-        combatType = (int)Constant.COMBAT_TYPE.DJWS ;
+        combatType = GlobalConst.COMBAT_TYPE_DJWS ;
     }
 
     public override void Dispose() {
@@ -36,13 +36,13 @@ public class DjwsDungeon : BaseDungeon {
             return false ;
 
         // 不玩游戏
-        if (combatType == (int)Constant.COMBAT_TYPE.LMYJ  || 
-                combatType == (int)Constant.COMBAT_TYPE.FREE || 
-                combatType == (int)Constant.COMBAT_TYPE.SPORT || 
-                combatType == (int)Constant.COMBAT_TYPE.MHSK || 
-                combatType == (int)Constant.COMBAT_TYPE.MHSK_FREE || 
-                combatType == (int)Constant.COMBAT_TYPE.RANDOM_CHAPTER_GATE ||
-                combatType == (int)Constant.COMBAT_TYPE.GQZL_OFFCIAL) {
+        if (combatType == GlobalConst.COMBAT_TYPE_MIBAO  || 
+                combatType == GlobalConst.COMBAT_TYPE_JDZH || 
+                combatType == GlobalConst.COMBAT_TYPE_ZJQC || 
+                combatType == GlobalConst.COMBAT_TYPE_LHLS || 
+                combatType == GlobalConst.COMBAT_TYPE_G1 || 
+                combatType == GlobalConst.COMBAT_TYPE_G2 ||
+                combatType == GlobalConst.COMBAT_TYPE_G3) {
             // These modes build their own characters, so only the base init runs here.
             return true ;
         }
@@ -59,7 +59,7 @@ public class DjwsDungeon : BaseDungeon {
         character = pid.GetParents<SgmrzCombatCharacter>() ;
         character.OpponentId = CombatCharacterIdList [0] ;
 
-        if (combatType == (int)Constant.COMBAT_TYPE.DJWS) {
+        if (combatType == GlobalConst.COMBAT_TYPE_DJWS) {
             // The rune-creation parameter depends on dungeon level: above 20 it is -1, otherwise
             // -2. Rune weights are then computed from it.
             if (GetDungeonLevel() > 20)
@@ -75,7 +75,7 @@ public class DjwsDungeon : BaseDungeon {
         base.StartCombat();
 
         // MHSK modes start their own flow, so the shared start is skipped for them.
-        if (combatType == (int)Constant.COMBAT_TYPE.MHSK || combatType == (int)Constant.COMBAT_TYPE.MHSK_FREE)
+        if (combatType == GlobalConst.COMBAT_TYPE_LHLS || combatType == GlobalConst.COMBAT_TYPE_G1)
             return ;
 
         firstId = CombatCharacterIdList[0] ;
@@ -91,9 +91,9 @@ public class DjwsDungeon : BaseDungeon {
 
     public override void StartNewRound() {
         base.StartNewRound() ;
-        if (combatType == (int)Constant.COMBAT_TYPE.MHSK || 
-                combatType == (int)Constant.COMBAT_TYPE.MHSK_FREE || 
-                combatType == (int)Constant.COMBAT_TYPE.RANDOM_CHAPTER_GATE)
+        if (combatType == GlobalConst.COMBAT_TYPE_LHLS || 
+                combatType == GlobalConst.COMBAT_TYPE_G1 || 
+                combatType == GlobalConst.COMBAT_TYPE_G2)
             return ;
 
         GetFCombatOperatorLog().RecordAllWhenStartNewRound(this) ;
@@ -105,7 +105,7 @@ public class DjwsDungeon : BaseDungeon {
         // bonus or free turns.
         if (isTrueStartRound) {
             Singleton<CombatCharacterStatusMgr>.Instance.reduceStatusRound(character) ;
-            Singleton<CombatCharacterStatusMgr>.Instance.statusEffect(character, new int[]{ (int)Constant.SGMRZ_STATUS.VERTIGO, (int)Constant.SGMRZ_STATUS.SILENCE}) ;
+            Singleton<CombatCharacterStatusMgr>.Instance.statusEffect(character, new int[]{ GsConst.STATUS_BBCY, GsConst.STATUS_LYRX}) ;
         }
 
         int ret = 0 ;
@@ -168,10 +168,10 @@ public class DjwsDungeon : BaseDungeon {
 
         bombCount = character.GetBombCount() ;
 
-        if (combatType == (int)Constant.COMBAT_TYPE.LMYJ || 
-                combatType == (int)Constant.COMBAT_TYPE.SPORT || 
-                combatType == (int)Constant.COMBAT_TYPE.FREE ||
-                combatType == (int)Constant.COMBAT_TYPE.GQZL_OFFCIAL)
+        if (combatType == GlobalConst.COMBAT_TYPE_MIBAO || 
+                combatType == GlobalConst.COMBAT_TYPE_ZJQC || 
+                combatType == GlobalConst.COMBAT_TYPE_JDZH ||
+                combatType == GlobalConst.COMBAT_TYPE_G3)
             return ;
 
         GetFCombatOperatorLog().RecordGameOver(GetWinerId()) ;

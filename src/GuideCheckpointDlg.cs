@@ -66,7 +66,7 @@ public class GuideCheckpointDlg : Dialog
         Singleton<CombatRoomMgr>.Instance.SetDlgNameBeforeCombat("GuideCheckpointDlg");
         Singleton<GuideEnterCombat1Mgr>.Instance.GEC1CsClkGc1Btn();
         CombatParaImpl cpi = new CombatParaImpl();
-        cpi.combatType = (int)CombatTypeEnum.TYPE_GUIDE;
+        cpi.combatType = GlobalConst.COMBAT_TYPE_G1;
         cpi.dungeonId = 1;
         SgmrzPlayer me = Singleton<MeMgr>.Instance.GetMe();
         // If the start check fails the battle is not started, but the guide click has already been
@@ -81,7 +81,7 @@ public class GuideCheckpointDlg : Dialog
         Singleton<CombatRoomMgr>.Instance.SetDlgNameBeforeCombat("GuideCheckpointDlg");
         Singleton<GuideEnterCombat2Mgr>.Instance.GEC2CsClkGc2Btn();
         CombatParaImpl cpi = new CombatParaImpl();
-        cpi.combatType = (int)CombatTypeEnum.TYPE_GUIDE2;
+        cpi.combatType = GlobalConst.COMBAT_TYPE_G2;
         cpi.dungeonId = 1;
         SgmrzPlayer me = Singleton<MeMgr>.Instance.GetMe();
         if (!Singleton<CombatRoomMgr>.Instance.CanStartDjwsCombat(me, cpi))
@@ -94,7 +94,7 @@ public class GuideCheckpointDlg : Dialog
         Singleton<CombatRoomMgr>.Instance.SetDlgNameBeforeCombat("GuideCheckpointDlg");
         Singleton<GuideEnterCombat3Mgr>.Instance.GEC3CsClkGc3Btn();
         CombatParaImpl cpi = new CombatParaImpl();
-        cpi.combatType = (int)CombatTypeEnum.TYPE_GUIDE3;
+        cpi.combatType = GlobalConst.COMBAT_TYPE_G3;
         cpi.dungeonId = 1;
         SgmrzPlayer me = Singleton<MeMgr>.Instance.GetMe();
         if (!Singleton<CombatRoomMgr>.Instance.CanStartDjwsCombat(me, cpi))

@@ -24,42 +24,42 @@ public class PassiveSkillMgr : BaseMgrSingleton<PassiveSkillMgr>
     /// </summary>
     private void specialRuneEffect(BaseCombatRoom cob, Hashtable destroyRuneByIndex, Rune rune)
     {
-        if (SpecialEffectMgr.Instance.IsInStatus(rune, SpecialEffctType.ZhengFeng, cob))
+        if (SpecialEffectMgr.Instance.IsInStatus(rune, GlobalConst.ZHENFENG, cob))
         {
             zhengFengEffect(cob, destroyRuneByIndex);
         }
 
-        if (SpecialEffectMgr.Instance.IsInStatus(rune, SpecialEffctType.CaiHongYu, cob))
+        if (SpecialEffectMgr.Instance.IsInStatus(rune, GlobalConst.CAIHONGYU, cob))
         {
             caiHongYuEffect(cob, rune);
         }
 
-        if (SpecialEffectMgr.Instance.IsInStatus(rune, SpecialEffctType.XuanWo, cob))
+        if (SpecialEffectMgr.Instance.IsInStatus(rune, GlobalConst.XUANWO, cob))
         {
             xuanWoEffect(cob, destroyRuneByIndex, rune);
         }
 
-        if (SpecialEffectMgr.Instance.IsInStatus(rune, SpecialEffctType.HuoYanChongFeng, cob))
+        if (SpecialEffectMgr.Instance.IsInStatus(rune, GlobalConst.HUOYANCHONGFENG, cob))
         {
             huoYanChongFengEffect(cob, destroyRuneByIndex, rune);
         }
 
-        if (SpecialEffectMgr.Instance.IsInStatus(rune, SpecialEffctType.ShanDianQiu, cob))
+        if (SpecialEffectMgr.Instance.IsInStatus(rune, GlobalConst.SHANDIANQIU, cob))
         {
             shanDianQiuEffect(cob, destroyRuneByIndex, rune);
         }
 
-        if (SpecialEffectMgr.Instance.IsInStatus(rune, SpecialEffctType.LianSuoFengBao, cob))
+        if (SpecialEffectMgr.Instance.IsInStatus(rune, GlobalConst.LIANSUOFENGBAO, cob))
         {
             lianSuoFengBaoEffect(cob, destroyRuneByIndex, rune);
         }
 
-        if (SpecialEffectMgr.Instance.IsInStatus(rune, SpecialEffctType.ShenShengZhiGuang, cob))
+        if (SpecialEffectMgr.Instance.IsInStatus(rune, GlobalConst.SHENSHENGZHIGUANG, cob))
         {
             shenShengZhiGuangEffect(cob, destroyRuneByIndex, rune);
         }
 
-        if (SpecialEffectMgr.Instance.IsInStatus(rune, SpecialEffctType.ShuangDaoZhan, cob))
+        if (SpecialEffectMgr.Instance.IsInStatus(rune, GlobalConst.SHUANGDAOZHAN, cob))
         {
             shuangDaoZhan(cob, destroyRuneByIndex, rune);
         }

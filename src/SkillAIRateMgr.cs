@@ -132,8 +132,8 @@ public class AntiAttackTactics : AISkillTactics {
             return 0;
         // Never cast while an anti-attack or defence status is already active, so the skill is not
         // spent twice.
-        if (player.GetFCombatCharacterStatus().HasStatus((int)SgmrzCombatCharacterStatusType.ANTI_ATTACK) ||
-            player.GetFCombatCharacterStatus().HasStatus((int)SgmrzCombatCharacterStatusType.DEFENCE)) {
+        if (player.GetFCombatCharacterStatus().HasStatus(GsConst.STATUS_JSJG) ||
+            player.GetFCombatCharacterStatus().HasStatus(GsConst.STATUS_SS)) {
             return 0;
         }
         // dungeonStar must be stored in combat info as something whose ToString parses as an int,
@@ -170,7 +170,7 @@ public class HuangGaiTactics : AISkillTactics {
         // -1 means "no special rule matched" and sends the choice to the default AI.
         int idx = -1;
         int corpsId = room.GetDungeonLevel();
-        if (room.GetCombatType() == (int)SgmrzDungeonBaseModel.Type.CORPS) {
+        if (room.GetCombatType() == GlobalConst.COMBAT_TYPE_DJWS) {
             // Squad levels 46-55 and 71-75 get their own targeting. Every other level and combat
             // type uses the default.
             if (corpsId >= 46 && corpsId <= 55) {
@@ -491,7 +491,7 @@ public class JiangWeiTactics : AISkillTactics {
             return 0;
 
         // Never cast while the player is dizzy.
-        if (player.GetFCombatCharacterStatus().HasStatus((int)SgmrzCombatCharacterStatusType.DIZZINESS)) {
+        if (player.GetFCombatCharacterStatus().HasStatus(GsConst.STATUS_BBCY)) {
             return 0;
         }
         int levelStar = int.Parse(room.ReadCombatInfo("dungeonStar").ToString());
@@ -520,7 +520,7 @@ public class LuSuTactics : AISkillTactics {
         // the default AI, which only runs when useSkill41_45 returns -1.
         int idx = 0;
         int corpsId = room.GetDungeonLevel();
-        if (room.GetCombatType() == (int)SgmrzDungeonBaseModel.Type.CORPS) {
+        if (room.GetCombatType() == GlobalConst.COMBAT_TYPE_DJWS) {
             if (corpsId >= 41 && corpsId <= 45) {
                 idx = useSkill41_45(player, general, runeList);
             }

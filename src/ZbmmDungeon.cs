@@ -28,7 +28,7 @@ public class ZbmmDungeon : BaseDungeon
     int addTime = 0;
     public ZbmmDungeon(int classId) :base(classId)
     {
-        combatType = COMBAT_TYPE.COMBAT_ZBMM;
+        combatType = GlobalConst.COMBAT_TYPE_ZBMM;
     }
 
     public override void Dispose()
@@ -100,7 +100,7 @@ public class ZbmmDungeon : BaseDungeon
             int scorePlus = UtilFormula.calcZbmmAllArm(destroyTimes, score, hero);
             totalScore += scorePlus;
             Hashtable info = new Hashtable();
-            info[MsgProperty.TYPE] = PlayerAniRuneEffectType.SHOWSCORE;
+            info[MsgProperty.TYPE] = PlayerAniType.AddScore;
             info[MsgProperty.SCORE] = scorePlus;
             CombatMgr.Instance.AddPlayerAni(info);
         }
@@ -260,7 +260,7 @@ public class ZbmmDungeon : BaseDungeon
         Rune[] runeList = GetRuneList();
         // For a rightward match it first steps to the far end, then walks back left, so the
         // rightmost eligible rune is converted.
-        if (dir == Dir.RIGHT)
+        if (dir == ALLDIR.RIGHT)
         {
             for (index = 1; index <= count - 1; ++index)
             {
@@ -272,7 +272,7 @@ public class ZbmmDungeon : BaseDungeon
                 Rune rune = null;
                 if((rune = runeList[runeIndex]) == null || rune.polar ==  PolarityProperty.SOLDIER)
                 {
-                    runeIndex = RuneMgr.Instance.GetIndexByDir(runeIndex, Dir.LEFT);
+                    runeIndex = RuneMgr.Instance.GetIndexByDir(runeIndex, ALLDIR.LEFT);
                     index++;
                 }
                 else
@@ -289,7 +289,7 @@ public class ZbmmDungeon : BaseDungeon
 
             } while (true);
         }
-        else if(dir == Dir.DOWN)
+        else if(dir == ALLDIR.BOTTOM)
         {
             index = 1;
             do

@@ -13,7 +13,7 @@ public class ZjqcDungeon : DjwsDungeon
     CombatImpl combatInfoFormServer;
     public ZjqcDungeon(int classId) :base(classId)
     {
-        combatType = COMBAT_TYPE.COMBAT_ZJQC;
+        combatType = GlobalConst.COMBAT_TYPE_ZJQC;
     }
 
     public override void Dispose()

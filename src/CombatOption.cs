@@ -1,0 +1,8 @@
+/// <summary>
+/// Rune class ids the AI simulation places on the board: a skeleton is the white-skeleton rune,
+/// class 6.
+/// </summary>
+public enum CombatOption
+{
+    Change_to_skeleton = 6,
+}
