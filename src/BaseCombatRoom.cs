@@ -12,6 +12,16 @@ using tk2dxNS;
 
 public abstract class BaseCombatRoom : Basic
 {
+    // 按战斗类型选取符石权重（RuneMgr.dealWithRuneWeight）：大将无双的关卡配置 "2"+关卡 也用于影子、秘宝、战功挑战
+    public const int DJWS_PUBLIC = GlobalConst.COMBAT_TYPE_DJWS;
+    public const int DJWS_PROTECT = GlobalConst.COMBAT_TYPE_YZZ;
+    public const int DJWS_LEADER = GlobalConst.COMBAT_TYPE_MIBAO;
+    public const int DJWS_REWARD = GlobalConst.COMBAT_TYPE_ZJQC;
+    public const int BACKGOURND = GlobalConst.COMBAT_TYPE_PK;
+    public const int GuideCombat1 = GlobalConst.COMBAT_TYPE_G1;
+    public const int GuideCombat2 = GlobalConst.COMBAT_TYPE_G2;
+    public const int GuideCombat3 = GlobalConst.COMBAT_TYPE_G3;
+
     #region Id列表
     private List<int> combatCharacterIdList;
 

@@ -287,9 +287,9 @@ public class CombatMgr : BaseMgrSingleton<CombatMgr>
         }
 
         //　关闭玩家的升级对话框
-        if (DlgMgr.SendMsg(PlayerLevelUpDlg.Name, null, (int)PlayerLevelUpDlg.CMD.IS_VISIBLE, 0, 0).GetValue<bool>())
+        if (DlgMgr.SendMsg(PlayerlevelUpDlg.Name, null, (int)PlayerlevelUpDlg.CMD.IS_VISIBLE, 0, 0).GetValue<bool>())
         {
-            DlgMgr.SendMsg(PlayerLevelUpDlg.Name, null, (int)PlayerLevelUpDlg.CMD.CLOSE, 0, 0);
+            DlgMgr.SendMsg(PlayerlevelUpDlg.Name, null, (int)PlayerlevelUpDlg.CMD.CLOSE, 0, 0);
         }
 
         Dialog dlg = DlgMgr.GetCmdTarget<Dialog>(FightDlg.Name);

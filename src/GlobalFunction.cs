@@ -8,6 +8,8 @@ using ViewModel = U2D.ViewModel;
 
 public class GlobalFunction
 {
+    public const int DUNGEON_MAX = GlobalConst.MAX_DUNGEON_LEVEL;
+    public const int SCREEN_BASE_WIDTH = 960;
     public delegate void BonusMagicCallback();
 
     public delegate void OnFinishDlgOpen();

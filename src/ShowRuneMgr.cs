@@ -384,7 +384,7 @@ public class ShowRuneMgr : U2D.Mgrs.BaseMgrSingleton<ShowRuneMgr>
 
                 // Each creation is keyed by the tile's own id in a single parallel sequence, so
                 // the new tiles for every column appear together.
-                parSeq.Add(rune.id, new ActionChangeData2(this.AfterCreate, table));
+                parSeq.Add(rune.id, new ActionChangeData(this.AfterCreate, table));
 
                 row--;//创建多个棋子时向上排列
             }
@@ -533,7 +533,7 @@ public class ShowRuneMgr : U2D.Mgrs.BaseMgrSingleton<ShowRuneMgr>
                     actionTreeList.Add(buildActionTree(actionTreeName, GetMoveActionByDirAndDistance((int)dataHash["dir"], (int)dataHash["dis"]), 0.2f));
                     table["actionTreeList"] = actionTreeList;
 
-                    parSeq.Add(count+1000, new ActionChangeData2(this.AddActionDynamic, table));
+                    parSeq.Add(count+1000, new ActionChangeData(this.AddActionDynamic, table));
 
                     parSeq.Add(count+1001, new MoveAni(U2D.DesignPattern.Singleton<CombatRoomMgr>.Instance.IsMyRound(), mvId, GetDestroyRunePolar(angerList, mvId), comboIndex));
 
@@ -1077,7 +1077,7 @@ public class ShowRuneMgr : U2D.Mgrs.BaseMgrSingleton<ShowRuneMgr>
             actionTreeList.Add(this.buildActionTree(actionTreeName, "MoveBottom8BounceOutEx", this.getDurationWhenDown2(8)));
             changeDataTable["actionTreeList"] = actionTreeList;
 
-            changeDataSqe.Add(id, new ActionChangeData2(this.AddActionDynamic, changeDataTable));
+            changeDataSqe.Add(id, new ActionChangeData(this.AddActionDynamic, changeDataTable));
             actionSqe.Add(id, new ActionRuneSpriteId(id, actionTreeName));
 
             Hashtable destroyTable = new Hashtable();
@@ -1163,7 +1163,7 @@ public class ShowRuneMgr : U2D.Mgrs.BaseMgrSingleton<ShowRuneMgr>
             actionTreeList.Add(bottomActionTree);
             changeDataTable["actionTreeList"] = actionTreeList;
 
-            changeDataSqe.Add(runeId, new ActionChangeData2(this.AddActionDynamic, changeDataTable));
+            changeDataSqe.Add(runeId, new ActionChangeData(this.AddActionDynamic, changeDataTable));
             actionSqe.Add(runeId, new ActionRuneSpriteId(runeId, "moveActionTree"));
             actionSqe.Add(runeId, new ActionRuneSpriteId(runeId, "upActionTree"));
             actionSqe.Add(runeId, new ActionRuneSpriteId(runeId, "downActionTree"));
@@ -1389,7 +1389,7 @@ public class ShowRuneMgr : U2D.Mgrs.BaseMgrSingleton<ShowRuneMgr>
             }
             changeDataTable["actionTreeList"] = actionTreeList;
 
-            changeDataSqe.Add(id, new ActionChangeData2(this.AddActionDynamic, changeDataTable));
+            changeDataSqe.Add(id, new ActionChangeData(this.AddActionDynamic, changeDataTable));
 
             actionSqe.Add(id, new ActionRuneSpriteId(id, actionTreeName));
             if (bounceFlag)
