@@ -3,7 +3,6 @@ using U2D.Mgrs;
 using U2D.Mgrs.Log;
 using U2D.Communication;
 using com.jaldelio.U2D.share.comm.message;
-using com.jaldelio.U2D.share.comm.message.load;
 using U2D.Kernel;
 
 /// <summary>

@@ -358,9 +358,9 @@ public class FarmImpl : FarmInf {
 					recvObj.ownerName = (string) packStream.ReadString();
 					break;
 				case FIELD_SENTRY:
-					// The existing guard is passed in, so received guard fields merge into it
-					// instead of replacing it.
-					recvObj.sentry = SentryImpl.Deserialize(packStream, recvObj.sentry);
+					// The existing guard, if any, is passed in, so received guard fields merge into
+					// it instead of replacing it.
+					recvObj.sentry = SentryImpl.Deserialize(packStream, recvObj.sentry ?? new SentryImpl());
 					break;
 				case FIELD_OWNERGID:
 					recvObj.ownerGid = (string) packStream.ReadString();

@@ -33,7 +33,6 @@ public class MSG_UPDATE_FARM_INFO : FunctionMessageSerialize
 	public void Deserialize(Channel channel, int msgNo, PackInstream packStream)
 	{	
 		FarmInf op_26810_val = new FarmImpl();
-		((FarmImpl)op_26810_val).sentry = new SentryImpl();
 		op_26810_val = FarmImpl.Deserialize(packStream, op_26810_val);
 		MessageDispatcher.ProcessCommand(channel, msgNo, op_26810_val);
 	}

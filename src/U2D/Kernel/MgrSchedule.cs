@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using U2D.Communication;
 using U2D.Mgrs;
 
 namespace U2D.Kernel
@@ -61,8 +62,10 @@ namespace U2D.Kernel
 			mgrPostStart?.Invoke();
 		}
 
+		/// <summary>每帧：先分发网络线程收到的消息（MessageDispatcher），再调用各管理器的 Update。</summary>
 		public static void Update()
 		{
+			MessageDispatcher.Update();
 			mgrPreUpdate?.Invoke();
 			foreach (BaseMgr mgr in mgrs.ToArray())
 			{

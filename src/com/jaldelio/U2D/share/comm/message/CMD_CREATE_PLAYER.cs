@@ -1,5 +1,4 @@
 using U2D.Communication;
-using U2D.Communication.Exception;
 using U2D.Mgrs.Log;
 using U2D.DesignPattern;
 

@@ -43,7 +43,7 @@ namespace com.jaldelio.U2D.share.comm.message
 			string cmd = packStream.ReadString();
 			string args = packStream.ReadString();
 
-			U2D.Communication.MessageDispatcher.ProcessCommand(
+			global::U2D.Communication.MessageDispatcher.ProcessCommand(
 			      channel,
 			      msgNo,
 			      cmd,
@@ -52,7 +52,7 @@ namespace com.jaldelio.U2D.share.comm.message
 
 		public int GetPolicy()
 		{
-		    return (int)U2D.Communication.MessagePolicy.MSG_POLICY_AUTO_PROCESS;
+		    return (int)global::U2D.Communication.MessagePolicy.MSG_POLICY_AUTO_PROCESS;
 		}
 	}
 }

@@ -40,7 +40,7 @@ namespace com.jaldelio.U2D.share.comm.message
 			string account = packStream.ReadString();
 			int sessionId = packStream.ReadInt32();
 
-			U2D.Communication.MessageDispatcher.ProcessCommand(
+			global::U2D.Communication.MessageDispatcher.ProcessCommand(
 			      channel,
 			      msgNo,
 			      account,
@@ -49,7 +49,7 @@ namespace com.jaldelio.U2D.share.comm.message
 
 		public int GetPolicy()
 		{
-		    return (int)U2D.Communication.MessagePolicy.MSG_POLICY_GIVE_CALLBACK ;
+		    return (int)global::U2D.Communication.MessagePolicy.MSG_POLICY_GIVE_CALLBACK ;
 		}
 	}
 }

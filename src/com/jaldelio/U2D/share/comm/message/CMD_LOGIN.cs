@@ -45,7 +45,7 @@ namespace com.jaldelio.U2D.share.comm.message
 			string from = packStream.ReadString();
 			string extra = packStream.ReadString();
 
-			U2D.Communication.MessageDispatcher.ProcessCommand(
+			global::U2D.Communication.MessageDispatcher.ProcessCommand(
 			      channel,
 			      msgNo,
 			      userId,
@@ -57,7 +57,7 @@ namespace com.jaldelio.U2D.share.comm.message
 
 		public int GetPolicy()
 		{
-		    return (int)U2D.Communication.MessagePolicy.MSG_POLICY_GIVE_CALLBACK ;
+		    return (int)global::U2D.Communication.MessagePolicy.MSG_POLICY_GIVE_CALLBACK ;
 		}
 	}
 }

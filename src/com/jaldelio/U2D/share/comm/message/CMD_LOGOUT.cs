@@ -29,14 +29,14 @@ namespace com.jaldelio.U2D.share.comm.message
 
 		public void Deserialize( Channel channel, int msgNo, PackInstream packStream )
 		{
-			U2D.Communication.MessageDispatcher.ProcessCommand(
+			global::U2D.Communication.MessageDispatcher.ProcessCommand(
 			      channel,
 			      msgNo );
 		}
 
 		public int GetPolicy()
 		{
-		    return (int)U2D.Communication.MessagePolicy.MSG_POLICY_AUTO_PROCESS;
+		    return (int)global::U2D.Communication.MessagePolicy.MSG_POLICY_AUTO_PROCESS;
 		}
 	}
 }

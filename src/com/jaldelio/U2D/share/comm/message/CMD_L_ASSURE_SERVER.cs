@@ -45,7 +45,7 @@ namespace com.jaldelio.U2D.share.comm.message
 			int areaId = packStream.ReadInt32();
 			int serverId = packStream.ReadInt32();
 
-			U2D.Communication.MessageDispatcher.ProcessCommand(
+			global::U2D.Communication.MessageDispatcher.ProcessCommand(
 			      channel,
 			      msgNo,
 			      ticket,
@@ -56,7 +56,7 @@ namespace com.jaldelio.U2D.share.comm.message
 
 		public int GetPolicy()
 		{
-		    return (int)U2D.Communication.MessagePolicy.MSG_POLICY_RESPONSE_PATTERN;
+		    return (int)global::U2D.Communication.MessagePolicy.MSG_POLICY_RESPONSE_PATTERN;
 		}
 	}
 }

@@ -33,7 +33,7 @@ namespace com.jaldelio.U2D.share.comm.message
 		{
 			string ticket = packStream.ReadString();
 
-			U2D.Communication.MessageDispatcher.ProcessCommand(
+			global::U2D.Communication.MessageDispatcher.ProcessCommand(
 			      channel,
 			      msgNo,
 			      ticket );
@@ -41,7 +41,7 @@ namespace com.jaldelio.U2D.share.comm.message
 
 		public int GetPolicy()
 		{
-		    return (int)U2D.Communication.MessagePolicy.MSG_POLICY_AUTO_PROCESS;
+		    return (int)global::U2D.Communication.MessagePolicy.MSG_POLICY_AUTO_PROCESS;
 		}
 	}
 }

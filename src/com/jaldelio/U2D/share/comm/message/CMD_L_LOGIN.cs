@@ -43,7 +43,7 @@ namespace com.jaldelio.U2D.share.comm.message
 			string ticket = packStream.ReadString();
 			string from = packStream.ReadString();
 
-			U2D.Communication.MessageDispatcher.ProcessCommand(
+			global::U2D.Communication.MessageDispatcher.ProcessCommand(
 			      channel,
 			      msgNo,
 			      userId,
@@ -54,7 +54,7 @@ namespace com.jaldelio.U2D.share.comm.message
 
 		public int GetPolicy()
 		{
-		    return (int)U2D.Communication.MessagePolicy.MSG_POLICY_GIVE_CALLBACK ;
+		    return (int)global::U2D.Communication.MessagePolicy.MSG_POLICY_GIVE_CALLBACK ;
 		}
 	}
 }

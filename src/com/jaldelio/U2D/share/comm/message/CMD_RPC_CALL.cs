@@ -48,7 +48,7 @@ namespace com.jaldelio.U2D.share.comm.message
 			byte[] param = packStream.ReadBuffer4();
 			bool broadcast = packStream.ReadBool();
 
-			U2D.Communication.MessageDispatcher.ProcessCommand(
+			global::U2D.Communication.MessageDispatcher.ProcessCommand(
 			      channel,
 			      msgNo,
 			      sessionId,
@@ -60,7 +60,7 @@ namespace com.jaldelio.U2D.share.comm.message
 
 		public int GetPolicy()
 		{
-		    return (int)U2D.Communication.MessagePolicy.MSG_POLICY_RESPONSE_PATTERN;
+		    return (int)global::U2D.Communication.MessagePolicy.MSG_POLICY_RESPONSE_PATTERN;
 		}
 	}
 }

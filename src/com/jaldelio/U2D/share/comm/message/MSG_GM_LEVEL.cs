@@ -34,7 +34,7 @@ namespace com.jaldelio.U2D.share.comm.message
 		{
 			int level = packStream.ReadInt8();
 
-			U2D.Communication.MessageDispatcher.ProcessCommand(
+			global::U2D.Communication.MessageDispatcher.ProcessCommand(
 			      channel,
 			      msgNo,
 			      level );
@@ -42,7 +42,7 @@ namespace com.jaldelio.U2D.share.comm.message
 
 		public int GetPolicy()
 		{
-		    return (int)U2D.Communication.MessagePolicy.MSG_POLICY_AUTO_PROCESS;
+		    return (int)global::U2D.Communication.MessagePolicy.MSG_POLICY_AUTO_PROCESS;
 		}
 	}
 }

@@ -34,7 +34,7 @@ namespace com.jaldelio.U2D.share.comm.message
 		{
 			string reply = packStream.ReadString2();
 
-			U2D.Communication.MessageDispatcher.ProcessCommand(
+			global::U2D.Communication.MessageDispatcher.ProcessCommand(
 			      channel,
 			      msgNo,
 			      reply );
@@ -42,7 +42,7 @@ namespace com.jaldelio.U2D.share.comm.message
 
 		public int GetPolicy()
 		{
-		    return (int)U2D.Communication.MessagePolicy.MSG_POLICY_AUTO_PROCESS;
+		    return (int)global::U2D.Communication.MessagePolicy.MSG_POLICY_AUTO_PROCESS;
 		}
 	}
 }

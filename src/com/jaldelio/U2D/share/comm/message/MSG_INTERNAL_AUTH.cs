@@ -39,7 +39,7 @@ namespace com.jaldelio.U2D.share.comm.message
 			int sessionId = packStream.ReadInt32();
 			int authResult = packStream.ReadInt8();
 
-			U2D.Communication.MessageDispatcher.ProcessCommand(
+			global::U2D.Communication.MessageDispatcher.ProcessCommand(
 			      channel,
 			      msgNo,
 			      ticket,
@@ -49,7 +49,7 @@ namespace com.jaldelio.U2D.share.comm.message
 
 		public int GetPolicy()
 		{
-		    return (int)U2D.Communication.MessagePolicy.MSG_POLICY_RESPONSE_PATTERN;
+		    return (int)global::U2D.Communication.MessagePolicy.MSG_POLICY_RESPONSE_PATTERN;
 		}
 	}
 }

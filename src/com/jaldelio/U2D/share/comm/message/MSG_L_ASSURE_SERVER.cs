@@ -41,7 +41,7 @@ namespace com.jaldelio.U2D.share.comm.message
 			int sessionId = packStream.ReadInt32();
 			string message = packStream.ReadString();
 
-			U2D.Communication.MessageDispatcher.ProcessCommand(
+			global::U2D.Communication.MessageDispatcher.ProcessCommand(
 			      channel,
 			      msgNo,
 			      result,
@@ -52,7 +52,7 @@ namespace com.jaldelio.U2D.share.comm.message
 
 		public int GetPolicy()
 		{
-		    return (int)U2D.Communication.MessagePolicy.MSG_POLICY_RESPONSE_PATTERN;
+		    return (int)global::U2D.Communication.MessagePolicy.MSG_POLICY_RESPONSE_PATTERN;
 		}
 	}
 }

@@ -1,0 +1,38 @@
+using U2D.Communication;
+
+/// <summary>
+/// MessageCode: 10221
+/// Uses the item classId on plot index of the farm of the player gid.
+/// </summary>
+public class CMD_USE_FERTILIZER : FunctionMessageSerialize
+{
+	public CMD_USE_FERTILIZER(){
+	}
+	
+	public void Serialize(PackOutstream packStream, params object[] args){
+		packStream.WriteUint8((uint)77);
+		packStream.WriteUint8((uint)90);
+		packStream.WriteUint8((uint)0);
+		packStream.WriteUint16((uint)10221);
+		int oldSeek = packStream.GetSeek();
+		packStream.WriteUint16((uint)0);
+		packStream.WriteString((string)args[0]);
+		packStream.WriteInt16((int)args[1]);
+		packStream.WriteInt8((int)args[2]);
+		int newSeek = packStream.GetSeek();
+		packStream.SetSeek(oldSeek);
+		packStream.WriteUint16((uint)(newSeek-oldSeek-2));
+		packStream.SetSeek(newSeek);
+	}
+	
+	public void Deserialize(Channel channel, int msgNo, PackInstream packStream){
+		string gid = packStream.ReadString();
+		int classId = packStream.ReadInt16();
+		int index = packStream.ReadInt8();
+		MessageDispatcher.ProcessCommand(channel,msgNo,gid,classId,index);
+	}
+	
+	public int GetPolicy(){
+		return 4;
+	}
+}
