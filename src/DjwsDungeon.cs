@@ -222,12 +222,12 @@ public class DjwsDungeon : BaseDungeon {
         if (!Singleton<CommunicateMgr>.Instance.IsDisconnect()) {
             Singleton<LogManager>.Instance.LogWarning("发送战斗结果检测序列给服务器检测。");
             Singleton<CombatRoomMgr>.Instance.TryShowLoadingDlg() ;
-            Singleton<CommunicateMgr>.Instance.SendMessage((int)SGMRZ_CMD.COMBAT_RESULT_PARA, new System.Object[]{cvp, operatorLogList}) ;
+            Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_CHECK_COMBAT_RESULT_CODE, new System.Object[]{cvp, operatorLogList}) ;
         } else {
             Singleton<LogManager>.Instance.LogWarning("战斗结束发现与服务器断开连接，重新连接服务器。");
             // While disconnected, the message is queued for replay after re-login; registerPos
             // keeps its slot for GetRegisterRefreshPos.
-            registerPos = Singleton<ReLoginMgr>.Instance.RegisterRefreshMsg((int)SGMRZ_CMD.COMBAT_RESULT_PARA, new System.Object[]{cvp, operatorLogList}) ;
+            registerPos = Singleton<ReLoginMgr>.Instance.RegisterRefreshMsg(MessageCode.CMD_CHECK_COMBAT_RESULT_CODE, new System.Object[]{cvp, operatorLogList}) ;
         }
     }
 

@@ -137,14 +137,14 @@ public class ZjqcDungeon : DjwsDungeon
         {
             LogManager.Instance.LogWarning("发送战斗结果检测序列给服务器检测。");
             CombatRoomMgr.Instance.TryShowLoadingDlg();
-            CommunicateMgr.Instance.SendMessage(GeneratedMessageId.REQ_END_ARENA_COMBAT, combatVerifyParaInfo, podLog);
+            CommunicateMgr.Instance.SendMessage(MessageCode.CMD_CHECK_COMBAT_RESULT_CODE, combatVerifyParaInfo, podLog);
         }
         else
         {
             LogManager.Instance.LogWarning("战斗结束发现与服务器断开连接，重新连接服务器。");
             // When disconnected, the request is queued to resend after re-login, and registerPos
             // keeps its handle.
-            registerPos = ReLoginMgr.Instance.RegisterRefreshMsg(GeneratedMessageId.REQ_END_ARENA_COMBAT, combatVerifyParaInfo, podLog);
+            registerPos = ReLoginMgr.Instance.RegisterRefreshMsg(MessageCode.CMD_CHECK_COMBAT_RESULT_CODE, combatVerifyParaInfo, podLog);
         }
     }
 }
