@@ -1,5 +1,5 @@
 /// <summary>
-/// Rune class ids the AI simulation places on the board: a skeleton is the white-skeleton rune,
+/// Rune class ids the AI simulation places on the board: a skeleton is the skeleton rune of
 /// class 6.
 /// </summary>
 public enum CombatOption

@@ -14,7 +14,7 @@ public class KeysConst
         public const string UNIVERSAL = GlobalConst.UNIVERSAL;
         public const string SOLDIERS = "soldiers";
         public const string SIEGE = "siege";
-        public const string NOPOLAR = "none";
+        public const string NOPOLAR = "nopolar";
         public const string ADDPOLAR = "addpolar";
     }
 }
