@@ -51,8 +51,8 @@ public class CommunicateMgr : BaseMgrSingleton<CommunicateMgr>
 
         // Runs before any serializer or callback is registered; both property values must exist
         // and the port must parse as an integer or Init throws.
-        AuthPolicy.Auth(Global.Properties.GetProperty("webplayer_aaa_ip"),
-                        Int32.Parse(Global.Properties.GetProperty("flash_port")));
+        AuthPolicy.Auth(Global.Properties.GetProperty("aaa_ip"),
+                        Int32.Parse(Global.Properties.GetProperty("aaa_port")));
 
         LoadMessageSerializer.Startup();
         com.jaldelio.U2D.share.comm.message.LoadMessageSerializer.Startup();

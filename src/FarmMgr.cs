@@ -1000,7 +1000,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 			showList.Add(farmShowInfo);
 		}
 		
-		List<object> listSentry = Singleton<LoadObjectMgr>.Instance.GetObjectDataByType((int)ObjectTypeDef.OBJECT_TYPE_SENTRY);
+		List<object> listSentry = Singleton<LoadObjectMgr>.Instance.GetObjectDataByType((int)DataType.SENTRY);
 		foreach(object obj in listSentry)
 		{
 			if (obj == null)
@@ -1012,7 +1012,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 			
 			FarmShowInfo farmShowInfo = new FarmShowInfo();
 			farmShowInfo.classId = sentryData.ClassId;
-			farmShowInfo.type = (int)ObjectTypeDef.OBJECT_TYPE_SENTRY;
+			farmShowInfo.type = (int)DataType.SENTRY;
 			farmShowInfo.junLing = sentryData.JunLing;
 
 			if (showList.Count == 0)
@@ -1052,7 +1052,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 	{
 		List<FarmShowInfo> showList = new List<FarmShowInfo>();
 		
-		List<object> listCrops = Singleton<LoadObjectMgr>.Instance.GetObjectDataByType((int)ObjectTypeDef.OBJECT_TYPE_CROPS);
+		List<object> listCrops = Singleton<LoadObjectMgr>.Instance.GetObjectDataByType((int)DataType.CROP);
 		foreach(object obj in listCrops)
 		{
 			if (obj == null)
@@ -1064,7 +1064,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 			
 			FarmShowInfo farmShowInfo = new FarmShowInfo();
 			farmShowInfo.classId = cropData.ClassId;
-			farmShowInfo.type = (int)ObjectTypeDef.OBJECT_TYPE_CROPS;
+			farmShowInfo.type = (int)DataType.CROP;
 			farmShowInfo.level = cropData.FarmLevel;
 
 			

@@ -18,6 +18,15 @@ public class ItemData : DataObject
     public int Cash;		//铜币值
     public int ShowInShop;	//是否可以再商店购买（1可以，非1不可以）
     public int BuyNum;		//一次购买个数
+
+    /// <summary>
+    /// SubType中按名字使用的取值：8为农场道具（催化剂）。
+    /// </summary>
+    public enum ItemSubType
+    {
+        Farm = 8,
+    }
+
     public ItemData(int _classId)
         : base(_classId, (int)DataType.ITEM)
     {

@@ -313,7 +313,7 @@ public class ItemMgr:BaseMgrSingleton<ItemMgr> {
     /// </summary>
     public void setNameToClassId()
     {
-        List<object> items = LoadObjectMgr.Instance.GetObjectDataByType((int)ObjectType.OT_ITEM);
+        List<object> items = LoadObjectMgr.Instance.GetObjectDataByType((int)DataType.ITEM);
         foreach (ItemData item in items)
         {
             // When names repeat, the first ClassId read for that name wins.
@@ -329,7 +329,7 @@ public class ItemMgr:BaseMgrSingleton<ItemMgr> {
     /// </summary>
     public void SetShopItemDataList()
     {
-        List<object> items = LoadObjectMgr.Instance.GetObjectDataByType((int)ObjectType.OT_ITEM);
+        List<object> items = LoadObjectMgr.Instance.GetObjectDataByType((int)DataType.ITEM);
         foreach (ItemData item in items)
         {
             // Only item data with ShowInShop equal to 1 enters the shop list.

@@ -102,7 +102,7 @@ public class MeMgr : BaseMgrSingleton<MeMgr>
 
     void CreatePlayer(PlayerImpl info)
     {
-        me = Singleton<LoadObjectMgr>.Instance.CloneObject<SgmrzPlayer>((int)ObjectDef.OBJ_PLAYER);
+        me = Singleton<LoadObjectMgr>.Instance.CloneObject<SgmrzPlayer>(GlobalConst.CLASS_ID_PLAYER);
         me.InitFromServer(info);
     }
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using U2D.DesignPattern;
 using U2D.Kernel;
-using U2D.Model.Apps;
 using U2D.Model.Feature;
 using U2D.Model.Feature.Common;
 using U2D.Mgrs;

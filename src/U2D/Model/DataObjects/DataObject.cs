@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using U2D.Model;
 using U2D.Model.Clone;
-using U2D.Model.Apps;
-using U2D.Model.Box;
 using U2D.Model.DataObjects;
 using U2D.Model.Feature;
 using U2D.Model.Feature.Common;
