@@ -42,7 +42,7 @@ namespace Player
 		}
 
 		/// <summary>Finds src/StreamingAssets from the program's folder or the current one.</summary>
-		private static string FindData()
+		public static string FindData()
 		{
 			foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
 			{
