@@ -1,11 +1,7 @@
 using System;
 using System.Collections.Generic;
-using pb;
-using PEProtocol;
 using U2D.DesignPattern;
 using U2D.Mgrs.Log;
-using U2D.Mgrs.TaskMgr;
-using U2D.Resource;
 using U2D.Util;
 using U2D.ViewModel;
 using U2D.ViewModel.Dlgs;

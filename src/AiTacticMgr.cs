@@ -4,9 +4,6 @@ using System.Collections.Generic;
 using U2D.Mgrs;
 using U2D.Model.Feature.Common;
 using U2D.DesignPattern;
-using U2D.Utility;
-using U2D.UI;
-using U2D.View;
 
 /// <summary>
 /// Chooses the computer side's action for one turn: it simulates every swap the room lists, then

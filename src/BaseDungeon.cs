@@ -2,14 +2,11 @@ using System;
 using System.Collections;
 using U2D.Mgrs ;
 using U2D.Model ;
-using U2D.Model.Object ;
 using U2D.Model.Feature.Common ;
-using U2D.Model.Resource ;
 using U2D.DesignPattern ;
 using U2D.ViewModel.ViewMgrs ;
 using U2D.ViewModel ;
 using U2D.Mgrs.Log ;
-using U2D.Invoker ;
 
 /// <summary>
 /// Shared setup for dungeon modes: Init attaches the server combat id, and each new round refreshes

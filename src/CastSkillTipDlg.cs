@@ -1,7 +1,6 @@
 using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.Mgrs;
 using U2D.ViewModel.Dlgs.Ctrls.Context;
-using U2D.Interfaces;
 using U2D.ViewModel.ViewMgrs;
 using UnityEngine;
 using U2D.DesignPattern;

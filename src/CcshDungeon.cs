@@ -3,16 +3,10 @@ using System.Collections;
 using System.Collections.Generic ;
 using System.Threading ;
 using U2D.Mgrs ;
-using U2D.Mgrs.Resource ;
 using U2D.Model ;
-using U2D.Model.Object ;
-using U2D.Model.Medium ;
 using U2D.Model.Feature.Common ;
-using U2D.Model.Resource ;
 using U2D.ViewModel.ViewMgrs ;
 using U2D.DesignPattern ;
-using ComLib.Lib;
-using U2D.Invoker;
 
 /// <summary>
 /// Energy race mode: the hero gains energy from destroyed runes and loses it to timed attacks;

@@ -10,8 +10,6 @@ using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.ViewModel.Dlgs.Ctrls.Context;
 using U2D.DesignPattern;
 using U2D.Communication;
-using U2D.Communication.Protocol;
-using U2D.Communication.Protocol.JMSGS2G_PLC;
 
 public class CheckpointDlg : EmbedDlg {
 

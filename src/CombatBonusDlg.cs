@@ -5,11 +5,9 @@ using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.ViewModel.Dlgs.Ctrls.Context;
 using U2D.Util;
 using System.Collections.Generic;
-using com.evdevan.proto;
 using U2D.ViewModel.Dlgs.UITween;
 using U2D.DesignPattern;
 using System.Collections;
-using U2D.Util.Res;
 using U2D.Mgrs;
 
 /// <summary>

@@ -1,11 +1,9 @@
-using DesignPattern;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using U2D.DesignPattern;
 using U2D.Mgrs;
 using U2D.Mgrs.Log;
-using U2D.Mgrs.ResUpdate;
 using U2D.Util;
 using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.ViewModel.Dlgs.Ctrls.Context;

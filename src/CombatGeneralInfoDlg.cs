@@ -1,4 +1,3 @@
-using DesignPattern;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,10 +1,8 @@
-using DesignPattern;
 using System;
 using System.Collections.Generic;
 using U2D.Communication;
 using U2D.DesignPattern;
 using U2D.Mgrs;
-using U2D.Protocol.Custom;
 using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.ViewModel.Dlgs.UITween;
 using U2D.ViewModel.ViewMgrs;

@@ -6,10 +6,8 @@ using U2D.Mgrs;
 using U2D.ViewModel.ViewMgrs;
 using U2D.DesignPattern;
 using U2D.ViewModel.Dlgs.Ctrls;
-using U2D.DataModel.PackageG;
 using U2D.Model.Feature.Common;
 using U2D.Util;
-using GameCacheSystem;
 
 public class CombatMgr : BaseMgrSingleton<CombatMgr>
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using u2dplus;
 
 /// <summary>
 /// Character sprite that registers itself in a static map by gameId, so it can be looked up from

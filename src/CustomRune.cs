@@ -1,4 +1,3 @@
-using u2dplus;
 using System.Collections.Generic;
 
 /// <summary>

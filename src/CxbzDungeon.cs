@@ -1,15 +1,10 @@
 using System.Collections;
 using System.Collections.Generic ;
 using U2D.Mgrs ;
-using U2D.Mgrs.Resource ;
 using U2D.Model ;
-using U2D.Model.Object ;
-using U2D.Model.Medium ;
 using U2D.Model.Feature.Common ;
-using U2D.Model.Resource ;
 using U2D.ViewModel.ViewMgrs ;
 using U2D.DesignPattern ;
-using ComLib.Lib;
 
 /// <summary>
 /// Mode with a round budget: Fire runes hurt both sides and Water heals the monster; the game is

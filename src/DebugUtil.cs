@@ -5,37 +5,13 @@ using System.Collections.Generic;
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
-using SGDefine;
-using U2D.DataSet;
 using U2D.DesignPattern;
 using U2D.Util;
 using U2D.Mgrs.Log;
-using U2D.TemplateData;
 using U2D.Communication;
-using U2D.SystemCommon.GameClock;
-using U2D.Battle;
-using U2D.EntityDescriptor;
-using U2D.Mgrs.Audio;
 
 using U2D;
-using U2D.Entity;
-using U2D.Entity.RocketHeart;
-using U2D.I18N;
-using U2D.BattleObject;
-using U2D.Pick;
-using U2D.Pick.Model;
-using U2D.Grid;
 using U2D.LoadRes;
-using U2D.UI;
-using U2D.LocalStoryMode;
-using U2D.Defending;
-using U2D.Battle.SceneBattle;
-using U2D.DataSet.Bag;
-using ExitGames.Client.Photon;
-using LitJson;
-using U2D.DataSet.MiBao;
-using U2D.Growth;
-using U2D.Battle.BattleGround.DataSet.BattleGroundStories;
 
 /// <summary>
 /// Developer dump helpers: every method is static, and the file writers create their files in the

@@ -2,15 +2,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic ;
 using U2D.Mgrs ;
-using U2D.Mgrs.Resource ;
 using U2D.Model ;
-using U2D.Model.Object ;
-using U2D.Model.Medium ;
 using U2D.Model.Feature.Common ;
-using U2D.Model.Resource ;
 using U2D.ViewModel.ViewMgrs ;
 using U2D.DesignPattern ;
-using ComLib.Lib;
 using U2D.Mgrs.Log;
 
 /// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
 using U2D.Communication;
-using U2D.Config;
 using U2D.DesignPattern;
 using U2D.Mgrs;
 using U2D.Mgrs.Log;

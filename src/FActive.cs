@@ -1,7 +1,6 @@
 using UnityEngine;
 using U2D.Model.Feature;
 using System.Collections.Generic;
-using U2D.Model.Feature.EventCenter;
 using U2D.Model.Feature.Common;
 using U2D.DesignPattern;
 

@@ -2,7 +2,6 @@ using U2D.Model.Feature;
 using System.Collections.Generic;
 using System.Collections;
 using U2D.DesignPattern;
-using U2D.Model.Feature.EventCenter;
 using U2D.Model.Feature.Common;
 
 /// <summary>

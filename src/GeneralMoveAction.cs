@@ -1,6 +1,5 @@
 using System.Collections;
 using U2D;
-using U2D.Globalization;
 using U2D.ViewModel.ViewMgrs;
 
 public class GeneralMoveAction : ExecuteNode

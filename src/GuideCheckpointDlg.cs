@@ -1,7 +1,6 @@
 using U2D.ViewModel.Dlgs.UITweener;
 using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.ViewModel.ViewMgrs;
-using U2D.CfgData;
 using U2D.DesignPattern;
 using U2D.Util;
 using U2D.ViewModel.Dlgs.UITween;

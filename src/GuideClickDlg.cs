@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using U2D.LogUtil;
 using U2D.Util;
 using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.ViewModel.Dlgs.Ctrls.Context;

@@ -1,7 +1,6 @@
 using U2D.ViewModel.Dlgs.Ctrls;
 using UnityEngine;
 using U2D.DesignPattern;
-using U2D.Data.Config;
 
 public class GuideCoverDlg : Dialog
 {

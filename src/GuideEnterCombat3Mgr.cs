@@ -6,11 +6,8 @@ using U2D.ViewModel.Dlgs;
 using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.ViewModel.ViewMgrs;
 using U2D.DesignPattern;
-using U2D.Controllers.Views;
 using U2D.Mgrs;
 using U2D.Model;
-using U2D.Model.Properties;
-using U2D.Protocol.Broker;
 
 //战役3完成之后，后续新手引导的相关逻辑
 public class GuideEnterCombat3Mgr : BaseMgrSingleton<GuideEnterCombat3Mgr>

@@ -6,11 +6,8 @@ using U2D.ViewModel.Dlgs;
 using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.ViewModel.ViewMgrs;
 using U2D.DesignPattern;
-using U2D.Controllers.Views;
 using U2D.Mgrs;
 using U2D.Model;
-using U2D.Model.Properties;
-using U2D.Protocol.Broker;
 
 //会战之路1\2\3完成之后，后续新手引导的相关逻辑
 public class GuideEnterCombatMgr : BaseMgrSingleton<GuideEnterCombatMgr>

@@ -6,11 +6,8 @@ using U2D.ViewModel.Dlgs;
 using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.ViewModel.ViewMgrs;
 using U2D.DesignPattern;
-using U2D.Controllers.Views;
 using U2D.Mgrs;
 using U2D.Model;
-using U2D.Model.Properties;
-using U2D.Protocol.Broker;
 
 //进入游戏世界时，弹出欢迎提示的新手引导相关逻辑
 public class GuideEnterTipsMgr : BaseMgrSingleton<GuideEnterTipsMgr>

@@ -8,7 +8,6 @@ using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.ViewModel.ViewMgrs;
 using U2D.ViewModel.Tips;
 using UnityEngine;
-using UnityEngine.EventSystems;
  
 /// <summary>
 /// Drives the provisions tutorial as a chain of steps. Each step has a Try method that shows the

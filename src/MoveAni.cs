@@ -1,8 +1,6 @@
 using System.Collections;
 using U2D;
 using U2D.DesignPattern;
-using U2D.Globalization;
-using U2D.Mgrs.LanguageManager;
 using U2D.Model;
 using U2D.ViewModel.Dlgs;
 using U2D.ViewModel.Dlgs.Ctrls;

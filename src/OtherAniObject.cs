@@ -1,4 +1,3 @@
-using u2dplus;
 
 /// <summary>
 /// An animated sprite outside pieces and fighters that uses the RuneAction controller.

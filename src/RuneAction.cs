@@ -1,5 +1,4 @@
 using UnityEngine;
-using U2D.Action;
 using Easing = U2D.Extension.Tween.Ease;
 
 /// <summary>

@@ -4,8 +4,6 @@ using U2D;
 using tk2dxNS;
 using UnityEngine;
 using U2D.DesignPattern;
-using U2D.Mgrs.LanguageManager;
-using U2D.Game;
 
 /// <summary>
 /// Visual step that shows a floating number and runs a named RuneAction on it.

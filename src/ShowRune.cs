@@ -1,9 +1,7 @@
-using u2dplus;
 using UnityEngine;
 using U2D.DesignPattern;
 using System.Collections.Generic;
 using tk2dxNS;
-using U2D.Guide;
 
 public class MouseBtn
 {

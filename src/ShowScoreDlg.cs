@@ -10,7 +10,6 @@ using U2D.ViewModel.TextTable;
 using U2D.DesignPattern;
 using U2D.Util;
 using U2D.Mgrs;
-using U2D.App;
 
 
 /// <summary>

@@ -1,4 +1,3 @@
-using u2dplus;
 using UnityEngine;
 using tk2dxNS;
 using U2D.ViewModel;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using U2D.ViewModel.ViewMgrs;
-using U2D.Utils.Tweens;
 using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.DesignPattern;
 using U2D.Mgrs;

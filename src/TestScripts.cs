@@ -6,7 +6,6 @@ using U2D.DesignPattern;
 using U2D.ViewModel.ViewMgrs;
 using U2D.Mgrs;
 using U2D.Mgrs.Log;
-using U2D.Model.Communicate;
 using U2D.Model;
 
 using U2D.Model.Feature.Common;
