@@ -70,7 +70,7 @@ public class GuideCombat2 : DjwsDungeon
 		CombatImpl combat = (CombatImpl)this.combatInfo["infoFromServer"];
 		CombatPlayerImpl monsterOurse = (CombatPlayerImpl)combat.player;
 		// Assumes the server sends at least one general; an empty list throws here.
-		CombatGeneralImpl generalInfo = monsterOurse.combatGeneralList[0];
+		CombatGeneralImpl generalInfo = (CombatGeneralImpl)monsterOurse.combatGeneralList[0];
 		combatPlayer.InitGuidePlayerInfo2(monsterOurse.combatId, generalInfo.id);
 		this.CombatCharacterIdList.Add(combatPlayer.Id);
 		combatPlayer.MoveObject(this);

@@ -55,7 +55,7 @@ public class GuideCombat3 : DjwsDungeon
 		CombatImpl combat = (CombatImpl)this.combatInfo["infoFromServer"];
 		CombatPlayerImpl monsterOurse = (CombatPlayerImpl)combat.player;
 		// Throws if combatGeneralList is empty.
-		CombatGeneralImpl generalInfo = monsterOurse.combatGeneralList[0];
+		CombatGeneralImpl generalInfo = (CombatGeneralImpl)monsterOurse.combatGeneralList[0];
 		combatPlayer.InitGuidePlayerInfo3(monsterOurse.combatId, generalInfo.id);
 		this.CombatCharacterIdList.Add(combatPlayer.Id);
 		combatPlayer.MoveObject(this);
