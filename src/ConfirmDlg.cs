@@ -5,19 +5,12 @@ using System.Security;
 using UnityEngine;
 
 using U2D.Mgrs.Log;
-using U2D.Mgrs.Audio;
 using U2D.ViewModel;
 using U2D.ViewModel.Dlgs;
 using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.ViewModel.Dlgs.Ctrls.Context;
-using U2D.ViewModel.Dlgs.Ctrls.Label;
-using U2D.ViewModel.Dlgs.Ctrls.Drag;
-using U2D.ViewModel.Dlgs.Ctrls.Scroll;
-using U2D.ViewModel.Dlgs.Ctrls.LabelList;
 using U2D.ViewModel.Dlgs.UITween;
-using U2D.ViewModel.Dlgs.Job;
 using U2D.DesignPattern;
-using U2D.DataStruct;
 using U2D;
 using U2D.Util;
 /// <summary>
@@ -34,8 +27,8 @@ public class ConfirmDlg : ReOpenDlg
 	
 	public ConfirmDlg(string name, CmdTarget parent) : base(name, parent)
 	{
-		AddMsg(MSG.BUTTON_CLICKED, "CancelBtn", OnCancelBtn);
-		AddMsg(MSG.BUTTON_CLICKED, "CfmBtn", OnCfmBtn);
+		AddMsg(UICtlMsg.BN_CLICKED, "CancelBtn", OnCancelBtn);
+		AddMsg(UICtlMsg.BN_CLICKED, "CfmBtn", OnCfmBtn);
 	}
 	
 	public override bool Create()
@@ -210,11 +203,11 @@ public class ConfirmDlg : ReOpenDlg
 	{
 		get
 		{
-			return SendMsg("Content", MSG.GET_VALUE_STRING, 0, 0).GetValue<string>();
+			return SendMsg("Content", UICtlMsg.CM_GET_TEXT, 0, 0).GetValue<string>();
 		}
 		set
 		{
-			SendMsg("Content", MSG.SET_VALUE_STRING, value, 0);
+			SendMsg("Content", UICtlMsg.CM_SET_TEXT, value, 0);
 		}
 	}
 

@@ -1,18 +1,11 @@
 using U2D.DesignPattern;
 using U2D.Mgrs.Log;
-using U2D.Mgrs.Audio;
 using System;
 using System.Collections;
 using UnityEngine;
 using U2D.ViewModel.Dlgs.Ctrls.Context;
 using U2D.ViewModel.Dlgs.Ctrls;
-using U2D.ViewModel.Dlgs.Ctrls.Label;
-using U2D.ViewModel.Dlgs.Ctrls.Drag;
-using U2D.ViewModel.Dlgs.Ctrls.Scroll;
-using U2D.ViewModel.Dlgs.Ctrls.LabelList;
 using U2D.ViewModel.Dlgs.UITween;
-using U2D.ViewModel.Dlgs.Job;
-using U2D.DataStruct;
 using U2D;
 using U2D.Util;
 /// <summary>
@@ -31,9 +24,9 @@ public class ConfirmWithInputDlg : ReOpenDlg
 
 	public ConfirmWithInputDlg(string name, CmdTarget parent) : base(name, parent)
 	{
-		AddMsg(MSG.BUTTON_CLICKED, "CancelBtn", OnCancelBtn);
-		AddMsg(MSG.BUTTON_CLICKED, "ComfirmBtn", OnCfmBtn);
-		AddMsg(MSG.EDITTEXT_CHANGE, "Input", OnInputNum);
+		AddMsg(UICtlMsg.BN_CLICKED, "CancelBtn", OnCancelBtn);
+		AddMsg(UICtlMsg.BN_CLICKED, "ComfirmBtn", OnCfmBtn);
+		AddMsg(UICtlMsg.EN_TEXT_CHANGE, "Input", OnInputNum);
 	}
 	
 	public override bool Create()
@@ -133,7 +126,7 @@ public class ConfirmWithInputDlg : ReOpenDlg
 	/// </summary>
 	public CtlMsgObject OnInputNum(object param, object paramEx)
 	{
-		string strText = SendMsg("Input", MSG.GET_VALUE_STRING, string.Empty, 0).GetValue<string>();
+		string strText = SendMsg("Input", UICtlMsg.CM_GET_TEXT, string.Empty, 0).GetValue<string>();
 		if(strText.Length == 0)
 			return null;
 
@@ -147,13 +140,13 @@ public class ConfirmWithInputDlg : ReOpenDlg
 			// comparison below does not fire for it.
 			if(!int.TryParse(strText, out tempNum))
 			{
-				SendMsg("Input", MSG.SET_VALUE_STRING, maxValue.ToString(), 0);
+				SendMsg("Input", UICtlMsg.CM_SET_TEXT, maxValue.ToString(), 0);
 				strText = maxValue.ToString();
 			}
 
 			if(tempNum > maxValue)
 			{
-				SendMsg("Input", MSG.SET_VALUE_STRING, maxValue.ToString(), 0);
+				SendMsg("Input", UICtlMsg.CM_SET_TEXT, maxValue.ToString(), 0);
 				strText = maxValue.ToString();
 			}
 		}
@@ -166,13 +159,13 @@ public class ConfirmWithInputDlg : ReOpenDlg
 			if(!int.TryParse(strText, out tempNum))
 			{
 				
-				SendMsg("Input", MSG.SET_VALUE_STRING, minValue.ToString(), 0);
+				SendMsg("Input", UICtlMsg.CM_SET_TEXT, minValue.ToString(), 0);
 				strText = minValue.ToString();
 			}
 			
 			if(tempNum < minValue)
 			{
-				SendMsg("Input", MSG.SET_VALUE_STRING, minValue.ToString(), 0);
+				SendMsg("Input", UICtlMsg.CM_SET_TEXT, minValue.ToString(), 0);
 				strText = minValue.ToString();
 			}
 		}
@@ -200,7 +193,7 @@ public class ConfirmWithInputDlg : ReOpenDlg
 			if(IsClose)
 				return null;
 			IsClose = true;
-			string strText = SendMsg("Input", MSG.GET_VALUE_STRING, string.Empty, 0).GetValue<string>();
+			string strText = SendMsg("Input", UICtlMsg.CM_GET_TEXT, string.Empty, 0).GetValue<string>();
 			// An empty or unparsable input reports num = 0. "Text" keeps the raw string either
 			// way.
 			if(string.IsNullOrEmpty(strText))
@@ -273,18 +266,18 @@ public class ConfirmWithInputDlg : ReOpenDlg
 	/// </summary>
 	public void SetCancelBtnState(bool isGray)
 	{
-		SendMsg("CancelBtn", MSG.SET_COLLIDER_ENABLED, isGray, 0);
+		SendMsg("CancelBtn", UICtlMsg.CM_SET_COLLIDER_ENABLED, isGray, 0);
 	}
 
 	public override string Text
 	{
 		get
 		{
-			return SendMsg("Content", MSG.GET_VALUE_STRING, 0, 0).GetValue<string>();
+			return SendMsg("Content", UICtlMsg.CM_GET_TEXT, 0, 0).GetValue<string>();
 		}
 		set
 		{
-			SendMsg("Content", MSG.SET_VALUE_STRING, value, 0);
+			SendMsg("Content", UICtlMsg.CM_SET_TEXT, value, 0);
 		}
 	}
 

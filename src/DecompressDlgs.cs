@@ -124,7 +124,7 @@ public class LoadUtil {
             // finished, instead of only being shown again.
             if (null != dlg && dlg is ReOpenDlg) {
                 ReOpenDlg reOpenDlg = dlg as ReOpenDlg;
-                if (!DlgMgr.SendMsg(name, null, MsgCode.IsDlgOpened, 0, 0).GetValue<bool>()
+                if (!DlgMgr.SendMsg(name, null, UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>()
                     || reOpenDlg.IsClose) {
                     // Opening while the dialog is still closing would race its close, so this
                     // waits until IsClose turns false.
@@ -134,11 +134,11 @@ public class LoadUtil {
                     yield return U2DHelper.Instance.StartCoroutine(CoroutineTryOpenDlg(name, closeDlgName));
                 }
             } else if (null != dlg && dlg.IsInit) {
-                if (!DlgMgr.SendMsg(name, null, MsgCode.IsDlgOpened, 0, 0).GetValue<bool>()) {
-                    DlgMgr.SendMsg(name, null, MsgCode.ShowOrHideDlg, true, 0);
+                if (!DlgMgr.SendMsg(name, null, UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>()) {
+                    DlgMgr.SendMsg(name, null, UICtlMsg.CM_SET_VISIBLED, true, 0);
                 }
                 if (!string.IsNullOrEmpty(closeDlgName)) {
-                    DlgMgr.SendMsg(closeDlgName, null, MsgCode.OpenOrCloseDlg, 0, 0);
+                    DlgMgr.SendMsg(closeDlgName, null, UICtlMsg.CM_CLOSE, 0, 0);
                 }
                 yield break;
             } else {
@@ -179,7 +179,7 @@ public class LoadUtil {
             // The old dialog is closed only after the new one has had a frame to render, so the
             // screen never shows neither.
             yield return new WaitForEndOfFrame();
-            DlgMgr.SendMsg(closeDlgName, null, MsgCode.OpenOrCloseDlg, 0, 0);
+            DlgMgr.SendMsg(closeDlgName, null, UICtlMsg.CM_CLOSE, 0, 0);
         } finally {
             isDlgOpening = false;
         }

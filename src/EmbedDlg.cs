@@ -1,19 +1,12 @@
 using System.Security;
 
 using U2D.Mgrs.Log;
-using U2D.Mgrs.Audio;
 using U2D.ViewModel;
 using U2D.ViewModel.Dlgs;
 using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.ViewModel.Dlgs.Ctrls.Context;
-using U2D.ViewModel.Dlgs.Ctrls.Label;
-using U2D.ViewModel.Dlgs.Ctrls.Drag;
-using U2D.ViewModel.Dlgs.Ctrls.Scroll;
-using U2D.ViewModel.Dlgs.Ctrls.LabelList;
 using U2D.ViewModel.Dlgs.UITween;
-using U2D.ViewModel.Dlgs.Job;
 using U2D.DesignPattern;
-using U2D.DataStruct;
 using U2D;
 using U2D.Util;
 

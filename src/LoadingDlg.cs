@@ -166,7 +166,7 @@ public class LoadingDlg : Dialog
         {
             if (!string.IsNullOrEmpty(closeDlgName))
             {
-                DlgMgr.SendMsg(closeDlgName, null, (int)MsgID.Close, 0, 0);
+                DlgMgr.SendMsg(closeDlgName, null, UICtlMsg.CM_CLOSE, 0, 0);
             }
 
             closeDlgName = string.Empty;

@@ -18,7 +18,7 @@ public class SmallTipsDlg : Dialog
     public SmallTipsDlg(string name, CmdTarget parent)
         : base(name, parent)
     {
-        AddMsg(UIMsg.UI_SYS_EVENT, "BackImg ( Sprite )", OnClickBackImg);
+        AddMsg(UICtlMsg.BN_CLICKED, "BackImg ( Sprite )", OnClickBackImg);
     }
 
     public override bool Create()
@@ -94,7 +94,7 @@ public class SmallTipsDlg : Dialog
 
     void UpdateCtlInfo()
     {
-        string cnts = this.SendMsg("Content", UIMsg.GET_TXT_PROP).GetValue<string>();
+        string cnts = this.SendMsg("Content", UICtlMsg.CM_GET_TEXT).GetValue<string>();
         int cnt = cnts.Length;
         // The backdrop gets 24 units taller per 20 characters. For example, 45 characters gives 2
         // rows and a height of 248.
@@ -140,7 +140,7 @@ public class SmallTipsDlg : Dialog
             this.timeLeft = 0f;
         }
 
-        this.SendMsg("Content", UIMsg.SET_TXT_PROP, text);
+        this.SendMsg("Content", UICtlMsg.CM_SET_TEXT, text);
 
         // Must come after the text is set, since the backdrop size is computed from the current
         // content length.

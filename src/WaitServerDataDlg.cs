@@ -1,5 +1,3 @@
-using U2D.Communication;
-using U2D.Communication.Sender;
 using U2D.Util;
 using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.ViewModel.ViewMgrs;
@@ -29,7 +27,7 @@ public class WaitServerDataDlg : MultiInsDlg
         }
         InitCloseDlgTimer();
         //初始状态
-        SendMsg("ComAni", (int)EVENTID.HIDE, false);
+        SendMsg("ComAni", UICtlMsg.CM_SET_VISIBLED, false);
         return true;
     }
 
@@ -84,8 +82,8 @@ public class WaitServerDataDlg : MultiInsDlg
     public void ShowComAni()
     {
         waitComm = true;
-        SendMsg("WaitAni", (int)EVENTID.HIDE, !waitComm);
-        SendMsg("ComAni", (int)EVENTID.HIDE, waitComm);
+        SendMsg("WaitAni", UICtlMsg.CM_SET_VISIBLED, !waitComm);
+        SendMsg("ComAni", UICtlMsg.CM_SET_VISIBLED, waitComm);
     }
 
 

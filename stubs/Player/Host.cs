@@ -142,6 +142,23 @@ namespace Player
 				case "screen":
 					Out.Write(Screen());
 					break;
+				case "click":
+					Touch(rest, 0, (go, args) => UICamera.Tap(go));
+					break;
+				case "type":
+					Touch(rest, -1, (go, args) =>
+					{
+						go.GetComponent<UIInput>().text = string.Empty;
+						UICamera.Type(go, args);
+					});
+					break;
+				case "drag":
+					Touch(rest, 2, (go, args) =>
+					{
+						string[] d = args.Split(' ');
+						UICamera.Drag(go, new Vector2(float.Parse(d[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(d[1], System.Globalization.CultureInfo.InvariantCulture)));
+					});
+					break;
 				case "quit":
 					Application.Quit();
 					Quit = true;
@@ -150,6 +167,66 @@ namespace Player
 					Out.WriteLine("unknown command: " + words[0]);
 					break;
 			}
+		}
+
+		/// <summary>
+		/// Finds the object named by the scene path at the start of the command, then acts on it
+		/// with the rest: argCount words after the path, or (-1) whatever text follows it. A path
+		/// with spaces may be written in double quotes; otherwise the longest leading part of the
+		/// line that names a shown object is the path.
+		/// </summary>
+		private void Touch(string rest, int argCount, Action<GameObject, string> act)
+		{
+			string path = null;
+			string args = string.Empty;
+			GameObject go = null;
+			if (rest.StartsWith("\""))
+			{
+				int end = rest.IndexOf('"', 1);
+				path = end > 0 ? rest.Substring(1, end - 1) : rest.Substring(1);
+				args = end > 0 ? rest.Substring(end + 1).Trim() : string.Empty;
+				go = FindShown(path);
+			}
+			else if (argCount >= 0)
+			{
+				string[] words = rest.Split(' ');
+				path = string.Join(" ", words.Take(Math.Max(0, words.Length - argCount)));
+				args = string.Join(" ", words.Skip(Math.Max(0, words.Length - argCount)));
+				go = FindShown(path);
+			}
+			else
+			{
+				for (int i = rest.Length; i > 0 && go == null; i = rest.LastIndexOf(' ', i - 1))
+				{
+					path = rest.Substring(0, i);
+					args = rest.Substring(i).TrimStart();
+					go = FindShown(path);
+				}
+			}
+			if (go == null)
+			{
+				Out.WriteLine("no shown object at " + (path ?? rest));
+			}
+			else if (!UICamera.CanTouch(go))
+			{
+				Out.WriteLine("input does not reach " + path);
+			}
+			else
+			{
+				act(go, args);
+			}
+		}
+
+		/// <summary>The shown object at a scene path ("Root/Child/..."), without making placeholder children.</summary>
+		public static GameObject FindShown(string path)
+		{
+			string[] names = path.Trim('/').Split('/');
+			GameObject found = EngineLoop.AllGameObjects().FirstOrDefault(g => g.transform.parent == null && g.activeSelf && g.name == names[0]);
+			for (int i = 1; i < names.Length && found != null; i++)
+			{
+				found = found.transform.Cast<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.activeSelf && g.name == names[i]);
+			}
+			return found;
 		}
 
 		/// <summary>Each active object's path with what it shows.</summary>
@@ -177,7 +254,7 @@ namespace Player
 					System.Reflection.PropertyInfo p = c.GetType().GetProperty(member);
 					System.Reflection.FieldInfo f = p == null ? c.GetType().GetField(member) : null;
 					object v = p != null ? p.GetValue(c) : f?.GetValue(c);
-					if (v != null && (v is string || v is bool))
+					if ((v is string && (string)v != string.Empty) || v is bool)
 					{
 						shown.Add(label + "=" + v);
 					}

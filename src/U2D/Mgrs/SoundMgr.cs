@@ -1,12 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
-using SimpleJson;
 using U2D.Kernel;
 using U2D.Mgrs.Log;
 using U2D.LoadRes;
-using U2D.UI;
-using U2D.WorkFlow;
 using U2D.DesignPattern;
 
 namespace U2D.Mgrs

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using U2D.Mgrs;
-using U2D.Mgrs.Http.Internal;
 using U2D.ViewModel.ViewMgrs;
 using U2D.LoadRes.Context;
 using U2D.LoadRes;

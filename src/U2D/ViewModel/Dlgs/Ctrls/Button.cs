@@ -24,11 +24,11 @@ namespace U2D.ViewModel.Dlgs.Ctrls {
             : base(name, parent) {
             // Each AddMsg binds a command id to its handler; the middle argument is passed as null
             // for every command here.
-            AddMsg(CtlCmdMsg.MSG_SET_GRAY, null, OnSetGray);
-            AddMsg(CtlCmdMsg.MSG_GET_GRAY, null, OnGetGray);
-            AddMsg(CtlCmdMsg.MSG_SET_ATLAS, null, OnSetAtlas);
-            AddMsg(CtlCmdMsg.MSG_GET_ATLAS, null, OnGetAtlas);
-            AddMsg(CtlCmdMsg.MSG_SET_SPRITE, null, OnSetSprite);
+            AddMsg(UICtlMsg.BM_SET_GRAY, null, OnSetGray);
+            AddMsg(UICtlMsg.BM_GET_GRAY, null, OnGetGray);
+            AddMsg(UICtlMsg.BTM_SET_ATLAS, null, OnSetAtlas);
+            AddMsg(UICtlMsg.BTM_GET_ATLAS, null, OnGetAtlas);
+            AddMsg(UICtlMsg.BTM_SET_SPRITE, null, OnSetSprite);
         }
         /// <summary>
         /// 创建
@@ -112,7 +112,7 @@ namespace U2D.ViewModel.Dlgs.Ctrls {
             if(IsGray()) {
                 return;
             }
-            this.NotifyParent(CtlCmdMsg.MSG_BTN_CLICK, name, null);
+            this.NotifyParent(UICtlMsg.BN_CLICKED, name, null);
         }
         /// <summary>
         /// 双击按钮，触发相应事件
@@ -121,7 +121,7 @@ namespace U2D.ViewModel.Dlgs.Ctrls {
             if(IsGray()) {
                 return;
             }
-            this.NotifyParent(CtlCmdMsg.MSG_BTN_DOUBLECLICK, name, null);
+            this.NotifyParent(UICtlMsg.BN_DOUBLECLICKED, name, null);
         }
         /// <summary>
         /// 鼠标悬停按钮，触发相应事件
@@ -130,10 +130,10 @@ namespace U2D.ViewModel.Dlgs.Ctrls {
         protected override void OnHover(bool isOver) {
             // Hover is sent whether or not the button is gray.
             if(isOver) {
-                this.NotifyParent(CtlCmdMsg.MSG_BTN_HOVER_OVER, name, null);
+                this.NotifyParent(UICtlMsg.CN_HOVER_OVER, name, null);
             }
             else {
-                this.NotifyParent(CtlCmdMsg.MWSG_BTN_HOVER_OUT, name, null);
+                this.NotifyParent(UICtlMsg.CN_HOVER_OUT, name, null);
             }
         }
     }

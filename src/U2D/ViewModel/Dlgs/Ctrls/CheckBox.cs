@@ -18,10 +18,10 @@ namespace U2D.ViewModel.Dlgs.Ctrls {
         /// </summary>
         public CheckBox(string name, CmdTarget parent)
             : base(name, parent) {
-            AddMsg(CtlCmdMsg.MSG_CKB_SETCHECK, null, OnSetCheck);
-            AddMsg(CtlCmdMsg.MSG_CKB_GETCHECK, null, OnGetCheck);
-            AddMsg(CtlCmdMsg.MSG_CKB_SET_ENABLE, null, OnSetEnable);
-            AddMsg(CtlCmdMsg.MSG_CKB_GET_ENABLE, null, OnGetEnable);
+            AddMsg(UICtlMsg.CBM_SETCHECK, null, OnSetCheck);
+            AddMsg(UICtlMsg.CBM_GETCHECK, null, OnGetCheck);
+            AddMsg(UICtlMsg.CBM_SET_ENABLE, null, OnSetEnable);
+            AddMsg(UICtlMsg.CBM_GET_ENABLE, null, OnGetEnable);
         }
         /// <summary>
         /// 创建
@@ -51,10 +51,10 @@ namespace U2D.ViewModel.Dlgs.Ctrls {
                 return;
             }
             if(bCk) {
-                this.NotifyParent(CtlCmdMsg.MSG_CKB_CHECKED, name);
+                this.NotifyParent(UICtlMsg.CBN_CHECKED, name);
             }
             else {
-                this.NotifyParent(CtlCmdMsg.MSG_CKB_UNCHECKED, name);
+                this.NotifyParent(UICtlMsg.CBN_UNCHECKED, name);
             }
         }
         private void SetEnable(bool bEnable) {
@@ -136,10 +136,10 @@ namespace U2D.ViewModel.Dlgs.Ctrls {
         /// <param name="isOver">是否在CheckBox上悬停</param>
         protected override void OnHover(bool isOver) {
             if(isOver) {
-                this.NotifyParent(CtlCmdMsg.MSG_BTN_HOVER_OVER, name);
+                this.NotifyParent(UICtlMsg.CN_HOVER_OVER, name);
             }
             else {
-                this.NotifyParent(CtlCmdMsg.MWSG_BTN_HOVER_OUT, name);
+                this.NotifyParent(UICtlMsg.CN_HOVER_OUT, name);
             }
         }
         /// <summary>
@@ -147,7 +147,7 @@ namespace U2D.ViewModel.Dlgs.Ctrls {
         /// extra content.
         /// </summary>
         protected override void OnSelect(bool isSelect) {
-            this.NotifyParent(CtlCmdMsg.MSG_CHECK_EXTRA_VISIBLE, name, isSelect);
+            this.NotifyParent(UICtlMsg.CN_SETFOCUS, name, isSelect);
         }
     }
 }

@@ -210,7 +210,7 @@ namespace U2D.ViewModel.Dlgs.Ctrls
                 loadingDlg.Remove(dlgName);
             }
 
-            DlgMgr.SendMsg(dlgName, null, (int)MsgSystem.eSystem.dlg_Cmd_Close, 0, 0);
+            DlgMgr.SendMsg(dlgName, null, UICtlMsg.CM_CLOSE, 0, 0);
         }
     }
 }

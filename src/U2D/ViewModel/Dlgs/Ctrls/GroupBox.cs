@@ -20,10 +20,10 @@ namespace U2D.ViewModel.Dlgs.Ctrls {
         /// </summary>
         public GroupBox(string name, CmdTarget parent)
             : base(name, parent) {
-            AddMsg(CtlCmdMsg.MSG_GPB_SETCHECK, null, OnSetCheck);
-            AddMsg(CtlCmdMsg.MSG_GPB_GETCHECK, null, OnGetCheck);
-            AddMsg(CtlCmdMsg.MSG_GPB_SETGRAY, null, OnSetGray);
-            AddMsg(CtlCmdMsg.MSG_GPB_GETGRAY, null, OnGetGray);
+            AddMsg(UICtlMsg.GBM_SETCHECK, null, OnSetCheck);
+            AddMsg(UICtlMsg.GBM_GETCHECK, null, OnGetCheck);
+            AddMsg(UICtlMsg.GBM_SETGRAY, null, OnSetGray);
+            AddMsg(UICtlMsg.GBM_GETGRAY, null, OnGetGray);
         }
         /// <summary>
         /// 创建
@@ -89,7 +89,7 @@ namespace U2D.ViewModel.Dlgs.Ctrls {
             // Notifies only for user-driven selection with a real index; OnSetCheck passes false
             // so programmatic changes stay silent.
             if(bNotify && checkedIndex != (int)RadioIndex.RADIO_INDEX_NONE) {
-                NotifyParent(CtlCmdMsg.MSG_GPB_CHECK_CHANGE, name, (int)checkedIndex);
+                NotifyParent(UICtlMsg.GBN_CHECKED, name, (int)checkedIndex);
             }
         }
         private Radio GetRadio(int index) {
@@ -163,7 +163,7 @@ namespace U2D.ViewModel.Dlgs.Ctrls {
             if(radio == null) {
                 return;
             }
-            this.NotifyParent(CtlCmdMsg.MSG_GPB_RADIO_DROP, name, index);
+            this.NotifyParent(UICtlMsg.GBN_DROP, name, index);
         }
     }
 }

@@ -19,19 +19,19 @@ namespace U2D.ViewModel.Dlgs.Ctrls {
         bool onlyImgGray = false;
         public ImageButton(string name, CmdTarget parent)
             : base(name, parent) {
-            AddMsg(CtlCmdMsg.MSG_IMGBTN_SET_GRAY, null, OnSetGray);                        //设置置灰
-            AddMsg(CtlCmdMsg.MSG_IMGBTN_GET_GRAY, null, OnGetGray);                        //是否置灰
-            AddMsg(CtlCmdMsg.MSG_IMGBTN_SET_NOMAL_IMG, null, OnSetNormalImg);              //设置正常的Img
-            AddMsg(CtlCmdMsg.MSG_IMGBTN_SET_PUSH_IMG, null, OnSetPushImg);                 //设置按压的Img
-            AddMsg(CtlCmdMsg.MSG_IMGBTN_SET_HIGH_IMG, null, OnSetHightImg);                //设置鼠标停留的Img
-            AddMsg(CtlCmdMsg.MSG_IMGBTN_SET_TARGET, null, OnSetTarget);                    //设置使用的Sprite
-            AddMsg(CtlCmdMsg.MSG_IMGBTN_SET_ATLAS, null, OnSetAtlas);                      //设置图集
-            AddMsg(CtlCmdMsg.MSG_IMGBTN_GET_ATLAS, null, OnGetAtlas);                      //获取图集
-            AddMsg(CtlCmdMsg.MSG_IMGBTN_SET_IMG_GRAY, null, OnSetImgGray);                 //设置img置灰
-            AddMsg(CtlCmdMsg.MSG_IMGBTN_SET_SCALE, null, OnSetScale);                      //设置Scale
-            AddMsg(CtlCmdMsg.MSG_IMGBTN_SET_IMG_HIGH_LIGHT, null, OnSetImgHighLight);      //设置按钮高亮
-            AddMsg(CtlCmdMsg.MSG_IMGBTN_SET_IMG_NORMAL, null, OnSetImgNormal);            //设置按钮正常
-            AddMsg(CtlCmdMsg.MSG_IMGBTN_GET_SPRITE_NAME, null, OnGetSpriteName);          //获取使用的图片
+            AddMsg(UICtlMsg.BM_SET_GRAY, null, OnSetGray);                        //设置置灰
+            AddMsg(UICtlMsg.BM_GET_GRAY, null, OnGetGray);                        //是否置灰
+            AddMsg(UICtlMsg.BM_SET_NORMAL_IMG, null, OnSetNormalImg);              //设置正常的Img
+            AddMsg(UICtlMsg.BM_SET_PRESSED_IMG, null, OnSetPushImg);                 //设置按压的Img
+            AddMsg(UICtlMsg.BM_SET_HOVER_IMG, null, OnSetHightImg);                //设置鼠标停留的Img
+            AddMsg(UICtlMsg.IBM_SETTARGET, null, OnSetTarget);                    //设置使用的Sprite
+            AddMsg(UICtlMsg.IBM_SET_UIATLAS, null, OnSetAtlas);                      //设置图集
+            AddMsg(UICtlMsg.IBM_GET_UIATLAS, null, OnGetAtlas);                      //获取图集
+            AddMsg(UICtlMsg.IBN_SET_IMGGRAY, null, OnSetImgGray);                 //设置img置灰
+            AddMsg(UICtlMsg.IBM_SET_SCALE, null, OnSetScale);                      //设置Scale
+            AddMsg(UICtlMsg.IBN_IMG_HIGHLIGHT, null, OnSetImgHighLight);      //设置按钮高亮
+            AddMsg(UICtlMsg.IBN_IMG_NORMAL, null, OnSetImgNormal);            //设置按钮正常
+            AddMsg(UICtlMsg.IBM_GETSPRITE_NAME, null, OnGetSpriteName);          //获取使用的图片
         }
         /// <summary>
         /// 创建
@@ -201,7 +201,7 @@ namespace U2D.ViewModel.Dlgs.Ctrls {
             if(null != imgBtn && imgBtn.IsGray && !this.onlyImgGray) {
                 return;
             }
-            this.NotifyParent(CtlCmdMsg.MSG_BTN_CLICK, name, null);
+            this.NotifyParent(UICtlMsg.BN_CLICKED, name, null);
         }
         /// <summary>
         /// 双击按钮事件
@@ -210,7 +210,7 @@ namespace U2D.ViewModel.Dlgs.Ctrls {
             if(null != imgBtn && imgBtn.IsGray && !this.onlyImgGray) {
                 return;
             }
-            this.NotifyParent(CtlCmdMsg.MSG_BTN_DOUBLECLICK, name, null);
+            this.NotifyParent(UICtlMsg.BN_DOUBLECLICKED, name, null);
         }
 
         /// <summary>
@@ -222,10 +222,10 @@ namespace U2D.ViewModel.Dlgs.Ctrls {
                 return;
             }
             if(bPress) {
-                this.NotifyParent(CtlCmdMsg.MSG_BTN_PRESS_DOWN, name, null);
+                this.NotifyParent(UICtlMsg.BN_PRESS_DOWN, name, null);
             }
             else {
-                this.NotifyParent(CtlCmdMsg.MSG_BTN_PRESS_UP, name, null);
+                this.NotifyParent(UICtlMsg.BN_PRESS_UP, name, null);
             }
         }
 
@@ -235,15 +235,15 @@ namespace U2D.ViewModel.Dlgs.Ctrls {
         /// <param name="isOver">鼠标是否悬停在ImageButton上</param>
         protected override void OnHover(bool isOver) {
             if(isOver) {
-                this.NotifyParent(CtlCmdMsg.MSG_BTN_HOVER_OVER, name, null);
+                this.NotifyParent(UICtlMsg.CN_HOVER_OVER, name, null);
             }
             else {
-                this.NotifyParent(CtlCmdMsg.MWSG_BTN_HOVER_OUT, name, null);
+                this.NotifyParent(UICtlMsg.CN_HOVER_OUT, name, null);
             }
         }
         public override void Dragging(object param, object paramEx) {
             // Forwards paramEx, not param, as the drag payload.
-            this.NotifyParent(CtlCmdMsg.MSG_ACTOR_DRAGING, name, paramEx);
+            this.NotifyParent(UICtlMsg.IBN_DRAG, name, paramEx);
         }
     }
 }

@@ -21,12 +21,12 @@ namespace U2D.ViewModel.Dlgs.Ctrls {
         BoxCollider txtCollider;
         public Label(string name, CmdTarget parent)
             : base(name, parent) {
-            AddMsg(CtlCmdMsg.MSG_LBL_GET_TEXT_SIZE, null, OnGetTextSize);              //获取Label大小
-            AddMsg(CtlCmdMsg.MSG_LBL_GET_TEXT_ALIGN, null, OnGetTextAlign);            //获取对齐方式
-            AddMsg(CtlCmdMsg.MSG_ADD_TXT_COLLIDER, null, OnAddCollider);               //在Labele上添加BoxCollider
-            AddMsg(CtlCmdMsg.MSG_DEL_TXT_COLLIDER, null, OnDelCollider);               //删除添加的BoxCollider
-            AddMsg(CtlCmdMsg.MSG_LBL_SET_ALPHA, null, OnSetAlpha);                     //设置Label透明度
-            AddMsg(CtlCmdMsg.MSG_LBL_GET_ALPHA, null, OnGetAlpha);                     //获取透明度
+            AddMsg(UICtlMsg.LBM_GET_TEXT_SIZE, null, OnGetTextSize);              //获取Label大小
+            AddMsg(UICtlMsg.LBM_SET_TEXT_ALIGN, null, OnGetTextAlign);            //获取对齐方式
+            AddMsg(UICtlMsg.LBM_ADD_COLLIDER, null, OnAddCollider);               //在Labele上添加BoxCollider
+            AddMsg(UICtlMsg.LBM_DEL_COLLIDER, null, OnDelCollider);               //删除添加的BoxCollider
+            AddMsg(UICtlMsg.CM_SET_ALPHA, null, OnSetAlpha);                     //设置Label透明度
+            AddMsg(UICtlMsg.CM_GET_ALPHA, null, OnGetAlpha);                     //获取透明度
         }
         /// <summary>
         /// 创建
@@ -216,7 +216,7 @@ namespace U2D.ViewModel.Dlgs.Ctrls {
         private void OnLabelTextChange(UILabel lb) {
             // Fires for any text change on the UILabel, including ones made through the Text
             // setter.
-            this.NotifyParent(CtlCmdMsg.MSG_LBL_TEXT_CHANGE, name, null);
+            this.NotifyParent(UICtlMsg.EN_TEXT_CHANGE, name, null);
         }
         /// <summary>
         /// 鼠标悬停Label，向父窗口发送悬停消息
@@ -224,10 +224,10 @@ namespace U2D.ViewModel.Dlgs.Ctrls {
         /// <param name="isOver">是否悬停在Label上</param>
         protected override void OnHover(bool isOver) {
             if(isOver) {
-                this.NotifyParent(CtlCmdMsg.MSG_BTN_HOVER_OVER, name, null);
+                this.NotifyParent(UICtlMsg.CN_HOVER_OVER, name, null);
             }
             else {
-                this.NotifyParent(CtlCmdMsg.MWSG_BTN_HOVER_OUT, name, null);
+                this.NotifyParent(UICtlMsg.CN_HOVER_OUT, name, null);
             }
         }
     }

@@ -16,13 +16,13 @@ namespace U2D.ViewModel.Dlgs.Ctrls
         public ListBox(string name, CmdTarget parent)
             : base(name, parent)
         {
-            AddMsg((int)MsgSystem.eSystem.lb_Additem, null, OnAddItem);
-            AddMsg((int)MsgSystem.eSystem.lb_Delitem, null, OnDelItem);
-            AddMsg((int)MsgSystem.eSystem.lb_Setitemcolor, null, OnSetItemColor);
-            AddMsg((int)MsgSystem.eSystem.lb_FindItem, null, OnFindItem);
-            AddMsg((int)MsgSystem.eSystem.lb_SetCurSel, null, OnSetCurSel);
-            AddMsg((int)MsgSystem.eSystem.lb_GetCurSel, null, OnGetCurSel);
-            AddMsg((int)MsgSystem.eSystem.lb_GetCurItemStr, null, OnGetCurItemStr);
+            AddMsg(UICtlMsg.LSM_ADDITEM, null, OnAddItem);
+            AddMsg(UICtlMsg.LSM_DELITEM, null, OnDelItem);
+            AddMsg(UICtlMsg.LSM_SETITEMCOLOR, null, OnSetItemColor);
+            AddMsg(UICtlMsg.LSM_FINDITEM, null, OnFindItem);
+            AddMsg(UICtlMsg.LSM_SETCURSEL, null, OnSetCurSel);
+            AddMsg(UICtlMsg.LSM_GETCURSEL, null, OnGetCurSel);
+            AddMsg(UICtlMsg.LSM_GETCURITEMSTR, null, OnGetCurItemStr);
         }
 
         public override bool Create(CtlContext ctx)
@@ -119,7 +119,7 @@ namespace U2D.ViewModel.Dlgs.Ctrls
         public void OnCmdTargetItemClick(int nIndex)
         {
             // The index is boxed so it travels as a plain object to the parent.
-            NotifyParent((int)MsgSystem.eSystem.lb_ITEM_CLICK, name, (object)nIndex);
+            NotifyParent(UICtlMsg.LSN_ITEM_CLICK, name, (object)nIndex);
         }
     }
 }

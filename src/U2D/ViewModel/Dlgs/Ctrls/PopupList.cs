@@ -16,18 +16,18 @@ namespace U2D.ViewModel.Dlgs.Ctrls
         public PopupList(string name, CmdTarget parent)
             : base(name, parent)
         {
-            AddMsg((int)MsgSystem.eSystem.popup_Click, null, OnPopupList);
-            AddMsg((int)MsgSystem.eSystem.let_Focus, null, OnSetFocus);
+            AddMsg(UICtlMsg.PLM_POPUP_LIST, null, OnPopupList);
+            AddMsg(UICtlMsg.CM_SET_FOCUS, null, OnSetFocus);
 
-            AddMsg((int)MsgSystem.eSystem.popup_Additem, null, OnAddItem);
-            AddMsg((int)MsgSystem.eSystem.popup_Removeitem, null, OnRemoveItem);
+            AddMsg(UICtlMsg.PLM_ADDITEM, null, OnAddItem);
+            AddMsg(UICtlMsg.PLM_REMOVEITEM, null, OnRemoveItem);
 
-            AddMsg((int)MsgSystem.eSystem.popup_Finditem, null, OnFindItem);
-            AddMsg((int)MsgSystem.eSystem.popup_Getitem, null, OnGetItem);
-            AddMsg((int)MsgSystem.eSystem.popup_Getitemcount, null, OnGetItemCount);
+            AddMsg(UICtlMsg.PLM_FINDITEM, null, OnFindItem);
+            AddMsg(UICtlMsg.PLM_GETITEM, null, OnGetItem);
+            AddMsg(UICtlMsg.PLM_GETITEMCOUNT, null, OnGetItemCount);
 
-            AddMsg((int)MsgSystem.eSystem.popup_Clearitem, null, OnClearItem);
-            AddMsg((int)MsgSystem.eSystem.popup_SetCurSel, null, OnSetCurSel);
+            AddMsg(UICtlMsg.PLM_CLEARITEM, null, OnClearItem);
+            AddMsg(UICtlMsg.PLM_SETCURSEL, null, OnSetCurSel);
         }
 
         public override bool Create(CtlContext ctx)
@@ -56,7 +56,7 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 
         public void OnSelectionChange(string strItem)
         {
-            NotifyParent((int)MsgSystem.eSystem.popup_Changeitem, name, strItem);
+            NotifyParent(UICtlMsg.PLN_SELECTION_CHANGE, name, strItem);
         }
 
         public override String Text

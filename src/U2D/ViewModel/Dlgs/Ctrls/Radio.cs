@@ -154,9 +154,9 @@ namespace U2D.ViewModel.Dlgs.Ctrls
         protected override void OnHover(bool isOver)
         {
             if (isOver)
-                NotifyParent((int)MsgSystem.eSystem.ctl_Over_On, name);
+                NotifyParent(UICtlMsg.CN_HOVER_OVER, name);
             else
-                NotifyParent((int)MsgSystem.eSystem.ctl_Over_Off, name);
+                NotifyParent(UICtlMsg.CN_HOVER_OUT, name);
         }
     }
 }

@@ -15,14 +15,14 @@ namespace U2D.ViewModel.Dlgs.Ctrls
         public ScrollBar(string name, CmdTarget parent)
             : base(name, parent)
         {
-            AddMsg((int)MsgSystem.eSystem.slb_setValue, null, OnSetValue);
-            AddMsg((int)MsgSystem.eSystem.slb_getValue, null, OnGetValue);
-            AddMsg((int)MsgSystem.eSystem.slb_setVisible, null, OnSetScrollVisible);
-            AddMsg((int)MsgSystem.eSystem.slb_getVisible, null, OnGetScrollVisible);
-            AddMsg((int)MsgSystem.eSystem.cmd_SetAlpha, null, OnSetAlpha);
-            AddMsg((int)MsgSystem.eSystem.cmd_GetAlpha, null, OnGetAlpha);
-            AddMsg((int)MsgSystem.eSystem.slb_SetSize, null, OnSetSize);
-            AddMsg((int)MsgSystem.eSystem.slb_GetSize, null, OnGetSize);
+            AddMsg(UICtlMsg.SBM_SET_VALUE, null, OnSetValue);
+            AddMsg(UICtlMsg.SBM_GET_VALUE, null, OnGetValue);
+            AddMsg(UICtlMsg.SBM_SET_VISIBLE, null, OnSetScrollVisible);
+            AddMsg(UICtlMsg.SBM_GET_VISIBLE, null, OnGetScrollVisible);
+            AddMsg(UICtlMsg.CM_SET_ALPHA, null, OnSetAlpha);
+            AddMsg(UICtlMsg.CM_GET_ALPHA, null, OnGetAlpha);
+            AddMsg(UICtlMsg.SCM_SETSIZE, null, OnSetSize);
+            AddMsg(UICtlMsg.SCM_GETSIZE, null, OnGetSize);
         }
 
         public override bool Create(CtlContext ctx)
@@ -54,7 +54,7 @@ namespace U2D.ViewModel.Dlgs.Ctrls
             if (null == sb)
                 return;
 
-            NotifyParent((int)MsgSystem.eSystem.slb_ValueUpdated, name, sb.scrollValue);
+            NotifyParent(UICtlMsg.SBN_VALUE_CHANGE, name, sb.scrollValue);
         }
 
         public CtlMsgObject OnSetValue(System.Object param, System.Object paramEx)

@@ -16,17 +16,17 @@ namespace U2D.ViewModel.Dlgs.Ctrls
         public Slider(string name, CmdTarget parent)
             : base(name, parent)
         {
-            AddMsg((int)MsgSystem.eSystem.hz_SetValue, null, OnSetValue);
-            AddMsg((int)MsgSystem.eSystem.hz_GetValue, null, OnGetValue);
+            AddMsg(UICtlMsg.SLM_SET_VALUE, null, OnSetValue);
+            AddMsg(UICtlMsg.SLM_GET_VALUE, null, OnGetValue);
 
-            AddMsg((int)MsgSystem.eSystem.vt_SetValue, null, OnSetValue);
-            AddMsg((int)MsgSystem.eSystem.vt_GetValue, null, OnGetValue);
+            AddMsg(UICtlMsg.SLM_SET_VALUE, null, OnSetValue);
+            AddMsg(UICtlMsg.SLM_GET_VALUE, null, OnGetValue);
 
-            AddMsg((int)MsgSystem.eSystem.hz_SetSteps, null, OnSetSteps);
-            AddMsg((int)MsgSystem.eSystem.hz_GetSteps, null, OnGetSteps);
+            AddMsg(UICtlMsg.SLM_SET_STEPS, null, OnSetSteps);
+            AddMsg(UICtlMsg.SLM_GET_STEPS, null, OnGetSteps);
 
-            AddMsg((int)MsgSystem.eSystem.vt_SetSteps, null, OnSetSteps);
-            AddMsg((int)MsgSystem.eSystem.vt_GetSteps, null, OnGetSteps);
+            AddMsg(UICtlMsg.SLM_SET_STEPS, null, OnSetSteps);
+            AddMsg(UICtlMsg.SLM_GET_STEPS, null, OnGetSteps);
         }
 
         public override bool Create(CtlContext ctx)
@@ -70,7 +70,7 @@ namespace U2D.ViewModel.Dlgs.Ctrls
                 return;
 
             if(bSlider)
-                NotifyParent((int)MsgSystem.eSystem.cmd_VALUECHANGE, name, val);
+                NotifyParent(UICtlMsg.SLN_VALUE_CHANGE, name, val);
         }
 
         public CtlMsgObject OnSetValue(System.Object param, System.Object paramEx)

@@ -17,17 +17,17 @@ namespace U2D.ViewModel.Dlgs.Ctrls
         public Sprite(string name, CmdTarget parent)
             : base(name, parent)
         {
-            AddMsg((int)MsgSystem.eSystem.spr_SetSprite, null, OnSetSprite);
-            AddMsg((int)MsgSystem.eSystem.spr_GetSprite, null, OnGetSprite);
-            AddMsg((int)MsgSystem.eSystem.spr_SetNromal, null, OnSetNormal);
-            AddMsg((int)MsgSystem.eSystem.spr_SetGray, null, OnSetGray);
-            AddMsg((int)MsgSystem.eSystem.spr_SetHighLight, null, OnSetHightLight);
-            AddMsg((int)MsgSystem.eSystem.spr_SetUIAtlas, null, OnSetUIAtlas);
-            AddMsg((int)MsgSystem.eSystem.spr_GetUIAtlas, null, OnGetUIAtlas);
-            AddMsg((int)MsgSystem.eSystem.spr_SetScale, null, OnSetScale);
-            AddMsg((int)MsgSystem.eSystem.spr_SetRotation, null, OnSetRotation);
-            AddMsg((int)MsgSystem.eSystem.spr_FlipHorizontal, null, OnFlipHorizontal);
-            AddMsg((int)MsgSystem.eSystem.spr_FlipVertical, null, OnFlipVertical);
+            AddMsg(UICtlMsg.SPM_SET_SPRITE, null, OnSetSprite);
+            AddMsg(UICtlMsg.SPM_GET_SPRITE, null, OnGetSprite);
+            AddMsg(UICtlMsg.SPM_SET_NORMAL, null, OnSetNormal);
+            AddMsg(UICtlMsg.SPM_SET_GRAY, null, OnSetGray);
+            AddMsg(UICtlMsg.SPM_SET_HIGHLIGHT, null, OnSetHightLight);
+            AddMsg(UICtlMsg.STM_SET_UIATLAS, null, OnSetUIAtlas);
+            AddMsg(UICtlMsg.STM_GET_UIATLAS, null, OnGetUIAtlas);
+            AddMsg(UICtlMsg.STM_SET_SCALE, null, OnSetScale);
+            AddMsg(UICtlMsg.STM_SET_ROTATION, null, OnSetRotation);
+            AddMsg(UICtlMsg.STM_FLIP_HORIZONTAL, null, OnFlipHorizontal);
+            AddMsg(UICtlMsg.STM_FLIP_VERTICAL, null, OnFlipVertical);
         }
 
         public override bool Create(CtlContext ctx)
@@ -253,13 +253,13 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 
         protected override void OnClick()
         {
-            NotifyParent((int)MsgSystem.eSystem.spr_Click, name);
+            NotifyParent(UICtlMsg.BN_CLICKED, name);
         }
 
         protected override void OnPress(bool isPressed)
         {
             // Sends both press and release, with isPressed telling which.
-            NotifyParent((int)MsgSystem.eSystem.spr_OnPress, name, isPressed);
+            NotifyParent(UICtlMsg.STN_PRESS, name, isPressed);
         }
     }
 }

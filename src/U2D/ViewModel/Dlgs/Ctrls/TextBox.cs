@@ -2,13 +2,7 @@
 
 
 using U2D;
-using U2D.Math;
-using U2D.Dlgs;
-using U2D.UI;
-using U2D.Resource;
 using UnityEngine;
-using U2D.Template;
-using U2D.Interface;
 using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.ViewModel.Dlgs.Ctrls.Context;
 
