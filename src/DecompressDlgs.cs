@@ -247,16 +247,14 @@ public class LoadUtil {
 
     public static IEnumerator CoroutineDecompressDlg(string fileName) {
         
-        // The context is built and its handlers attached, but it is never passed to a loader, so
-        // neither handler runs here.
-        DlgDecompressLoadContext ctx = new DlgDecompressLoadContext(fileName);
+        DlgDecompressLoadContext ctx = new DlgDecompressLoadContext(fileName, GetResourcePath(string.Format("/Dlgs/{0}.unity3d", fileName)));
         ctx.OnLoadFailed += delegate(ILoadContext _ctx) {
             Singleton<LogManager>.Instance.LogError(_ctx.ErrorCode);
         };
         ctx.OnLoadComplete += delegate(ILoadContext _ctx) {
             Singleton<LogManager>.Instance.Log(string.Format("{0} decompress successfully.", fileName));
         };
-        yield break;
+        yield return U2DHelper.Instance.StartCoroutine(Singleton<LoadResMgr>.Instance.CoroutineRequestDownload(ctx));
     }
 
     /// <summary>

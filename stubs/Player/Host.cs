@@ -254,7 +254,7 @@ namespace Player
 					System.Reflection.PropertyInfo p = c.GetType().GetProperty(member);
 					System.Reflection.FieldInfo f = p == null ? c.GetType().GetField(member) : null;
 					object v = p != null ? p.GetValue(c) : f?.GetValue(c);
-					if ((v is string && (string)v != string.Empty) || v is bool)
+					if (((v is string && (string)v != string.Empty) || v is bool) && !shown.Contains(label + "=" + v))
 					{
 						shown.Add(label + "=" + v);
 					}

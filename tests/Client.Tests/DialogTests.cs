@@ -1,7 +1,11 @@
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using Player;
+using U2D.DesignPattern;
 using U2D.Kernel;
+using U2D.LoadRes;
+using U2D.LoadRes.Context;
 using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.ViewModel.ViewMgrs;
 using UnityEngine;
@@ -34,6 +38,48 @@ namespace Client.Tests
 				table["cfmCallBack"] = new ConfirmDlg.CfmDlgCallback(t => Confirmed = t["id"]);
 				table["cfmPara"] = new Hashtable { { "id", 7 } };
 				DlgMgr.SendMsg("ConfirmDlg", null, UICtlMsg.CM_CALL_METHOD, "SetCallback", table);
+			}
+		}
+
+		/// <summary>A form: a name input and an OK button in a "Form" group that registers the button once shown.</summary>
+		public class FormDlg : Dialog
+		{
+			public static string Typed;
+			public static string Clicked;
+
+			public FormDlg(string name, CmdTarget parent) : base(name, parent)
+			{
+				AddMsg(UICtlMsg.EN_TEXT_CHANGE, "Form/Name", (p, e) =>
+				{
+					Typed = SendMsg("Form/Name", UICtlMsg.CM_GET_TEXT).GetValue<string>();
+					return null;
+				});
+			}
+
+			public override bool Create()
+			{
+				if (!base.Create())
+				{
+					return false;
+				}
+				GetCmdTarget("Form").AddMsg(UICtlMsg.BN_CLICKED, "OkBtn", (p, e) =>
+				{
+					Clicked = (string)p;
+					return null;
+				});
+				return true;
+			}
+		}
+
+		public class FormListener : AppListener
+		{
+			public override void Main()
+			{
+				MgrSchedule.mgrPostInit += () =>
+				{
+					DlgMgr.Instance.NewDlgInstance("FormDlg", typeof(FormDlg));
+					U2DHelper.Instance.StartCoroutine(DlgMgr.OpenDlg("FormDlg", "Dlgs/FormDlg.unity3d"));
+				};
 			}
 		}
 
@@ -75,6 +121,64 @@ namespace Client.Tests
 			Assert.Equal(7, Confirmed);
 			Assert.Null(Host.FindShown("ConfirmDlg"));
 			Assert.False(DlgMgr.SendMsg("ConfirmDlg", null, UICtlMsg.CM_GET_VISIBLED).GetValue<bool>());
+		}
+
+		[Fact]
+		public void TypedTextAndAClickOnANestedButtonReachTheHandlersOfThePlaceholderForm()
+		{
+			FormDlg.Typed = FormDlg.Clicked = null;
+			StringWriter output = new StringWriter();
+			Host host = StartPlayer(typeof(FormListener).AssemblyQualifiedName, output);
+
+			Run(host, "wait 0.2", "type FormDlg/Form/Name 张飞", "click FormDlg/Form/OkBtn", "screen");
+
+			Assert.Equal("张飞", FormDlg.Typed);
+			Assert.Equal("OkBtn", FormDlg.Clicked);
+			Assert.Contains("FormDlg/Form/Name  text=张飞", output.ToString());
+		}
+
+		[Fact]
+		public void AGreyedButtonTakesNoClick()
+		{
+			FormDlg.Clicked = null;
+			Host host = StartPlayer(typeof(FormListener).AssemblyQualifiedName, new StringWriter());
+			Run(host, "wait 0.2");
+
+			DlgMgr.SendMsg("FormDlg", "Form/OkBtn", UICtlMsg.BM_SET_GRAY, true);
+			Run(host, "click FormDlg/Form/OkBtn");
+			Assert.Null(FormDlg.Clicked);
+
+			DlgMgr.SendMsg("FormDlg", "Form/OkBtn", UICtlMsg.BM_SET_GRAY, false);
+			Run(host, "click FormDlg/Form/OkBtn");
+			Assert.Equal("OkBtn", FormDlg.Clicked);
+		}
+
+		[Fact]
+		public void ABatchLoadsEachFileAndFailsWhenADataFileIsMissing()
+		{
+			EngineLoop.Reset();
+			string file = Path.Combine(Path.GetTempPath(), "loadres_test.txt");
+			File.WriteAllText(file, "basePath");
+			BinaryFileLoadContext present = new BinaryFileLoadContext("present", file);
+			TextLoadContext missing = new TextLoadContext("missing", Path.Combine(Path.GetTempPath(), "no_such_table.xml"));
+			BatchLoadContext batch = new BatchLoadContext();
+			batch.Add(present);
+			batch.Add(missing);
+			List<string> events = new List<string>();
+			present.OnLoadComplete += ctx => events.Add("present loaded");
+			missing.OnLoadFailed += ctx => events.Add("missing failed");
+			batch.OnLoadComplete += ctx => events.Add("batch loaded");
+			batch.OnLoadFailed += ctx => events.Add("batch failed");
+
+			U2DHelper.Instance.StartCoroutine(Singleton<LoadResMgr>.Instance.CoroutineRequestDownload(batch));
+			for (int i = 0; i < 10; i++)
+			{
+				EngineLoop.Frame(1f / 30);
+			}
+
+			Assert.Equal(new[] { "present loaded", "missing failed", "batch failed" }, events);
+			Assert.Equal("basePath", System.Text.Encoding.UTF8.GetString((byte[])present.Resource));
+			Assert.NotNull(batch.ErrorCode);
 		}
 	}
 }

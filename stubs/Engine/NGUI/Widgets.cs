@@ -103,6 +103,13 @@ public interface IAtlas
 		public string name = string.Empty;
 		public Rect outer = new Rect(0, 0, 64, 64);
 		public Rect inner = new Rect(0, 0, 64, 64);
+		public float paddingLeft;
+		public float paddingRight;
+		public float paddingTop;
+		public float paddingBottom;
+		public bool rotated;
+		/// <summary>The atlas texture the sprite is on.</summary>
+		public int index;
 	}
 }
 

@@ -183,6 +183,12 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 			}
 		}
 
+		/// <summary>按原样设置文本（可带颜色标记）</summary>
+		public void OnRawSetText(string text)
+		{
+			Text = text;
+		}
+
 		public static explicit operator Transform(CmdTarget cmdTarget)
 		{
 			return cmdTarget.transform;
@@ -371,13 +377,40 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 			{
 				return null;
 			}
-			return NewChild(childName, type ?? TypeByName(childName), t.gameObject);
+			return NewChild(childName, type ?? TypeByName(childName) ?? TypeByWidgets(t.gameObject), t.gameObject);
 		}
 
 		/// <summary>美术资源里名称以 "( Sprite )" 结尾的节点是 Sprite 控件</summary>
 		private static Type TypeByName(string childName)
 		{
 			return childName.EndsWith("( Sprite )") ? typeof(Sprite) : null;
+		}
+
+		/// <summary>GameObject 上已有的 NGUI 控件对应的控件类型</summary>
+		private static Type TypeByWidgets(GameObject go)
+		{
+			if (go.GetComponents<UIInput>().Length > 0) return typeof(TextBox);
+			if (go.GetComponents<UICheckbox>().Length > 0) return typeof(CheckBox);
+			if (go.GetComponents<UIPopupList>().Length > 0) return typeof(PopupList);
+			if (go.GetComponents<UIListBox>().Length > 0) return typeof(ListBox);
+			if (go.GetComponents<UISlider>().Length > 0) return typeof(Slider);
+			if (go.GetComponents<UIScrollBar>().Length > 0) return typeof(ScrollBar);
+			if (go.GetComponents<UIImageButton>().Length > 0) return typeof(ImageButton);
+			return null;
+		}
+
+		/// <summary>未定类型的控件收到输入时，按其 GameObject 上已有的 NGUI 控件换成对应类型</summary>
+		private CmdTarget Settled()
+		{
+			if (GetType() == typeof(CmdTarget) && null != parent && IsInit)
+			{
+				Type type = TypeByWidgets(mGameObject);
+				if (null != type)
+				{
+					return parent.ChangeType(this, type);
+				}
+			}
+			return this;
 		}
 
 		private CmdTarget NewChild(string childName, Type type, GameObject go)
@@ -769,12 +802,14 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 		#endregion
 
 		#region 控件事件
-		internal void RaiseClick() { OnClick(); }
-		internal void RaiseDoubleClick() { OnDoubleClick(); }
-		internal void RaiseHover(bool isOver) { OnHover(isOver); }
-		internal void RaisePress(bool isPressed) { OnPress(isPressed); }
-		internal void RaiseSelect(bool isSelected) { OnSelect(isSelected); }
-		internal void RaiseSubmit() { OnSubmit(); }
+		internal void RaiseClick() { Settled().OnClick(); }
+		internal void RaiseDoubleClick() { Settled().OnDoubleClick(); }
+		internal void RaiseHover(bool isOver) { Settled().OnHover(isOver); }
+		internal void RaisePress(bool isPressed) { Settled().OnPress(isPressed); }
+		internal void RaiseSelect(bool isSelected) { Settled().OnSelect(isSelected); }
+		internal void RaiseSubmit() { Settled().OnSubmit(); }
+		internal void RaiseDrag(Vector2 delta) { CmdTarget t = Settled(); t.Dragging(t.name, delta); }
+		internal void RaiseDrop(GameObject go) { CmdTarget t = Settled(); t.DropTo(t.name, go); }
 
 		/// <summary>点击：通知上层 BN_CLICKED</summary>
 		protected virtual void OnClick()

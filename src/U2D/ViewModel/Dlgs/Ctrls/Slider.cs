@@ -73,7 +73,7 @@ namespace U2D.ViewModel.Dlgs.Ctrls
                 NotifyParent(UICtlMsg.SLN_VALUE_CHANGE, name, val);
         }
 
-        public CtlMsgObject OnSetValue(System.Object param, System.Object paramEx)
+        public CtlMsgObject OnSetValue(System.Object param, System.Object paramEx = null)
         {
             if (null != slider)
             {

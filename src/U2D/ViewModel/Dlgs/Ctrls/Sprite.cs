@@ -135,6 +135,11 @@ namespace U2D.ViewModel.Dlgs.Ctrls
             }
         }
 
+        public CtlMsgObject OnSetSprite(System.Object param)
+        {
+            return OnSetSprite(param, 0);
+        }
+
         public CtlMsgObject OnSetSprite(System.Object param, System.Object paramEx)
         {
             if (null != uiSprite)
@@ -186,7 +191,7 @@ namespace U2D.ViewModel.Dlgs.Ctrls
             return null;
         }
 
-        public CtlMsgObject OnSetUIAtlas(System.Object param, System.Object paramEx)
+        public CtlMsgObject OnSetUIAtlas(System.Object param, System.Object paramEx = null)
         {
             if (null != uiSprite)
             {

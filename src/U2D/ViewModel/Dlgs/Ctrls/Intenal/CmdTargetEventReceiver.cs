@@ -41,12 +41,12 @@ namespace U2D.ViewModel.Dlgs.Ctrls.Intenal
 
 		private void OnDrag(Vector2 delta)
 		{
-			if (null != target) target.Dragging(target.name, delta);
+			if (null != target) target.RaiseDrag(delta);
 		}
 
 		private void OnDrop(GameObject go)
 		{
-			if (null != target) target.DropTo(target.name, go);
+			if (null != target) target.RaiseDrop(go);
 		}
 
 		private void OnDestroy()
