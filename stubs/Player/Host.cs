@@ -148,7 +148,13 @@ namespace Player
 				case "type":
 					Touch(rest, -1, (go, args) =>
 					{
-						go.GetComponent<UIInput>().text = string.Empty;
+						UIInput input = go.GetComponent<UIInput>();
+						if (input == null)
+						{
+							Out.WriteLine("no text input at " + go.name);
+							return;
+						}
+						input.text = string.Empty;
 						UICamera.Type(go, args);
 					});
 					break;

@@ -8,7 +8,6 @@ public class UICamera : MonoBehaviour
 {
 	public class MouseOrTouch
 	{
-		public Vector2 pos;
 		public Vector2 delta;
 		public Vector2 totalDelta;
 		public GameObject current;
@@ -20,8 +19,6 @@ public class UICamera : MonoBehaviour
 
 	public static MouseOrTouch currentTouch = new MouseOrTouch();
 
-	public static GameObject selectedObject;
-
 	/// <summary>
 	/// Whether a touch can reach the object: it is shown, its collider (if any) is enabled, and
 	/// acceptInputs is empty or holds it or one of its parents.
@@ -32,8 +29,8 @@ public class UICamera : MonoBehaviour
 		{
 			return false;
 		}
-		Collider collider = go.GetComponents<Collider>().Length > 0 ? go.GetComponents<Collider>()[0] : null;
-		if (collider != null && !collider.enabled)
+		Collider[] colliders = go.GetComponents<Collider>();
+		if (colliders.Length > 0 && !colliders[0].enabled)
 		{
 			return false;
 		}
@@ -77,7 +74,6 @@ public class UICamera : MonoBehaviour
 		Notify(go, "OnPress", true);
 		currentTouch.delta = delta;
 		currentTouch.totalDelta = delta;
-		currentTouch.pos += delta;
 		Notify(go, "OnDrag", delta);
 		Notify(go, "OnDrop", go);
 		Notify(go, "OnPress", false);
@@ -88,18 +84,9 @@ public class UICamera : MonoBehaviour
 	public static void Type(GameObject go, string text)
 	{
 		Begin(go);
-		if (selectedObject != go)
-		{
-			if (selectedObject != null)
-			{
-				Notify(selectedObject, "OnSelect", false);
-			}
-			selectedObject = go;
-			Notify(go, "OnSelect", true);
-		}
+		Notify(go, "OnSelect", true);
 		Notify(go, "OnInput", text);
 		Notify(go, "OnInput", "\n");
-		selectedObject = null;
 		Notify(go, "OnSelect", false);
 		End();
 	}

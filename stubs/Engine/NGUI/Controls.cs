@@ -6,7 +6,6 @@ using UnityEngine;
 
 public class UIButton : MonoBehaviour
 {
-	public bool isEnabled { get; set; } = true;
 }
 
 /// <summary>A button drawn by one sprite whose picture follows the button's state.</summary>
@@ -124,8 +123,8 @@ public class UIButtonSound : MonoBehaviour
 /// <summary>Makes a button grow a little while it is pressed.</summary>
 public class ButtonTweener : MonoBehaviour
 {
-	public float pressedScale = 1.1f;
-	public float duration = 0.1f;
+	private const float pressedScale = 1.1f;
+	private const float duration = 0.1f;
 
 	private Vector3 mScale;
 	private bool mPressed;
@@ -186,7 +185,6 @@ public class UIInput : MonoBehaviour
 {
 	public delegate void OnInputChange(UIInput input);
 
-	public int maxChars;
 	public OnInputChange onInputChangeInvoker;
 
 	private UILabel mLabel;
@@ -205,8 +203,6 @@ public class UIInput : MonoBehaviour
 		set { mLabel = value; }
 	}
 
-	public bool selected { get; set; }
-
 	public string text
 	{
 		get { return mText; }
@@ -218,11 +214,6 @@ public class UIInput : MonoBehaviour
 				label.text = mText;
 			}
 		}
-	}
-
-	private void OnSelect(bool isSelected)
-	{
-		selected = isSelected;
 	}
 
 	/// <summary>Typed characters: '\b' deletes one, '\n' or '\r' submits, the rest are added.</summary>
@@ -247,9 +238,8 @@ public class UIInput : MonoBehaviour
 					changed = false;
 				}
 				gameObject.SendMessage("OnSubmit", SendMessageOptions.DontRequireReceiver);
-				selected = false;
 			}
-			else if (maxChars <= 0 || mText.Length < maxChars)
+			else
 			{
 				text = mText + c;
 				changed = true;
@@ -506,7 +496,7 @@ public class UIDragPanelContents : MonoBehaviour
 /// <summary>Shows a label's text a few characters at a time.</summary>
 public class TypewriterEffect : MonoBehaviour
 {
-	public int charsPerSecond = 40;
+	private const int charsPerSecond = 40;
 
 	private UILabel mLabel;
 	private string mText;

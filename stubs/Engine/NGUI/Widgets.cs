@@ -22,8 +22,6 @@ public class UIWidget : MonoBehaviour
 
 	public Pivot pivot { get; set; } = Pivot.Center;
 
-	public int depth { get; set; }
-
 	public Color color
 	{
 		get { return mColor; }
@@ -184,11 +182,6 @@ public class UISprite : UIWidget
 
 public class UISlicedSprite : UISprite
 {
-}
-
-public class UIFilledSprite : UISprite
-{
-	public float fillAmount { get; set; } = 1f;
 }
 
 /// <summary>Plays the sprites whose names start with namePrefix, one after another.</summary>

@@ -26,11 +26,6 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 			return new CtlMsgObject(value);
 		}
 
-		public object Value
-		{
-			get { return value; }
-		}
-
 		/// <summary>返回值；没有值时返回 default(T)</summary>
 		public T GetValue<T>()
 		{
