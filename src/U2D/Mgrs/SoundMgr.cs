@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections;
 using U2D.Kernel;
 using U2D.Mgrs.Log;
+using U2D.LoadRes;
 using U2D.DesignPattern;
 
 namespace U2D.Mgrs
