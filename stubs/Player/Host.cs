@@ -42,6 +42,9 @@ namespace Player
 			Application.persistentDataPath = options.PersistentDir;
 			Resources.root = Path.Combine(options.DataDir, "..", "Resources");
 			Debug.logFile = Path.Combine(options.PersistentDir, "Player.log");
+			Store91.Settings.Account = options.Account;
+			Store91.Settings.Session = options.Session;
+			Store91.Settings.Nickname = options.Nickname;
 			File.WriteAllText(Debug.logFile, string.Empty);
 			U2D.DesignPattern.Singleton<U2D.Mgrs.Log.LogManager>.Instance.Append(new PlayerLogAppend(this));
 			EngineLoop.Levels.Clear();
@@ -105,8 +108,9 @@ namespace Player
 			switch (level)
 			{
 				case "InitGame":
-					Make("U2dStartup", "U2D.Kernel.U2dStartup", c => ((U2D.Kernel.U2dStartup)c).listener = options.Listener);
+					// Entry.Main (run in U2dStartup's Awake) looks the interpreter up, so it comes first.
 					Make("CSharpInterpreter", "CSharpInterpreter");
+					Make("U2dStartup", "U2D.Kernel.U2dStartup", c => ((U2D.Kernel.U2dStartup)c).listener = options.Listener);
 					Make("tk2dxInstance", "tk2dxNS.tk2dxInstance");
 					Make("PreLoader", "PreLoader");
 					break;

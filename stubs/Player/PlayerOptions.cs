@@ -6,7 +6,7 @@ namespace Player
 {
 	public class PlayerOptions
 	{
-		public const string Usage = "usage: Player [--listener NAME] [--script FILE] [--data DIR] [--persistent DIR]";
+		public const string Usage = "usage: Player [--listener NAME] [--script FILE] [--data DIR] [--persistent DIR] [--account NAME] [--session TEXT] [--nickname NAME]";
 
 		/// <summary>The AppListener the first scene's U2dStartup makes.</summary>
 		public string Listener = "TestAppListener";
@@ -18,6 +18,11 @@ namespace Player
 
 		/// <summary>Application.persistentDataPath.</summary>
 		public string PersistentDir = Path.Combine(Path.GetTempPath(), "client-player");
+
+		/// <summary>What the store SDK's login screen answers (Store91.Settings).</summary>
+		public string Account = "player";
+		public string Session = "session";
+		public string Nickname = "player";
 
 		public static PlayerOptions Parse(string[] args)
 		{
@@ -31,6 +36,9 @@ namespace Player
 					case "--script": o.Script = value; i++; break;
 					case "--data": o.DataDir = value; i++; break;
 					case "--persistent": o.PersistentDir = value; i++; break;
+					case "--account": o.Account = value; i++; break;
+					case "--session": o.Session = value; i++; break;
+					case "--nickname": o.Nickname = value; i++; break;
 					default: return null;
 				}
 			}
