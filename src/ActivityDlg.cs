@@ -32,12 +32,12 @@ public class ActivityDlg : Dialog
         AddMsg((int)MsgType.CLICK, "Info", OnInfo);
         // The stamina refresh hook is registered here and removed in Dispose, so every
         // construction needs a matching Dispose.
-        MessageDispatcher.RegisterHook((int)ResMsgId.NTF_RefreshUserCon, OnHookRefreshCon);
+        MessageDispatcher.RegisterHook(MessageCode.MSG_UPDATE_PLAYER_INFO_CODE, OnHookRefreshCon);
 	}
 
     public override void Dispose()
     {
-        MessageDispatcher.UnregisterHook((int)ResMsgId.NTF_RefreshUserCon, OnHookRefreshCon);
+        MessageDispatcher.UnregisterHook(MessageCode.MSG_UPDATE_PLAYER_INFO_CODE, OnHookRefreshCon);
         base.Dispose();
     }
 

@@ -38,16 +38,16 @@ public class AddConDlg : Dialog
 
     // The same hooks are unregistered in Dispose. Both removal notifications trigger a full
     // refresh so the item counts stay current while the dialog is open.
-    MessageDispatcher.RegisterHook((int)CMDID.NotifyExpenditure, OnHookRemoveItem);
-    MessageDispatcher.RegisterHook((int)CMDID.SendSalaryNtf, OnHookRemoveItem);
-    MessageDispatcher.RegisterHook((int)CMDID.PlayerInfo, OnHookPlayerInfo);
+    MessageDispatcher.RegisterHook(MessageCode.MSG_UPDATE_ITEM_INFO_CODE, OnHookRemoveItem);
+    MessageDispatcher.RegisterHook(MessageCode.MSG_REMOVE_ITEM_LIST_CODE, OnHookRemoveItem);
+    MessageDispatcher.RegisterHook(MessageCode.MSG_UPDATE_PLAYER_INFO_CODE, OnHookPlayerInfo);
   }
 
   public override void Dispose()
   {
-    MessageDispatcher.UnregisterHook((int)CMDID.NotifyExpenditure, OnHookRemoveItem);
-    MessageDispatcher.UnregisterHook((int)CMDID.SendSalaryNtf, OnHookRemoveItem);
-    MessageDispatcher.UnregisterHook((int)CMDID.PlayerInfo, OnHookPlayerInfo);
+    MessageDispatcher.UnregisterHook(MessageCode.MSG_UPDATE_ITEM_INFO_CODE, OnHookRemoveItem);
+    MessageDispatcher.UnregisterHook(MessageCode.MSG_REMOVE_ITEM_LIST_CODE, OnHookRemoveItem);
+    MessageDispatcher.UnregisterHook(MessageCode.MSG_UPDATE_PLAYER_INFO_CODE, OnHookPlayerInfo);
 
     base.Dispose();
   }

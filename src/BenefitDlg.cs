@@ -38,16 +38,16 @@ public class BenefitDlg : Dialog
     // Message 3800 is answered by OnGetFinishBtnName with the path of the first claimable reward
     // button.
     this.AddMsg(3800, null, new UIMsgTransDelegate.MsgFunc(this.OnGetFinishBtnName));
-    MessageDispatcher.RegisterHook((int)CMDID.SendAchievementAwardNtf, OnHook);
-    MessageDispatcher.RegisterHook((int)CMDID.UpdateAchievementProgressNtf, OnHook);
-    MessageDispatcher.RegisterHook((int)CMDID.PlayerInfo, OnHook);
+    MessageDispatcher.RegisterHook(MessageCode.MSG_BENEFIT_LIST_CODE, OnHook);
+    MessageDispatcher.RegisterHook(MessageCode.MSG_BENEFIF_CODE, OnHook);
+    MessageDispatcher.RegisterHook(MessageCode.MSG_UPDATE_PLAYER_INFO_CODE, OnHook);
   }
 
   public override void Dispose()
   {
-    MessageDispatcher.UnregisterHook((int)CMDID.SendAchievementAwardNtf, OnHook);
-    MessageDispatcher.UnregisterHook((int)CMDID.UpdateAchievementProgressNtf, OnHook);
-    MessageDispatcher.UnregisterHook((int)CMDID.PlayerInfo, OnHook);
+    MessageDispatcher.UnregisterHook(MessageCode.MSG_BENEFIT_LIST_CODE, OnHook);
+    MessageDispatcher.UnregisterHook(MessageCode.MSG_BENEFIF_CODE, OnHook);
+    MessageDispatcher.UnregisterHook(MessageCode.MSG_UPDATE_PLAYER_INFO_CODE, OnHook);
 
     base.Dispose();
   }
@@ -91,7 +91,7 @@ public class BenefitDlg : Dialog
     //引导
     Singleton<GuideMgr>.Instance.CSWhenClickBonusItemBtn(string.Format("Panel/{0}/{1}", listView.CurPage, name));
     //请求领取奖励
-    Singleton<CommunicateMgr>.Instance.SendMessage((int)CMDID.AchievementAwardReq, benefit.name);
+    Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_DO_BENEFIT_TASK_CODE, benefit.name);
     AudioClipUtil.PlaySound("get-item");
   }
 

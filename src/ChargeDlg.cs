@@ -40,10 +40,10 @@ public class ChargeDlg : Dialog {
 		AddMsg( (int)RenWuDefine.OnClickUp, "CloseBtn", OnCloseBtn );
 		// Registered here and removed in Dispose; a dialog that is never disposed stays hooked to
 		// player-info updates.
-		MessageDispatcher.RegisterHook( (int)CenterToGWCSDefine.PROTOCOL_PLAYER_INFO, OnHookPlayerInfo );
+		MessageDispatcher.RegisterHook( MessageCode.MSG_UPDATE_PLAYER_INFO_CODE, OnHookPlayerInfo );
 	}
 	public override void Dispose() {
-		MessageDispatcher.UnregisterHook( (int)CenterToGWCSDefine.PROTOCOL_PLAYER_INFO, OnHookPlayerInfo );
+		MessageDispatcher.UnregisterHook( MessageCode.MSG_UPDATE_PLAYER_INFO_CODE, OnHookPlayerInfo );
 		base.Dispose ();
 	}
 	public override bool Create() {

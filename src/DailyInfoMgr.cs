@@ -24,14 +24,14 @@ public class DailyInfoMgr : BaseMgrSingleton<DailyInfoMgr>
 
         dailyInfo = new Dictionary<int, int>();
 
-        MessageDispatcher.RegisterCallback((int)MobileMessagesPlus.DAILYINFO_UPDATE, OnUpdateDailyInfo);
-        MessageDispatcher.RegisterCallback((int)MobileMessagesPlus.DAILYINFO_CLEAR, OnClearDailyInfo);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_UPDATE_DAILY_INFO_CODE, OnUpdateDailyInfo);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_CLEAR_DAILY_INFO_CODE, OnClearDailyInfo);
     }
 
     public override void Dispose()
     {
-        MessageDispatcher.UnregisterCallback((int)MobileMessagesPlus.DAILYINFO_UPDATE, OnUpdateDailyInfo);
-        MessageDispatcher.UnregisterCallback((int)MobileMessagesPlus.DAILYINFO_CLEAR, OnClearDailyInfo);
+        MessageDispatcher.UnregisterCallback(MessageCode.MSG_UPDATE_DAILY_INFO_CODE, OnUpdateDailyInfo);
+        MessageDispatcher.UnregisterCallback(MessageCode.MSG_CLEAR_DAILY_INFO_CODE, OnClearDailyInfo);
         base.Dispose();
     }
 

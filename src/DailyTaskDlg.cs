@@ -24,16 +24,16 @@ public class DailyTaskDlg : Dialog
 		
 		// The hooks are registered at construction and removed only in Dispose, so they outlive
 		// Cleanup. Each hook checks Visibled for that reason.
-		MessageDispatcher.RegisterHook((int)NetMsgID.BC_DAILY_TASK, HookMsgRefreshTask);
-		MessageDispatcher.RegisterHook((int)NetMsgID.BC_DAILY_TASK_COUNT, HookMsgRefreshOther);
-		MessageDispatcher.RegisterHook((int)NetMsgID.BC_DAILY_TASK_SINGLE, HookMsgRefreshSingleTask);
+		MessageDispatcher.RegisterHook(MessageCode.MSG_DAILY_TASK_REFRESH_ALL_CODE, HookMsgRefreshTask);
+		MessageDispatcher.RegisterHook(MessageCode.MSG_DAILY_TASK_REFRESH_OTHER_CODE, HookMsgRefreshOther);
+		MessageDispatcher.RegisterHook(MessageCode.MSG_DAILY_TASK_REFRESH_CODE, HookMsgRefreshSingleTask);
 	}
 	
 	public override void Dispose()
 	{
-		MessageDispatcher.UnregisterHook((int)NetMsgID.BC_DAILY_TASK, HookMsgRefreshTask);
-		MessageDispatcher.UnregisterHook((int)NetMsgID.BC_DAILY_TASK_COUNT, HookMsgRefreshOther);
-		MessageDispatcher.UnregisterHook((int)NetMsgID.BC_DAILY_TASK_SINGLE, HookMsgRefreshSingleTask);
+		MessageDispatcher.UnregisterHook(MessageCode.MSG_DAILY_TASK_REFRESH_ALL_CODE, HookMsgRefreshTask);
+		MessageDispatcher.UnregisterHook(MessageCode.MSG_DAILY_TASK_REFRESH_OTHER_CODE, HookMsgRefreshOther);
+		MessageDispatcher.UnregisterHook(MessageCode.MSG_DAILY_TASK_REFRESH_CODE, HookMsgRefreshSingleTask);
 		base.Dispose();
 	}
 

@@ -34,20 +34,20 @@ public class DailyTaskMgr : BaseMgrSingleton<DailyTaskMgr>
     {
         base.Init();
 
-        MessageDispatcher.RegisterCallback((int)MobileMessages.DT_RefreshAllTask, MsgRefreshAllTask);
-        MessageDispatcher.RegisterCallback((int)MobileMessages.DT_ClearAllTask, MsgClearAllTask);
-        MessageDispatcher.RegisterCallback((int)MobileMessages.DT_RefreshTask, MsgRefreshTask);
-        MessageDispatcher.RegisterCallback((int)MobileMessages.DT_RefreshOther, MsgRefreshOther);
-        MessageDispatcher.RegisterCallback((int)MobileMessages.DT_OpenPanel, MsgOpenDlg);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_DAILY_TASK_REFRESH_ALL_CODE, MsgRefreshAllTask);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_DAILY_TASK_CLEAR_ALL_TASK_CODE, MsgClearAllTask);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_DAILY_TASK_REFRESH_CODE, MsgRefreshTask);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_DAILY_TASK_REFRESH_OTHER_CODE, MsgRefreshOther);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_DAILY_TASK_OPEN_DLG_CODE, MsgOpenDlg);
     }
 
     public override void Dispose()
     {
-        MessageDispatcher.UnregisterCallback((int)MobileMessages.DT_RefreshAllTask, MsgRefreshAllTask);
-        MessageDispatcher.UnregisterCallback((int)MobileMessages.DT_ClearAllTask, MsgClearAllTask);
-        MessageDispatcher.UnregisterCallback((int)MobileMessages.DT_RefreshTask, MsgRefreshTask);
-        MessageDispatcher.UnregisterCallback((int)MobileMessages.DT_RefreshOther, MsgRefreshOther);
-        MessageDispatcher.UnregisterCallback((int)MobileMessages.DT_OpenPanel, MsgOpenDlg);
+        MessageDispatcher.UnregisterCallback(MessageCode.MSG_DAILY_TASK_REFRESH_ALL_CODE, MsgRefreshAllTask);
+        MessageDispatcher.UnregisterCallback(MessageCode.MSG_DAILY_TASK_CLEAR_ALL_TASK_CODE, MsgClearAllTask);
+        MessageDispatcher.UnregisterCallback(MessageCode.MSG_DAILY_TASK_REFRESH_CODE, MsgRefreshTask);
+        MessageDispatcher.UnregisterCallback(MessageCode.MSG_DAILY_TASK_REFRESH_OTHER_CODE, MsgRefreshOther);
+        MessageDispatcher.UnregisterCallback(MessageCode.MSG_DAILY_TASK_OPEN_DLG_CODE, MsgOpenDlg);
         taskList.Clear();
         base.Dispose();
     }
@@ -221,7 +221,7 @@ public class DailyTaskMgr : BaseMgrSingleton<DailyTaskMgr>
         // shown.
         if (taskList.Count == 0)
         {
-            CommunicateMgr.Instance.SendMessage((int)MobileMessagesPlus.DAILYTASK_OPEN);
+            CommunicateMgr.Instance.SendMessage(MessageCode.CMD_OPEN_DAILY_DLG_CODE);
         }
         else
         {
@@ -255,12 +255,12 @@ public class DailyTaskMgr : BaseMgrSingleton<DailyTaskMgr>
             }
         }
         // Argument 0 is a free refresh, 1 the paid quick refresh.
-        CommunicateMgr.Instance.SendMessage((int)MobileMessagesPlus.DT_RefreshTaskRequest, 0);
+        CommunicateMgr.Instance.SendMessage(MessageCode.CMD_REFRESH_DAILY_TASK_CODE, 0);
     }
 
     public void RequestFroceRefreshDailyTask(Hashtable table)
     {
-        CommunicateMgr.Instance.SendMessage((int)MobileMessagesPlus.DT_RefreshTaskRequest, 0);
+        CommunicateMgr.Instance.SendMessage(MessageCode.CMD_REFRESH_DAILY_TASK_CODE, 0);
     }
 
     public void RequestQuickRefreshDailyTask(Hashtable table)
@@ -271,7 +271,7 @@ public class DailyTaskMgr : BaseMgrSingleton<DailyTaskMgr>
             GlobalFunction.ShowChongZhiCfmDlg("DailyTaskDlg");
             return;
         }
-        CommunicateMgr.Instance.SendMessage((int)MobileMessagesPlus.DT_RefreshTaskRequest, 1);
+        CommunicateMgr.Instance.SendMessage(MessageCode.CMD_REFRESH_DAILY_TASK_CODE, 1);
     }
 
     public void RequestEndTask(int taskIndex)
@@ -313,7 +313,7 @@ public class DailyTaskMgr : BaseMgrSingleton<DailyTaskMgr>
             GlobalFunction.ShowChongZhiCfmDlg("DailyTaskDlg");
             return;
         }
-        CommunicateMgr.Instance.SendMessage((int)MobileMessagesPlus.DT_QUICK_COMPLETE, taskIndex);
+        CommunicateMgr.Instance.SendMessage(MessageCode.CMD_QUICK_END_DAILY_TASK_CODE, taskIndex);
     }
 
     public bool IsAllTaskEnd()

@@ -77,16 +77,16 @@ public class FarmDlg : Dialog
         AddCoroutineMsg(UIMSG.msg_mbtnclick, "ReturnBtn", OnReturnBtn);
         // The hooks are removed in Dispose. Each hook checks Visibled first, so hidden dialogs
         // ignore updates.
-        MessageDispatcher.RegisterHook((int)MsgNo.SC_H2C_UPDATE_PLAYER_INFO, HookUpdatePlayerInfo);
-        MessageDispatcher.RegisterHook((int)MsgNo.SC_H2C_GET_ITEM_LIST_BY_TYPE, HookRefreshItemInfo);
-        MessageDispatcher.RegisterHook((int)MsgNo.SC_H2C_UPDATE_ITEM_INFO, HookRefreshItemInfo);
+        MessageDispatcher.RegisterHook(MessageCode.MSG_UPDATE_PLAYER_INFO_CODE, HookUpdatePlayerInfo);
+        MessageDispatcher.RegisterHook(MessageCode.MSG_ITEM_LIST_CODE, HookRefreshItemInfo);
+        MessageDispatcher.RegisterHook(MessageCode.MSG_UPDATE_ITEM_INFO_CODE, HookRefreshItemInfo);
 
     }
     public override void Dispose()
     {
-        MessageDispatcher.UnregisterHook((int)MsgNo.SC_H2C_UPDATE_PLAYER_INFO, HookUpdatePlayerInfo);
-        MessageDispatcher.UnregisterHook((int)MsgNo.SC_H2C_GET_ITEM_LIST_BY_TYPE, HookRefreshItemInfo);
-        MessageDispatcher.UnregisterHook((int)MsgNo.SC_H2C_UPDATE_ITEM_INFO, HookRefreshItemInfo);
+        MessageDispatcher.UnregisterHook(MessageCode.MSG_UPDATE_PLAYER_INFO_CODE, HookUpdatePlayerInfo);
+        MessageDispatcher.UnregisterHook(MessageCode.MSG_ITEM_LIST_CODE, HookRefreshItemInfo);
+        MessageDispatcher.UnregisterHook(MessageCode.MSG_UPDATE_ITEM_INFO_CODE, HookRefreshItemInfo);
 
         base.Dispose();
     }

@@ -35,27 +35,27 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 		// it reads only once per Init.
 		MgrSchedule.mgrPostInit +=  LoadConfig;
 
-		MessageDispatcher.RegisterCallback ((int)NETWORK_CMD.SCPlayerFarmInfo, MsgSendFarmInfo);
-		MessageDispatcher.RegisterCallback ((int)NETWORK_CMD.SCPlayerFarmUpdate, MsgUpdateFarmInfo);
-		MessageDispatcher.RegisterCallback ((int)NETWORK_CMD.SCPlayerFarmGroundUpdate, MsgUpdateGroundInfo);
-		MessageDispatcher.RegisterCallback ((int)NETWORK_CMD.SCPlayerFarmSentryUpdate, MsgUpdateSentryInfo);
-		MessageDispatcher.RegisterCallback ((int)NETWORK_CMD.SCPlayerFarmOperLogUpdate, MsgUpdateFarmOperLog);
-		MessageDispatcher.RegisterCallback ((int)NETWORK_CMD.SCPlayerGetFriendsFarmInfo, MsgGetFriendFarmInfo);
-		MessageDispatcher.RegisterCallback ((int)NETWORK_CMD.SCPlayerQueryFarmInfo, MsgOpenFarmDlg);
-		MessageDispatcher.RegisterCallback ((int)NETWORK_CMD.SCAddCashByFruit, MsgAddCashByFruit);
+		MessageDispatcher.RegisterCallback (MessageCode.MSG_SEND_FARM_INFO_CODE, MsgSendFarmInfo);
+		MessageDispatcher.RegisterCallback (MessageCode.MSG_UPDATE_FARM_INFO_CODE, MsgUpdateFarmInfo);
+		MessageDispatcher.RegisterCallback (MessageCode.MSG_UPDATE_GROUND_INFO_CODE, MsgUpdateGroundInfo);
+		MessageDispatcher.RegisterCallback (MessageCode.MSG_UPDATE_SENTRY_INFO_CODE, MsgUpdateSentryInfo);
+		MessageDispatcher.RegisterCallback (MessageCode.MSG_UPDATE_FARM_OPERLOG_CODE, MsgUpdateFarmOperLog);
+		MessageDispatcher.RegisterCallback (MessageCode.MSG_GET_FRIEND_FARM_INFO_CODE, MsgGetFriendFarmInfo);
+		MessageDispatcher.RegisterCallback (MessageCode.MSG_OPEN_FARM_DLG_CODE, MsgOpenFarmDlg);
+		MessageDispatcher.RegisterCallback (MessageCode.MSG_ADD_CASH_BY_FRUIT_CODE, MsgAddCashByFruit);
 
 	}
 
 	public override void Dispose ()
 	{
-		MessageDispatcher.UnregisterCallback ((int)NETWORK_CMD.SCPlayerFarmInfo, MsgSendFarmInfo);
-		MessageDispatcher.UnregisterCallback ((int)NETWORK_CMD.SCPlayerFarmUpdate, MsgUpdateFarmInfo);
-		MessageDispatcher.UnregisterCallback ((int)NETWORK_CMD.SCPlayerFarmGroundUpdate, MsgUpdateGroundInfo);
-		MessageDispatcher.UnregisterCallback ((int)NETWORK_CMD.SCPlayerFarmSentryUpdate, MsgUpdateSentryInfo);
-		MessageDispatcher.UnregisterCallback ((int)NETWORK_CMD.SCPlayerFarmOperLogUpdate, MsgUpdateFarmOperLog);
-		MessageDispatcher.UnregisterCallback ((int)NETWORK_CMD.SCPlayerGetFriendsFarmInfo, MsgGetFriendFarmInfo);
-		MessageDispatcher.UnregisterCallback ((int)NETWORK_CMD.SCPlayerQueryFarmInfo, MsgOpenFarmDlg);
-		MessageDispatcher.UnregisterCallback ((int)NETWORK_CMD.SCAddCashByFruit, MsgAddCashByFruit);
+		MessageDispatcher.UnregisterCallback (MessageCode.MSG_SEND_FARM_INFO_CODE, MsgSendFarmInfo);
+		MessageDispatcher.UnregisterCallback (MessageCode.MSG_UPDATE_FARM_INFO_CODE, MsgUpdateFarmInfo);
+		MessageDispatcher.UnregisterCallback (MessageCode.MSG_UPDATE_GROUND_INFO_CODE, MsgUpdateGroundInfo);
+		MessageDispatcher.UnregisterCallback (MessageCode.MSG_UPDATE_SENTRY_INFO_CODE, MsgUpdateSentryInfo);
+		MessageDispatcher.UnregisterCallback (MessageCode.MSG_UPDATE_FARM_OPERLOG_CODE, MsgUpdateFarmOperLog);
+		MessageDispatcher.UnregisterCallback (MessageCode.MSG_GET_FRIEND_FARM_INFO_CODE, MsgGetFriendFarmInfo);
+		MessageDispatcher.UnregisterCallback (MessageCode.MSG_OPEN_FARM_DLG_CODE, MsgOpenFarmDlg);
+		MessageDispatcher.UnregisterCallback (MessageCode.MSG_ADD_CASH_BY_FRUIT_CODE, MsgAddCashByFruit);
 
 		// farmDict is set to null here, and Init recreates it because the manager can be
 		// re-initialised.
@@ -526,7 +526,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 	/// </summary>
 	public void TryToGetFriendFarmInfo()
 	{
-		Singleton<CommunicateMgr>.Instance.SendMessage((int)NETWORK_CMD.CSPlayerGetFriendsFarmInfo);
+		Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_GET_FRIEND_FARM_INFO_CODE);
 	}
 
 	/// <summary>
@@ -540,15 +540,15 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 		// the dialog for the new gid.
 		if (curFarmGid.Equals(gid))
 		{
-			Singleton<CommunicateMgr>.Instance.SendMessage((int)NETWORK_CMD.CSPlayerQueryFarmInfo, gid);
+			Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_VIEW_FARM_CODE, gid);
 		}
 		else
 		{
 			if (!curFarmGid.Equals(string.Empty))
 			{
-				Singleton<CommunicateMgr>.Instance.SendMessage((int)NETWORK_CMD.CSPlayerQuitFarm, curFarmGid);
+				Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_LEAVE_FARM_CODE, curFarmGid);
 			}
-			Singleton<CommunicateMgr>.Instance.SendMessage((int)NETWORK_CMD.CSPlayerQueryFarmInfo, gid);
+			Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_VIEW_FARM_CODE, gid);
 		}
 		curFarmGid = gid;
 	}
@@ -560,7 +560,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 	{
 		if (!curFarmGid.Equals(string.Empty))
 		{
-			Singleton<CommunicateMgr>.Instance.SendMessage((int)NETWORK_CMD.CSPlayerQuitFarm, curFarmGid);
+			Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_LEAVE_FARM_CODE, curFarmGid);
 		}
 		// An empty curFarmGid means no farm is being viewed, and every TryTo method returns early
 		// on it.
@@ -615,7 +615,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 			return;
 		}
 
-		Singleton<CommunicateMgr>.Instance.SendMessage((int)NETWORK_CMD.CSPlayerFarmGroundWater, curFarmGid, index);
+		Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_WATER_GROUND_CODE, curFarmGid, index);
 	}
 
 	/// <summary>
@@ -659,7 +659,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 			GlobalFunction.Prompt(string.Format("扩建这块土地需要消耗{0}粮草，你的粮草不足。", addGroundConDic["NeedCash"]));
 			return;
 		}
-		Singleton<CommunicateMgr>.Instance.SendMessage((int)NETWORK_CMD.CSPlayerFarmGroundAdd, curFarmGid, index);
+		Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_ADD_GROUND_CODE, curFarmGid, index);
 
 	}
 	
@@ -728,7 +728,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 			return;
 		}
 		
-		Singleton<CommunicateMgr>.Instance.SendMessage((int)NETWORK_CMD.CSPlayerFarmGroundPlant, curFarmGid, index, cropId);
+		Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_PLANT_CROP_CODE, curFarmGid, index, cropId);
 	}
 	
 	/// <summary>
@@ -760,7 +760,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 				return;
 			}
 			
-			Singleton<CommunicateMgr>.Instance.SendMessage((int)NETWORK_CMD.CSPlayerFarmGroundGet, curFarmGid, index);
+			Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_GET_FRUIT_CODE, curFarmGid, index);
 		}
 		else
 		{
@@ -804,7 +804,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 				return;
 			}
 			
-			Singleton<CommunicateMgr>.Instance.SendMessage((int)NETWORK_CMD.CSPlayerFarmGroundGet, curFarmGid, index);
+			Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_GET_FRUIT_CODE, curFarmGid, index);
 		}
 	}
 
@@ -834,7 +834,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 			Ground ground = myFarm.GroundDict[index];
 			if (ground.IsWaitGet)
 			{
-				Singleton<CommunicateMgr>.Instance.SendMessage((int)NETWORK_CMD.CSPlayerFarmGroundGetAll, curFarmGid);
+				Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_GET_ALL_FRUIT_CODE, curFarmGid);
 				return;
 			}
 		}
@@ -873,7 +873,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 			int itemNeedNum = Singleton<ItemMgr>.Instance.GetItemAmount(classId);
 			if (itemNeedNum > 0)
 			{
-				Singleton<CommunicateMgr>.Instance.SendMessage((int)NETWORK_CMD.CSPlayerUseItemInFarm, curFarmGid, classId, index);
+				Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_USE_FERTILIZER_CODE, curFarmGid, classId, index);
 			}
 			else
 			{
@@ -917,7 +917,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 			}
 			else
 			{
-				Singleton<CommunicateMgr>.Instance.SendMessage((int)NETWORK_CMD.CSPlayerBuySentry, classId);
+				Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_BUY_SENTRY_CODE, classId);
 			}
 
 		}
@@ -940,8 +940,8 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 		{
 			// The exchange request is sent before the use request, so the purchase is queued ahead
 			// of using the item.
-			Singleton<CommunicateMgr>.Instance.SendMessage((int)NETWORK_CMD.CSPlayerExchangeItem, classId, 1, 2);
-			Singleton<CommunicateMgr>.Instance.SendMessage((int)NETWORK_CMD.CSPlayerUseItemInFarm, curFarmGid, classId, index);
+			Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_BUY_ITEM_CODE, classId, 1, 2);
+			Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_USE_FERTILIZER_CODE, curFarmGid, classId, index);
 		}
 	}
 
@@ -952,7 +952,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 	public void CfmToBuySentry(Hashtable table)
 	{
 		int classId = (int)table["classId"];
-		Singleton<CommunicateMgr>.Instance.SendMessage((int)NETWORK_CMD.CSPlayerBuySentry, classId);
+		Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_BUY_SENTRY_CODE, classId);
 	}
 
 	/// <summary>

@@ -32,18 +32,18 @@ public class FriendDlg : EmbedDlg
         AddMsg(MsgIDDefine.UI_MSG_ID_PRESS, "QieCuoBtn", OnEnterFightScoreCombatDlg);
         // Each hook registered here is unregistered in Dispose; the two lists have to stay paired
         // or a disposed dialog would keep receiving updates.
-        MessageDispatcher.RegisterHook((int)LogicLayer.cmd.ServerCommand.COMMAND_FRIEND_REQUEST, HookRefreshFriendList);
-        MessageDispatcher.RegisterHook((int)LogicLayer.cmd.ServerCommand.COMMAND_DELETE_FRIEND, HookRefreshFriendList);
-        MessageDispatcher.RegisterHook((int)LogicLayer.cmd.ServerCommand.COMMAND_ADD_FRIEND, HookRefreshFriendList);
-        MessageDispatcher.RegisterHook((int)LogicLayer.cmd.ServerCommand.COMMAND_PK_INVITE, HookRefreshQieCuoBtns);
+        MessageDispatcher.RegisterHook(MessageCode.MSG_UPDATE_FRIEND_LIST_CODE, HookRefreshFriendList);
+        MessageDispatcher.RegisterHook(MessageCode.MSG_REMOVE_FRIEND_CODE, HookRefreshFriendList);
+        MessageDispatcher.RegisterHook(MessageCode.MSG_ADD_FRIEND_CODE, HookRefreshFriendList);
+        MessageDispatcher.RegisterHook(MessageCode.MSG_REFRESH_FIGHTSCORE_FRIEND_LIST_CODE, HookRefreshQieCuoBtns);
 	}
 
     public override void Dispose()
     {
-        MessageDispatcher.UnregisterHook((int)LogicLayer.cmd.ServerCommand.COMMAND_FRIEND_REQUEST, HookRefreshFriendList);
-        MessageDispatcher.UnregisterHook((int)LogicLayer.cmd.ServerCommand.COMMAND_DELETE_FRIEND, HookRefreshFriendList);
-        MessageDispatcher.UnregisterHook((int)LogicLayer.cmd.ServerCommand.COMMAND_ADD_FRIEND, HookRefreshFriendList);
-        MessageDispatcher.UnregisterHook((int)LogicLayer.cmd.ServerCommand.COMMAND_PK_INVITE, HookRefreshQieCuoBtns);
+        MessageDispatcher.UnregisterHook(MessageCode.MSG_UPDATE_FRIEND_LIST_CODE, HookRefreshFriendList);
+        MessageDispatcher.UnregisterHook(MessageCode.MSG_REMOVE_FRIEND_CODE, HookRefreshFriendList);
+        MessageDispatcher.UnregisterHook(MessageCode.MSG_ADD_FRIEND_CODE, HookRefreshFriendList);
+        MessageDispatcher.UnregisterHook(MessageCode.MSG_REFRESH_FIGHTSCORE_FRIEND_LIST_CODE, HookRefreshQieCuoBtns);
         base.Dispose();
     }
 

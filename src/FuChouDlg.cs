@@ -25,14 +25,14 @@ public class FuChouDlg : Dialog
 
         // Hooks are registered in the constructor and removed only in Dispose, not in Cleanup.
         // OnHookRefresh therefore checks Visibled itself.
-        MessageDispatcher.RegisterHook((int)MessageDefine.ShadowDeleteShadowBeatRet, OnHookRefresh);
-        MessageDispatcher.RegisterHook((int)MessageDefine.ShadowBeatShadowRet, OnHookRefresh);
+        MessageDispatcher.RegisterHook(MessageCode.MSG_REMOVE_REVENGE_CODE, OnHookRefresh);
+        MessageDispatcher.RegisterHook(MessageCode.MSG_UPDATE_REVENGE_CODE, OnHookRefresh);
     }
 
     public override void Dispose()
     {
-        MessageDispatcher.UnregisterHook((int)MessageDefine.ShadowDeleteShadowBeatRet, OnHookRefresh);
-        MessageDispatcher.UnregisterHook((int)MessageDefine.ShadowBeatShadowRet, OnHookRefresh);
+        MessageDispatcher.UnregisterHook(MessageCode.MSG_REMOVE_REVENGE_CODE, OnHookRefresh);
+        MessageDispatcher.UnregisterHook(MessageCode.MSG_UPDATE_REVENGE_CODE, OnHookRefresh);
 
         base.Dispose();
     }
@@ -284,7 +284,7 @@ public class FuChouDlg : Dialog
     public void CfmShanChu(Hashtable table)
     {
         string gid = (string)table["gid"];
-        Singleton<CommunicateMgr>.Instance.SendMessage((int)MessageDefine.ShadowDeleteShadowBeatReq, new object[] { gid });
+        Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_REMOVE_REVENGE_CODE, new object[] { gid });
     }
 
     public CtlMsgObject OnDuiHuaBtn(object param, object paramEx)

@@ -50,16 +50,16 @@ public class GeneralMgr : BaseMgrSingleton<GeneralMgr>
         InitStarToIconSuffix();
         InitMaterialGeneralClassIdList();
 
-        MessageDispatcher.RegisterCallback((int)MessageDef.MSG_QUERY_GENERAL_SELL, MsgSellGenerals);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_SELL_GENERALS_CODE, MsgSellGenerals);
 
-        MessageDispatcher.RegisterCallback((int)(int)MessageDef.MSG_QUERY_ALL_GENERALS, OnMsgAllGeneralList);
-        MessageDispatcher.RegisterCallback((int)(int)MessageDef.MSG_QUERY_ALL_MATERIALS, OnMsgSendMaterialList);
-        MessageDispatcher.RegisterCallback((int)(int)MessageDef.MSG_QUERY_GENERAL_INFO, OnUpdateGeneralInfo);
-        MessageDispatcher.RegisterCallback((int)(int)MessageDef.MSG_DELETE_TALENTUSE, OnMsgRemoveGeneral);
+        MessageDispatcher.RegisterCallback((int)MessageCode.MSG_ALL_GENERAL_LIST_CODE, OnMsgAllGeneralList);
+        MessageDispatcher.RegisterCallback((int)MessageCode.MSG_SEND_MATERIAL_LIST_CODE, OnMsgSendMaterialList);
+        MessageDispatcher.RegisterCallback((int)MessageCode.MSG_UPDATE_GENERAL_INFO_CODE, OnUpdateGeneralInfo);
+        MessageDispatcher.RegisterCallback((int)MessageCode.MSG_REMOVE_GENERAL_CODE, OnMsgRemoveGeneral);
 
-        MessageDispatcher.RegisterCallback((int)MessageDef.MSG_STRENGTH_GENERAL, OnMsgStrengthGeneral);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_STRENGTH_GENERAL_CODE, OnMsgStrengthGeneral);
 
-        MessageDispatcher.RegisterCallback((int)MessageDef.MSG_QUERY_QUAN, OnMsgQuanResult);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_QUAN_RESULT_CODE, OnMsgQuanResult);
 
         // Name tables are filled after all managers finish init, because the data loader must be
         // ready first.
@@ -68,16 +68,16 @@ public class GeneralMgr : BaseMgrSingleton<GeneralMgr>
 
     public override void Dispose()
     {
-        MessageDispatcher.UnregisterCallback((int)MessageDef.MSG_QUERY_GENERAL_SELL, MsgSellGenerals);
+        MessageDispatcher.UnregisterCallback(MessageCode.MSG_SELL_GENERALS_CODE, MsgSellGenerals);
 
-        MessageDispatcher.UnregisterCallback((int)(int)MessageDef.MSG_QUERY_ALL_GENERALS, OnMsgAllGeneralList);
-        MessageDispatcher.UnregisterCallback((int)(int)MessageDef.MSG_QUERY_ALL_MATERIALS, OnMsgSendMaterialList);
-        MessageDispatcher.UnregisterCallback((int)(int)MessageDef.MSG_QUERY_GENERAL_INFO, OnUpdateGeneralInfo);
-        MessageDispatcher.UnregisterCallback((int)(int)MessageDef.MSG_DELETE_TALENTUSE, OnMsgRemoveGeneral);
+        MessageDispatcher.UnregisterCallback((int)MessageCode.MSG_ALL_GENERAL_LIST_CODE, OnMsgAllGeneralList);
+        MessageDispatcher.UnregisterCallback((int)MessageCode.MSG_SEND_MATERIAL_LIST_CODE, OnMsgSendMaterialList);
+        MessageDispatcher.UnregisterCallback((int)MessageCode.MSG_UPDATE_GENERAL_INFO_CODE, OnUpdateGeneralInfo);
+        MessageDispatcher.UnregisterCallback((int)MessageCode.MSG_REMOVE_GENERAL_CODE, OnMsgRemoveGeneral);
 
-        MessageDispatcher.UnregisterCallback((int)MessageDef.MSG_STRENGTH_GENERAL, OnMsgStrengthGeneral);
+        MessageDispatcher.UnregisterCallback(MessageCode.MSG_STRENGTH_GENERAL_CODE, OnMsgStrengthGeneral);
 
-        MessageDispatcher.UnregisterCallback((int)MessageDef.MSG_QUERY_QUAN, OnMsgQuanResult);
+        MessageDispatcher.UnregisterCallback(MessageCode.MSG_QUAN_RESULT_CODE, OnMsgQuanResult);
 
         if (nameToClassId != null)
         {
@@ -652,7 +652,7 @@ public class GeneralMgr : BaseMgrSingleton<GeneralMgr>
         }
         // type is forwarded unchanged as the status value. The last argument is a position and is
         // 0 when none applies.
-        Singleton<CommunicateMgr>.Instance.SendMessage((int)(int)MessageDef.MSG_SET_GENERAL_STATUS, general.gameId, type, 0);
+        Singleton<CommunicateMgr>.Instance.SendMessage((int)MessageCode.CMD_SET_GENERAL_FLAG_CODE, general.gameId, type, 0);
     }
 
     /// <param name="general">要入战的武将</param>
@@ -667,7 +667,7 @@ public class GeneralMgr : BaseMgrSingleton<GeneralMgr>
             return;
         }
         // Status 1 means enter combat, and pos is the slot to take. isReplace is not sent.
-        Singleton<CommunicateMgr>.Instance.SendMessage((int)(int)MessageDef.MSG_SET_GENERAL_STATUS, general.gameId, 1, pos);
+        Singleton<CommunicateMgr>.Instance.SendMessage((int)MessageCode.CMD_SET_GENERAL_FLAG_CODE, general.gameId, 1, pos);
     }
 
     public void SetGeneralUsed(ShowGeneral general)
@@ -675,7 +675,7 @@ public class GeneralMgr : BaseMgrSingleton<GeneralMgr>
         // Only generals still flagged as new send the used status, which avoids repeating the
         // message.
         if (!general.isNew) return;
-        Singleton<CommunicateMgr>.Instance.SendMessage((int)(int)MessageDef.MSG_SET_GENERAL_STATUS, general.gameId, 
+        Singleton<CommunicateMgr>.Instance.SendMessage((int)MessageCode.CMD_SET_GENERAL_FLAG_CODE, general.gameId, 
             GsConst.GENERAL_STATUS_USED, 0);
     }
 
@@ -691,7 +691,7 @@ public class GeneralMgr : BaseMgrSingleton<GeneralMgr>
             return;
         }
 
-        Singleton<CommunicateMgr>.Instance.SendMessage((int)(int)MessageDef.MSG_SET_GENERAL_STATUS, general.gameId,
+        Singleton<CommunicateMgr>.Instance.SendMessage((int)MessageCode.CMD_SET_GENERAL_FLAG_CODE, general.gameId,
             GsConst.GENERAL_STATUS_LOCK, 0);
     }
 
@@ -707,7 +707,7 @@ public class GeneralMgr : BaseMgrSingleton<GeneralMgr>
             return;
         }
 
-        Singleton<CommunicateMgr>.Instance.SendMessage((int)(int)MessageDef.MSG_SET_GENERAL_STATUS, general.gameId,
+        Singleton<CommunicateMgr>.Instance.SendMessage((int)MessageCode.CMD_SET_GENERAL_FLAG_CODE, general.gameId,
             GsConst.GENERAL_STATUS_UNLOCK, 0);
     }
     #endregion

@@ -26,11 +26,11 @@ public class GmCmdMgr : BaseMgrSingleton<GmCmdMgr>
         base.Init();
 
         LoadConfig();
-        MessageDispatcher.RegisterCallback((int)MessageNumDefine.ClientGM, OnMsgGmReply);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_GM_REPLY_CODE, OnMsgGmReply);
     }
     public override void Dispose()
     {
-        MessageDispatcher.UnregisterCallback((int)MessageNumDefine.ClientGM, OnMsgGmReply);
+        MessageDispatcher.UnregisterCallback(MessageCode.MSG_GM_REPLY_CODE, OnMsgGmReply);
         base.Dispose();
     }
     void LoadConfig()
@@ -176,7 +176,7 @@ public class GmCmdMgr : BaseMgrSingleton<GmCmdMgr>
     }
     void SendGmCmd(string cmdName, string cmdParas)
     {
-        Singleton<CommunicateMgr>.Instance.SendMessage((int)MessageNumDefine.UIGM, new object[] { cmdName, cmdParas });
+        Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_GM_CMD_CODE, new object[] { cmdName, cmdParas });
     }
 
     public bool CheckGmLevel()

@@ -488,7 +488,7 @@ public class ItemMgr:BaseMgrSingleton<ItemMgr> {
             i++;
         }
 
-        CommunicateMgr.Instance.SendMessage((int)MsgNo.ReqSellItems, i, items);
+        CommunicateMgr.Instance.SendMessage(MessageCode.CMD_SELL_ITEM_CODE, i, items);
     }
   
 }

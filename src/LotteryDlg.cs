@@ -63,17 +63,17 @@ public class LotteryDlg : EmbedDlg {
 
         AddMsg(PlayerMsgImpl.CS_MSG_GET_LOTTERY_FLAG, OnGetLotteryFlag);
 
-        MessageDispatcher.RegisterHook((int)MessageID.SMSG_LOTTERY_LIST, HookRefreshLotteryList);
-        MessageDispatcher.RegisterHook((int)MessageID.SMSG_SHIELD_LOTTERY, HookShieldLottery);
-        MessageDispatcher.RegisterHook((int)MessageID.SMSG_GAME_INFO, HookPlayerInfo);
-        MessageDispatcher.RegisterHook((int)MessageID.SMSG_LOTTERY_RESULT, MsgDoLottery);
+        MessageDispatcher.RegisterHook(MessageCode.MSG_REFRESH_LOTTERY_CODE, HookRefreshLotteryList);
+        MessageDispatcher.RegisterHook(MessageCode.MSG_SHIELD_LOTTERY_CODE, HookShieldLottery);
+        MessageDispatcher.RegisterHook(MessageCode.MSG_UPDATE_PLAYER_INFO_CODE, HookPlayerInfo);
+        MessageDispatcher.RegisterHook(MessageCode.MSG_DO_LOTTERY_CODE, MsgDoLottery);
     }
 
     public override void Dispose() {
-        MessageDispatcher.UnregisterHook((int)MessageID.SMSG_LOTTERY_LIST, HookRefreshLotteryList);
-        MessageDispatcher.UnregisterHook((int)MessageID.SMSG_SHIELD_LOTTERY, HookShieldLottery);
-        MessageDispatcher.UnregisterHook((int)MessageID.SMSG_GAME_INFO, HookPlayerInfo);
-        MessageDispatcher.UnregisterHook((int)MessageID.SMSG_LOTTERY_RESULT, MsgDoLottery);
+        MessageDispatcher.UnregisterHook(MessageCode.MSG_REFRESH_LOTTERY_CODE, HookRefreshLotteryList);
+        MessageDispatcher.UnregisterHook(MessageCode.MSG_SHIELD_LOTTERY_CODE, HookShieldLottery);
+        MessageDispatcher.UnregisterHook(MessageCode.MSG_UPDATE_PLAYER_INFO_CODE, HookPlayerInfo);
+        MessageDispatcher.UnregisterHook(MessageCode.MSG_DO_LOTTERY_CODE, MsgDoLottery);
         
         base.Dispose();
     }

@@ -19,11 +19,11 @@ public class LotteryMgr : BaseMgrSingleton<LotteryMgr>
     public override void Init()
     {
         base.Init();
-        MessageDispatcher.RegisterCallback((int)MsgDef.S2CMsg.LOTTERY_REWARD_INFO_NOTIFY, MsgDoLottery);
-        MessageDispatcher.RegisterCallback((int)MsgDef.S2CMsg.LOTTERY_REFRESH_NOTIFY, MsgRefreshLottery);
-        MessageDispatcher.RegisterCallback((int)MsgDef.S2CMsg.LOTTERY_GET_INFO_NOTIFY, MsgGetLotteryList);
-        MessageDispatcher.RegisterCallback((int)MsgDef.S2CMsg.LOTTERY_HIDE_NOTIFY, MsgShieldLottery);
-        MessageDispatcher.RegisterCallback((int)MsgDef.S2CMsg.LOTTERY_FAIL_NOTIFY, MsgLotteryFail);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_DO_LOTTERY_CODE, MsgDoLottery);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_REFRESH_LOTTERY_CODE, MsgRefreshLottery);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_GET_LOTTERY_LIST_CODE, MsgGetLotteryList);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_SHIELD_LOTTERY_CODE, MsgShieldLottery);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_LOTTERY_FAIL_CODE, MsgLotteryFail);
         TrapUtil.RegisterBeobserve("OnPurchase");
     }
 
@@ -33,10 +33,10 @@ public class LotteryMgr : BaseMgrSingleton<LotteryMgr>
     /// </summary>
     public override void Dispose()
     {
-        MessageDispatcher.UnregisterCallback((int)MsgDef.S2CMsg.LOTTERY_REWARD_INFO_NOTIFY, MsgDoLottery);
-        MessageDispatcher.UnregisterCallback((int)MsgDef.S2CMsg.LOTTERY_REFRESH_NOTIFY, MsgRefreshLottery);
-        MessageDispatcher.UnregisterCallback((int)MsgDef.S2CMsg.LOTTERY_GET_INFO_NOTIFY, MsgGetLotteryList);
-        MessageDispatcher.UnregisterCallback((int)MsgDef.S2CMsg.LOTTERY_HIDE_NOTIFY, MsgShieldLottery);
+        MessageDispatcher.UnregisterCallback(MessageCode.MSG_DO_LOTTERY_CODE, MsgDoLottery);
+        MessageDispatcher.UnregisterCallback(MessageCode.MSG_REFRESH_LOTTERY_CODE, MsgRefreshLottery);
+        MessageDispatcher.UnregisterCallback(MessageCode.MSG_GET_LOTTERY_LIST_CODE, MsgGetLotteryList);
+        MessageDispatcher.UnregisterCallback(MessageCode.MSG_SHIELD_LOTTERY_CODE, MsgShieldLottery);
         // Clearing the list makes TryToOpenDlg re-request the wheel after a re-init instead of
         // opening with stale slots.
         lotteryList.Clear();
@@ -78,7 +78,7 @@ public class LotteryMgr : BaseMgrSingleton<LotteryMgr>
         else
         {
             GlobalFunction.ShowLoadingDlg("LotteryDlg");
-            Singleton<CommunicateMgr>.Instance.SendMessage(MsgDef.C2SMsg.LOTTERY_GET_INFO_REQUEST);
+            Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_GET_LOTTERY_LIST_CODE);
         }
      }
 
@@ -180,7 +180,7 @@ public class LotteryMgr : BaseMgrSingleton<LotteryMgr>
             return;
         }
 
-        Singleton<CommunicateMgr>.Instance.SendMessage(MsgDef.C2SMsg.LOTTERY_REFRESH_REQ, true);
+        Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_REFRESH_LOTTERY_CODE, true);
     }
 
     /// <summary>
@@ -191,7 +191,7 @@ public class LotteryMgr : BaseMgrSingleton<LotteryMgr>
     {
         if (freeTimes >= 1 && free)
         {
-            Singleton<CommunicateMgr>.Instance.SendMessage(MsgDef.C2SMsg.LOTTERY_REWARD_INFO_REQ, false);
+            Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_DO_LOTTERY_CODE, false);
         }
         else
         {
@@ -213,7 +213,7 @@ public class LotteryMgr : BaseMgrSingleton<LotteryMgr>
         // The purchase is reported to observers before the request is sent, so it is counted even
         // if the server rejects the spin.
         TrapUtil.Trap("OnPurchase", "doLottery", 1, 6d);
-        Singleton<CommunicateMgr>.Instance.SendMessage(MsgDef.C2SMsg.LOTTERY_REWARD_INFO_REQ, true);
+        Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_DO_LOTTERY_CODE, true);
     }
 
     public void TryToShieldLottery(int index)
@@ -253,7 +253,7 @@ public class LotteryMgr : BaseMgrSingleton<LotteryMgr>
         }
         int index = (int)table["index"];
         TrapUtil.Trap("OnPurchase", "shieldLottery", 1, 1d);
-        Singleton<CommunicateMgr>.Instance.SendMessage(MsgDef.C2SMsg.LOTTERY_HIDE_REQ, index);
+        Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_SHIELD_LOTTERY_CODE, index);
     }
 
     public int GetFreeTimes()

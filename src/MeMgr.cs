@@ -30,12 +30,12 @@ public class MeMgr : BaseMgrSingleton<MeMgr>
     {
         base.Init();
 
-        MessageDispatcher.RegisterCallback((int)MsgDef.S2CMsg.PLAYER_INFO_NOTIFY, OnMsgPlayerInfo);
-        MessageDispatcher.RegisterCallback((int)MsgDef.S2CMsg.COMMON_DIALOG_OK_NOTIFY, OnMsgDialogOk);
-        MessageDispatcher.RegisterCallback((int)MsgDef.S2CMsg.WAITING_COUNT_DOWN_NOTIFY, OnMsgCloseWaitDlg);
-        MessageDispatcher.RegisterCallback((int)MsgDef.S2CMsg.REPLACE_NAME_RESULT_NOTIFY, OnMsgReplaceName);
-        MessageDispatcher.RegisterCallback((int)MsgDef.S2CMsg.REWARD_INFO_NOTIFY, OnMsgRewardInfo);
-        MessageDispatcher.RegisterCallback((int)MsgDef.S2CMsg.GET_PLAYER_MAC_NOTIFY, OnMsgGetPlayerMac);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_UPDATE_PLAYER_INFO_CODE, OnMsgPlayerInfo);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_DIALOG_OK_CODE, OnMsgDialogOk);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_CLOSE_WAITSERVERDATADLG_CODE, OnMsgCloseWaitDlg);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_REPLACE_NAME_CODE, OnMsgReplaceName);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_REWARD_INFO_CODE, OnMsgRewardInfo);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_GET_PLAYER_MAC_CODE, OnMsgGetPlayerMac);
         TrapUtil.RegisterBeobserve("LevelUp");
         TrapUtil.RegisterBeobserve("InitPlayer");
         TrapUtil.RegisterBeobserve("Reward");
@@ -44,12 +44,12 @@ public class MeMgr : BaseMgrSingleton<MeMgr>
 
     public override void Dispose()
     {
-        MessageDispatcher.UnregisterCallback((int)MsgDef.S2CMsg.PLAYER_INFO_NOTIFY, OnMsgPlayerInfo);
-        MessageDispatcher.UnregisterCallback((int)MsgDef.S2CMsg.COMMON_DIALOG_OK_NOTIFY, OnMsgDialogOk);
-        MessageDispatcher.UnregisterCallback((int)MsgDef.S2CMsg.WAITING_COUNT_DOWN_NOTIFY, OnMsgCloseWaitDlg);
-        MessageDispatcher.UnregisterCallback((int)MsgDef.S2CMsg.REPLACE_NAME_RESULT_NOTIFY, OnMsgReplaceName);
-        MessageDispatcher.UnregisterCallback((int)MsgDef.S2CMsg.REWARD_INFO_NOTIFY, OnMsgRewardInfo);
-        MessageDispatcher.UnregisterCallback((int)MsgDef.S2CMsg.GET_PLAYER_MAC_NOTIFY, OnMsgGetPlayerMac);
+        MessageDispatcher.UnregisterCallback(MessageCode.MSG_UPDATE_PLAYER_INFO_CODE, OnMsgPlayerInfo);
+        MessageDispatcher.UnregisterCallback(MessageCode.MSG_DIALOG_OK_CODE, OnMsgDialogOk);
+        MessageDispatcher.UnregisterCallback(MessageCode.MSG_CLOSE_WAITSERVERDATADLG_CODE, OnMsgCloseWaitDlg);
+        MessageDispatcher.UnregisterCallback(MessageCode.MSG_REPLACE_NAME_CODE, OnMsgReplaceName);
+        MessageDispatcher.UnregisterCallback(MessageCode.MSG_REWARD_INFO_CODE, OnMsgRewardInfo);
+        MessageDispatcher.UnregisterCallback(MessageCode.MSG_GET_PLAYER_MAC_CODE, OnMsgGetPlayerMac);
         if (me != null)
         {
             me.Dispose();
@@ -389,7 +389,7 @@ public class MeMgr : BaseMgrSingleton<MeMgr>
         {
             // When the item is owned, the type is sent. Buying with gold coins sends 5 instead, as
             // in CfmBuyItem.
-            Singleton<CommunicateMgr>.Instance.SendMessage(MsgDef.C2SMsg.BACAMP_USE_ITEM_REQ, type, classId);
+            Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_ADD_CON_POINT_CODE, type, classId);
         }
     }
 
@@ -408,7 +408,7 @@ public class MeMgr : BaseMgrSingleton<MeMgr>
 
         ItemData item = Singleton<LoadObjectMgr>.Instance.GetObjectData<ItemData>(classId);
         TrapUtil.Trap("OnPurchase", item.Name, 1, (double)needJunLing);
-        Singleton<CommunicateMgr>.Instance.SendMessage(MsgDef.C2SMsg.BACAMP_USE_ITEM_REQ, 5, classId);
+        Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_ADD_CON_POINT_CODE, 5, classId);
     }
 
     public int GetMaxAutoFightTimes()
@@ -469,7 +469,7 @@ public class MeMgr : BaseMgrSingleton<MeMgr>
         StringBuilder str = new StringBuilder();
         if (GlobalFunction.CheckNameVaild(me.GMLevel, name, str))
         {
-            Singleton<CommunicateMgr>.Instance.SendMessage(MsgDef.C2SMsg.REPLACE_NAME_REQ, name);
+            Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_REPLACE_NAME_CODE, name);
             GlobalFunction.ShowLoadingDlg("MeMgr");
         }
         else
@@ -511,7 +511,7 @@ public class MeMgr : BaseMgrSingleton<MeMgr>
         int amount = Singleton<ItemMgr>.Instance.GetItemAmount(classId);
         if (amount > 0)
         {
-            Singleton<CommunicateMgr>.Instance.SendMessage(MsgDef.C2SMsg.BAR_CMP_CASHADD_REQ, classId, false);
+            Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_ADD_CASH_CODE, classId, false);
         }
         else
         {
@@ -531,13 +531,13 @@ public class MeMgr : BaseMgrSingleton<MeMgr>
             return;
         }
         TrapUtil.Trap("OnPurchase", itemData.Name, 1, (double)itemData.JunLing);
-        Singleton<CommunicateMgr>.Instance.SendMessage(MsgDef.C2SMsg.BAR_CMP_CASHADD_REQ, classId, true);
+        Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_ADD_CASH_CODE, classId, true);
     }
 
     public void AddAuotFightCount()
     {
         TrapUtil.Trap("OnPurchase", "AddAutoFight", 5, 1d);
-        Singleton<CommunicateMgr>.Instance.SendMessage(MsgDef.C2SMsg.AUTOFINGHT_ADD_FIGHT_TIMES_REQUEST);
+        Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_ADD_AUTO_FIGHT_COUNT_CODE);
     }
 
     public void OnMsgGetPlayerMac(Channel channel, int msgNo, params object[] args)
@@ -550,6 +550,6 @@ public class MeMgr : BaseMgrSingleton<MeMgr>
         {
             mac = UDID.Get();
         }
-        Singleton<CommunicateMgr>.Instance.SendMessage(MsgDef.C2SMsg.BOOST_TYPE, mac, seed);
+        Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_SEND_PLAYER_MAC_CODE, mac, seed);
     }
 }

@@ -80,16 +80,16 @@ public class MiBaoDlg : EmbedDlg
 		
 		// These hooks are registered for the life of the object, not per show, so they must stay
 		// paired with the unregistration in Dispose.
-		MessageDispatcher.RegisterHook((int)MsgNo.StealInfoGetSucc, HookRefreshItemInfo);
-		MessageDispatcher.RegisterHook((int)MsgNo.ComposeInfoGetSucc, HookRefreshItemInfo);
-		MessageDispatcher.RegisterHook((int)MsgNo.UpdatePlayerInfo, HookUpdatePlayerInfo);
+		MessageDispatcher.RegisterHook(MessageCode.MSG_UPDATE_ITEM_INFO_CODE, HookRefreshItemInfo);
+		MessageDispatcher.RegisterHook(MessageCode.MSG_REMOVE_ITEM_LIST_CODE, HookRefreshItemInfo);
+		MessageDispatcher.RegisterHook(MessageCode.MSG_UPDATE_PLAYER_INFO_CODE, HookUpdatePlayerInfo);
 	}
 	
 	public override void Dispose()
 	{
-		MessageDispatcher.UnregisterHook((int)MsgNo.StealInfoGetSucc, HookRefreshItemInfo);
-		MessageDispatcher.UnregisterHook((int)MsgNo.ComposeInfoGetSucc, HookRefreshItemInfo);
-		MessageDispatcher.UnregisterHook((int)MsgNo.UpdatePlayerInfo, HookUpdatePlayerInfo);
+		MessageDispatcher.UnregisterHook(MessageCode.MSG_UPDATE_ITEM_INFO_CODE, HookRefreshItemInfo);
+		MessageDispatcher.UnregisterHook(MessageCode.MSG_REMOVE_ITEM_LIST_CODE, HookRefreshItemInfo);
+		MessageDispatcher.UnregisterHook(MessageCode.MSG_UPDATE_PLAYER_INFO_CODE, HookUpdatePlayerInfo);
 		
 		base.Dispose();
 	}

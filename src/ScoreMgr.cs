@@ -13,12 +13,12 @@ public class ScoreMgr : BaseMgrSingleton<ScoreMgr>
     public override void Init()
     {
         base.Init();
-        MessageDispatcher.RegisterCallback((int)MessageId.MSG_DjwsRank, OnMsgDjwsRank);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_DJWS_RANK_CODE, OnMsgDjwsRank);
     }
 
     public override void Dispose()
     {
-        MessageDispatcher.UnregisterCallback((int)MessageId.MSG_DjwsRank, OnMsgDjwsRank);
+        MessageDispatcher.UnregisterCallback(MessageCode.MSG_DJWS_RANK_CODE, OnMsgDjwsRank);
         base.Dispose();
     }
 

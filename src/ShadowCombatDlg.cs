@@ -45,9 +45,9 @@ public class ShadowCombatDlg : EmbedDlg
 		AddMsg( (int)CMDDefine.CMD_BUTTON_CLICK, "Panel/1/Enemy3", OnClickEnemy3);
 		AddMsg( (int)CMDDefine.CMD_BUTTON_CLICK, "Panel/1/Enemy4", OnClickEnemy4);
 		
-		MessageDispatcher.RegisterHook((int)MESSAGETYPE.SHADOWARENA_GET_ENEMY_LIST_RESPOND,OnHookRefresh);
-		MessageDispatcher.RegisterHook((int)MESSAGETYPE.SHADOWARENA_REFRSH_ENEMY_RESPOND, OnHookRefresh);
-		MessageDispatcher.RegisterHook((int)MESSAGETYPE.SHADOWARNEA_SYNC_INFO,OnHookRefresh);
+		MessageDispatcher.RegisterHook(MessageCode.MSG_SHADOW_ENEMY_CODE,OnHookRefresh);
+		MessageDispatcher.RegisterHook(MessageCode.MSG_UPDATE_PLAYER_INFO_CODE, OnHookRefresh);
+		MessageDispatcher.RegisterHook(MessageCode.MSG_SHADOW_COMBAT_INFO_CODE,OnHookRefresh);
 	}
 	
 	/// <summary>
@@ -56,9 +56,9 @@ public class ShadowCombatDlg : EmbedDlg
 	/// </summary>
 	public override void Dispose()
 	{
-		MessageDispatcher.UnregisterHook((int)MESSAGETYPE.SHADOWARENA_GET_ENEMY_LIST_RESPOND,OnHookRefresh);
-		MessageDispatcher.UnregisterHook((int)MESSAGETYPE.SHADOWARENA_REFRSH_ENEMY_RESPOND, OnHookRefresh);
-		MessageDispatcher.UnregisterHook((int)MESSAGETYPE.SHADOWARNEA_SYNC_INFO,OnHookRefresh);
+		MessageDispatcher.UnregisterHook(MessageCode.MSG_SHADOW_ENEMY_CODE,OnHookRefresh);
+		MessageDispatcher.UnregisterHook(MessageCode.MSG_UPDATE_PLAYER_INFO_CODE, OnHookRefresh);
+		MessageDispatcher.UnregisterHook(MessageCode.MSG_SHADOW_COMBAT_INFO_CODE,OnHookRefresh);
 		
 		base.Dispose();
 	}
@@ -708,12 +708,12 @@ public class ShadowCombatDlg : EmbedDlg
 			return;
 		}
 		
-		if (msgNo == (int)MESSAGETYPE.SHADOWARNEA_SYNC_INFO
-			|| msgNo == (int)MESSAGETYPE.SHADOWARENA_REFRSH_ENEMY_RESPOND)
+		if (msgNo == MessageCode.MSG_SHADOW_COMBAT_INFO_CODE
+			|| msgNo == MessageCode.MSG_UPDATE_PLAYER_INFO_CODE)
 		{
 			UpdateDataInfo();	
 		}
-		else if (msgNo == (int)MESSAGETYPE.SHADOWARENA_GET_ENEMY_LIST_RESPOND)
+		else if (msgNo == MessageCode.MSG_SHADOW_ENEMY_CODE)
 		{	
 			// A new enemy list only animates once the dialog is initialised; before that the page
 			// is filled directly.
@@ -787,7 +787,7 @@ public class ShadowCombatDlg : EmbedDlg
 	
 	public CtlMsgObject GetRevengeList(object param, object paramEx)
 	{
-		Singleton<CommunicateMgr>.Instance.SendMessage((int)MESSAGETYPE.SHADOWARENA_GET_REVENGE_LIST);
+		Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_GET_YZZ_REVENGE_LIST_CODE);
 		return null;
 	}
     public CtlMsgObject OnFuChouBtn(object param, object paramEx)

@@ -270,7 +270,7 @@ public class ShopDlg : EmbedDlg
         }
 
         // Arguments are sent in the order classId, count, then the constant 2.
-        Singleton<CommunicateMgr>.Instance.SendMessage((int)CommunicateSpace.Command.ShopReq, new object[] { chooseClassId, num, 2 });
+        Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_BUY_ITEM_CODE, new object[] { chooseClassId, num, 2 });
     }
 
     public IEnumerator OnReturnBtn(object param, object paramEx)

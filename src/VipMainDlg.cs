@@ -199,7 +199,7 @@ public class VipMainDlg : EmbedDlg
         {
             return;
         }
-        CommunicateMgr.Instance.SendMessage((int)ClientConfig.MessageTypes.PAY_INFO_REQ, amount, "android");
+        CommunicateMgr.Instance.SendMessage(MessageCode.CMD_APPLY_CHARGE_CODE, amount, "android");
     }
 
     public CtlMsgObject OnCloseBtn(object param, object paramEx)
