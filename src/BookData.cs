@@ -12,7 +12,7 @@ public class BookData : DataObject {
     public int Value;
    
     public BookData(int _classId)
-        : base(_classId, (int)DataType.BOOK)
+        : base(_classId, GlobalConst.OBJECT_TYPE_BOOK)
     {
 	}
 }

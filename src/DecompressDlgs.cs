@@ -65,6 +65,19 @@ public class GsConst {
     public const int GENERAL_COMBATICON = 2; //40_40
     public const int GENERAL_PORTRAIT = 3;   //80_80
     public const int GENERAl_CARD = 4;       //320_640
+
+    //武将列表的类型与武将的SubType
+    public const int ALL_GENERAL_TYPE_GENERAL = 1;
+    public const int ALL_GENERAL_TYPE_MATERIAL = 2;
+    public const int GENERAL_SUB_TYPE_MATERIAL = 2;
+    public const int GENERAL_SUB_TYPE_PAWN = 3;
+
+    //劝降书的道具classId
+    public const int QUAN_BOOK_WHITE_CLASS_ID = 5040;
+    public const int QUAN_BOOK_YELLOW_CLASS_ID = 5041;
+    public const int QUAN_BOOK_BLUE_CLASS_ID = 5042;
+    public const int QUAN_BOOK_RED_CLASS_ID = 5043;
+    public const int QUAN_BOOK_PURPLE_CLASS_ID = 5044;
 }
 
 public class LoadUtil {

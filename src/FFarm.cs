@@ -65,7 +65,7 @@ public class FFarm : FComponent
 		SgmrzPlayer parents = base.GetParents<SgmrzPlayer>();
 		// The maximum depends on the farm level found by the player's Gid, so it needs that farm
 		// record to exist.
-		SgmrzFarmInfData farmByGid = Singleton<FarmMgr>.Instance.GetFarmByGid(parents.Gid);
+		Farm farmByGid = Singleton<FarmMgr>.Instance.GetFarmByGid(parents.Gid);
 		return Singleton<FarmMgr>.Instance.GetFarmMaxActionPoint(farmByGid.Level);
 	}
 

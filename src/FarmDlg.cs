@@ -490,7 +490,7 @@ public class FarmDlg : Dialog
             SendMsg(string.Format("Ground{0}/GroundLabel{1}", index, index), 7, ground.GetCurFruitCash() + "/" + ground.GetMaxFruitCash(),0);
         }
 
-        if (ground.DamageType == (int)PlantDamageType.PLANT_DAMAGE_WATER)
+        if (ground.DamageType == GlobalConst.GROUND_DAMAGE_TYPE_GANHAN)
         {
             if (!FarmMgr.Instance.GetCurFarmGid().Equals(MeMgr.Instance.GetMe().Gid))
             {
@@ -577,7 +577,7 @@ public class FarmDlg : Dialog
         {
             FarmShowInfo showInfo = shopInfoList[i + showPos];
 
-            if (showInfo.type == (int)FarmAttribute.TYPE_ITEM_USE)
+            if (showInfo.type == U2D.Util.GlobalConst.OBJECT_TYPE_ITEM)
             {
                 ItemData itemData = LoadObjectMgr.Instance.GetObjectData<ItemData>(showInfo.classId);
                 int itemNum = ItemMgr.Instance.GetItemAmount(showInfo.classId);
@@ -607,7 +607,7 @@ public class FarmDlg : Dialog
                 SendMsg(string.Format("ShopInfo/ItemLabe{0}", i + 3), 7, "已有:" + itemNum.ToString(),0);
 
                         //如果是种子且数量为0，启用“去商场购买按钮”
-                if ((itemData.ClassId == (int)ItemDefs.kItemsTypeSeedCommonId) && 0 == itemNum)
+                if ((itemData.ClassId == (int)ItemDef.ITEM_FERTILIZER_COMMON) && 0 == itemNum)
                 {
                     SendMsg(string.Format("ShopInfo/Use{0}Btn", i + 1), 120, true,0);
                 }
@@ -616,7 +616,7 @@ public class FarmDlg : Dialog
                     SendMsg(string.Format("ShopInfo/Use{0}Btn", i + 1), 120, false,0);
                 }
             }
-            else if (showInfo.type == (int)FarmAttribute.TYPE_SENTRY)
+            else if (showInfo.type == GlobalConst.OBJECT_TYPE_SENTRY)
             {
                 SentryData sentryData = LoadObjectMgr.Instance.GetObjectData<SentryData>(showInfo.classId);
 
@@ -1136,7 +1136,7 @@ public class FarmDlg : Dialog
                 {
                     FarmMgr.Instance.TryToGetFruit(index);
                 }
-                else if (clickedGround.DamageType == (int)PlantDamageType.PLANT_DAMAGE_WATER)
+                else if (clickedGround.DamageType == GlobalConst.GROUND_DAMAGE_TYPE_GANHAN)
                 {
                     FarmMgr.Instance.TryToWaterGround(index);
                 }

@@ -603,7 +603,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 			return;
 		}
 		
-		if (ground.DamageType != Ground.DAMAGE_TYPE_DROUGHT)
+		if (ground.DamageType != GlobalConst.GROUND_DAMAGE_TYPE_GANHAN)
 		{
 			GlobalFunction.Prompt("土地未处于干旱状态，不能浇水");
 			return;
@@ -990,7 +990,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 		foreach(int mVal in addList)
 		{
 			ItemData mItemData = Singleton<LoadObjectMgr>.Instance.GetObjectData<ItemData>(mVal);
-			if (mItemData.SubType != (int)ItemData.ItemSubType.Farm)
+			if (mItemData.SubType != GlobalConst.ITEM_MANOR_TYPE)
 			{
 				continue;
 			}
@@ -1000,7 +1000,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 			showList.Add(farmShowInfo);
 		}
 		
-		List<object> listSentry = Singleton<LoadObjectMgr>.Instance.GetObjectDataByType((int)ObjectTypeDef.OBJECT_TYPE_SENTRY);
+		List<object> listSentry = Singleton<LoadObjectMgr>.Instance.GetObjectDataByType(GlobalConst.OBJECT_TYPE_SENTRY);
 		foreach(object obj in listSentry)
 		{
 			if (obj == null)
@@ -1012,7 +1012,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 			
 			FarmShowInfo farmShowInfo = new FarmShowInfo();
 			farmShowInfo.classId = sentryData.ClassId;
-			farmShowInfo.type = (int)ObjectTypeDef.OBJECT_TYPE_SENTRY;
+			farmShowInfo.type = GlobalConst.OBJECT_TYPE_SENTRY;
 			farmShowInfo.junLing = sentryData.JunLing;
 
 			if (showList.Count == 0)
@@ -1052,7 +1052,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 	{
 		List<FarmShowInfo> showList = new List<FarmShowInfo>();
 		
-		List<object> listCrops = Singleton<LoadObjectMgr>.Instance.GetObjectDataByType((int)ObjectTypeDef.OBJECT_TYPE_CROPS);
+		List<object> listCrops = Singleton<LoadObjectMgr>.Instance.GetObjectDataByType(GlobalConst.OBJECT_TYPE_CROP);
 		foreach(object obj in listCrops)
 		{
 			if (obj == null)
@@ -1064,7 +1064,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 			
 			FarmShowInfo farmShowInfo = new FarmShowInfo();
 			farmShowInfo.classId = cropData.ClassId;
-			farmShowInfo.type = (int)ObjectTypeDef.OBJECT_TYPE_CROPS;
+			farmShowInfo.type = GlobalConst.OBJECT_TYPE_CROP;
 			farmShowInfo.level = cropData.FarmLevel;
 
 			

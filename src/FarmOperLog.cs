@@ -30,16 +30,16 @@ public class FarmOperLog
         logStr = string.Empty;
         switch (operType)
         {
-            case FarmConst.WATER:
+            case GlobalConst.LOG_WATER_TYPE:
                 logStr = string.Format(GlobalConst.FARM_WATER_LOG, operName);
                 break;
-            case FarmConst.STEAL:
+            case GlobalConst.LOG_STEAL_TYPE:
                 fruitId = impl.fruitId;
                 fruitNum = impl.fruitNum;
                
                 logStr = string.Format(GlobalConst.FARM_STEAL_LOG, operName, fruitNum, LoadObjectMgr.Instance.GetObjectData<CropData>(fruitId).Name);
                 break;
-            case FarmConst.PUNISH:
+            case GlobalConst.LOG_COUNTER_TYPE:
                 cash = impl.cash;
                 logStr = string.Format(GlobalConst.FARM_PUNISH_LOG, operName, cash);
                 break;

@@ -208,13 +208,13 @@ public class FightScoreCombatMgr : BaseMgrSingleton<FightScoreCombatMgr>
 		}
 		
 		if (fightScoreFriendList.Contains(info.gid)) {
-			GlobalFunction.Prompt(string.Format("你已经跟{0}切磋过了，等明天再切磋吧。", info.name), PromptParam.BOTTOM_MSG);
+			GlobalFunction.Prompt(string.Format("你已经跟{0}切磋过了，等明天再切磋吧。", info.name));
 			return false;
 		}
 		
 		// The same 200 cost applies to both practice and challenge.
 		if (Singleton<MeMgr>.Instance.GetMe().GetFEconomy().Cash < 200) {
-			GlobalFunction.Prompt("你的粮草不足，无法进行切磋。", PromptParam.BOTTOM_MSG);
+			GlobalFunction.Prompt("你的粮草不足，无法进行切磋。");
 			return false;
 		}
 		return true;
@@ -231,11 +231,11 @@ public class FightScoreCombatMgr : BaseMgrSingleton<FightScoreCombatMgr>
 		} 
 		
 		if (IsWin(gid)) {
-			GlobalFunction.Prompt(string.Format("{0}是你的手下败将，不需要再挑战。", info.name), PromptParam.BOTTOM_MSG);
+			GlobalFunction.Prompt(string.Format("{0}是你的手下败将，不需要再挑战。", info.name));
 			return false;
 		}
 		if (Singleton<MeMgr>.Instance.GetMe().GetFEconomy().Cash < 200) {
-			GlobalFunction.Prompt("你的粮草不足，无法进行切磋。", PromptParam.BOTTOM_MSG);
+			GlobalFunction.Prompt("你的粮草不足，无法进行切磋。");
 			return false;
 		}
 		return true;

@@ -208,7 +208,7 @@ public class FriendMgr : BaseMgrSingleton <FriendMgr>
 	public void ReplyAddFriend(string iid, bool result) {
 		// Only accepting is blocked when full; a refusal is always sent.
 		if (result && friendNum >= 100) {
-			GlobalFunction.Prompt("好友数已满。", PromptParam.CENTER_MSG);
+			GlobalFunction.Prompt("好友数已满。");
 			return;
 		}
 		Singleton<CommunicateMgr>.Instance.SendMessage(10121, iid, result);

@@ -289,14 +289,14 @@ public class FuChouDlg : Dialog
 
     public CtlMsgObject OnDuiHuaBtn(object param, object paramEx)
     {
-        GlobalFunction.Prompt("功能暂未开放。", (int)MessageColor.GREEN);
+        GlobalFunction.Prompt("功能暂未开放。");
 
         return null;
     }
 
     IEnumerator OpenFriendTalkDlg(string iid)
     {
-        GlobalFunction.Prompt("功能暂未开放。", (int)MessageColor.GREEN);
+        GlobalFunction.Prompt("功能暂未开放。");
 
         yield break;
     }
@@ -308,7 +308,7 @@ public class FuChouDlg : Dialog
         int po = Singleton<ShadowCombatMgr>.Instance.GetChallengePoint();
         if (po < 1)
         {
-            GlobalFunction.Prompt("挑战点不足，无法追杀！", (int)MessageColor.GREEN);
+            GlobalFunction.Prompt("挑战点不足，无法追杀！");
             return null;
         }
 
@@ -342,7 +342,7 @@ public class FuChouDlg : Dialog
         int po = Singleton<ShadowCombatMgr>.Instance.GetChallengePoint();
         if(po < 1)
         {
-            GlobalFunction.Prompt("挑战点不足，无法复仇！", (int)MessageColor.GREEN);
+            GlobalFunction.Prompt("挑战点不足，无法复仇！");
             return null;
         }
         string gid = GetGidByBtnName(param.ToString());

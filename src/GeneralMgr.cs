@@ -408,7 +408,7 @@ public class GeneralMgr : BaseMgrSingleton<GeneralMgr>
         // Slots are indexed by each general's Index, so the returned list comes out in slot order
         // rather than dictionary order. A combat general whose Index falls outside 0 to
         // GENERAL_MAX_COMBAT_AMOUNT-1 throws here.
-        SgmrzGeneral[] sgms = new SgmrzGeneral[GsConst.GENERAL_MAX_COMBAT_AMOUNT];
+        SgmrzGeneral[] sgms = new SgmrzGeneral[GlobalConst.MAX_COMBATGENERAL_NUM];
         int combatCount = 0;
         foreach (SgmrzGeneral tmp in allGeneral.Values)
         {
@@ -429,7 +429,7 @@ public class GeneralMgr : BaseMgrSingleton<GeneralMgr>
 
         // Material generals go into a fresh slot array and are appended after all regular
         // generals, so the two groups never share or overwrite slots.
-        sgms = new SgmrzGeneral[GsConst.GENERAL_MAX_COMBAT_AMOUNT];
+        sgms = new SgmrzGeneral[GlobalConst.MAX_COMBATGENERAL_NUM];
         combatCount = 0;
         foreach (SgmrzGeneral tmp in allMaterial.Values)
         {
@@ -501,7 +501,7 @@ public class GeneralMgr : BaseMgrSingleton<GeneralMgr>
         nameToClassId = new Dictionary<string, int>();
         generalTypeDict = new Dictionary<string, Dictionary<int, int>>();
         List<object> allGeneral =
-            Singleton<LoadObjectMgr>.Instance.GetObjectDataByType((int)DataType.GENERAL_TYPE) as List<object>;
+            Singleton<LoadObjectMgr>.Instance.GetObjectDataByType(GlobalConst.OBJECT_TYPE_GENERAL) as List<object>;
         foreach (object o in allGeneral)
         {
             GeneralData gd = (GeneralData)o;
@@ -676,7 +676,7 @@ public class GeneralMgr : BaseMgrSingleton<GeneralMgr>
         // message.
         if (!general.isNew) return;
         Singleton<CommunicateMgr>.Instance.SendMessage((int)MessageCode.CMD_SET_GENERAL_FLAG_CODE, general.gameId, 
-            GsConst.GENERAL_STATUS_USED, 0);
+            GlobalConst.G_USED_FLAG, 0);
     }
 
     /// <summary>
@@ -692,7 +692,7 @@ public class GeneralMgr : BaseMgrSingleton<GeneralMgr>
         }
 
         Singleton<CommunicateMgr>.Instance.SendMessage((int)MessageCode.CMD_SET_GENERAL_FLAG_CODE, general.gameId,
-            GsConst.GENERAL_STATUS_LOCK, 0);
+            GlobalConst.G_LOCK_FLAG, 0);
     }
 
     /// <summary>
@@ -708,7 +708,7 @@ public class GeneralMgr : BaseMgrSingleton<GeneralMgr>
         }
 
         Singleton<CommunicateMgr>.Instance.SendMessage((int)MessageCode.CMD_SET_GENERAL_FLAG_CODE, general.gameId,
-            GsConst.GENERAL_STATUS_UNLOCK, 0);
+            GlobalConst.G_CANCEL_LOCK_FLAG, 0);
     }
     #endregion
 
@@ -725,7 +725,7 @@ public class GeneralMgr : BaseMgrSingleton<GeneralMgr>
             // The replaced general is sent to rest before the incoming one takes its slot, and
             // both messages use the old general's CombatPos. With no general to replace, nothing
             // is sent.
-            SetGeneralRest(origeneral, GsConst.GENERAL_STATUS_REST);
+            SetGeneralRest(origeneral, GlobalConst.G_CANCEL_COMBAT_FLAG);
             SetGeneralCombat(general, true, origeneral.CombatPos);
         }        
     }
@@ -913,15 +913,15 @@ public class GeneralMgr : BaseMgrSingleton<GeneralMgr>
     {
         switch(quality)
         {
-            case GsConst.GENERAL_QUALITY_WHITE:
+            case GlobalConst.WHITE_QUALITY:
                 return GsConst.QUAN_BOOK_WHITE_CLASS_ID;
-            case GsConst.GENERAL_QUALITY_YELLOW:
+            case GlobalConst.YELLOW_QUALITY:
                 return GsConst.QUAN_BOOK_YELLOW_CLASS_ID;
-            case GsConst.GENERAL_QUALITY_BLUE:
+            case GlobalConst.BLUE_QUALITY:
                 return GsConst.QUAN_BOOK_BLUE_CLASS_ID;
-            case GsConst.GENERAL_QUALITY_RED:
+            case GlobalConst.RED_QUALITY:
                 return GsConst.QUAN_BOOK_RED_CLASS_ID;
-            case GsConst.GENERAL_QUALITY_PURPLE:
+            case GlobalConst.PURPLE_QUALITY:
                 return GsConst.QUAN_BOOK_PURPLE_CLASS_ID;
             default:
                 return 0;

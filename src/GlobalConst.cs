@@ -59,6 +59,11 @@ public class GlobalConst : U2D.Util.GlobalConst
     public const int OBJECT_TYPE_SENTRY = 10;
 
     /// <summary>
+    /// 经验书
+    /// </summary>
+    public const int OBJECT_TYPE_BOOK = 11;
+
+    /// <summary>
     /// 天书相关
     /// </summary>
     public const int OBJECT_TYEP_BOOK = 11;
@@ -505,6 +510,9 @@ public class GlobalConst : U2D.Util.GlobalConst
 	/// 反击日志
 	/// </summary>
 	public const int LOG_COUNTER_TYPE = 3;
+	public const string FARM_WATER_LOG = "{0}给你的土地浇了水。";
+	public const string FARM_STEAL_LOG = "{0}偷走了你{1}个{2}。";
+	public const string FARM_PUNISH_LOG = "{0}偷菜时被哨兵抓住，赔给你{1}粮草。";
 
 #region 商城相关
 	/// <summary>

@@ -137,7 +137,7 @@ public class GlobalFunction
     #endregion
 
     #region ToolFunction and InnerHandler
-    public static void Prompt(string msg, int duration)
+    public static void Prompt(string msg, int duration = 2)
     {
         U2D.DesignPattern.Singleton<SmallTipsMgr>.Instance.PushTip(msg, duration);
     }

@@ -163,7 +163,7 @@ public class ItemMgr:BaseMgrSingleton<ItemMgr> {
             {
                 continue;
             }
-            if (item.SubType == (int)EquipRoomDlg.MaterialType.DoorNeedMiBaoItem)
+            if (item.SubType == GlobalConst.ITEM_MIBAO_TYPE)
             {
                 continue;
             }
@@ -186,7 +186,7 @@ public class ItemMgr:BaseMgrSingleton<ItemMgr> {
             {
                 continue;
             }
-            if (item.SubType != (int)EquipRoomDlg.MaterialType.DoorNeedMiBaoItem)
+            if (item.SubType != GlobalConst.ITEM_MIBAO_TYPE)
             {
                 continue;
             }
@@ -313,7 +313,7 @@ public class ItemMgr:BaseMgrSingleton<ItemMgr> {
     /// </summary>
     public void setNameToClassId()
     {
-        List<object> items = LoadObjectMgr.Instance.GetObjectDataByType((int)ObjectType.OT_ITEM);
+        List<object> items = LoadObjectMgr.Instance.GetObjectDataByType(U2D.Util.GlobalConst.OBJECT_TYPE_ITEM);
         foreach (ItemData item in items)
         {
             // When names repeat, the first ClassId read for that name wins.
@@ -329,7 +329,7 @@ public class ItemMgr:BaseMgrSingleton<ItemMgr> {
     /// </summary>
     public void SetShopItemDataList()
     {
-        List<object> items = LoadObjectMgr.Instance.GetObjectDataByType((int)ObjectType.OT_ITEM);
+        List<object> items = LoadObjectMgr.Instance.GetObjectDataByType(U2D.Util.GlobalConst.OBJECT_TYPE_ITEM);
         foreach (ItemData item in items)
         {
             // Only item data with ShowInShop equal to 1 enters the shop list.

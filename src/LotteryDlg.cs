@@ -241,7 +241,7 @@ public class LotteryDlg : EmbedDlg {
         if (freeTimes > 0) {
             SendMsg("YaoJiang", UIMsg.S_CHANGE_TEXT, "无");
         } else {
-            SendMsg("YaoJiang", UIMsg.S_CHANGE_TEXT, LotteryMgr.PRICE_LOTTERY  + "军令");
+            SendMsg("YaoJiang", UIMsg.S_CHANGE_TEXT, GlobalConst.LOTTERY_DO_GOLDCOIN  + "军令");
         }
     }
 

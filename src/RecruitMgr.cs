@@ -43,11 +43,11 @@ public class RecruitMgr : BaseMgrSingleton<RecruitMgr>
         }
         switch(type)
         {
-            case WindowsDefind.RecuitType.FreeType:
+            case GlobalConst.FREE_RECRUIT:
                 return CanRecruitByFree(num);
-            case WindowsDefind.RecuitType.GoldCoin:
+            case GlobalConst.GOLDCOIN_RECRUIT:
                 return CanRecruitByGoldCoin(num);
-            case WindowsDefind.RecuitType.FightScore:
+            case GlobalConst.FIGHTSCORE_RECRUIT:
                 return CanRecruitByFightScore(num);
         }
         return false;
@@ -59,7 +59,7 @@ public class RecruitMgr : BaseMgrSingleton<RecruitMgr>
     /// </summary>
     public bool CanRecruitByFree(int num)
     {
-        int curRecruitNum = Singleton<DailyInfoMgr>.Instance.GetDailyInfoByType((int)WindowsDefind.STATISTICS_TYPE.FREE_RECRUIT_GENERAL);
+        int curRecruitNum = Singleton<DailyInfoMgr>.Instance.GetDailyInfoByType(GlobalConst.DAILY_FREE_RECRUIT);
         int maxRecruitNum = Singleton<VipMgr>.Instance.GetFreeRecruitTimes(Singleton<MeMgr>.Instance.GetMe().VipLevel);
         if (curRecruitNum >= maxRecruitNum)
         {
@@ -110,12 +110,12 @@ public class RecruitMgr : BaseMgrSingleton<RecruitMgr>
     {
         switch (type)
         {
-            case WindowsDefind.RecuitType.FreeType:
+            case GlobalConst.FREE_RECRUIT:
                 return Singleton<VipMgr>.Instance.GetFreeRecruitTimes(Singleton<MeMgr>.Instance.GetMe().VipLevel)
-                     - Singleton<DailyInfoMgr>.Instance.GetDailyInfoByType((int)WindowsDefind.STATISTICS_TYPE.FREE_RECRUIT_GENERAL);
-            case WindowsDefind.RecuitType.GoldCoin:
+                     - Singleton<DailyInfoMgr>.Instance.GetDailyInfoByType(GlobalConst.DAILY_FREE_RECRUIT);
+            case GlobalConst.GOLDCOIN_RECRUIT:
                 return Singleton<MeMgr>.Instance.GetMe().GetFEconomy().GoldCoin / RECRUIT_GOLDCOIN_COST;
-            case WindowsDefind.RecuitType.FightScore:
+            case GlobalConst.FIGHTSCORE_RECRUIT:
                 return Singleton<MeMgr>.Instance.GetMe().GetFAttrib().FightScore / RECRUIT_FIGHTSCORE_COST;
         }
         return 0;
