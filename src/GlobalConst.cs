@@ -59,11 +59,6 @@ public class GlobalConst : U2D.Util.GlobalConst
     public const int OBJECT_TYPE_SENTRY = 10;
 
     /// <summary>
-    /// 经验书
-    /// </summary>
-    public const int OBJECT_TYPE_BOOK = 11;
-
-    /// <summary>
     /// 天书相关
     /// </summary>
     public const int OBJECT_TYEP_BOOK = 11;
