@@ -354,7 +354,7 @@ public class AddConDlg : Dialog
     // it.
     if (numLabel != null && newValue > this.oldValue)
     {
-      TweenNumber tweenNum = TweenNumber.Begin(numLabel, 1f, oldValue, newValue);
+      TweenNumber tweenNum = TweenNumber.Begin(numLabel.gameObject, 1f, oldValue, newValue);
       tweenNum.onUpdateNumber = new TweenNumber.OnUpdateNumber(delegate(float factor, object from, object to)
       {
         if (this.selectType == CONTYPE)

@@ -119,7 +119,7 @@ public class LoadUtil {
         U2DHelper.Instance.StartCoroutine(CoroutineTryOpenDlg(name, closeDlgName));
     }
 
-    public static IEnumerator OpenDlg(string name, string closeDlgName) {
+    public static IEnumerator OpenDlg(string name, string closeDlgName = "") {
         // A second request for the same dialog waits here until the first one's loading entry is
         // removed, so one dialog is never loaded twice at once.
         while (loadingDlgName.ContainsKey(name)) {
@@ -162,7 +162,7 @@ public class LoadUtil {
         }
     }
 
-    public static IEnumerator CoroutineTryOpenDlg(string name, string closeDlgName) {
+    public static IEnumerator CoroutineTryOpenDlg(string name, string closeDlgName = "") {
         if (string.IsNullOrEmpty(name)) {
             yield break;
         }

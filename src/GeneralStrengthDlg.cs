@@ -1412,7 +1412,7 @@ public class GeneralStrengthDlg : EmbedDlg
 		Label score = GetCmdTarget<Label>("Score");
 		if (score != null && newScore > oldScore)
 		{
-			TweenNumber tweenNumber = TweenNumber.Begin(score, 0.8f, oldScore, newScore);
+			TweenNumber tweenNumber = TweenNumber.Begin(score.gameObject, 0.8f, oldScore, newScore);
 			tweenNumber.onUpdateNumber = delegate(float factor, object from, object to)
 			{
 				score.Text = "[00FF00]" + (int)Mathf.Lerp((int)from, (int)to, factor) + "[-]";
@@ -1428,7 +1428,7 @@ public class GeneralStrengthDlg : EmbedDlg
 		Label level = GetCmdTarget<Label>("Level");
 		if (level != null && newLevel > oldLevel)
 		{
-			TweenNumber tweenNumber2 = TweenNumber.Begin(level, 0.8f, oldLevel, newLevel);
+			TweenNumber tweenNumber2 = TweenNumber.Begin(level.gameObject, 0.8f, oldLevel, newLevel);
 			tweenNumber2.onUpdateNumber = delegate(float factor, object from, object to)
 			{
 				level.Text = "[00FF00]" + (int)Mathf.Lerp((int)from, (int)to, factor) + "[-]";
@@ -1444,7 +1444,7 @@ public class GeneralStrengthDlg : EmbedDlg
 		Label life = GetCmdTarget<Label>("Life");
 		if (life != null && newLife > oldLife)
 		{
-			TweenNumber tweenNumber3 = TweenNumber.Begin(life, 0.8f, oldLife, newLife);
+			TweenNumber tweenNumber3 = TweenNumber.Begin(life.gameObject, 0.8f, oldLife, newLife);
 			tweenNumber3.onUpdateNumber = delegate(float factor, object from, object to)
 			{
 				life.Text = "[00FF00]" + (int)Mathf.Lerp((int)from, (int)to, factor) + "[-]";
@@ -1460,7 +1460,7 @@ public class GeneralStrengthDlg : EmbedDlg
 		Label Cash = GetCmdTarget<Label>("Cash");
 		if (Cash != null)
 		{
-			TweenNumber tweenNumber4 = TweenNumber.Begin(Cash, 0.8f, oldCash, newCash);
+			TweenNumber tweenNumber4 = TweenNumber.Begin(Cash.gameObject, 0.8f, oldCash, newCash);
 			tweenNumber4.onUpdateNumber = delegate(float factor, object from, object to)
 			{
 				Cash.Text = ((int)Mathf.Lerp((int)from, (int)to, factor)).ToString();
@@ -1483,7 +1483,7 @@ public class GeneralStrengthDlg : EmbedDlg
 			Label skilldesc = GetCmdTarget<Label>("SkillDesc");
 			if (skilldesc != null)
 			{
-				TweenNumber tweenNumber5 = TweenNumber.Begin(skilldesc, 0.8f, 0.0, num3);
+				TweenNumber tweenNumber5 = TweenNumber.Begin(skilldesc.gameObject, 0.8f, 0.0, num3);
 				tweenNumber5.onUpdateNumber = delegate(float factor, object from, object to)
 				{
 					string text = skillDesc;
