@@ -1,11 +1,6 @@
 using UnityEngine;
-using U2D.Mgrs.SDK;
 using U2D.Mgrs;
 using U2D.ViewModel.ViewMgrs;
-using I2.MiniJSON;
-using Cyrivan.Game;
-using Datas.Card.Save;
-using Datas.Player;
 using U2D.DesignPattern;
 using U2D.ViewModel;
 using U2D.Util;

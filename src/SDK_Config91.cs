@@ -2,14 +2,9 @@ using UnityEngine;
 using U2D.Mgrs;
 using U2D.ViewModel.Dlgs;
 using U2D.ViewModel.ViewMgrs;
-using I2.MiniJSON;
-using Cyrivan.Game;
-using Datas.Card.Save;
-using Datas.Player;
 using U2D.DesignPattern;
 using U2D.ViewModel;
 using U2D.Util;
-using U2D.View;
 
 /// <summary>    
 /// 91SDK使用的配置信息    
