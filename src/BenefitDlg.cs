@@ -7,7 +7,6 @@ using U2D.DesignPattern;
 using U2D.ViewModel.Dlgs.Ctrls.Context;
 using U2D.Mgrs;
 using U2D.Communication;
-using U2D.Interfaces;
 using U2D.ViewModel.Dlgs.UITween;
 using U2D.Util;
 

@@ -1,22 +1,12 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using U2D.Action;
 using U2D.Communication;
-using U2D.Conf;
 using U2D.DesignPattern;
-using U2D.Map;
 using U2D.Mgrs;
 using U2D.Mgrs.Log;
 using U2D.Model;
 using U2D.Model.Feature.Common;
-using U2D.Model.Role;
-using U2D.Model.Task;
-using U2D.Model.Task.TaskImpl;
-using U2D.Res.Atlas;
-using U2D.UI;
-using U2D.UI.Handler;
-using U2D.UI.Js;
 using U2D.Util;
 using UnityEngine;
 

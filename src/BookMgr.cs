@@ -1,13 +1,9 @@
 using System.Collections.Generic;
 using U2D.Communication;
-using U2D.Conf;
 using U2D.DesignPattern;
 using U2D.Mgrs;
 using U2D.Model;
 using U2D.Model.Feature.Common;
-using U2D.UI;
-using U2D.UI.Handler;
-using U2D.UI.Js;
 using U2D.Util;
 using UnityEngine;
 

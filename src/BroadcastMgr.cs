@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using org.json;
 using U2D.Communication;
-using U2D.Conf;
 using U2D.DesignPattern;
 using U2D.Mgrs;
 using U2D.Util;

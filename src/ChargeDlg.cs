@@ -1,10 +1,7 @@
 using UnityEngine;
 using U2D.DesignPattern;
 using U2D.Communication;
-using U2D.Communication.Protocol;
-using U2D.Communication.Protocol.JMSGS2G_PLC;
 using U2D.ViewModel.Dlgs;
-using U2D.ViewModel.LogicMgrs;
 using U2D.ViewModel.ViewMgrs;
 using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.ViewModel.Dlgs.Ctrls.Context;

@@ -1,9 +1,6 @@
 using U2D.DesignPattern;
 using U2D.Mgrs;
-using U2D.Mgrs.ConfigLoad;
 using U2D.Model;
-using U2D.Model.EventMessageModel;
-using U2D.Model.XML;
 using U2D.Util;
 using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.ViewModel.ViewMgrs;

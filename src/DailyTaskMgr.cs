@@ -4,7 +4,6 @@ using System.Collections;
 using U2D.Communication;
 using U2D.Mgrs;
 using com.jaldelio.U2D.share.comm.message;
-using com.jaldelio.U2D.share.comm.message.load;
 using U2D.ViewModel.ViewMgrs;
 /// <summary>
 /// 文件名：DailyTaskMgr.cs

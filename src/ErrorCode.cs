@@ -1,11 +1,6 @@
 using UnityEngine;
-using U2D.DataSet;
-using ExitGames.Client.Photon;
 using U2D.DesignPattern;
 using U2D.Communication;
-using SGDefine;
-using U2D.I18N;
-using LitJson;
 using U2D.Mgrs.Log;
 using U2D.Util;
 

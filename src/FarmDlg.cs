@@ -1,19 +1,15 @@
 using UnityEngine;
 using System;
 using U2D.Util;
-using U2D.Net;
-using U2D.Game;
 using U2D.Communication;
 using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.ViewModel.Dlgs.Ctrls.Context;
 using U2D.ViewModel.Dlgs.UITween;
 using U2D.ViewModel.Dlgs;
-using U2D.Buf;
 using System.Collections;
 using System.Collections.Generic;
 using U2D.DesignPattern;
 using U2D.Mgrs;
-using U2DNet;
 
 
 public class FarmDlg : Dialog

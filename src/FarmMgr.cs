@@ -6,7 +6,6 @@ using U2D.Mgrs;
 using U2D.DesignPattern;
 using U2D.Communication;
 using U2D.Kernel;
-using U2D.IO;
 using UnityEngine;
 
 

@@ -1,6 +1,5 @@
 using U2D.Communication;
 using U2D.DesignPattern;
-using U2D.Logic;
 using U2D.Util;
 using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.ViewModel.Dlgs.Ctrls.Context;

@@ -3,7 +3,6 @@ using U2D.ViewModel.Dlgs.UITween;
 using U2D.ViewModel.Dlgs.Ctrls.Context;
 using U2D.Util;
 using U2D.DesignPattern;
-using U2D.Logic;
 using U2D.Communication;
 using UnityEngine;
 

@@ -7,7 +7,6 @@ using U2D.DesignPattern;
 using U2D.Communication;
 using U2D.Mgrs;
 using U2D.ViewModel.ViewMgrs;
-using U2D.Resource;
 using U2D.Kernel;
 
 /// <summary>

@@ -11,7 +11,6 @@ using U2D.Communication;
 using U2D.DesignPattern;
 using U2D.ViewModel.ViewMgrs;
 using U2D.Util;
-using U2D.Utility;
 
 /// <summary>
 /// Revenge list of players who attacked you. It shows two enemies per page through ListView, with

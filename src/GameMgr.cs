@@ -5,20 +5,11 @@ using System.Linq;
 
 using UnityEngine;
 
-using U2D.Action;
-using U2D.DataSystem;
-using U2D.DataSystem.Common;
-using U2D.DataSystem.Config;
 using U2D.DesignPattern;
-using U2D.Envent;
 using U2D.Kernel;
 using U2D.Mgrs;
 using U2D.Mgrs.Log;
-using U2D.NetWork;
-using U2D.NGUIExpand.Tween;
-using U2D.TextureTools;
 using U2D.Util;
-using U2D.UI;
 using U2D.ViewModel;
 using U2D.ViewModel.ViewMgrs;
 

@@ -1,4 +1,3 @@
-using u2dplus;
 using UnityEngine;
 
 /// <summary>

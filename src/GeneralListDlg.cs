@@ -1,5 +1,4 @@
 using System;
-using Config;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -11,10 +10,6 @@ using U2D.DesignPattern;
 using U2D.ViewModel.Dlgs.Ctrls.Context;
 using U2D.Util;
 using U2D.Model;
-using U2D.Model.Held.General;
-using U2D.Model.Held.Book;
-using U2D.Model.Held.Item;
-using U2D.Model.Goods;
 using DesignPattern = U2D.DesignPattern;
 using Sprite = U2D.ViewModel.Dlgs.Ctrls.Sprite;
 

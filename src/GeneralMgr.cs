@@ -7,8 +7,6 @@ using U2D.ViewModel.ViewMgrs;
 using U2D.Kernel;
 using U2D.Model.Feature.Common;
 using U2D.Mgrs;
-using SGMessage.Msg.Proto.General;
-using SGMessage.Msg.Proto.Item;
 using U2D.Model;
 
 /// <summary>

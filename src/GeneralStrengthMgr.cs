@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using U2D.DesignPattern;
 using U2D.Mgrs;
-using U2D.Model.Feature.Card;
 
 public class GeneralStrengthMgr : BaseMgrSingleton<GeneralStrengthMgr>
 {

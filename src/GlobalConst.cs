@@ -1,23 +1,7 @@
 using System;
-using U2D.UI;
-using ExitGames.Client.Photon;
-using SGDefine;
-using U2D.GMCommand;
-using U2D.RPC;
-using U2D.I18N;
-using U2D.SystemCommon.GameClock;
 using U2D.Util;
 using U2D.DesignPattern;
 using U2D.Mgrs.Log;
-using U2D.Mgrs.Network;
-using U2D.TemplateData;
-using U2D.Mgrs.UI;
-using U2D.Mgrs.Audio;
-using U2D.Mgrs.User;
-using U2D.DataSet;
-using U2D.DataSet.Bag;
-using U2D.Growth;
-using U2D.LocalStoryMode;
 
 /*
 * @brief 全局常量定义

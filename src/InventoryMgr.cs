@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using U2D.DesignPattern;
 using U2D.Mgrs;
 using U2D.Kernel;
-using U2D.Asset;
 using U2D.Communication;
 using U2D.ViewModel.ViewMgrs;
 

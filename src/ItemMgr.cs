@@ -3,7 +3,6 @@ using U2D.Mgrs;
 using U2D.DesignPattern;
 using U2D.Communication;
 using System.Collections.Generic;
-using U2D.Asset;
 using U2D.ViewModel.ViewMgrs;
 using U2D.Kernel;
 using System.Collections;

@@ -1,4 +1,3 @@
-using U2D.Proto;
 using U2D.Communication;
 using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.ViewModel.Dlgs.Ctrls.Context;
@@ -11,7 +10,6 @@ using U2D.Mgrs;
 using System;
 using System.Collections;
 using U2D.Mgrs.Log;
-using U2D.GuideModule;
 using UnityEngine;
 using Sprite = U2D.ViewModel.Dlgs.Ctrls.Sprite;
 

@@ -4,7 +4,6 @@ using U2D;
 using U2D.Mgrs;
 using U2D.Communication;
 using U2D.Util;
-using U2D.DefaultResource;
 using U2D.ViewModel.ViewMgrs;
 using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.DesignPattern;

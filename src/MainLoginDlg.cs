@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using U2D.DesignPattern;
 using U2D.Communication;
-using U2D.Config;
-using U2D.Map;
 using U2D.ViewModel.ViewMgrs;
 using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.ViewModel.Dlgs.Ctrls.Context;
@@ -12,9 +10,6 @@ using U2D.ViewModel.Dlgs.UITween;
 using U2D.Util;
 using UnityEngine;
 using Debug = U2D.Util.Debug;
-using U2D.DataAccess;
-using U2D.ViewModel.Dlgs.Ex.Combat;
-using U2D.ViewModel.Dlgs.Ex.Zhaomu;
 
 public class MainLoginDlg : Dialog, IEmbedDlg
 {

@@ -5,13 +5,9 @@ using System.Text;
 using U2D;
 using U2D.Mgrs;
 using U2D.Util;
-using U2D.UI;
-using U2D.Resource;
-using U2D.DefaultResource;
 using U2D.Communication;
 using U2D.ViewModel.ViewMgrs;
 using U2D.DesignPattern;
-using U2D.Lua;
 
 /// <summary>
 /// Owns the local player object. It applies server updates to it and runs the dialogs for stamina,

@@ -3,11 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using U2D.Communication;
 using U2D.DesignPattern;
-using U2D.Language;
 using U2D.Mgrs;
 using U2D.ViewModel.ViewMgrs;
-using U2D.UI;
-using U2D.UISystem;
 using UnityEngine;
 
 /// <summary>

@@ -2,7 +2,6 @@ using U2D;
 using U2D.DesignPattern;
 using U2D.Mgrs;
 using U2D.ViewModel.ViewMgrs;
-using XmlConfig;
 using U2D.Communication;
 
 public class RecruitMgr : BaseMgrSingleton<RecruitMgr>

@@ -4,8 +4,6 @@ using U2D.Mgrs;
 using U2D.Kernel;
 using U2D.Util;
 using System;
-using U2D.Common.Config;
-using U2D.Game.GameData;
 using U2D.ViewModel.ViewMgrs;
 using U2D.DesignPattern;
 

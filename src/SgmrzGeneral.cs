@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using U2D.Mgrs;
 using U2D.Model.Feature.Common;
 using U2D.DesignPattern;
-using U2D.Enums;
 
 /// <summary>
 /// 武将对象

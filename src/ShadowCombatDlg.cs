@@ -7,14 +7,10 @@ using U2D.ViewModel.Dlgs;
 using U2D.ViewModel.Dlgs.UITween;
 using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.ViewModel.Dlgs.Ctrls.Context;
-using U2D.Mgrs.Config;
-using U2D.Mgrs.Login;
 using U2D.Communication;
 using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.DesignPattern;
 using U2D.Mgrs.Log;
-using U2D.Scene;
-using U2D.Models;
 using U2D.Util;
 using Sprite = U2D.ViewModel.Dlgs.Ctrls.Sprite;
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using U2D.Communication;
 using U2D.DesignPattern;
 using U2D.Mgrs;
-using U2D.Property;
 using U2D.Util;
 using U2D.ViewModel.ViewMgrs;
 using UnityEngine;

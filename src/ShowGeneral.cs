@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using clientcore;
 using System.Collections.Generic;
 
 

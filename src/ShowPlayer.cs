@@ -1,12 +1,10 @@
 using UnityEngine;
 using System;
-using clientcore;
 using U2D.ViewModel.Dlgs.Ctrls;
 using Object = System.Object;
 using System.Collections.Generic;
 using U2D.ViewModel;
 using U2D.ViewModel.Dlgs;
-using u2dplus;
 
 /// <summary>
 /// A fighter on the fight screen; it registers by gameId through CustomCharacter.

@@ -7,7 +7,6 @@ using U2D.ViewModel.ViewMgrs;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using U2D.StateList;
 
 public class SmallTipsMgr : BaseMgrSingleton<SmallTipsMgr>
 {

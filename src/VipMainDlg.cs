@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using U2D.Communication;
 using U2D.DesignPattern;
-using U2D.Model.Character.Player;
 using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.ViewModel.Dlgs.UITween;
 using U2D.ViewModel.ViewMgrs;

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Diagnostics;
-using U2D.Config;
 using U2D.DesignPattern;
-using U2D.Utility;
 using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.ViewModel.Dlgs.UITween;
 using UnityEngine;
