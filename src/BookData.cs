@@ -12,7 +12,7 @@ public class BookData : DataObject {
     public int Value;
    
     public BookData(int _classId)
-        : base(_classId, GlobalConst.OBJECT_TYEP_BOOK)
+        : base(_classId, (int)DataType.BOOK)
     {
 	}
 }

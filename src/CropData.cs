@@ -23,7 +23,7 @@ public class CropData : DataObject
     public string Desc;
 
     public CropData(int _classId)
-        : base(_classId, GlobalConst.OBJECT_TYPE_CROP)
+        : base(_classId, (int)DataType.CROP)
     {
     }
 }

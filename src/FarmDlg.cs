@@ -573,7 +573,7 @@ public class FarmDlg : Dialog
         {
             FarmShowInfo showInfo = shopInfoList[i + showPos];
 
-            if (showInfo.type == U2D.Util.GlobalConst.OBJECT_TYPE_ITEM)
+            if (showInfo.type == (int)DataType.ITEM)
             {
                 ItemData itemData = LoadObjectMgr.Instance.GetObjectData<ItemData>(showInfo.classId);
                 int itemNum = ItemMgr.Instance.GetItemAmount(showInfo.classId);
@@ -612,7 +612,7 @@ public class FarmDlg : Dialog
                     SendMsg(string.Format("ShopInfo/Use{0}Btn", i + 1), 120, false,0);
                 }
             }
-            else if (showInfo.type == GlobalConst.OBJECT_TYPE_SENTRY)
+            else if (showInfo.type == (int)DataType.SENTRY)
             {
                 SentryData sentryData = LoadObjectMgr.Instance.GetObjectData<SentryData>(showInfo.classId);
 

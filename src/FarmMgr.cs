@@ -999,7 +999,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 			showList.Add(farmShowInfo);
 		}
 		
-		List<object> listSentry = Singleton<LoadObjectMgr>.Instance.GetObjectDataByType(GlobalConst.OBJECT_TYPE_SENTRY);
+		List<object> listSentry = Singleton<LoadObjectMgr>.Instance.GetObjectDataByType((int)DataType.SENTRY);
 		foreach(object obj in listSentry)
 		{
 			if (obj == null)
@@ -1011,7 +1011,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 			
 			FarmShowInfo farmShowInfo = new FarmShowInfo();
 			farmShowInfo.classId = sentryData.ClassId;
-			farmShowInfo.type = GlobalConst.OBJECT_TYPE_SENTRY;
+			farmShowInfo.type = (int)DataType.SENTRY;
 			farmShowInfo.junLing = sentryData.JunLing;
 
 			if (showList.Count == 0)
@@ -1051,7 +1051,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 	{
 		List<FarmShowInfo> showList = new List<FarmShowInfo>();
 		
-		List<object> listCrops = Singleton<LoadObjectMgr>.Instance.GetObjectDataByType(GlobalConst.OBJECT_TYPE_CROP);
+		List<object> listCrops = Singleton<LoadObjectMgr>.Instance.GetObjectDataByType((int)DataType.CROP);
 		foreach(object obj in listCrops)
 		{
 			if (obj == null)
@@ -1063,7 +1063,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 			
 			FarmShowInfo farmShowInfo = new FarmShowInfo();
 			farmShowInfo.classId = cropData.ClassId;
-			farmShowInfo.type = GlobalConst.OBJECT_TYPE_CROP;
+			farmShowInfo.type = (int)DataType.CROP;
 			farmShowInfo.level = cropData.FarmLevel;
 
 			

@@ -23,7 +23,7 @@ public class GeneralData : CharacterDataObject
 	public string GeneralAttribType;		//武将属性-力量、智力、敏捷
     
     public GeneralData(int _classId)
-        : base(_classId, GlobalConst.OBJECT_TYPE_GENERAL)
+        : base(_classId, (int)DataType.GENERAL)
     {
     }
 }

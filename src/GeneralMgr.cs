@@ -499,7 +499,7 @@ public class GeneralMgr : BaseMgrSingleton<GeneralMgr>
         nameToClassId = new Dictionary<string, int>();
         generalTypeDict = new Dictionary<string, Dictionary<int, int>>();
         List<object> allGeneral =
-            Singleton<LoadObjectMgr>.Instance.GetObjectDataByType(GlobalConst.OBJECT_TYPE_GENERAL) as List<object>;
+            Singleton<LoadObjectMgr>.Instance.GetObjectDataByType((int)DataType.GENERAL) as List<object>;
         foreach (object o in allGeneral)
         {
             GeneralData gd = (GeneralData)o;

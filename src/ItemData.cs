@@ -19,7 +19,7 @@ public class ItemData : DataObject
     public int ShowInShop;	//是否可以再商店购买（1可以，非1不可以）
     public int BuyNum;		//一次购买个数
     public ItemData(int _classId)
-        : base(_classId, U2D.Util.GlobalConst.OBJECT_TYPE_ITEM)
+        : base(_classId, (int)DataType.ITEM)
     {
     }
 }

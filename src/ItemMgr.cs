@@ -312,7 +312,7 @@ public class ItemMgr:BaseMgrSingleton<ItemMgr> {
     /// </summary>
     public void setNameToClassId()
     {
-        List<object> items = LoadObjectMgr.Instance.GetObjectDataByType(U2D.Util.GlobalConst.OBJECT_TYPE_ITEM);
+        List<object> items = LoadObjectMgr.Instance.GetObjectDataByType((int)DataType.ITEM);
         foreach (ItemData item in items)
         {
             // When names repeat, the first ClassId read for that name wins.
@@ -328,7 +328,7 @@ public class ItemMgr:BaseMgrSingleton<ItemMgr> {
     /// </summary>
     public void SetShopItemDataList()
     {
-        List<object> items = LoadObjectMgr.Instance.GetObjectDataByType(U2D.Util.GlobalConst.OBJECT_TYPE_ITEM);
+        List<object> items = LoadObjectMgr.Instance.GetObjectDataByType((int)DataType.ITEM);
         foreach (ItemData item in items)
         {
             // Only item data with ShowInShop equal to 1 enters the shop list.

@@ -9,7 +9,7 @@ public class PlayerData : CharacterDataObject
     /// Record for a player. It adds no fields to the shared character fields.
     /// </summary>
     public PlayerData(int _classId)
-        : base(_classId, U2D.Util.GlobalConst.OBJECT_TYPE_USER)
+        : base(_classId, (int)DataType.PLAYER)
     {
     }
 }

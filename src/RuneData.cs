@@ -16,6 +16,6 @@ public class RuneData : DataObject
     public string Icon;
     public string Name;
 
-    public RuneData(int classId) : base(classId, GlobalConst.OBJECT_TYPE_RUNE) 
+    public RuneData(int classId) : base(classId, (int)DataType.RUNE) 
     {    }
 }

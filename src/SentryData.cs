@@ -19,7 +19,7 @@ public class SentryData : DataObject
     public int Prestige;		//远征声望值
     public int Score;			//积分
     public SentryData(int _classId)
-        : base(_classId, GlobalConst.OBJECT_TYPE_SENTRY)
+        : base(_classId, (int)DataType.SENTRY)
     {
     }
 }

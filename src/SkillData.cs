@@ -33,7 +33,7 @@ public class SkillData : DataObject
 
     private static Dictionary<string, int> mh;
 
-    public SkillData(int classId): base(classId, GlobalConst.OBJECT_TYPE_SKILL)
+    public SkillData(int classId): base(classId, (int)DataType.SKILL)
     {
     }
 
