@@ -177,7 +177,7 @@ public class AndroidSDK : MonoBehaviour
             DlgMgr.SendMsg("LoginDlg", "ShowEnter/ExitBtn", 3, true, 0);
         });
 
-        U2D.DesignPattern.Singleton<LoginMgr>.Instance.StartLogin(uin, session, nickname, "203.0.113.10", 7000);
+        U2D.DesignPattern.Singleton<LoginMgr>.Instance.StartLogin(uin, session, nickname, U2D.Kernel.Global.GetProperty("aaa_ip"), int.Parse(U2D.Kernel.Global.GetProperty("aaa_port")));
     }
 
     /// <summary>
