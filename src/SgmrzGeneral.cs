@@ -346,7 +346,7 @@ public class SgmrzGeneral : SgmrzBaseCharacter
         // 上阵位置
         this.CombatPos = info.combatPos;
         //Read Skill from Server
-        SkillImpl[] skillImpls = info.skillList;
+        SkillImpl[] skillImpls = (SkillImpl[])info.skillList;
         if (skillImpls != null && skillImpls.Length > 0)
         {
             for (int i = 0; i < skillImpls.Length; ++i)

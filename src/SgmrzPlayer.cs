@@ -261,7 +261,7 @@ public class SgmrzPlayer : SgmrzBaseCharacter
         // place otherwise.
         if (info.djwsScores != null && info.djwsScores.Length > 0)
         {
-            GetFAttrib().UpdateDjwsScore(info.djwsScores);
+            GetFAttrib().UpdateDjwsScore((DjwsScoreInfoImpl[])info.djwsScores);
         }
 
         // 抽奖免费特权
