@@ -31,9 +31,9 @@ public class AddConDlg : Dialog
 
   public AddConDlg(string name, CmdTarget parent) : base(name, parent)
   {
-    this.AddMsg(ControlMsg.MessageNumberDown, "UseBtn", new UIMsgTransDelegate.MsgFunc(this.OnUseBtn));
+    this.AddMsg(UICtlMsg.BN_CLICKED, "UseBtn", new UIMsgTransDelegate.MsgFunc(this.OnUseBtn));
     this.AddMsg(1252, "groupBox", new UIMsgTransDelegate.MsgFunc(this.OnSelectType));
-    this.AddMsg(ControlMsg.MessageNumberDown, "CloseBtn", new UIMsgTransDelegate.MsgFunc(this.OnCloseBtn));
+    this.AddMsg(UICtlMsg.BN_CLICKED, "CloseBtn", new UIMsgTransDelegate.MsgFunc(this.OnCloseBtn));
 
     // The same hooks are unregistered in Dispose. Both removal notifications trigger a full
     // refresh so the item counts stay current while the dialog is open.
@@ -68,7 +68,7 @@ public class AddConDlg : Dialog
       CmdTarget showInfo = CreateCmdTarget("ShowInfo", (CmdTarget)parentNode);
       if (null == showInfo) return false;
 
-      AddVoidMsg(ControlMsg.MessageNumberDown, string.Format("{0}/ShowInfo/ItemBtn", i), new UIMsgTransDelegate.VoidMsgFunc(OnObjectClick));
+      AddVoidMsg(UICtlMsg.BN_CLICKED, string.Format("{0}/ShowInfo/ItemBtn", i), new UIMsgTransDelegate.VoidMsgFunc(OnObjectClick));
     }
     
     InitItemsData();
@@ -143,38 +143,38 @@ public class AddConDlg : Dialog
       CmdTarget parentNode = GetCmdTarget((index + 1).ToString());
       int classId = curClassIdList[index];
       ItemData itemData = Singleton<U2D.Mgrs.LoadObjectMgr>.Instance.GetObjectData<ItemData>(classId);
-      parentNode.SendMsg("ShowInfo/ItemBtn", ControlMsg.SetContainer, itemImgs.GetComponent<UIAtlas>(), 0);
+      parentNode.SendMsg("ShowInfo/ItemBtn", UICtlMsg.IBM_SET_UIATLAS, itemImgs.GetComponent<UIAtlas>(), 0);
       parentNode.SendMsg("ShowInfo/ItemBtn", 122, itemData.Icon, 1);
-      parentNode.SendMsg("ShowInfo/ItemBtn", ControlMsg.SetSpriteScale, 0.8f, 0.8f);
+      parentNode.SendMsg("ShowInfo/ItemBtn", UICtlMsg.IBM_SET_SCALE, 0.8f, 0.8f);
 
       int amount = Singleton<ItemMgr>.Instance.GetItemAmount(classId);
       // Counts above 99 show "99" plus the extra "+" sprite.
       if (amount > 99)
       {
-        parentNode.SendMsg("ShowInfo/Num/Num", ControlMsg.SetLabelText, "99");
-        parentNode.SendMsg("ShowInfo/Num/AddImg ( Sprite )", ControlMsg.SetActive, true);
+        parentNode.SendMsg("ShowInfo/Num/Num", UICtlMsg.CM_SET_TEXT, "99");
+        parentNode.SendMsg("ShowInfo/Num/AddImg ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true);
       }
       else
       {
-        parentNode.SendMsg("ShowInfo/Num/Num", ControlMsg.SetLabelText, amount.ToString());
-        parentNode.SendMsg("ShowInfo/Num/AddImg ( Sprite )", ControlMsg.SetActive, false);
+        parentNode.SendMsg("ShowInfo/Num/Num", UICtlMsg.CM_SET_TEXT, amount.ToString());
+        parentNode.SendMsg("ShowInfo/Num/AddImg ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
       }
 
       if (this.selectType == CASHTYPE)
       {
-        parentNode.SendMsg("ShowInfo/SubDesc", ControlMsg.SetLabelText, string.Format("粮草 +{0}", itemData.Value));
+        parentNode.SendMsg("ShowInfo/SubDesc", UICtlMsg.CM_SET_TEXT, string.Format("粮草 +{0}", itemData.Value));
       }
       else if (this.selectType == CONTYPE)
       {
-        parentNode.SendMsg("ShowInfo/SubDesc", ControlMsg.SetLabelText, string.Format("体力 +{0}", this.classIdToAddConDict[classId]));
+        parentNode.SendMsg("ShowInfo/SubDesc", UICtlMsg.CM_SET_TEXT, string.Format("体力 +{0}", this.classIdToAddConDict[classId]));
       }
       if (this.curSelectIndex == index)
       {
-        parentNode.SendMsg("ShowInfo/SelectFlag ( Sprite )", ControlMsg.SetActive, true);
+        parentNode.SendMsg("ShowInfo/SelectFlag ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true);
       }
       else
       {
-        parentNode.SendMsg("ShowInfo/SelectFlag ( Sprite )", ControlMsg.SetActive, false);
+        parentNode.SendMsg("ShowInfo/SelectFlag ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
       }
 
       // Maps slot index to item id. UpdateDesc and OnUseBtn read it, so it must be filled before
@@ -185,14 +185,14 @@ public class AddConDlg : Dialog
     SgmrzPlayer player = Singleton<MeMgr>.Instance.GetMe();
     if (this.selectType == CASHTYPE)
     {
-      SendMsg("Attrib", ControlMsg.SetLabelText, "粮草");
-      SendMsg("AttribNum", ControlMsg.SetLabelText, player.GetFEconomy().Cash.ToString());
+      SendMsg("Attrib", UICtlMsg.CM_SET_TEXT, "粮草");
+      SendMsg("AttribNum", UICtlMsg.CM_SET_TEXT, player.GetFEconomy().Cash.ToString());
     }
     else if (this.selectType == CONTYPE)
     {
-      SendMsg("Attrib", ControlMsg.SetLabelText, "体力");
+      SendMsg("Attrib", UICtlMsg.CM_SET_TEXT, "体力");
       string txt = string.Format("{0}/{1}", player.GetFCon().Con, player.GetFCon().getMaxCon());
-      SendMsg("AttribNum", ControlMsg.SetLabelText, txt);
+      SendMsg("AttribNum", UICtlMsg.CM_SET_TEXT, txt);
     }
 
     // Reselecting updates the description for the current type and keeps the previous slot after a
@@ -220,11 +220,11 @@ public class AddConDlg : Dialog
       if (this.curSelectIndex != -1)
       {
         CmdTarget parentNode = GetCmdTarget((curSelectIndex + 1).ToString());
-        parentNode.SendMsg("ShowInfo/SelectFlag ( Sprite )", ControlMsg.SetActive, false);
+        parentNode.SendMsg("ShowInfo/SelectFlag ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
       }
       this.curSelectIndex = index;
       CmdTarget showObjParentNode = GetCmdTarget((curSelectIndex + 1).ToString());
-      showObjParentNode.SendMsg("ShowInfo/SelectFlag ( Sprite )", ControlMsg.SetActive, true);
+      showObjParentNode.SendMsg("ShowInfo/SelectFlag ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true);
     }
 
     UpdateDesc();
@@ -242,15 +242,15 @@ public class AddConDlg : Dialog
       int actualRecCon = Math.Min(waitRecCon, classIdToAddConDict[classId]);
       string desc = Singleton<U2D.Mgrs.LoadObjectMgr>.Instance.GetObjectData<ItemData>(classId).Desc;
       desc = string.Format("{0}（本次实际恢复体力[FF0000]{1}[-]点）", desc, actualRecCon);
-      this.SendMsg("Desc", ControlMsg.SetLabelText, desc);
-      SendMsg("ItemImg ( Sprite )", ControlMsg.SetSpriteSpriteName, string.Format("link_{0}", classId), 1);
+      this.SendMsg("Desc", UICtlMsg.CM_SET_TEXT, desc);
+      SendMsg("ItemImg ( Sprite )", UICtlMsg.SPM_SET_SPRITE, string.Format("link_{0}", classId), 1);
     }
     else if (this.selectType == CASHTYPE)
     {
       int classId = this.ctlNameToClassId[curSelectIndex];
       string desc = Singleton<U2D.Mgrs.LoadObjectMgr>.Instance.GetObjectData<ItemData>(classId).Desc;
-      this.SendMsg("Desc", ControlMsg.SetLabelText, desc);
-      SendMsg("ItemImg ( Sprite )", ControlMsg.SetSpriteSpriteName, string.Format("link_{0}", classId), 1);
+      this.SendMsg("Desc", UICtlMsg.CM_SET_TEXT, desc);
+      SendMsg("ItemImg ( Sprite )", UICtlMsg.SPM_SET_SPRITE, string.Format("link_{0}", classId), 1);
     }
   }
   

@@ -3,7 +3,6 @@ using UnityEngine;
 using U2D.ViewModel.Dlgs.UITween;
 using U2D.Mgrs;
 using U2D.ViewModel.Dlgs.Ctrls.Context;
-using U2D.Interfaces;
 using U2D.DesignPattern;
 
 /// <summary>

@@ -33,7 +33,7 @@ public class BenefitDlg : Dialog
   public BenefitDlg(string name, CmdTarget parent) : base(name, parent)
   {
     //添加消息映射
-    this.AddVoidMsg(ControlMsg.MessageNumberDown, "ExitBtn", new UIMsgTransDelegate.VoidMsgFunc(this.OnExitBtn));
+    this.AddVoidMsg(UICtlMsg.BN_CLICKED, "ExitBtn", new UIMsgTransDelegate.VoidMsgFunc(this.OnExitBtn));
     // Message 3800 is answered by OnGetFinishBtnName with the path of the first claimable reward
     // button.
     this.AddMsg(3800, null, new UIMsgTransDelegate.MsgFunc(this.OnGetFinishBtnName));
@@ -143,26 +143,26 @@ public class BenefitDlg : Dialog
       CmdTarget itemBtn = bonusItem.GetCmdTarget("ItemBtn");
       itemBtn.AddComponent<ListViewContent>().listView = listView;
 
-      parentNode.AddVoidMsg(ControlMsg.MessageNumberDown, nodeName + "/ItemBtn", new UIMsgTransDelegate.VoidMsgFunc(OnItemBtn));
-      parentNode.AddVoidMsg(ControlMsg.MessageOnPress, nodeName + "/ItemBtn", (param, paramEx) =>
+      parentNode.AddVoidMsg(UICtlMsg.BN_CLICKED, nodeName + "/ItemBtn", new UIMsgTransDelegate.VoidMsgFunc(OnItemBtn));
+      parentNode.AddVoidMsg(UICtlMsg.BN_PRESS_DOWN, nodeName + "/ItemBtn", (param, paramEx) =>
       {
-        bonusItem.SendMsg("Select ( Sprite )", ControlMsg.SetActive, true);
+        bonusItem.SendMsg("Select ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true);
       });
-      parentNode.AddVoidMsg(ControlMsg.MessageOnDragOut, nodeName + "/ItemBtn", (param, paramEx) =>
+      parentNode.AddVoidMsg(UICtlMsg.CN_HOVER_OUT, nodeName + "/ItemBtn", (param, paramEx) =>
       {
-        bonusItem.SendMsg("Select ( Sprite )", ControlMsg.SetActive, false);
+        bonusItem.SendMsg("Select ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
       });
 
     }
-    bonusItem.SendMsg("Select ( Sprite )", ControlMsg.SetActive, false);
-    bonusItem.SendMsg("Portrail ( Sprite )", ControlMsg.SetSpriteSpriteName, "link_" + Singleton<BenefitMgr>.Instance.QueryIcon(benefit.type));
-    bonusItem.SendMsg("Desc", ControlMsg.SetLabelText, Singleton<BenefitMgr>.Instance.QueryDesc(benefit.name));
-    bonusItem.SendMsg("FinishRate", ControlMsg.SetLabelText, string.Format("完成度：[a7ff99]{0}/{1}[-]", benefit.num, benefit.maxNum));
+    bonusItem.SendMsg("Select ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+    bonusItem.SendMsg("Portrail ( Sprite )", UICtlMsg.SPM_SET_SPRITE, "link_" + Singleton<BenefitMgr>.Instance.QueryIcon(benefit.type));
+    bonusItem.SendMsg("Desc", UICtlMsg.CM_SET_TEXT, Singleton<BenefitMgr>.Instance.QueryDesc(benefit.name));
+    bonusItem.SendMsg("FinishRate", UICtlMsg.CM_SET_TEXT, string.Format("完成度：[a7ff99]{0}/{1}[-]", benefit.num, benefit.maxNum));
     // Finished items swap the button sprite to "link_uncomplete". Finished means num is at least
     // maxNum.
     bonusItem.SendMsg("ItemBtn", 122, benefit.num >= benefit.maxNum ? "link_uncomplete" : "ibtn_ItemBtn_idle");
-    bonusItem.SendMsg("Complete1 ( Sprite )", ControlMsg.SetActive, benefit.num == benefit.maxNum);
-    bonusItem.SendMsg("Complete2 ( Sprite )", ControlMsg.SetActive, benefit.num < benefit.maxNum);
+    bonusItem.SendMsg("Complete1 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, benefit.num == benefit.maxNum);
+    bonusItem.SendMsg("Complete2 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, benefit.num < benefit.maxNum);
 
     // Rows stack downward from y=80 in steps of 105: 80, -25, -130.
     bonusItem.Pos = new Vector2(INIT_ITEM_POS.x, INIT_ITEM_POS.y - index * ITEM_INTERVAL);

@@ -16,9 +16,9 @@ public class ChallengeDlg : Dialog
     : base(name, parent)
   {
     //注册消息
-    this.AddMsg(ControlMsg.MessageNumberDown, "PK", new UIMsgTransDelegate.MsgFunc(OnPKBtn));
-    this.AddMsg(ControlMsg.MessageNumberDown, "Yzz", new UIMsgTransDelegate.MsgFunc(OnYzzBtn));
-    this.AddMsg(ControlMsg.MessageNumberDown, "Close", new UIMsgTransDelegate.MsgFunc(OnClose));
+    this.AddMsg(UICtlMsg.BN_CLICKED, "PK", new UIMsgTransDelegate.MsgFunc(OnPKBtn));
+    this.AddMsg(UICtlMsg.BN_CLICKED, "Yzz", new UIMsgTransDelegate.MsgFunc(OnYzzBtn));
+    this.AddMsg(UICtlMsg.BN_CLICKED, "Close", new UIMsgTransDelegate.MsgFunc(OnClose));
   }
 	
 	public override bool Create()

@@ -17,10 +17,10 @@ public class DailyTaskDlg : Dialog
 	
 	public DailyTaskDlg(string name, CmdTarget parent) : base(name, parent)
 	{
-		AddMsg(MSG.NOTIFY_DAILY_TASK_COMMAND, "groupBox", OnShowTaskBtn);
-		AddMsg(MSG.BUTTON_CLICKED, "FinishBtn", OnFastFinishBtn);
-		AddMsg(MSG.BUTTON_CLICKED, "RefreshBtn", OnRefreshBtn);
-		AddMsg(MSG.BUTTON_CLICKED, "ReturnBtn", OnReturnBtn);
+		AddMsg(UICtlMsg.GBN_CHECKED, "groupBox", OnShowTaskBtn);
+		AddMsg(UICtlMsg.BN_CLICKED, "FinishBtn", OnFastFinishBtn);
+		AddMsg(UICtlMsg.BN_CLICKED, "RefreshBtn", OnRefreshBtn);
+		AddMsg(UICtlMsg.BN_CLICKED, "ReturnBtn", OnReturnBtn);
 		
 		// The hooks are registered at construction and removed only in Dispose, so they outlive
 		// Cleanup. Each hook checks Visibled for that reason.
@@ -76,13 +76,13 @@ public class DailyTaskDlg : Dialog
 	{
 		if(GlobalFunction.GetTime() > Singleton<DailyTaskMgr>.Instance.GetNextRefreshTime())
 		{
-			SendMsg("RefreshTime", MSG.SET_VISIBLED, false, 0);
+			SendMsg("RefreshTime", UICtlMsg.CM_SET_VISIBLED, false, 0);
 		}
 		else
 		{
-			SendMsg("RefreshTime", MSG.SET_VISIBLED, true, 0);
+			SendMsg("RefreshTime", UICtlMsg.CM_SET_VISIBLED, true, 0);
 			string strLeftTime = GlobalFunction.UpdateLeftTime(Singleton<DailyTaskMgr>.Instance.GetNextRefreshTime(), string.Empty);
-			SendMsg("RefreshTime", MSG.SET_VALUE_STRING, strLeftTime, 0);
+			SendMsg("RefreshTime", UICtlMsg.CM_SET_TEXT, strLeftTime, 0);
 		}
 	}
 	
@@ -99,34 +99,34 @@ public class DailyTaskDlg : Dialog
 		int index = 0;
 		foreach(DailyTask task in taskArray)
 		{
-			SendMsg("TaskName" + index, MSG.SET_VALUE_STRING, task.TaskName, 0);
+			SendMsg("TaskName" + index, UICtlMsg.CM_SET_TEXT, task.TaskName, 0);
 			int star = task.TaskStar;
 			int i = 0;
 			// Slots below the star count are shown and the rest up to five are hidden. A star
 			// count above five would address sprites past the fifth slot.
 			for(i = 0; i < star; i++)
 			{
-				SendMsg(string.Format("x{0}{1} ( Sprite )", index, i), MSG.SET_VISIBLED, true, 0);
+				SendMsg(string.Format("x{0}{1} ( Sprite )", index, i), UICtlMsg.CM_SET_VISIBLED, true, 0);
 			}
 			for(; i < 5; i++)
 			{
-				SendMsg(string.Format("x{0}{1} ( Sprite )", index, i), MSG.SET_VISIBLED, false, 0);
+				SendMsg(string.Format("x{0}{1} ( Sprite )", index, i), UICtlMsg.CM_SET_VISIBLED, false, 0);
 			}
 			if(task.IsEnd)
 			{
-				SendMsg(string.Format("Flag{0} ( Sprite )", index), MSG.SET_VISIBLED, true, 0);
+				SendMsg(string.Format("Flag{0} ( Sprite )", index), UICtlMsg.CM_SET_VISIBLED, true, 0);
 			}
 			else
 			{
-				SendMsg(string.Format("Flag{0} ( Sprite )", index), MSG.SET_VISIBLED, false, 0);
+				SendMsg(string.Format("Flag{0} ( Sprite )", index), UICtlMsg.CM_SET_VISIBLED, false, 0);
 			}
 			index ++;
 		}
 		
 		// The daily finish count is shown against a fixed cap of 15, for example "3/15".
-		SendMsg("FinishNum", MSG.SET_VALUE_STRING, Singleton<DailyTaskMgr>.Instance.GetFinishTimes().ToString() + "/" + 15, 0);
+		SendMsg("FinishNum", UICtlMsg.CM_SET_TEXT, Singleton<DailyTaskMgr>.Instance.GetFinishTimes().ToString() + "/" + 15, 0);
 		OnShowTaskBtn("groupBox", showIndex);
-		SendMsg("groupBox", MSG.GROUP_BTN_SET_STATE, showIndex, 0);
+		SendMsg("groupBox", UICtlMsg.GBM_SETCHECK, showIndex, 0);
 	}
 	
 	public CtlMsgObject OnShowTaskBtn(object param, object paramEx)
@@ -150,20 +150,20 @@ public class DailyTaskDlg : Dialog
 		string strDesc = task.TaskDesc;
 		// Every "%d" in the description is replaced with the current progress count.
 		strDesc = strDesc.Replace("%d", curTimes.ToString());
-		SendMsg("Desc", MSG.SET_VALUE_STRING, strDesc, null);
+		SendMsg("Desc", UICtlMsg.CM_SET_TEXT, strDesc, null);
 		string strBonus = DealWithBouns(task);
-		SendMsg("BonusTxt", MSG.SET_VALUE_STRING, strBonus, null);
+		SendMsg("BonusTxt", UICtlMsg.CM_SET_TEXT, strBonus, null);
 		if(task.IsEnd)
 		{
-			SendMsg("wanc ( Sprite )", MSG.SET_VISIBLED, true, 0);
-			SendMsg("FinishBtn", MSG.SET_VISIBLED, false, 0);
-			SendMsg(string.Format("Flag{0} ( Sprite )", curIndex), MSG.SET_VISIBLED, true, 0);
+			SendMsg("wanc ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true, 0);
+			SendMsg("FinishBtn", UICtlMsg.CM_SET_VISIBLED, false, 0);
+			SendMsg(string.Format("Flag{0} ( Sprite )", curIndex), UICtlMsg.CM_SET_VISIBLED, true, 0);
 		}
 		else
 		{
-			SendMsg("wanc ( Sprite )", MSG.SET_VISIBLED, false, 0);
-			SendMsg("FinishBtn", MSG.SET_VISIBLED, true, 0);
-			SendMsg(string.Format("Flag{0} ( Sprite )", curIndex), MSG.SET_VISIBLED, false, 0);
+			SendMsg("wanc ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false, 0);
+			SendMsg("FinishBtn", UICtlMsg.CM_SET_VISIBLED, true, 0);
+			SendMsg(string.Format("Flag{0} ( Sprite )", curIndex), UICtlMsg.CM_SET_VISIBLED, false, 0);
 		}
 	}
 	
@@ -216,7 +216,7 @@ public class DailyTaskDlg : Dialog
 		if(!Visibled)
 			return;
 		
-		int curButton = SendMsg("groupBox", MSG.GET_ACTIVED_BTN, 0, 0).GetValue<int>();
+		int curButton = SendMsg("groupBox", UICtlMsg.GBM_GETCHECK, 0, 0).GetValue<int>();
 		// The selection is reset so OnShowTaskBtn redraws the same button instead of returning
 		// early.
 		curIndex = -1;
@@ -228,10 +228,10 @@ public class DailyTaskDlg : Dialog
 		if(!Visibled)
 			return;
 		
-		int curButton = SendMsg("groupBox", MSG.GET_ACTIVED_BTN, 0, 0).GetValue<int>();
+		int curButton = SendMsg("groupBox", UICtlMsg.GBM_GETCHECK, 0, 0).GetValue<int>();
 		curIndex = -1;
 		OnShowTaskBtn("groupBox", curButton);
-		SendMsg("FinishNum", MSG.SET_VALUE_STRING, Singleton<DailyTaskMgr>.Instance.GetFinishTimes().ToString() + "/" + 15, 0);
+		SendMsg("FinishNum", UICtlMsg.CM_SET_TEXT, Singleton<DailyTaskMgr>.Instance.GetFinishTimes().ToString() + "/" + 15, 0);
 	}
 	
 	public void HookMsgRefreshOther(int msgNo)
@@ -239,7 +239,7 @@ public class DailyTaskDlg : Dialog
 		if(!Visibled)
 			return;
 		
-		SendMsg("FinishNum", MSG.SET_VALUE_STRING, Singleton<DailyTaskMgr>.Instance.GetFinishTimes().ToString() + "/" + 15, 0);
+		SendMsg("FinishNum", UICtlMsg.CM_SET_TEXT, Singleton<DailyTaskMgr>.Instance.GetFinishTimes().ToString() + "/" + 15, 0);
 	}
 	#endregion
 }

@@ -64,13 +64,13 @@ public class FarmDlg : Dialog
     public FarmDlg(string name,CmdTarget parent):base(name,parent)
     {
         //按钮注册点击事件
-        AddMsg(UIMSG.msg_mbtnclick, "GetBtn", OnGetBtn);
-        AddMsg(UIMSG.msg_mbtnclick, "ShopBtn", OnShopBtn);
-        AddMsg(UIMSG.msg_mbtnclick, "FriendBtn", OnFriendBtn);
-        AddMsg(UIMSG.msg_mbtnclick, "HomeBtn", OnHomeBtn);
-        AddMsg(UIMSG.msg_mbtnclick, "LogBtn", OnLogBtn);
-        AddMsg(UIMSG.msg_mbtnclick, "SentryBtn", OnShowSentryInfo);
-        AddCoroutineMsg(UIMSG.msg_mbtnclick, "ReturnBtn", OnReturnBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "GetBtn", OnGetBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "ShopBtn", OnShopBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "FriendBtn", OnFriendBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "HomeBtn", OnHomeBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "LogBtn", OnLogBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "SentryBtn", OnShowSentryInfo);
+        AddCoroutineMsg(UICtlMsg.BN_CLICKED, "ReturnBtn", OnReturnBtn);
         // The hooks are removed in Dispose. Each hook checks Visibled first, so hidden dialogs
         // ignore updates.
         MessageDispatcher.RegisterHook(MessageCode.MSG_UPDATE_PLAYER_INFO_CODE, HookUpdatePlayerInfo);
@@ -114,18 +114,18 @@ public class FarmDlg : Dialog
         for (int i = 1; i <= 30; i++)
         {
             CmdTarget tmpTarget = GetCmdTarget("Ground" + i);
-            tmpTarget.AddMsg(UIMSG.msg_mbtnclick,"GroundBtn"+i, OnGroundClick);
+            tmpTarget.AddMsg(UICtlMsg.BN_CLICKED,"GroundBtn"+i, OnGroundClick);
         }
 
         CmdTarget shopInfoOb = GetCmdTarget("ShopInfo");
-        shopInfoOb.AddMsg(UIMSG.msg_mbtnclick, "LastBtn", OnLastBtn);
-        shopInfoOb.AddMsg(UIMSG.msg_mbtnclick, "NextBtn", OnNextBtn);
-        shopInfoOb.AddMsg(UIMSG.msg_mbtnclick, "CloseBtn", OnCloseBtn);
-        shopInfoOb.AddMsg(UIMSG.msg_mbtnclick, "Plant1Btn", OnPlantBtn);
-        shopInfoOb.AddMsg(UIMSG.msg_mbtnclick, "Plant2Btn", OnPlantBtn);
-        shopInfoOb.AddMsg(UIMSG.msg_mbtnclick, "Use1Btn", OnUseBtn);
-        shopInfoOb.AddMsg(UIMSG.msg_mbtnclick, "Use2Btn", OnUseBtn);
-        shopInfoOb.AddMsg(UIMSG.msg_tabclick, "groundBox", OnShowTypeBtn);
+        shopInfoOb.AddMsg(UICtlMsg.BN_CLICKED, "LastBtn", OnLastBtn);
+        shopInfoOb.AddMsg(UICtlMsg.BN_CLICKED, "NextBtn", OnNextBtn);
+        shopInfoOb.AddMsg(UICtlMsg.BN_CLICKED, "CloseBtn", OnCloseBtn);
+        shopInfoOb.AddMsg(UICtlMsg.BN_CLICKED, "Plant1Btn", OnPlantBtn);
+        shopInfoOb.AddMsg(UICtlMsg.BN_CLICKED, "Plant2Btn", OnPlantBtn);
+        shopInfoOb.AddMsg(UICtlMsg.BN_CLICKED, "Use1Btn", OnUseBtn);
+        shopInfoOb.AddMsg(UICtlMsg.BN_CLICKED, "Use2Btn", OnUseBtn);
+        shopInfoOb.AddMsg(UICtlMsg.GBN_CHECKED, "groundBox", OnShowTypeBtn);
 
         UITweenUtil.AddButtonTween(GetCmdTarget("ShopInfo/LastBtn"));
         UITweenUtil.AddButtonTween(GetCmdTarget("ShopInfo/NextBtn"));
@@ -138,9 +138,9 @@ public class FarmDlg : Dialog
 
 
         CmdTarget friendInfoOb = GetCmdTarget("FriendInfo");
-        friendInfoOb.AddMsg(UIMSG.msg_mbtnclick, "LastBtn", OnLastBtn);
-        friendInfoOb.AddMsg(UIMSG.msg_mbtnclick, "NextBtn", OnNextBtn);
-        friendInfoOb.AddMsg(UIMSG.msg_mbtnclick, "CloseBtn", OnCloseBtn);
+        friendInfoOb.AddMsg(UICtlMsg.BN_CLICKED, "LastBtn", OnLastBtn);
+        friendInfoOb.AddMsg(UICtlMsg.BN_CLICKED, "NextBtn", OnNextBtn);
+        friendInfoOb.AddMsg(UICtlMsg.BN_CLICKED, "CloseBtn", OnCloseBtn);
 
         UITweenUtil.AddButtonTween(GetCmdTarget("FriendInfo/LastBtn"));
         UITweenUtil.AddButtonTween(GetCmdTarget("FriendInfo/NextBtn"));
@@ -149,7 +149,7 @@ public class FarmDlg : Dialog
         for (int i = 1; i <= 7; i++)
         {
             CmdTarget tmpTarget = friendInfoOb.GetCmdTarget("Friend" + i);
-            tmpTarget.AddMsg(UIMSG.msg_mbtnclick, "Friend" + i + "Btn", OnFriendFarmBtn);
+            tmpTarget.AddMsg(UICtlMsg.BN_CLICKED, "Friend" + i + "Btn", OnFriendFarmBtn);
 
             // The index fills both placeholders of the path, for example
             // "FriendInfo/Friend3/Friend3Btn".
@@ -158,9 +158,9 @@ public class FarmDlg : Dialog
 
 
         CmdTarget logInfoOb = GetCmdTarget("LogInfo");
-        logInfoOb.AddMsg(UIMSG.msg_mbtnclick, "LastBtn", OnLastBtn);
-        logInfoOb.AddMsg(UIMSG.msg_mbtnclick, "NextBtn", OnNextBtn);
-        logInfoOb.AddMsg(UIMSG.msg_mbtnclick, "CloseBtn", OnCloseBtn);
+        logInfoOb.AddMsg(UICtlMsg.BN_CLICKED, "LastBtn", OnLastBtn);
+        logInfoOb.AddMsg(UICtlMsg.BN_CLICKED, "NextBtn", OnNextBtn);
+        logInfoOb.AddMsg(UICtlMsg.BN_CLICKED, "CloseBtn", OnCloseBtn);
 
         UITweenUtil.AddButtonTween(GetCmdTarget("LogInfo/LastBtn"));
         UITweenUtil.AddButtonTween(GetCmdTarget("LogInfo/NextBtn"));

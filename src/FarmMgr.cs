@@ -235,25 +235,25 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 		// The screen is refreshed only while the farm dialog is open and showing this farm.
 		// needUpdate[0] means level info, [1] means grounds and [3] means the sentry; this method
 		// never reads [2].
-		if ((bool)DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, DlgMgr.msgNameIsShow, 0, 0).GetValue<bool>() &&
+		if ((bool)DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>() &&
 			farmImpl.ownerGid.Equals(curFarmGid))
 		{
 			if (needUpdate[0])
 			{
 				// 刷新庄园等级
-				DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, DlgMgr.ExcuteFunc, "SetFarmSimpleInfo", null);
+				DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, UICtlMsg.CM_CALL_METHOD, "SetFarmSimpleInfo", null);
 			}
 
 			if (needUpdate[1])
 			{
 				// 刷新土地
-				DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, DlgMgr.ExcuteFunc, "ShowGroundInfo", null);
+				DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, UICtlMsg.CM_CALL_METHOD, "ShowGroundInfo", null);
 			}
 
 			if (needUpdate[3])
 			{
 				// 只有当前庄园是自己庄园的时候哨兵才会有更新信息
-				DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, DlgMgr.ExcuteFunc, "SetSentryInfo", null);
+				DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, UICtlMsg.CM_CALL_METHOD, "SetSentryInfo", null);
 			}
 		}
 		
@@ -262,7 +262,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 		// open.
 		if (farmImpl.ownerGid.Equals(myFarm.OwnerGid) && myFarm.OwnerGid.Equals(curFarmGid) && needUpdate[4])
 		{
-			DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, DlgMgr.ExcuteFunc, "LevelUpAni", null);
+			DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, UICtlMsg.CM_CALL_METHOD, "LevelUpAni", null);
 		}
 	}
 
@@ -307,10 +307,10 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 			ground.UpdateGround(groundImpl);
 		}
 
-		if ((bool)DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, DlgMgr.msgNameIsShow, 0, 0).GetValue<bool>() &&
+		if ((bool)DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>() &&
 			gid.Equals(curFarmGid))
 		{
-			DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, DlgMgr.ExcuteFunc, "SetSignalGroundInfo", ground.Index);
+			DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, UICtlMsg.CM_CALL_METHOD, "SetSignalGroundInfo", ground.Index);
 			if (newGround)
 			{
 				// 扩建新的土地了
@@ -320,7 +320,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 					// gets the expand flag.
 					GlobalFunction.Prompt("恭喜你，扩建土地成功。");
 				}
-				DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, DlgMgr.ExcuteFunc, "SetKuodiFlag", null);
+				DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, UICtlMsg.CM_CALL_METHOD, "SetKuodiFlag", null);
 			}
 		}
 	}
@@ -355,10 +355,10 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 			farm.sentry = sentry;
 		}
 
-		if ((bool)DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, DlgMgr.msgNameIsShow, 0, 0).GetValue<bool>() &&
+		if ((bool)DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>() &&
 			gid.Equals(curFarmGid))
 		{
-			DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, DlgMgr.ExcuteFunc, "SetSentryInfo", null);
+			DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, UICtlMsg.CM_CALL_METHOD, "SetSentryInfo", null);
 		}
 	}
 
@@ -394,10 +394,10 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 			friendFarmInfoDict.Add(friendFarmInfo.gid, friendFarmInfo);
 		}
 
-		if ((bool)DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, DlgMgr.msgNameIsShow, 0, 0).GetValue<bool>())
+		if ((bool)DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>())
 		{
 			// 刷新好友庄园信息
-			DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, DlgMgr.ExcuteFunc, "ShowFriendFramInfo", null);
+			DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, UICtlMsg.CM_CALL_METHOD, "ShowFriendFramInfo", null);
 		}
 	}
 
@@ -412,17 +412,17 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 
 	IEnumerator CoroutineOpenFarmDlg()
 	{
-		if (!(bool)DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, DlgMgr.msgNameIsShow, 0, 0).GetValue<bool>())
+		if (!(bool)DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>())
 		{
 			// The dialog must finish opening before InitFarmInfo can be sent to it, so this waits
 			// for the open coroutine. An already open dialog is only re-initialised.
 			yield return U2DHelper.Instance.StartCoroutine(MainDlg.CoroutineOpenDlg(DlgConsts.sFarmDlg));
-			DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, DlgMgr.ExcuteFunc, "InitFarmInfo", curFarmGid);
+			DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, UICtlMsg.CM_CALL_METHOD, "InitFarmInfo", curFarmGid);
 		}
 		else
 		{
 			// 刷新庄园信息
-			DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, DlgMgr.ExcuteFunc, "InitFarmInfo", curFarmGid);
+			DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, UICtlMsg.CM_CALL_METHOD, "InitFarmInfo", curFarmGid);
 		}
 	}
 
@@ -453,10 +453,10 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 		table["cash"] = cash;
 		table["index"] = ground.Index;
 
-		if ((bool)DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, DlgMgr.msgNameIsShow, 0, 0).GetValue<bool>())
+		if ((bool)DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>())
 		{
 			// 显示获取经验和粮草
-			DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, DlgMgr.ExcuteFunc, "ShowCash", table);
+			DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, UICtlMsg.CM_CALL_METHOD, "ShowCash", table);
 		}
 	}
 

@@ -23,15 +23,15 @@ public class FightScoreCombatDlg : Dialog
 
     public FightScoreCombatDlg(string name, CmdTarget parent) : base(name, parent)
     {
-        AddMsg(MsgType.UI, "QieCuoBtn", new UIMsgTransDelegate.MsgFunc(OnQieCuoBtn));
-        AddMsg(MsgType.UI, "RefreshBtn", new UIMsgTransDelegate.MsgFunc(OnRefreshBtn));
-        AddMsg(MsgType.UI, "CloseBtn", new UIMsgTransDelegate.MsgFunc(OnCloseBtn));
+        AddMsg(UICtlMsg.BN_CLICKED, "QieCuoBtn", new UIMsgTransDelegate.MsgFunc(OnQieCuoBtn));
+        AddMsg(UICtlMsg.BN_CLICKED, "RefreshBtn", new UIMsgTransDelegate.MsgFunc(OnRefreshBtn));
+        AddMsg(UICtlMsg.BN_CLICKED, "CloseBtn", new UIMsgTransDelegate.MsgFunc(OnCloseBtn));
 
         // One handler serves all six slots; OnPlayerBtn recovers the slot from the last character
         // of the control name, so slot numbers must stay single digits.
         for (int i = 0; i < 6; i ++)
         {
-            AddMsg(MsgType.UI, string.Format("PlayerInfo{0}/PlayerBtn{1}", i, i), new UIMsgTransDelegate.MsgFunc(OnPlayerBtn));
+            AddMsg(UICtlMsg.BN_CLICKED, string.Format("PlayerInfo{0}/PlayerBtn{1}", i, i), new UIMsgTransDelegate.MsgFunc(OnPlayerBtn));
         }
 
         // These hooks are registered in the constructor and removed only in Dispose, so Cleanup
@@ -120,7 +120,7 @@ public class FightScoreCombatDlg : Dialog
         // 剩下没对手的隐藏起来
         for (; i < 6; i ++)
         {
-            SendMsg("PlayerInfo" + i, MsgType.SetVisibled, false);
+            SendMsg("PlayerInfo" + i, UICtlMsg.CM_SET_VISIBLED, false);
         }
     }
 
@@ -130,10 +130,10 @@ public class FightScoreCombatDlg : Dialog
         // 设置玩家的信息
         SgmrzPlayer player = MeMgr.Instance.GetMe();
 
-        SendMsg("FightScore", MsgType.SetText, player.GetFAttrib().FightScore.ToString());
+        SendMsg("FightScore", UICtlMsg.CM_SET_TEXT, player.GetFAttrib().FightScore.ToString());
 
         // 刷新消耗
-        SendMsg("CostCash", MsgType.SetText, "200");
+        SendMsg("CostCash", UICtlMsg.CM_SET_TEXT, "200");
     }
 
     // 设置每个敌人的信息
@@ -149,16 +149,16 @@ public class FightScoreCombatDlg : Dialog
         cmdTarget.Visibled = true;
 
         // 立绘
-        SendMsg(string.Format("PlayerInfo{0}/PlayerImg ( Sprite )", index), MsgType.SetAtlas, imgs.GetComponent<UIAtlas>());
+        SendMsg(string.Format("PlayerInfo{0}/PlayerImg ( Sprite )", index), UICtlMsg.STM_SET_UIATLAS, imgs.GetComponent<UIAtlas>());
         // The icon id is mapped to a sprite name within the portrait atlas set just above, so the
         // atlas must be set first.
-        SendMsg(string.Format("PlayerInfo{0}/PlayerImg ( Sprite )", index), MsgType.SetSpriteName, Singleton<GeneralMgr>.Instance.ChangePlayerIconName(info.Icon));
+        SendMsg(string.Format("PlayerInfo{0}/PlayerImg ( Sprite )", index), UICtlMsg.SPM_SET_SPRITE, Singleton<GeneralMgr>.Instance.ChangePlayerIconName(info.Icon));
 
         // 设置LV
-        SendMsg(string.Format("PlayerInfo{0}/Level", index), MsgType.SetText, info.Level.ToString());
+        SendMsg(string.Format("PlayerInfo{0}/Level", index), UICtlMsg.CM_SET_TEXT, info.Level.ToString());
 
         // 设置玩家名称
-        SendMsg(string.Format("PlayerInfo{0}/Name", index), MsgType.SetText, info.name);
+        SendMsg(string.Format("PlayerInfo{0}/Name", index), UICtlMsg.CM_SET_TEXT, info.name);
 
         // 如果是挑战成功的玩家，显示“胜利”，不是胜利玩家显示“重置”
         if (info.WinFlag)
@@ -236,9 +236,9 @@ public class FightScoreCombatDlg : Dialog
             // An enemy already beaten cannot be challenged again, so the button is disabled for
             // it.
             if (info.WinFlag)
-                SendMsg("QieCuoBtn", MsgType.SetDisableBtn, true);
+                SendMsg("QieCuoBtn", UICtlMsg.BM_SET_GRAY, true);
             else
-                SendMsg("QieCuoBtn", MsgType.SetDisableBtn, false);
+                SendMsg("QieCuoBtn", UICtlMsg.BM_SET_GRAY, false);
         }
     }
 

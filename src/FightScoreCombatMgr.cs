@@ -109,10 +109,10 @@ public class FightScoreCombatMgr : BaseMgrSingleton<FightScoreCombatMgr>
 	/// Loads the dialog if it is not live; otherwise only tells the open one to reload its data.
 	/// </summary>
 	private IEnumerator CoroutineOpenFightScoreCombatDlg() {
-		if(!DlgMgr.SendMsg("FightScoreCombatDlg", null, DlgMgr.DLGOPERATE.CHECKISLIVE).GetValue<bool>()) {
+		if(!DlgMgr.SendMsg("FightScoreCombatDlg", null, UICtlMsg.CM_GET_VISIBLED).GetValue<bool>()) {
 			yield return U2DHelper.Instance.StartCoroutine(LoadUtil.CoroutineTryOpenDlg("FightScoreCombatDlg", string.Empty));
 		} else {
-			DlgMgr.SendMsg("FightScoreCombatDlg", null, DlgMgr.DLGOPERATE.OTHER, "SetDlgInfo", null);
+			DlgMgr.SendMsg("FightScoreCombatDlg", null, UICtlMsg.CM_CALL_METHOD, "SetDlgInfo", null);
 		}
 	}
 

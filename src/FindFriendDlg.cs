@@ -13,8 +13,8 @@ public class FindFriendDlg : ModalDlg
 {
 	public FindFriendDlg(string name, CmdTarget parent) : base(name, parent)
     {
-        AddMsg(MsgType.UI, "FindBtn", new UIMsgTransDelegate.MsgFunc(OnFindFriend));
-        AddMsg(MsgType.UI, "SmallCloseBtn", new UIMsgTransDelegate.MsgFunc(OnCloseBtn));
+        AddMsg(UICtlMsg.BN_CLICKED, "FindBtn", new UIMsgTransDelegate.MsgFunc(OnFindFriend));
+        AddMsg(UICtlMsg.BN_CLICKED, "SmallCloseBtn", new UIMsgTransDelegate.MsgFunc(OnCloseBtn));
     }
 
     /// <summary>

@@ -27,9 +27,9 @@ public class FriendDlg : EmbedDlg
     
 	public FriendDlg(string name, CmdTarget parent) : base(name, parent)
 	{
-        AddCoroutineMsg(MsgIDDefine.UI_MSG_ID_PRESS, "MessageBtn", OnEnterMessageDlg);
-        AddCoroutineMsg(MsgIDDefine.UI_MSG_ID_PRESS, "FindBtn", onFindFriendDlg);
-        AddMsg(MsgIDDefine.UI_MSG_ID_PRESS, "QieCuoBtn", OnEnterFightScoreCombatDlg);
+        AddCoroutineMsg(UICtlMsg.BN_CLICKED, "MessageBtn", OnEnterMessageDlg);
+        AddCoroutineMsg(UICtlMsg.BN_CLICKED, "FindBtn", onFindFriendDlg);
+        AddMsg(UICtlMsg.BN_CLICKED, "QieCuoBtn", OnEnterFightScoreCombatDlg);
         // Each hook registered here is unregistered in Dispose; the two lists have to stay paired
         // or a disposed dialog would keep receiving updates.
         MessageDispatcher.RegisterHook(MessageCode.MSG_UPDATE_FRIEND_LIST_CODE, HookRefreshFriendList);
@@ -296,13 +296,13 @@ public class FriendDlg : EmbedDlg
         {
             GetCmdTarget(path + info.iid + ",ApplyBtn").Visibled = false;
             GetCmdTarget(path + info.iid + ",DeleteBtn").Visibled = true;
-            ob.AddMsg(MsgIDDefine.UI_MSG_ID_PRESS, info.iid + ",DeleteBtn", OnDeleteFriend);
+            ob.AddMsg(UICtlMsg.BN_CLICKED, info.iid + ",DeleteBtn", OnDeleteFriend);
 
             GetCmdTarget(path + info.iid + ",TalkBtn").Visibled = true;
-			ob.AddCoroutineMsg(MsgIDDefine.UI_MSG_ID_PRESS, info.iid + ",TalkBtn", OnTalkFriend);
+			ob.AddCoroutineMsg(UICtlMsg.BN_CLICKED, info.iid + ",TalkBtn", OnTalkFriend);
 
             GetCmdTarget(path + info.iid + ",QieCuoBtn").Visibled = true;
-            ob.AddMsg(MsgIDDefine.UI_MSG_ID_PRESS, info.iid + ",QieCuoBtn", OnQieCuoFriend);
+            ob.AddMsg(UICtlMsg.BN_CLICKED, info.iid + ",QieCuoBtn", OnQieCuoFriend);
 
             if (Singleton<FightScoreCombatMgr>.Instance.getFightScoreFriendList().Contains(info.gid))
             {
@@ -319,7 +319,7 @@ public class FriendDlg : EmbedDlg
         else
         {
             GetCmdTarget(path + info.iid + ",ApplyBtn").Visibled = true;
-            ob.AddMsg(MsgIDDefine.UI_MSG_ID_PRESS, info.iid + ",ApplyBtn", OnAddFriend);
+            ob.AddMsg(UICtlMsg.BN_CLICKED, info.iid + ",ApplyBtn", OnAddFriend);
 
             GetCmdTarget(path + info.iid + ",DeleteBtn").Visibled = false;
 
@@ -438,8 +438,8 @@ public class FriendDlg : EmbedDlg
         yield return CmdTarget.StartCoroutine(LoadUtil.CoroutineTryOpenDlg("FriendTalkDlg"));
         // The talk dialog is made visible first, then given the iid, after the open coroutine has
         // finished loading it.
-        DlgMgr.SendMsg("FriendTalkDlg", null, MsgIDDefine.UI_MSG_ID_SETVISIBLED, true);
-        DlgMgr.SendMsg("FriendTalkDlg", null, MsgIDDefine.UI_MSG_ID_SETINFO, "SetTalkInfo", iid);
+        DlgMgr.SendMsg("FriendTalkDlg", null, UICtlMsg.CM_SET_VISIBLED, true);
+        DlgMgr.SendMsg("FriendTalkDlg", null, UICtlMsg.CM_CALL_METHOD, "SetTalkInfo", iid);
     }
 
     public CtlMsgObject OnQieCuoFriend(object param, object paramEx)
@@ -468,8 +468,8 @@ public class FriendDlg : EmbedDlg
     private IEnumerator onFindFriendDlg(object param, object paramEx)
     {
         yield return CmdTarget.StartCoroutine(LoadUtil.CoroutineTryOpenDlg("FindFriendDlg"));
-        DlgMgr.SendMsg("FindFriendDlg", null, MsgIDDefine.UI_MSG_ID_SETVISIBLED, true);
-        DlgMgr.SendMsg("FindFriendDlg", null, MsgIDDefine.UI_MSG_ID_SETINFO, "SetInfo", null);
+        DlgMgr.SendMsg("FindFriendDlg", null, UICtlMsg.CM_SET_VISIBLED, true);
+        DlgMgr.SendMsg("FindFriendDlg", null, UICtlMsg.CM_CALL_METHOD, "SetInfo", null);
     }
 
     public void ShowFindFriend(FriendInfo info)

@@ -151,7 +151,7 @@ public class FriendMgr : BaseMgrSingleton <FriendMgr>
 	public void FindFriend(string iid) {
 		iid = iid.ToUpper();
 		if (iid.Equals(Singleton<MeMgr>.Instance.GetMe().Iid.ToUpper()) ) {
-			DlgMgr.SendMsg("FriendDlg", null, DlgMgr.DLGOPERATE.OTHER,"ShowTip", "不能查找自己。");
+			DlgMgr.SendMsg("FriendDlg", null, UICtlMsg.CM_CALL_METHOD,"ShowTip", "不能查找自己。");
 			return;
 		}
 		if (friendMap.ContainsKey(iid)) {
@@ -171,10 +171,10 @@ public class FriendMgr : BaseMgrSingleton <FriendMgr>
 	}
 	
 	public void ShowFriendInfo(FriendInfo info) {
-		if(!DlgMgr.SendMsg("FriendDlg", null, DlgMgr.DLGOPERATE.CHECKISLIVE).GetValue<bool>()) {//如果未加载
-			DlgMgr.SendMsg("FriendDlg", null, DlgMgr.DLGOPERATE.OPEN);
+		if(!DlgMgr.SendMsg("FriendDlg", null, UICtlMsg.CM_GET_VISIBLED).GetValue<bool>()) {//如果未加载
+			DlgMgr.SendMsg("FriendDlg", null, UICtlMsg.CM_SET_VISIBLED, true);
 		}
-		DlgMgr.SendMsg("FriendDlg", null, DlgMgr.DLGOPERATE.OTHER, "ShowFindFriend", info);
+		DlgMgr.SendMsg("FriendDlg", null, UICtlMsg.CM_CALL_METHOD, "ShowFindFriend", info);
 	}
 
 	public bool IsMyFriend(string iid) {
@@ -189,16 +189,16 @@ public class FriendMgr : BaseMgrSingleton <FriendMgr>
 	public void AddFriend(string iid) {
 		iid = iid.ToUpper();
 		if (iid.Equals(Singleton<MeMgr>.Instance.GetMe().Iid.ToUpper()) ) {
-			DlgMgr.SendMsg("FriendDlg", null, DlgMgr.DLGOPERATE.OTHER,"ShowTip", "不能增加自己。");
+			DlgMgr.SendMsg("FriendDlg", null, UICtlMsg.CM_CALL_METHOD,"ShowTip", "不能增加自己。");
 			return;
 		}
 		if (friendMap.ContainsKey(iid)) {
-			DlgMgr.SendMsg("FriendDlg", null, DlgMgr.DLGOPERATE.OTHER, "ShowTip", "该玩家已经是你的好友。");
+			DlgMgr.SendMsg("FriendDlg", null, UICtlMsg.CM_CALL_METHOD, "ShowTip", "该玩家已经是你的好友。");
 			return;
 		}
 		// Client-side check only: 100 or more friends blocks a request.
 		if (friendNum >= 100) {
-			DlgMgr.SendMsg("FriendDlg", null, DlgMgr.DLGOPERATE.OTHER, "ShowTip", "好友数已满。");
+			DlgMgr.SendMsg("FriendDlg", null, UICtlMsg.CM_CALL_METHOD, "ShowTip", "好友数已满。");
 			return;
 		}
 		Singleton<CommunicateMgr>.Instance.SendMessage(10119, iid);

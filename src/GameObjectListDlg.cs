@@ -4,10 +4,6 @@ using U2D.Util;
 using U2D.DesignPattern;
 using U2D.ViewModel.Dlgs.Ctrls.Context;
 using U2D.ViewModel.ViewMgrs;
-using GBGamePlay;
-using GBGamePlay.Sys;
-using GBGamePlay.sgmrz;
-using GBGamePlay.Sys.Script;
 
 /// <summary>
 /// Dialog with no behaviour of its own. Everything comes from Dialog.

@@ -573,12 +573,12 @@ public class GeneralMgr : BaseMgrSingleton<GeneralMgr>
     }
     public void MsgSellGenerals(Channel channel, int msgNo, params Object[] args)
     {
-        if (DlgMgr.SendMsg(ConstDefine.GENERAL_LIST_DLG, PublicDefine.WINDOWS_NAME, (int)PublicDefine.MESSAGE.QUEYR_DIALOG_VISIBLE).GetValue<bool>())
+        if (DlgMgr.SendMsg(ConstDefine.GENERAL_LIST_DLG, null, (int)UICtlMsg.CM_GET_VISIBLED).GetValue<bool>())
         {
             // The result is forwarded only while the general list dialog is visible. Otherwise it
             // is dropped.
-            DlgMgr.SendMsg(ConstDefine.GENERAL_LIST_DLG, PublicDefine.WINDOWS_NAME, 
-                (int)PublicDefine.MESSAGE.SET_DATA_INVOKE, SgmzrString.SELL_RESULT, null);
+            DlgMgr.SendMsg(ConstDefine.GENERAL_LIST_DLG, null, 
+                (int)UICtlMsg.CM_CALL_METHOD, SgmzrString.SELL_RESULT, null);
         }
     }
 
@@ -843,10 +843,10 @@ public class GeneralMgr : BaseMgrSingleton<GeneralMgr>
         int num = (int)args[0];
         // The strengthen result is shown only if its dialog is open.
         if (DlgMgr.SendMsg(ConstDefine.GENERAL_STRENGTH_DLG, 
-            PublicDefine.WINDOWS_NAME, (int)PublicDefine.MESSAGE.QUEYR_DIALOG_VISIBLE).GetValue<bool>())
+            null, (int)UICtlMsg.CM_GET_VISIBLED).GetValue<bool>())
         {
-            DlgMgr.SendMsg(ConstDefine.GENERAL_STRENGTH_DLG, PublicDefine.WINDOWS_NAME,
-                 (int)PublicDefine.MESSAGE.SET_DATA_INVOKE, SgmzrString.STRENGTH_RESULT, num);
+            DlgMgr.SendMsg(ConstDefine.GENERAL_STRENGTH_DLG, null,
+                 (int)UICtlMsg.CM_CALL_METHOD, SgmzrString.STRENGTH_RESULT, num);
         }
     }
 

@@ -5,13 +5,8 @@ using U2D.Util;
 using System.Collections;
 using U2D.DesignPattern;
 using U2D.ViewModel.Dlgs.Ctrls.Context;
-using U2D.Data.DataModel.Other;
 using U2D.ViewModel.ViewMgrs;
-using U2D.Data.Config;
-using U2D.ViewModel.Dlgs.Ctrls.Texture;
-using U2D.Net.NetData.ServerMessage;
 using U2D.ViewModel.Dlgs.UITween;
-using LPCFramework;
 using UnityEngine;
 
 /// <summary>
@@ -22,11 +17,11 @@ public class GongXiangDlg : Dialog {
 
     public GongXiangDlg(string name, CmdTarget parent) : base(name, parent)
     {
-        AddMsg((int)UnityMsg.GetObjectByType, null, GetObjectByType);
-        AddMsg((int)UnityMsg.AddObjectByType, null, AddObjectByType);
-        AddMsg((int)UnityMsg.CreatePrePool, null, CreatePrePool);
-        AddMsg((int)UnityMsg.RemovePrePool, null, RemovePrePool);
-        AddMsg((int)UnityMsg.IsHavePreObject, null, IsHavePreObject);
+        AddMsg((int)UICtlMsg.GX_GET_PREOB_GAMEOBJECT, null, GetObjectByType);
+        AddMsg((int)UICtlMsg.GX_SET_PREOB_GAMEOBJECT, null, AddObjectByType);
+        AddMsg((int)UICtlMsg.GX_CREATE_PREOBPOOL, null, CreatePrePool);
+        AddMsg((int)UICtlMsg.GX_REMOVE_PREOBPOOL, null, RemovePrePool);
+        AddMsg((int)UICtlMsg.GX_ISHAVE_PREOBPOOL, null, IsHavePreObject);
     }
 
     private const int MAX_PREOBJECT_NUM = 100;

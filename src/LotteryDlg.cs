@@ -52,14 +52,14 @@ public class LotteryDlg : EmbedDlg {
 
     public LotteryDlg(string name, CmdTarget parent)
         : base(name, parent) {
-        AddMsg(UIMsg.E_SEND_ONCLICK, "YaoJiangBtn", OnYaoJiangBtn);
-        AddMsg(UIMsg.E_SEND_ONCLICK, "RefreshBtn", OnRefreshBtn);
-        AddMsg(UIMsg.E_SEND_ONCLICK, "JunLingBtn", OnJunLingBtn);
-        AddCoroutineMsg(UIMsg.E_SEND_ONCLICK, "TjBtn", OnTjBtn);
-		AddCoroutineMsg(UIMsg.E_SEND_PRESS, "Panel/GeneralImg0 ( Sprite )", OnShowBonsuGeneralInfo);
-        AddCoroutineMsg(UIMsg.E_SEND_PRESS, "Panel/GeneralImg1 ( Sprite )", OnShowBonsuGeneralInfo);
+        AddMsg(UICtlMsg.BN_CLICKED, "YaoJiangBtn", OnYaoJiangBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "RefreshBtn", OnRefreshBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "JunLingBtn", OnJunLingBtn);
+        AddCoroutineMsg(UICtlMsg.BN_CLICKED, "TjBtn", OnTjBtn);
+		AddCoroutineMsg(UICtlMsg.STN_PRESS, "Panel/GeneralImg0 ( Sprite )", OnShowBonsuGeneralInfo);
+        AddCoroutineMsg(UICtlMsg.STN_PRESS, "Panel/GeneralImg1 ( Sprite )", OnShowBonsuGeneralInfo);
 
-        AddMsg(PlayerMsgImpl.CS_MSG_GET_LOTTERY_FLAG, OnGetLotteryFlag);
+        AddMsg(UICtlMsg.LD_GET_LOTTERY_FLAG, OnGetLotteryFlag);
 
         MessageDispatcher.RegisterHook(MessageCode.MSG_REFRESH_LOTTERY_CODE, HookRefreshLotteryList);
         MessageDispatcher.RegisterHook(MessageCode.MSG_SHIELD_LOTTERY_CODE, HookShieldLottery);
@@ -110,7 +110,7 @@ public class LotteryDlg : EmbedDlg {
             img.name = i.ToString();
             img.AddComponent<BoxCollider>().size = new Vector3(1.0F, 1.0F, 0.0F);
             img.GetComponent<BoxCollider>().center = new Vector3(0.0F, 0.0F, -0.05F);
-            sub.AddCoroutineMsg(UIMsg.E_SEND_PRESS, img.name, OnClickGeneral);
+            sub.AddCoroutineMsg(UICtlMsg.STN_PRESS, img.name, OnClickGeneral);
         }
 
         SetFreeTimesInfo();        
@@ -125,7 +125,7 @@ public class LotteryDlg : EmbedDlg {
                     Singleton<GuideMgr>.Instance.TryGuideLotteryTip(); 
                   });
 
-        SendMsg("Magic ( Sprite )", UIMsg.S_ACTIVE, false);
+        SendMsg("Magic ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
         return true;
     }
     
@@ -160,8 +160,8 @@ public class LotteryDlg : EmbedDlg {
     /// opens.
     /// </summary>
     public override void Cleanup(CtlContext ctx) {
-        if (DlgMgr.SendMsg("CombatGeneralInfoDlg", null, PMsg_Dlg.DS_GET_VISIBLED).GetValue<bool>())
-            DlgMgr.SendMsg("CombatGeneralInfoDlg", null, PMsg_Dlg.DS_VISIBLE, 0);
+        if (DlgMgr.SendMsg("CombatGeneralInfoDlg", null, UICtlMsg.CM_GET_VISIBLED).GetValue<bool>())
+            DlgMgr.SendMsg("CombatGeneralInfoDlg", null, UICtlMsg.CM_SET_VISIBLED, false);
 
         bonusId = 0;
         isInLotteryAni = false;     //关闭界面的时候重设该状态
@@ -186,12 +186,12 @@ public class LotteryDlg : EmbedDlg {
 
     public void ShowBtn() {
         int freeTimes = Singleton<LotteryMgr>.Instance.GetFreeTimes();
-        SendMsg("YaoJiangBtn", UIMsg.S_ACTIVE, freeTimes > 0);
-        SendMsg("JunLingBtn", UIMsg.S_ACTIVE, freeTimes <= 0);
+        SendMsg("YaoJiangBtn", UICtlMsg.CM_SET_VISIBLED, freeTimes > 0);
+        SendMsg("JunLingBtn", UICtlMsg.CM_SET_VISIBLED, freeTimes <= 0);
     }
 
     public void ShowJunLing() {
-        SendMsg("JunLing", UIMsg.S_CHANGE_TEXT, Singleton<MeMgr>.Instance.GetMe().GetFEconomy().GoldCoin.ToString());
+        SendMsg("JunLing", UICtlMsg.CM_SET_TEXT, Singleton<MeMgr>.Instance.GetMe().GetFEconomy().GoldCoin.ToString());
     }
 
     private void InitRefreshTimer() {
@@ -205,7 +205,7 @@ public class LotteryDlg : EmbedDlg {
         if (leftTime <= 0) 
             return;
         string result = GlobalFunction.UpdateLeftTime(leftTime, string.Empty);
-        SendMsg("RefreshTime", UIMsg.S_CHANGE_TEXT, result);
+        SendMsg("RefreshTime", UICtlMsg.CM_SET_TEXT, result);
     }
 
     public CtlMsgObject OnYaoJiangBtn(object param, object paramEx) {
@@ -234,12 +234,12 @@ public class LotteryDlg : EmbedDlg {
 
     private void SetFreeTimesInfo() {
         int freeTimes = Singleton<LotteryMgr>.Instance.GetFreeTimes();
-        SendMsg("FreeTime", UIMsg.S_CHANGE_TEXT, freeTimes.ToString());
+        SendMsg("FreeTime", UICtlMsg.CM_SET_TEXT, freeTimes.ToString());
 
         if (freeTimes > 0) {
-            SendMsg("YaoJiang", UIMsg.S_CHANGE_TEXT, "无");
+            SendMsg("YaoJiang", UICtlMsg.CM_SET_TEXT, "无");
         } else {
-            SendMsg("YaoJiang", UIMsg.S_CHANGE_TEXT, GlobalConst.LOTTERY_DO_GOLDCOIN  + "军令");
+            SendMsg("YaoJiang", UICtlMsg.CM_SET_TEXT, GlobalConst.LOTTERY_DO_GOLDCOIN  + "军令");
         }
     }
 
@@ -250,18 +250,18 @@ public class LotteryDlg : EmbedDlg {
             LotteryInfo info = lotteryInfoList[i];
             GeneralData generalData = Singleton<U2D.Mgrs.LoadObjectMgr>.Instance.GetObjectData<GeneralData>(info.classId);
 
-            SendMsg(string.Format("Lottery{0}/{1}", i + 1, i + 1), UIMsg.S_GET_ATLAS, imgs.GetComponent<UIAtlas>());
+            SendMsg(string.Format("Lottery{0}/{1}", i + 1, i + 1), UICtlMsg.STM_SET_UIATLAS, imgs.GetComponent<UIAtlas>());
             
             string iconName = generalData.Portrait;
-            SendMsg(string.Format("Lottery{0}/{1}",i + 1,i + 1), UIMsg.S_CHANGE_SPRITE_NAME, iconName);
+            SendMsg(string.Format("Lottery{0}/{1}",i + 1,i + 1), UICtlMsg.SPM_SET_SPRITE, iconName);
             IAtlas.Sprite sp = imgs.GetComponent<UIAtlas>().GetSprite(iconName);
 
-            SendMsg(string.Format("Lottery{0}/{1}", i + 1, i + 1), UIMsg.S_SET_SCALE, sp.outer.width * 0.75F, sp.outer.height * 0.75F);
-            SendMsg(string.Format("Lottery{0}/Name", i + 1), UIMsg.S_CHANGE_TEXT, generalData.Name);
+            SendMsg(string.Format("Lottery{0}/{1}", i + 1, i + 1), UICtlMsg.STM_SET_SCALE, sp.outer.width * 0.75F, sp.outer.height * 0.75F);
+            SendMsg(string.Format("Lottery{0}/Name", i + 1), UICtlMsg.CM_SET_TEXT, generalData.Name);
             if (info.canSelect) {
-                SendMsg(string.Format("Lottery{0}/Img ( Sprite )", i + 1), UIMsg.S_CHANGE_SPRITE_NAME, "Lottery7_slc_gImg");
+                SendMsg(string.Format("Lottery{0}/Img ( Sprite )", i + 1), UICtlMsg.SPM_SET_SPRITE, "Lottery7_slc_gImg");
             } else {
-                SendMsg(string.Format("Lottery{0}/Img ( Sprite )", i + 1), UIMsg.S_CHANGE_SPRITE_NAME, "Lottery2_slc_Img");
+                SendMsg(string.Format("Lottery{0}/Img ( Sprite )", i + 1), UICtlMsg.SPM_SET_SPRITE, "Lottery2_slc_Img");
             }
 
             if (curIndex == i) {
@@ -273,13 +273,13 @@ public class LotteryDlg : EmbedDlg {
 
                     CmdTarget t1 = GetCmdTarget("YaoJiangFlag");
                     t1.GetComponent<Transform>().localRotation = Quaternion.Euler(new Vector3(0.0F, 0.0F, indexToRotationDict[curIndex]));
-                    SendMsg(string.Format("Lottery{0}/Press ( Sprite )", i + 1), UIMsg.S_ACTIVE, false);
+                    SendMsg(string.Format("Lottery{0}/Press ( Sprite )", i + 1), UICtlMsg.CM_SET_VISIBLED, false);
 
                     if (null != showImg) {
                         SetRotationImgInfo(showImg, curIndex);    
                     }
                 } else {
-                    SendMsg(string.Format("Lottery{0}/Press ( Sprite )", i + 1), UIMsg.S_ACTIVE, true);
+                    SendMsg(string.Format("Lottery{0}/Press ( Sprite )", i + 1), UICtlMsg.CM_SET_VISIBLED, true);
 
                     string name = generalData.Name;
                     string quality = "随机";
@@ -293,11 +293,11 @@ public class LotteryDlg : EmbedDlg {
                             quality = GlobalFunction.GetGeneralNameDescByColor(genaral.quality, GlobalFunction.GetDescByQuality(genaral.quality) + genaral.star + "星");
                         }
                     }
-                    SendMsg("Name", UIMsg.S_CHANGE_TEXT, name);
-                    SendMsg("Quality", UIMsg.S_CHANGE_TEXT, quality);
+                    SendMsg("Name", UICtlMsg.CM_SET_TEXT, name);
+                    SendMsg("Quality", UICtlMsg.CM_SET_TEXT, quality);
                 }
             } else {
-                SendMsg(string.Format("Lottery{0}/Press ( Sprite )", i + 1), UIMsg.S_ACTIVE, false);
+                SendMsg(string.Format("Lottery{0}/Press ( Sprite )", i + 1), UICtlMsg.CM_SET_VISIBLED, false);
             }
         }
     }
@@ -308,8 +308,8 @@ public class LotteryDlg : EmbedDlg {
 
         isLoadingAtlas = true;
 
-        SendMsg("Panel/GeneralImg0 ( Sprite )", UIMsg.S_ACTIVE, false);
-        SendMsg("Panel/GeneralImg1 ( Sprite )", UIMsg.S_ACTIVE, false);
+        SendMsg("Panel/GeneralImg0 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+        SendMsg("Panel/GeneralImg1 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
 
         // removeList starts with every atlas currently held and drops each one still needed.
         // Whatever remains is returned after ApplyFor, so atlases shared by the old and new lists
@@ -394,9 +394,9 @@ public class LotteryDlg : EmbedDlg {
         SetFreeTimesInfo();
         ShowBtn();
 
-        SendMsg("YaoJiangBtn", UIMsg.S_SET_EMABLED, true);
-        SendMsg("JunLingBtn", UIMsg.S_SET_EMABLED, true);
-        SendMsg("RefreshBtn", UIMsg.S_SET_EMABLED, true);
+        SendMsg("YaoJiangBtn", UICtlMsg.BM_SET_GRAY, true);
+        SendMsg("JunLingBtn", UICtlMsg.BM_SET_GRAY, true);
+        SendMsg("RefreshBtn", UICtlMsg.BM_SET_GRAY, true);
 
         lotteryInfoList = Singleton<LotteryMgr>.Instance.getAllLotteryList();
 
@@ -454,9 +454,9 @@ public class LotteryDlg : EmbedDlg {
         // Buttons are switched only if the atlas load has already finished. Otherwise they are
         // left as they are until InitRotationGeneralImg runs.
         if (false == isLoadingAtlas) {
-            SendMsg("YaoJiangBtn", UIMsg.S_SET_EMABLED, false);
-            SendMsg("JunLingBtn", UIMsg.S_SET_EMABLED, false);
-            SendMsg("RefreshBtn", UIMsg.S_SET_EMABLED, false);
+            SendMsg("YaoJiangBtn", UICtlMsg.BM_SET_GRAY, false);
+            SendMsg("JunLingBtn", UICtlMsg.BM_SET_GRAY, false);
+            SendMsg("RefreshBtn", UICtlMsg.BM_SET_GRAY, false);
         }
     }
 
@@ -468,9 +468,9 @@ public class LotteryDlg : EmbedDlg {
 
         SetFreeTimesInfo();
 
-        SendMsg("YaoJiangBtn", UIMsg.S_SET_EMABLED, true);
-        SendMsg("JunLingBtn", UIMsg.S_SET_EMABLED, true);
-        SendMsg("RefreshBtn", UIMsg.S_SET_EMABLED, true);
+        SendMsg("YaoJiangBtn", UICtlMsg.BM_SET_GRAY, true);
+        SendMsg("JunLingBtn", UICtlMsg.BM_SET_GRAY, true);
+        SendMsg("RefreshBtn", UICtlMsg.BM_SET_GRAY, true);
 
         int leftUnit = 0;
         // When selectIndex equals curIndex this takes the else branch, so leftUnit is 7 and the
@@ -530,13 +530,13 @@ public class LotteryDlg : EmbedDlg {
         // highlight is cleared before the current slot is lit.
         int lastIndex = (curIndex + 6) % 7;
 
-        SendMsg(string.Format("Lottery{0}/Press ( Sprite )", lastIndex + 1), UIMsg.S_ACTIVE, false);
+        SendMsg(string.Format("Lottery{0}/Press ( Sprite )", lastIndex + 1), UICtlMsg.CM_SET_VISIBLED, false);
         if (lastInfo.canSelect) {
-            SendMsg(string.Format("Lottery{0}/Press ( Sprite )", curIndex + 1), UIMsg.S_ACTIVE, true);
+            SendMsg(string.Format("Lottery{0}/Press ( Sprite )", curIndex + 1), UICtlMsg.CM_SET_VISIBLED, true);
         }
         
-        SendMsg("Name", UIMsg.S_CHANGE_TEXT, Singleton<U2D.Mgrs.LoadObjectMgr>.Instance.GetObjectData<GeneralData>(lastInfo.classId).Name);
-        SendMsg("Quality", UIMsg.S_CHANGE_TEXT, "随机");
+        SendMsg("Name", UICtlMsg.CM_SET_TEXT, Singleton<U2D.Mgrs.LoadObjectMgr>.Instance.GetObjectData<GeneralData>(lastInfo.classId).Name);
+        SendMsg("Quality", UICtlMsg.CM_SET_TEXT, "随机");
 
         Sprite tmpImg = showImg;
         showImg = hideImg;
@@ -589,8 +589,8 @@ public class LotteryDlg : EmbedDlg {
     public void StartBonusAni() {
         hideImg.Visibled = false;
         ShowGeneral genaral = Singleton<ShowGeneralMgr>.Instance.GetShowGeneralById(bonusId);
-        SendMsg("Name", UIMsg.S_CHANGE_TEXT, GlobalFunction.GetGeneralNameDescByColor(genaral.quality, genaral.name));
-        SendMsg("Quality", UIMsg.S_CHANGE_TEXT, GlobalFunction.GetGeneralNameDescByColor(genaral.quality, GlobalFunction.GetDescByQuality(genaral.quality) + genaral.star + "星"));
+        SendMsg("Name", UICtlMsg.CM_SET_TEXT, GlobalFunction.GetGeneralNameDescByColor(genaral.quality, genaral.name));
+        SendMsg("Quality", UICtlMsg.CM_SET_TEXT, GlobalFunction.GetGeneralNameDescByColor(genaral.quality, GlobalFunction.GetDescByQuality(genaral.quality) + genaral.star + "星"));
 
         // The spin flag is cleared before the chest animation, so OnGetLotteryFlag and the bonus
         // detail press work as soon as the pointer stops.
@@ -604,10 +604,10 @@ public class LotteryDlg : EmbedDlg {
         CmdTarget button = CreateCmdTarget("Bonus", "Lottery", this);
         button.Pos = indexToPosDict[curIndex];
         button.GetCmdTarget("Magic ( Sprite )").Visibled = false;
-        button.SendMsg("gImg ( Sprite )", UIMsg.S_GET_ATLAS, imgs.GetComponent<UIAtlas>());
-        button.SendMsg("gImg ( Sprite )", UIMsg.S_CHANGE_SPRITE_NAME, genaral.portrait);
+        button.SendMsg("gImg ( Sprite )", UICtlMsg.STM_SET_UIATLAS, imgs.GetComponent<UIAtlas>());
+        button.SendMsg("gImg ( Sprite )", UICtlMsg.SPM_SET_SPRITE, genaral.portrait);
         IAtlas.Sprite sp = imgs.GetComponent<UIAtlas>().GetSprite(genaral.portrait);
-        button.SendMsg("gImg ( Sprite )", UIMsg.S_SET_SCALE, sp.outer.width * 0.75F, sp.outer.height * 0.75F);
+        button.SendMsg("gImg ( Sprite )", UICtlMsg.STM_SET_SCALE, sp.outer.width * 0.75F, sp.outer.height * 0.75F);
 
         Singleton<DynamicAtlasMgr>.Instance.ApplyFor("yingzizhan_box", "LotteryDlg", (bool isDirect) => {
             StartCoroutine(CoroutineBonusAni(generals));
@@ -653,9 +653,9 @@ public class LotteryDlg : EmbedDlg {
                 UITweenUtil.TweenUIPosition(bonus, new TweenParam<Vector2>(bonus.Pos, new Vector2(toPos.x, toPos.y), 0.4F, 0.0F,
                     (CmdTarget sender1) => {
                         ShowBtn();
-                        SendMsg("YaoJiangBtn", UIMsg.S_SET_EMABLED, false);
-                        SendMsg("JunLingBtn", UIMsg.S_SET_EMABLED, false);
-                        SendMsg("RefreshBtn", UIMsg.S_SET_EMABLED, false);
+                        SendMsg("YaoJiangBtn", UICtlMsg.BM_SET_GRAY, false);
+                        SendMsg("JunLingBtn", UICtlMsg.BM_SET_GRAY, false);
+                        SendMsg("RefreshBtn", UICtlMsg.BM_SET_GRAY, false);
 
                         bonus.Dispose();
                         ShowRotationMagic();
@@ -707,7 +707,7 @@ public class LotteryDlg : EmbedDlg {
         if (aniTimerId != -1) {
             TimerUtil.DeleteTimer(aniTimerId);
         }
-        SendMsg("Magic ( Sprite )", UIMsg.S_ACTIVE, false);
+        SendMsg("Magic ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
     }
 
     public void HookShieldLottery(int msgNo) {
@@ -739,7 +739,7 @@ public class LotteryDlg : EmbedDlg {
         table["heroGeneral"] = false;
         table["shieldVisible"] = true;
         table["shieldIndex"] = index - 1;
-        DlgMgr.SendMsg("CombatGeneralInfoDlg", null, PMsg_Dlg.DS_ANALYZE, "ShowGeneralInfo", table);
+        DlgMgr.SendMsg("CombatGeneralInfoDlg", null, UICtlMsg.CM_CALL_METHOD, "ShowGeneralInfo", table);
     }
 
     private IEnumerator OnShowBonsuGeneralInfo(object param, object paramEx) {
@@ -760,7 +760,7 @@ public class LotteryDlg : EmbedDlg {
         table["isDestroyAtlas"] = false;
         table["castVisible"] = false;
         table["heroGeneral"] = false;
-        DlgMgr.SendMsg("CombatGeneralInfoDlg", null, PMsg_Dlg.DS_ANALYZE, "ShowGeneralInfo", table);
+        DlgMgr.SendMsg("CombatGeneralInfoDlg", null, UICtlMsg.CM_CALL_METHOD, "ShowGeneralInfo", table);
     }
 
     /// <summary>

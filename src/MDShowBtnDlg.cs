@@ -3,14 +3,13 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using U2D.Util;
-using LitJson;
 using System;
 using U2D.DesignPattern;
 using U2D.Mgrs.Log;
-using U2D.ViewModel.Dlgs.Ctrls.Command;
 using U2D.ViewModel.Dlgs.UITween;
 using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.ViewModel.ViewMgrs;
+using Context = U2D.ViewModel.Dlgs.Ctrls.Context;
 
 /// <summary>
 /// Dialog that plays the unlock animation for a main-menu button: the icon scales down from double

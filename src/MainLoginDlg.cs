@@ -9,7 +9,6 @@ using U2D.ViewModel.Dlgs.Ctrls.Context;
 using U2D.ViewModel.Dlgs.UITween;
 using U2D.Util;
 using UnityEngine;
-using Debug = U2D.Util.Debug;
 
 public class MainLoginDlg : Dialog, IEmbedDlg
 {

@@ -107,7 +107,7 @@ public class MeMgr : BaseMgrSingleton<MeMgr>
         // Nothing opens until the "Game" level is loaded, or if MainLoginDlg is already open.
         // MainDlg is opened first and MainLoginDlg opens on top of it.
         if (!Singleton<LoadLevelMgr>.Instance.IsLevelLoaded("Game")
-            || DlgMgr.SendMsg("MainLoginDlg", null, (int)MsgDef.DlgCommonMsg.IS_DLG_OPENED).GetValue<bool>())
+            || DlgMgr.SendMsg("MainLoginDlg", null, (int)UICtlMsg.CM_GET_VISIBLED).GetValue<bool>())
         {
             yield break;
         }
@@ -303,7 +303,7 @@ public class MeMgr : BaseMgrSingleton<MeMgr>
     public IEnumerator CoroutineOpenAddConDlg(int type)
     {
         yield return U2DHelper.Instance.StartCoroutine(LoadUtil.OpenDlg("AddConDlg", string.Empty));
-        DlgMgr.SendMsg("AddConDlg", null, (int)MsgDef.DlgCommonMsg.UPDATE_INFO, "ChangeSelectType", type);
+        DlgMgr.SendMsg("AddConDlg", null, (int)UICtlMsg.CM_CALL_METHOD, "ChangeSelectType", type);
     }
 
     public int GetMaxCanEnterDungeonId()

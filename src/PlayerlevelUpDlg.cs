@@ -88,7 +88,7 @@ public class PlayerlevelUpDlg : Dialog
                 table["cleanFightDlg"] = cleanFightDlg;
                 table["isChaoYue"] = isChaoYue;
                 yield return StartCoroutine(LoadUtil.CoroutineTryOpenDlg("ShowScoreDlg", name));
-                DlgMgr.SendMsg("ShowScoreDlg", string.Empty, (int)CtlDefine.DefaultCtlMsgId.CTL_SET_INFO, "SetInfo", table);
+                DlgMgr.SendMsg("ShowScoreDlg", string.Empty, (int)UICtlMsg.CM_CALL_METHOD, "SetInfo", table);
             }
             else
             {

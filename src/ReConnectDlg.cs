@@ -8,8 +8,8 @@ public class ReConnectDlg : ModalDlg
     public ReConnectDlg(string name, CmdTarget parent)
         : base(name, parent)
     {
-        AddMsg((int)CtlDefine.DefaultCtlMsgId.MB_BTNCLICK, "0", OnReConnectBtn);
-        AddMsg((int)CtlDefine.DefaultCtlMsgId.MB_BTNCLICK, "1", OnCancelBtn);
+        AddMsg((int)UICtlMsg.BN_CLICKED, "0", OnReConnectBtn);
+        AddMsg((int)UICtlMsg.BN_CLICKED, "1", OnCancelBtn);
     }
 
     public override void AddAcceptInputs()

@@ -146,9 +146,9 @@ public class RecruitMgr : BaseMgrSingleton<RecruitMgr>
 
         // Forwards the result only when the recruit dialog is currently showing, so a closed
         // dialog gets nothing.
-        if (DlgMgr.SendMsg(RECRUIT_DLG, null, DLG_MSG_DEFIND.SHOWING, 0, 0).GetValue<bool>())
+        if (DlgMgr.SendMsg(RECRUIT_DLG, null, UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>())
         {
-            DlgMgr.SendMsg(RECRUIT_DLG, null, DLG_MSG_DEFIND.SEND_MSG, "ShowRecruitResult", generalTids);
+            DlgMgr.SendMsg(RECRUIT_DLG, null, UICtlMsg.CM_CALL_METHOD, "ShowRecruitResult", generalTids);
         }
     }
 }

@@ -23,23 +23,23 @@ public class ShadowCombatDlg : EmbedDlg
 
 	public ShadowCombatDlg(string name, CmdTarget parent) : base(name, parent)
 	{
-		AddMsg( (int)CMDDefine.CMD_BUTTON_CLICK, "RefreshBtn", OnRefreshBtn);
-		AddMsg( (int)CMDDefine.CMD_BUTTON_CLICK, "BoxBtn", OnClickTreasureBox);
-		AddMsg( (int)CMDDefine.CMD_BUTTON_CLICK, "ChanllengePointBtn", OnAddChanllengePoint);
-		AddMsg( (int)CMDDefine.CMD_BUTTON_CLICK, "FuChouBtn", OnFuChouBtn);
-		AddMsg( (int)CMDDefine.CMD_BUTTON_CLICK, "ZhanGongRankBtn", OnZhanGongRankBtn);
+		AddMsg( (int)UICtlMsg.BN_CLICKED, "RefreshBtn", OnRefreshBtn);
+		AddMsg( (int)UICtlMsg.BN_CLICKED, "BoxBtn", OnClickTreasureBox);
+		AddMsg( (int)UICtlMsg.BN_CLICKED, "ChanllengePointBtn", OnAddChanllengePoint);
+		AddMsg( (int)UICtlMsg.BN_CLICKED, "FuChouBtn", OnFuChouBtn);
+		AddMsg( (int)UICtlMsg.BN_CLICKED, "ZhanGongRankBtn", OnZhanGongRankBtn);
 		
-		AddCoroutineMsg( (int)CMDDefine.CMD_BUTTON_CLICK, "BackBtn", OnReturnBtn);
+		AddCoroutineMsg( (int)UICtlMsg.BN_CLICKED, "BackBtn", OnReturnBtn);
 		// Both pages use the same four handlers. A slot number means the same on either page
 		// because indexToGid always describes the page being shown.
-		AddMsg( (int)CMDDefine.CMD_BUTTON_CLICK, "Panel/0/Enemy1", OnClickEnemy1);
-		AddMsg( (int)CMDDefine.CMD_BUTTON_CLICK, "Panel/0/Enemy2", OnClickEnemy2);
-		AddMsg( (int)CMDDefine.CMD_BUTTON_CLICK, "Panel/0/Enemy3", OnClickEnemy3);
-		AddMsg( (int)CMDDefine.CMD_BUTTON_CLICK, "Panel/0/Enemy4", OnClickEnemy4);
-		AddMsg( (int)CMDDefine.CMD_BUTTON_CLICK, "Panel/1/Enemy1", OnClickEnemy1);
-		AddMsg( (int)CMDDefine.CMD_BUTTON_CLICK, "Panel/1/Enemy2", OnClickEnemy2);
-		AddMsg( (int)CMDDefine.CMD_BUTTON_CLICK, "Panel/1/Enemy3", OnClickEnemy3);
-		AddMsg( (int)CMDDefine.CMD_BUTTON_CLICK, "Panel/1/Enemy4", OnClickEnemy4);
+		AddMsg( (int)UICtlMsg.BN_CLICKED, "Panel/0/Enemy1", OnClickEnemy1);
+		AddMsg( (int)UICtlMsg.BN_CLICKED, "Panel/0/Enemy2", OnClickEnemy2);
+		AddMsg( (int)UICtlMsg.BN_CLICKED, "Panel/0/Enemy3", OnClickEnemy3);
+		AddMsg( (int)UICtlMsg.BN_CLICKED, "Panel/0/Enemy4", OnClickEnemy4);
+		AddMsg( (int)UICtlMsg.BN_CLICKED, "Panel/1/Enemy1", OnClickEnemy1);
+		AddMsg( (int)UICtlMsg.BN_CLICKED, "Panel/1/Enemy2", OnClickEnemy2);
+		AddMsg( (int)UICtlMsg.BN_CLICKED, "Panel/1/Enemy3", OnClickEnemy3);
+		AddMsg( (int)UICtlMsg.BN_CLICKED, "Panel/1/Enemy4", OnClickEnemy4);
 		
 		MessageDispatcher.RegisterHook(MessageCode.MSG_SHADOW_ENEMY_CODE,OnHookRefresh);
 		MessageDispatcher.RegisterHook(MessageCode.MSG_UPDATE_PLAYER_INFO_CODE, OnHookRefresh);
@@ -79,7 +79,7 @@ public class ShadowCombatDlg : EmbedDlg
 		InitUpdateTimer();	
 		
 		// The streamer is hidden until the first show timer fires 5 s from now.
-		SendMsg("BoxStreamerAni", CMDDefine.CMD_VISIBLE, false, 0);
+		SendMsg("BoxStreamerAni", UICtlMsg.CM_SET_VISIBLED, false, 0);
 		StartShowTimer();
 		
 		
@@ -165,10 +165,10 @@ public class ShadowCombatDlg : EmbedDlg
 		for (int i = 0; i < 4; i++)
 		{
 			msgPath = string.Format("Panel/0/Enemy{0}/Fail{1} ( Sprite )", i + 1, i + 1);	
-			SendMsg(msgPath, CMDDefine.CMD_VISIBLE, false, 0);
+			SendMsg(msgPath, UICtlMsg.CM_SET_VISIBLED, false, 0);
 			
 			msgPath = string.Format("Panel/1/Enemy{0}/Fail{1} ( Sprite )", i + 1, i + 1);	
-			SendMsg(msgPath, CMDDefine.CMD_VISIBLE, false, 0);
+			SendMsg(msgPath, UICtlMsg.CM_SET_VISIBLED, false, 0);
 		}
 	}
 	
@@ -198,7 +198,7 @@ public class ShadowCombatDlg : EmbedDlg
 	
 	private void SetNullEnemyInfo(int showIndex, int index)
 	{
-		SendMsg(string.Format("Panel/{0}/Enemy{1}", showIndex, index), CMDDefine.CMD_VISIBLE, false, 0);
+		SendMsg(string.Format("Panel/{0}/Enemy{1}", showIndex, index), UICtlMsg.CM_SET_VISIBLED, false, 0);
 	}
 	
 	/// <summary>
@@ -282,29 +282,29 @@ public class ShadowCombatDlg : EmbedDlg
 		foreach (ShadowInfo attackInfo in enemyList)
 		{
 			string imgName = GetIconToImg(attackInfo.Icon);
-			SendMsg(string.Format("{0}/Enemy{1}", pagePath, index), CMDDefine.CMD_VISIBLE, true, 0);
-			SendMsg(string.Format("{0}/Enemy{1}", pagePath, index), CMDDefine.CMD_SET_NORAML_IMAGE_BTN_NAME, imgName, 0);
-			SendMsg(string.Format("{0}/Enemy{1}", pagePath, index), CMDDefine.CMD_SET_FOCUS_IMAGE_BTN_NAME, imgName, 0);
-			SendMsg(string.Format("{0}/Enemy{1}", pagePath, index), CMDDefine.CMD_SET_PRESS_IMAGE_BTN_NAME, imgName, 0);
+			SendMsg(string.Format("{0}/Enemy{1}", pagePath, index), UICtlMsg.CM_SET_VISIBLED, true, 0);
+			SendMsg(string.Format("{0}/Enemy{1}", pagePath, index), UICtlMsg.BM_SET_NORMAL_IMG, imgName, 0);
+			SendMsg(string.Format("{0}/Enemy{1}", pagePath, index), UICtlMsg.BM_SET_HOVER_IMG, imgName, 0);
+			SendMsg(string.Format("{0}/Enemy{1}", pagePath, index), UICtlMsg.BM_SET_PRESSED_IMG, imgName, 0);
 		
-			SendMsg(string.Format("{0}/Enemy{1}/LV{2}", pagePath, index, index), CMDDefine.CMD_VISIBLE, true, 0);
-			SendMsg(string.Format("{0}/Enemy{1}/LV{2}", pagePath, index, index), CMDDefine.CMD_SET_TEXT, attackInfo.Level.ToString(), 0);
+			SendMsg(string.Format("{0}/Enemy{1}/LV{2}", pagePath, index, index), UICtlMsg.CM_SET_VISIBLED, true, 0);
+			SendMsg(string.Format("{0}/Enemy{1}/LV{2}", pagePath, index, index), UICtlMsg.CM_SET_TEXT, attackInfo.Level.ToString(), 0);
 		
-			SendMsg(string.Format("{0}/Enemy{1}/Name{2}", pagePath, index, index), CMDDefine.CMD_VISIBLE, true, 0);
-			SendMsg(string.Format("{0}/Enemy{1}/Name{2}", pagePath, index, index), CMDDefine.CMD_SET_TEXT, attackInfo.name, 0);
+			SendMsg(string.Format("{0}/Enemy{1}/Name{2}", pagePath, index, index), UICtlMsg.CM_SET_VISIBLED, true, 0);
+			SendMsg(string.Format("{0}/Enemy{1}/Name{2}", pagePath, index, index), UICtlMsg.CM_SET_TEXT, attackInfo.name, 0);
 			
-			SendMsg(string.Format("{0}/Enemy{1}/ZhanGong{2}", pagePath, index, index), CMDDefine.CMD_VISIBLE, true, 0);
-			SendMsg(string.Format("{0}/Enemy{1}/ZhanGong{2}", pagePath, index, index), CMDDefine.CMD_SET_TEXT, attackInfo.ZhanGong.ToString(), 0);
+			SendMsg(string.Format("{0}/Enemy{1}/ZhanGong{2}", pagePath, index, index), UICtlMsg.CM_SET_VISIBLED, true, 0);
+			SendMsg(string.Format("{0}/Enemy{1}/ZhanGong{2}", pagePath, index, index), UICtlMsg.CM_SET_TEXT, attackInfo.ZhanGong.ToString(), 0);
 			
 			// An enemy already beaten shows its "Fail" sprite; every other enemy has it hidden,
 			// because the page is reused between refreshes.
 			if (Singleton<ShadowCombatMgr>.Instance.IsWin(attackInfo.Gid))
 			{
-				SendMsg(string.Format("{0}/Enemy{1}/Fail{2} ( Sprite )", pagePath, index, index), CMDDefine.CMD_VISIBLE, true, 0);
+				SendMsg(string.Format("{0}/Enemy{1}/Fail{2} ( Sprite )", pagePath, index, index), UICtlMsg.CM_SET_VISIBLED, true, 0);
 			}
 			else
 			{
-				SendMsg(string.Format("{0}/Enemy{1}/Fail{2} ( Sprite )", pagePath, index, index), CMDDefine.CMD_VISIBLE, false, 0);
+				SendMsg(string.Format("{0}/Enemy{1}/Fail{2} ( Sprite )", pagePath, index, index), UICtlMsg.CM_SET_VISIBLED, false, 0);
 			}
 		
 			indexToGid[index] = attackInfo.Gid;
@@ -368,16 +368,16 @@ public class ShadowCombatDlg : EmbedDlg
 		int offSecs =	(int)(refreshTime - curTime);
 		if (offSecs <= 0)
 		{
-			SendMsg("RefreshLeftTime", CMDDefine.CMD_VISIBLE, false, 0);
+			SendMsg("RefreshLeftTime", UICtlMsg.CM_SET_VISIBLED, false, 0);
 		}
 		else
 		{
-			SendMsg("RefreshLeftTime", CMDDefine.CMD_VISIBLE, true, 0);
+			SendMsg("RefreshLeftTime", UICtlMsg.CM_SET_VISIBLED, true, 0);
 			int mintues = offSecs/60;
 			int seconds = offSecs%60;
 		
 			string timeFormat = string.Format("{0}:{1:D2}", mintues, seconds);
-			SendMsg("RefreshLeftTime", CMDDefine.CMD_SET_TEXT, timeFormat, 0);
+			SendMsg("RefreshLeftTime", UICtlMsg.CM_SET_TEXT, timeFormat, 0);
 		}
 		
 		int changllengePoint = Singleton<ShadowCombatMgr>.Instance.GetChallengePoint();
@@ -387,13 +387,13 @@ public class ShadowCombatDlg : EmbedDlg
 		
 		// The progress bar runs from 0 to 1 over 4 challenge points. For example, 3 points gives
 		// 0.75.
-		SendMsg("Con_ChanllengePointPro", CMDDefine.CMD_EMBED_DLG_UPDATE_PROCESS, changllengePoint / 4.0f, 0);
+		SendMsg("Con_ChanllengePointPro", UICtlMsg.SLM_SET_VALUE, changllengePoint / 4.0f, 0);
 		int zhanGong = MeMgr.Instance.GetMe().ZhanGong;
-		SendMsg("ZhanGong", CMDDefine.CMD_SET_TEXT, zhanGong.ToString(), 0);
+		SendMsg("ZhanGong", UICtlMsg.CM_SET_TEXT, zhanGong.ToString(), 0);
 	
 		int winNum = Singleton<ShadowCombatMgr>.Instance.GetWinNum();
 		string winNumText = string.Format("{0}/{1}", winNum, 4);
-		SendMsg("FightNum", CMDDefine.CMD_SET_TEXT, winNumText, 0);
+		SendMsg("FightNum", UICtlMsg.CM_SET_TEXT, winNumText, 0);
 		
 		// The animated box appears only at 4 or more wins and only while the box has not been
 		// opened yet.
@@ -403,11 +403,11 @@ public class ShadowCombatDlg : EmbedDlg
 			// instead of running it again alongside.
 			CmdTarget.StopCoroutine("ShowBoxMagic");
 			CmdTarget.StartCoroutine(ShowBoxMagic());
-			SendMsg("BoxSprite ( Sprite )", CMDDefine.CMD_VISIBLE, true, 0);
+			SendMsg("BoxSprite ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true, 0);
 		}
 		else
 		{
-			SendMsg("BoxSprite ( Sprite )", CMDDefine.CMD_VISIBLE, false, 0);
+			SendMsg("BoxSprite ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false, 0);
 		}
 	}
 	
@@ -508,19 +508,19 @@ public class ShadowCombatDlg : EmbedDlg
 		string changllengePointText = changllengPoint.ToString() + "/" + 4.ToString();
 		if (offSecs <= 0)
 		{
-			SendMsg("ChanllengePoint", CMDDefine.CMD_VISIBLE, true, 0);
-			SendMsg("ChanllengePoint", CMDDefine.CMD_SET_TEXT, changllengePointText, 0);
-			SendMsg("RecoverLeftTime", CMDDefine.CMD_VISIBLE, false, 0);
+			SendMsg("ChanllengePoint", UICtlMsg.CM_SET_VISIBLED, true, 0);
+			SendMsg("ChanllengePoint", UICtlMsg.CM_SET_TEXT, changllengePointText, 0);
+			SendMsg("RecoverLeftTime", UICtlMsg.CM_SET_VISIBLED, false, 0);
 		}
 		else
 		{
 			int mintues = offSecs/60;
 			int seconds = offSecs%60;
 			string timeFormat = string.Format("{0}:{1:D2}", mintues, seconds);
-			SendMsg("ChanllengePoint", CMDDefine.CMD_VISIBLE, true, 0);
-			SendMsg("ChanllengePoint", CMDDefine.CMD_SET_TEXT, changllengePointText, 0);
-			SendMsg("RecoverLeftTime", CMDDefine.CMD_VISIBLE, true, 0);
-			SendMsg("RecoverLeftTime", CMDDefine.CMD_SET_TEXT, timeFormat, 0);
+			SendMsg("ChanllengePoint", UICtlMsg.CM_SET_VISIBLED, true, 0);
+			SendMsg("ChanllengePoint", UICtlMsg.CM_SET_TEXT, changllengePointText, 0);
+			SendMsg("RecoverLeftTime", UICtlMsg.CM_SET_VISIBLED, true, 0);
+			SendMsg("RecoverLeftTime", UICtlMsg.CM_SET_TEXT, timeFormat, 0);
 		}
 	}
 	
@@ -554,7 +554,7 @@ public class ShadowCombatDlg : EmbedDlg
 		int winNum = Singleton<ShadowCombatMgr>.Instance.GetWinNum();
 		if (winNum < 4)
 		{
-			SendMsg("BoxStreamerAni", CMDDefine.CMD_VISIBLE, true, 0);
+			SendMsg("BoxStreamerAni", UICtlMsg.CM_SET_VISIBLED, true, 0);
 		}
 	}
 	
@@ -566,7 +566,7 @@ public class ShadowCombatDlg : EmbedDlg
 	private void HideStreamerBox(object state)
 	{
 		StartShowTimer();
-		SendMsg("BoxStreamerAni", CMDDefine.CMD_VISIBLE, false, 0);
+		SendMsg("BoxStreamerAni", UICtlMsg.CM_SET_VISIBLED, false, 0);
 	}
 	
 	public void UpdateTimeAndChallengePoint(object state)
@@ -576,7 +576,7 @@ public class ShadowCombatDlg : EmbedDlg
 		int offSecs =	(int)(refreshTime - curTime);
 		if (offSecs <= 0)
 		{
-			SendMsg("RefreshLeftTime", CMDDefine.CMD_VISIBLE, false, 0);
+			SendMsg("RefreshLeftTime", UICtlMsg.CM_SET_VISIBLED, false, 0);
 		}
 		else
 		{
@@ -584,8 +584,8 @@ public class ShadowCombatDlg : EmbedDlg
 			int seconds = offSecs%60;
 			string timeFormat = string.Format("{0}:{1:D2}", mintues, seconds);
 		
-			SendMsg("RefreshLeftTime", CMDDefine.CMD_VISIBLE, true, 0);
-			SendMsg("RefreshLeftTime", CMDDefine.CMD_SET_TEXT, timeFormat, 0);
+			SendMsg("RefreshLeftTime", UICtlMsg.CM_SET_VISIBLED, true, 0);
+			SendMsg("RefreshLeftTime", UICtlMsg.CM_SET_TEXT, timeFormat, 0);
 		}
 		
 		long refreshChallengeTime = Singleton<ShadowCombatMgr>.Instance.GetNextRefreshChallengeTime();

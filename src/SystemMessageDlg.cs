@@ -9,7 +9,6 @@ using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.ViewModel.Dlgs.Ctrls.Context;
 using U2D.ViewModel.Dlgs.UITween;
 using U2D.ViewModel.ViewMgrs;
-using U2D.ViewModel.ViewMgrs.NetMsgMgrs;
 using UnityEngine;
 
 /// <summary>
@@ -153,7 +152,7 @@ public class SystemMessageDlg : Dialog
 
     public void SetSystemText(string text)
     {
-        SendMsg("Content", (int)UIMsgCmdId.UIMsgCmdIdSetText, text, 0);
+        SendMsg("Content", (int)UICtlMsg.CM_SET_TEXT, text, 0);
     }
 
     public void ShowContentTween()

@@ -34,7 +34,7 @@ public class TuJianDlg:EmbedDlg
 
     public TuJianDlg(string name, CmdTarget parent) : base(name, parent)
     {
-        AddVoidMsg((int)UIMsgId.EventClick, "ReturnBtn", OnReturnBtn);
+        AddVoidMsg((int)UICtlMsg.BN_CLICKED, "ReturnBtn", OnReturnBtn);
     }
 
     /**
@@ -75,7 +75,7 @@ public class TuJianDlg:EmbedDlg
             TimerUtil.DeleteTimer(closeDlgTimerId);
 
         // Tells the dialog that holds the cell templates that this collection is closing.
-        DlgMgr.SendMsg("GongXiangDlg", string.Empty, UIMsgCmdId.GXTuJianInfo, "TuJianInfo", string.Empty);
+        DlgMgr.SendMsg("GongXiangDlg", string.Empty, UICtlMsg.CM_CALL_METHOD, "TuJianInfo", string.Empty);
         base.Cleanup(ctx);
     }
 
@@ -163,14 +163,14 @@ public class TuJianDlg:EmbedDlg
                 generalObj.AddComponent<ListViewContent>().listView = listView;
                 // The press handler is attached to the panel, so the tapped cell's name (its 0-9
                 // slot index) comes in as the parameter.
-                spr.AddCoroutineMsg((int)UIMsgId.EventPress, null, OnObjectClick);
+                spr.AddCoroutineMsg((int)UICtlMsg.STN_PRESS, null, OnObjectClick);
                 ctrlList.Add(generalObj);
             }
 
-            generalObj.SendMsg("PlayerImg ( Sprite )", (int)UIMsgCmdId.UIMsgCmdIdSetSpriteFromAtlas, imgs.GetComponent<UIAtlas>(), 0);
-            generalObj.SendMsg("PlayerImg ( Sprite )", (int)UIMsgCmdId.UIMsgCmdIdSetSpriteName, g.portrait, 0);
-            generalObj.SendMsg("33 ( Sprite )", (int)UIMsgCmdId.UIMsgCmdIdSetSpriteName, ChangeShowQualityImg(g.quality), 0);
-            generalObj.SendMsg("Name", (int)UIMsgCmdId.UIMsgCmdIdSetText, g.name, 0);
+            generalObj.SendMsg("PlayerImg ( Sprite )", (int)UICtlMsg.STM_SET_UIATLAS, imgs.GetComponent<UIAtlas>(), 0);
+            generalObj.SendMsg("PlayerImg ( Sprite )", (int)UICtlMsg.SPM_SET_SPRITE, g.portrait, 0);
+            generalObj.SendMsg("33 ( Sprite )", (int)UICtlMsg.SPM_SET_SPRITE, ChangeShowQualityImg(g.quality), 0);
+            generalObj.SendMsg("Name", (int)UICtlMsg.CM_SET_TEXT, g.name, 0);
 
             // Grey cover is added at most once for a hero not in the player's used list and
             // removed once that hero is owned.

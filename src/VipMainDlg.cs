@@ -6,6 +6,7 @@ using U2D.DesignPattern;
 using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.ViewModel.Dlgs.UITween;
 using U2D.ViewModel.ViewMgrs;
+using Context = U2D.ViewModel.Dlgs.Ctrls.Context;
 
 /// <summary>
 /// Vip等级界面
@@ -19,11 +20,11 @@ public class VipMainDlg : EmbedDlg
     public VipMainDlg(string name, CmdTarget parent)
         : base(name, parent)
     {
-        AddMsg((int)EVENTID.CLICK, "AddBtn", OnAddBtn);
-        AddMsg((int)EVENTID.CLICK, "ChargeBtn", OnChargeBtn);
-        AddMsg((int)EVENTID.CLICK, "CloseBtn", OnCloseBtn);
-        AddCoroutineMsg((int)EVENTID.CLICK, "ShoppingBtn", OnShoppingBtn);
-        AddCoroutineMsg((int)EVENTID.CLICK, "InfoBtn", OnInfoBtn);
+        AddMsg((int)UICtlMsg.BN_CLICKED, "AddBtn", OnAddBtn);
+        AddMsg((int)UICtlMsg.BN_CLICKED, "ChargeBtn", OnChargeBtn);
+        AddMsg((int)UICtlMsg.BN_CLICKED, "CloseBtn", OnCloseBtn);
+        AddCoroutineMsg((int)UICtlMsg.BN_CLICKED, "ShoppingBtn", OnShoppingBtn);
+        AddCoroutineMsg((int)UICtlMsg.BN_CLICKED, "InfoBtn", OnInfoBtn);
         // The hook on message 10166 redraws the panel whenever player info arrives; Dispose must
         // unregister it or the handler outlives the panel.
         MessageDispatcher.RegisterHook(10166, OnHookPlayerInfo);
@@ -57,9 +58,9 @@ public class VipMainDlg : EmbedDlg
     {
         // If the level-details dialog opened from here is still visible, it is toggled away so it
         // does not outlive this panel.
-        if (IsInit && DlgMgr.SendMsg("VipDescDlg", null, (int)EVENTID.IS_VISIBLE, 0, 0).GetValue<bool>())
+        if (IsInit && DlgMgr.SendMsg("VipDescDlg", null, (int)UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>())
         {
-            DlgMgr.SendMsg("VipDescDlg", null, (int)EVENTID.SHOW, 0, 0);
+            DlgMgr.SendMsg("VipDescDlg", null, (int)UICtlMsg.CM_SET_VISIBLED, false, 0);
         }
         base.Cleanup(ctx);
     }
@@ -115,14 +116,14 @@ public class VipMainDlg : EmbedDlg
         {
             vipExpShow = string.Format("{0}/{1}", vipExp, leverUpExpNeed);
         }
-        SendMsg("VipExp", (int)EVENTID.LABEL, vipExpShow, 0);
+        SendMsg("VipExp", (int)UICtlMsg.CM_SET_TEXT, vipExpShow, 0);
 
         //进度条
-        SendMsg("ExpBar", (int)EVENTID.PROGRESS, (float)vipExp / (float)leverUpExpNeed, 0);
+        SendMsg("ExpBar", (int)UICtlMsg.SLM_SET_VALUE, (float)vipExp / (float)leverUpExpNeed, 0);
 
         //等级图片
         string sprName = GetLevelImg(vipLevel);
-        SendMsg("Level ( Sprite )", (int)EVENTID.ATLAS_SPRITE_SHIFT, sprName, 0);
+        SendMsg("Level ( Sprite )", (int)UICtlMsg.SPM_SET_SPRITE, sprName, 0);
     }
 
     /// <summary>
@@ -214,7 +215,7 @@ public class VipMainDlg : EmbedDlg
         int curVip = MeMgr.Instance.GetMe().VipLevel;
         yield return CmdTarget.StartCoroutine(LoadUtil.CoroutineTryOpenDlg("VipDescDlg", string.Empty));
         // Sent only after the coroutine finishes, so the dialog exists before it is positioned.
-        DlgMgr.SendMsg("VipDescDlg", null, (int)EVENTID.SET_POS, "ShowInfo", curVip);
+        DlgMgr.SendMsg("VipDescDlg", null, (int)UICtlMsg.CM_CALL_METHOD, "ShowInfo", curVip);
     }
 
     public IEnumerator OnShoppingBtn(object param, object paramEx)

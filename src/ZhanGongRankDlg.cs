@@ -4,7 +4,7 @@ using U2D.DesignPattern;
 using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.ViewModel.Dlgs.UITween;
 using UnityEngine;
-using Debug = U2D.Utility.Debug;
+using Context = U2D.ViewModel.Dlgs.Ctrls.Context;
 
 /// <summary>
 /// Weekly merit ranking board: rules text, the player's own rank and the refresh time.
@@ -14,7 +14,7 @@ public class ZhanGongRankDlg : Dialog
     public ZhanGongRankDlg(string name, CmdTarget parent)
         : base(name, parent)
     {
-        AddMsg((int)EVENTID.CLICK, "Close", OnCloseBtn);
+        AddMsg((int)UICtlMsg.BN_CLICKED, "Close", OnCloseBtn);
 
     }
 
@@ -64,16 +64,16 @@ public class ZhanGongRankDlg : Dialog
         // Ranks outside 1 to 100, including 0 or negative for unranked, are shown as "100+".
         if (myRank <= 0 || myRank > 100)
         {
-            SendMsg("MyRank", (int)EVENTID.LABEL, "100+", 0);
+            SendMsg("MyRank", (int)UICtlMsg.CM_SET_TEXT, "100+", 0);
         }
         else
         {
-            SendMsg("MyRank", (int)EVENTID.LABEL, myRank.ToString(), 0);
+            SendMsg("MyRank", (int)UICtlMsg.CM_SET_TEXT, myRank.ToString(), 0);
         }
 
         //更新时间信息
         string time = ShadowCombatMgr.Instance.GetUpdateTimeDesc();
-        SendMsg("RefreshTime", (int)EVENTID.LABEL, time, 0);
+        SendMsg("RefreshTime", (int)UICtlMsg.CM_SET_TEXT, time, 0);
     }
 
     /// <summary>

@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-	public class Component : Object
+	public partial class Component : Object
 	{
 		private GameObject owner;
 

@@ -154,6 +154,21 @@ namespace UnityEngine
 			return children.ToList().GetEnumerator();
 		}
 
+		public int GetChildCount()
+		{
+			return childCount;
+		}
+
+		public Vector3 TransformPoint(Vector3 p)
+		{
+			return position + Vector3.Scale(lossyScale, p);
+		}
+
+		public Vector3 InverseTransformPoint(Vector3 p)
+		{
+			return Vector3.Scale(Inverse(lossyScale), p - position);
+		}
+
 		internal override Component CloneFor(GameObject go)
 		{
 			return go.transform;
