@@ -2,14 +2,11 @@ using System;
 using System.Collections;
 using U2D.Mgrs ;
 using U2D.Model ;
-using U2D.Model.Object ;
 using U2D.Model.Feature.Common ;
-using U2D.Model.Resource ;
 using U2D.DesignPattern ;
 using U2D.ViewModel.ViewMgrs ;
 using U2D.ViewModel ;
 using U2D.Mgrs.Log ;
-using U2D.Invoker ;
 
 /// <summary>
 /// Shared setup for dungeon modes: Init attaches the server combat id, and each new round refreshes
@@ -56,7 +53,7 @@ public class BaseDungeon : BaseCombatRoom {
 
     protected void SendStartGame() {
         Hashtable msgInfo = new Hashtable() ;
-        msgInfo["type"] = (int)GAME_MSG_TYPE.START_GAME ;
+        msgInfo["type"] = GameMessageType.StartGame ;
         Singleton<CombatMgr>.Instance.SetGameMessage(msgInfo);
     }
 
@@ -73,7 +70,7 @@ public class BaseDungeon : BaseCombatRoom {
 
     protected void SendStartNewRound(int id, bool changeFlag) {
         Hashtable msgInfo = new Hashtable() ;
-        msgInfo["type"] = (int)GAME_MSG_TYPE.START_NEW_ROUND ;
+        msgInfo["type"] = GameMessageType.StartNewRound ;
         msgInfo["id"] = id ;
         msgInfo["isChange"] = changeFlag ;
         Singleton<CombatMgr>.Instance.SetGameMessage(msgInfo);
@@ -99,7 +96,7 @@ public class BaseDungeon : BaseCombatRoom {
     protected void SendPlayerInfo() {
         foreach (int id in CombatCharacterIdList) {
             Hashtable msgInfo = new Hashtable() ;
-            msgInfo["type"] = (int)GAME_MSG_TYPE.ADD_PLAYER ;
+            msgInfo["type"] = PlayerAniType.SetPlayerInfo ;
             msgInfo["id"] = id ;
             Singleton<CombatMgr>.Instance.AddPlayerAni(msgInfo);
         }

@@ -3,16 +3,10 @@ using System.Collections;
 using System.Collections.Generic ;
 using System.Threading ;
 using U2D.Mgrs ;
-using U2D.Mgrs.Resource ;
 using U2D.Model ;
-using U2D.Model.Object ;
-using U2D.Model.Medium ;
 using U2D.Model.Feature.Common ;
-using U2D.Model.Resource ;
 using U2D.ViewModel.ViewMgrs ;
 using U2D.DesignPattern ;
-using ComLib.Lib;
-using U2D.Invoker;
 
 /// <summary>
 /// Energy race mode: the hero gains energy from destroyed runes and loses it to timed attacks;
@@ -31,7 +25,7 @@ public class CcshDungeon : BaseDungeon {
     FightDlg fightDlg ;
 
     public CcshDungeon(int classId): base(classId) {
-        combatType = (int)Constant.COMBAT_TYPE.CCSH ;
+        combatType = GlobalConst.COMBAT_TYPE_CCSH ;
     }
 
     public override void Dispose() {
@@ -180,7 +174,7 @@ public class CcshDungeon : BaseDungeon {
 
     void updateEnergy(int curEnergy, int maxEnergy) {
         Hashtable msgInfo = new Hashtable() ;
-        msgInfo["type"] = (int)GAME_MSG_TYPE.UPDATE_ENERGY ;
+        msgInfo["type"] = PlayerAniType.CurEnergy ;
         msgInfo["id"] = curId ;
         msgInfo["curEnergy"] = curEnergy ;
         msgInfo["maxEnergy"] = maxEnergy ;

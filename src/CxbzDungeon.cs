@@ -1,15 +1,10 @@
 using System.Collections;
 using System.Collections.Generic ;
 using U2D.Mgrs ;
-using U2D.Mgrs.Resource ;
 using U2D.Model ;
-using U2D.Model.Object ;
-using U2D.Model.Medium ;
 using U2D.Model.Feature.Common ;
-using U2D.Model.Resource ;
 using U2D.ViewModel.ViewMgrs ;
 using U2D.DesignPattern ;
-using ComLib.Lib;
 
 /// <summary>
 /// Mode with a round budget: Fire runes hurt both sides and Water heals the monster; the game is
@@ -24,7 +19,7 @@ public class CxbzDungeon : BaseDungeon {
     PId monsterId ;
 
     public CxbzDungeon(int classId): base(classId) {
-        combatType = (int)Constant.COMBAT_TYPE.CXBZ ;
+        combatType = GlobalConst.COMBAT_TYPE_CXBZ ;
     }
 
     public override void Dispose() {
@@ -104,7 +99,7 @@ public class CxbzDungeon : BaseDungeon {
         round ++ ;
 
         Hashtable msgInfo = new Hashtable() ;
-        msgInfo["type"] = (int)GAME_MSG_TYPE.ADD_ENERGY ;
+        msgInfo["type"] = GameMessageType.SetCombatRound ;
         // Both values are sent as they are: the remaining rounds as leftRound - round, and the
         // maximum as leftRound.
         msgInfo["round"] = leftRound - round ;

@@ -1,7 +1,6 @@
 using U2D.ViewModel.Dlgs.UITweener;
 using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.ViewModel.ViewMgrs;
-using U2D.CfgData;
 using U2D.DesignPattern;
 using U2D.Util;
 using U2D.ViewModel.Dlgs.UITween;
@@ -66,7 +65,7 @@ public class GuideCheckpointDlg : Dialog
         Singleton<CombatRoomMgr>.Instance.SetDlgNameBeforeCombat("GuideCheckpointDlg");
         Singleton<GuideEnterCombat1Mgr>.Instance.GEC1CsClkGc1Btn();
         CombatParaImpl cpi = new CombatParaImpl();
-        cpi.combatType = (int)CombatTypeEnum.TYPE_GUIDE;
+        cpi.combatType = GlobalConst.COMBAT_TYPE_G1;
         cpi.dungeonId = 1;
         SgmrzPlayer me = Singleton<MeMgr>.Instance.GetMe();
         // If the start check fails the battle is not started, but the guide click has already been
@@ -81,7 +80,7 @@ public class GuideCheckpointDlg : Dialog
         Singleton<CombatRoomMgr>.Instance.SetDlgNameBeforeCombat("GuideCheckpointDlg");
         Singleton<GuideEnterCombat2Mgr>.Instance.GEC2CsClkGc2Btn();
         CombatParaImpl cpi = new CombatParaImpl();
-        cpi.combatType = (int)CombatTypeEnum.TYPE_GUIDE2;
+        cpi.combatType = GlobalConst.COMBAT_TYPE_G2;
         cpi.dungeonId = 1;
         SgmrzPlayer me = Singleton<MeMgr>.Instance.GetMe();
         if (!Singleton<CombatRoomMgr>.Instance.CanStartDjwsCombat(me, cpi))
@@ -94,7 +93,7 @@ public class GuideCheckpointDlg : Dialog
         Singleton<CombatRoomMgr>.Instance.SetDlgNameBeforeCombat("GuideCheckpointDlg");
         Singleton<GuideEnterCombat3Mgr>.Instance.GEC3CsClkGc3Btn();
         CombatParaImpl cpi = new CombatParaImpl();
-        cpi.combatType = (int)CombatTypeEnum.TYPE_GUIDE3;
+        cpi.combatType = GlobalConst.COMBAT_TYPE_G3;
         cpi.dungeonId = 1;
         SgmrzPlayer me = Singleton<MeMgr>.Instance.GetMe();
         if (!Singleton<CombatRoomMgr>.Instance.CanStartDjwsCombat(me, cpi))
