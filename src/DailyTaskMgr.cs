@@ -4,7 +4,6 @@ using System.Collections;
 using U2D.Communication;
 using U2D.Mgrs;
 using com.jaldelio.U2D.share.comm.message;
-using com.jaldelio.U2D.share.comm.message.load;
 using U2D.ViewModel.ViewMgrs;
 /// <summary>
 /// 文件名：DailyTaskMgr.cs
@@ -34,20 +33,20 @@ public class DailyTaskMgr : BaseMgrSingleton<DailyTaskMgr>
     {
         base.Init();
 
-        MessageDispatcher.RegisterCallback((int)MobileMessages.DT_RefreshAllTask, MsgRefreshAllTask);
-        MessageDispatcher.RegisterCallback((int)MobileMessages.DT_ClearAllTask, MsgClearAllTask);
-        MessageDispatcher.RegisterCallback((int)MobileMessages.DT_RefreshTask, MsgRefreshTask);
-        MessageDispatcher.RegisterCallback((int)MobileMessages.DT_RefreshOther, MsgRefreshOther);
-        MessageDispatcher.RegisterCallback((int)MobileMessages.DT_OpenPanel, MsgOpenDlg);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_DAILY_TASK_REFRESH_ALL_CODE, MsgRefreshAllTask);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_DAILY_TASK_CLEAR_ALL_TASK_CODE, MsgClearAllTask);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_DAILY_TASK_REFRESH_CODE, MsgRefreshTask);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_DAILY_TASK_REFRESH_OTHER_CODE, MsgRefreshOther);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_DAILY_TASK_OPEN_DLG_CODE, MsgOpenDlg);
     }
 
     public override void Dispose()
     {
-        MessageDispatcher.UnregisterCallback((int)MobileMessages.DT_RefreshAllTask, MsgRefreshAllTask);
-        MessageDispatcher.UnregisterCallback((int)MobileMessages.DT_ClearAllTask, MsgClearAllTask);
-        MessageDispatcher.UnregisterCallback((int)MobileMessages.DT_RefreshTask, MsgRefreshTask);
-        MessageDispatcher.UnregisterCallback((int)MobileMessages.DT_RefreshOther, MsgRefreshOther);
-        MessageDispatcher.UnregisterCallback((int)MobileMessages.DT_OpenPanel, MsgOpenDlg);
+        MessageDispatcher.UnregisterCallback(MessageCode.MSG_DAILY_TASK_REFRESH_ALL_CODE, MsgRefreshAllTask);
+        MessageDispatcher.UnregisterCallback(MessageCode.MSG_DAILY_TASK_CLEAR_ALL_TASK_CODE, MsgClearAllTask);
+        MessageDispatcher.UnregisterCallback(MessageCode.MSG_DAILY_TASK_REFRESH_CODE, MsgRefreshTask);
+        MessageDispatcher.UnregisterCallback(MessageCode.MSG_DAILY_TASK_REFRESH_OTHER_CODE, MsgRefreshOther);
+        MessageDispatcher.UnregisterCallback(MessageCode.MSG_DAILY_TASK_OPEN_DLG_CODE, MsgOpenDlg);
         taskList.Clear();
         base.Dispose();
     }
@@ -186,13 +185,13 @@ public class DailyTaskMgr : BaseMgrSingleton<DailyTaskMgr>
     IEnumerator CoroutineOpenDailyTaskDlg(int index)
     {
         // Asks the dialog whether it is open; if not, waits for it to load before pushing data.
-        bool isOpen = DlgMgr.SendMsg("DailyTaskDlg", null, (int)DialogEvents.E_UPDATE_CLICK, 0, 0).GetValue<bool>();
+        bool isOpen = DlgMgr.SendMsg("DailyTaskDlg", null, (int)UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>();
         if (!isOpen)
         {
             yield return U2DHelper.Instance.StartCoroutine(LoadUtil.CoroutineTryOpenDlg("DailyTaskDlg", string.Empty));
         }
 
-        DlgMgr.SendMsg("DailyTaskDlg", null, (int)DialogEvents.E_UPDATE_DATA, "SetAllTaskInfo", index);
+        DlgMgr.SendMsg("DailyTaskDlg", null, (int)UICtlMsg.CM_CALL_METHOD, "SetAllTaskInfo", index);
     }
 
     void MsgOpenDlg(Channel channel, int msgNo, params object[] args)
@@ -221,7 +220,7 @@ public class DailyTaskMgr : BaseMgrSingleton<DailyTaskMgr>
         // shown.
         if (taskList.Count == 0)
         {
-            CommunicateMgr.Instance.SendMessage((int)MobileMessagesPlus.DAILYTASK_OPEN);
+            CommunicateMgr.Instance.SendMessage(MessageCode.CMD_OPEN_DAILY_DLG_CODE);
         }
         else
         {
@@ -255,12 +254,12 @@ public class DailyTaskMgr : BaseMgrSingleton<DailyTaskMgr>
             }
         }
         // Argument 0 is a free refresh, 1 the paid quick refresh.
-        CommunicateMgr.Instance.SendMessage((int)MobileMessagesPlus.DT_RefreshTaskRequest, 0);
+        CommunicateMgr.Instance.SendMessage(MessageCode.CMD_REFRESH_DAILY_TASK_CODE, 0);
     }
 
     public void RequestFroceRefreshDailyTask(Hashtable table)
     {
-        CommunicateMgr.Instance.SendMessage((int)MobileMessagesPlus.DT_RefreshTaskRequest, 0);
+        CommunicateMgr.Instance.SendMessage(MessageCode.CMD_REFRESH_DAILY_TASK_CODE, 0);
     }
 
     public void RequestQuickRefreshDailyTask(Hashtable table)
@@ -271,7 +270,7 @@ public class DailyTaskMgr : BaseMgrSingleton<DailyTaskMgr>
             GlobalFunction.ShowChongZhiCfmDlg("DailyTaskDlg");
             return;
         }
-        CommunicateMgr.Instance.SendMessage((int)MobileMessagesPlus.DT_RefreshTaskRequest, 1);
+        CommunicateMgr.Instance.SendMessage(MessageCode.CMD_REFRESH_DAILY_TASK_CODE, 1);
     }
 
     public void RequestEndTask(int taskIndex)
@@ -313,7 +312,7 @@ public class DailyTaskMgr : BaseMgrSingleton<DailyTaskMgr>
             GlobalFunction.ShowChongZhiCfmDlg("DailyTaskDlg");
             return;
         }
-        CommunicateMgr.Instance.SendMessage((int)MobileMessagesPlus.DT_QUICK_COMPLETE, taskIndex);
+        CommunicateMgr.Instance.SendMessage(MessageCode.CMD_QUICK_END_DAILY_TASK_CODE, taskIndex);
     }
 
     public bool IsAllTaskEnd()

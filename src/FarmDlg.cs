@@ -1,19 +1,15 @@
 using UnityEngine;
 using System;
 using U2D.Util;
-using U2D.Net;
-using U2D.Game;
 using U2D.Communication;
 using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.ViewModel.Dlgs.Ctrls.Context;
 using U2D.ViewModel.Dlgs.UITween;
 using U2D.ViewModel.Dlgs;
-using U2D.Buf;
 using System.Collections;
 using System.Collections.Generic;
 using U2D.DesignPattern;
 using U2D.Mgrs;
-using U2DNet;
 
 
 public class FarmDlg : Dialog
@@ -68,25 +64,25 @@ public class FarmDlg : Dialog
     public FarmDlg(string name,CmdTarget parent):base(name,parent)
     {
         //按钮注册点击事件
-        AddMsg(UIMSG.msg_mbtnclick, "GetBtn", OnGetBtn);
-        AddMsg(UIMSG.msg_mbtnclick, "ShopBtn", OnShopBtn);
-        AddMsg(UIMSG.msg_mbtnclick, "FriendBtn", OnFriendBtn);
-        AddMsg(UIMSG.msg_mbtnclick, "HomeBtn", OnHomeBtn);
-        AddMsg(UIMSG.msg_mbtnclick, "LogBtn", OnLogBtn);
-        AddMsg(UIMSG.msg_mbtnclick, "SentryBtn", OnShowSentryInfo);
-        AddCoroutineMsg(UIMSG.msg_mbtnclick, "ReturnBtn", OnReturnBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "GetBtn", OnGetBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "ShopBtn", OnShopBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "FriendBtn", OnFriendBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "HomeBtn", OnHomeBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "LogBtn", OnLogBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "SentryBtn", OnShowSentryInfo);
+        AddCoroutineMsg(UICtlMsg.BN_CLICKED, "ReturnBtn", OnReturnBtn);
         // The hooks are removed in Dispose. Each hook checks Visibled first, so hidden dialogs
         // ignore updates.
-        MessageDispatcher.RegisterHook((int)MsgNo.SC_H2C_UPDATE_PLAYER_INFO, HookUpdatePlayerInfo);
-        MessageDispatcher.RegisterHook((int)MsgNo.SC_H2C_GET_ITEM_LIST_BY_TYPE, HookRefreshItemInfo);
-        MessageDispatcher.RegisterHook((int)MsgNo.SC_H2C_UPDATE_ITEM_INFO, HookRefreshItemInfo);
+        MessageDispatcher.RegisterHook(MessageCode.MSG_UPDATE_PLAYER_INFO_CODE, HookUpdatePlayerInfo);
+        MessageDispatcher.RegisterHook(MessageCode.MSG_ITEM_LIST_CODE, HookRefreshItemInfo);
+        MessageDispatcher.RegisterHook(MessageCode.MSG_UPDATE_ITEM_INFO_CODE, HookRefreshItemInfo);
 
     }
     public override void Dispose()
     {
-        MessageDispatcher.UnregisterHook((int)MsgNo.SC_H2C_UPDATE_PLAYER_INFO, HookUpdatePlayerInfo);
-        MessageDispatcher.UnregisterHook((int)MsgNo.SC_H2C_GET_ITEM_LIST_BY_TYPE, HookRefreshItemInfo);
-        MessageDispatcher.UnregisterHook((int)MsgNo.SC_H2C_UPDATE_ITEM_INFO, HookRefreshItemInfo);
+        MessageDispatcher.UnregisterHook(MessageCode.MSG_UPDATE_PLAYER_INFO_CODE, HookUpdatePlayerInfo);
+        MessageDispatcher.UnregisterHook(MessageCode.MSG_ITEM_LIST_CODE, HookRefreshItemInfo);
+        MessageDispatcher.UnregisterHook(MessageCode.MSG_UPDATE_ITEM_INFO_CODE, HookRefreshItemInfo);
 
         base.Dispose();
     }
@@ -118,18 +114,18 @@ public class FarmDlg : Dialog
         for (int i = 1; i <= 30; i++)
         {
             CmdTarget tmpTarget = GetCmdTarget("Ground" + i);
-            tmpTarget.AddMsg(UIMSG.msg_mbtnclick,"GroundBtn"+i, OnGroundClick);
+            tmpTarget.AddMsg(UICtlMsg.BN_CLICKED,"GroundBtn"+i, OnGroundClick);
         }
 
         CmdTarget shopInfoOb = GetCmdTarget("ShopInfo");
-        shopInfoOb.AddMsg(UIMSG.msg_mbtnclick, "LastBtn", OnLastBtn);
-        shopInfoOb.AddMsg(UIMSG.msg_mbtnclick, "NextBtn", OnNextBtn);
-        shopInfoOb.AddMsg(UIMSG.msg_mbtnclick, "CloseBtn", OnCloseBtn);
-        shopInfoOb.AddMsg(UIMSG.msg_mbtnclick, "Plant1Btn", OnPlantBtn);
-        shopInfoOb.AddMsg(UIMSG.msg_mbtnclick, "Plant2Btn", OnPlantBtn);
-        shopInfoOb.AddMsg(UIMSG.msg_mbtnclick, "Use1Btn", OnUseBtn);
-        shopInfoOb.AddMsg(UIMSG.msg_mbtnclick, "Use2Btn", OnUseBtn);
-        shopInfoOb.AddMsg(UIMSG.msg_tabclick, "groundBox", OnShowTypeBtn);
+        shopInfoOb.AddMsg(UICtlMsg.BN_CLICKED, "LastBtn", OnLastBtn);
+        shopInfoOb.AddMsg(UICtlMsg.BN_CLICKED, "NextBtn", OnNextBtn);
+        shopInfoOb.AddMsg(UICtlMsg.BN_CLICKED, "CloseBtn", OnCloseBtn);
+        shopInfoOb.AddMsg(UICtlMsg.BN_CLICKED, "Plant1Btn", OnPlantBtn);
+        shopInfoOb.AddMsg(UICtlMsg.BN_CLICKED, "Plant2Btn", OnPlantBtn);
+        shopInfoOb.AddMsg(UICtlMsg.BN_CLICKED, "Use1Btn", OnUseBtn);
+        shopInfoOb.AddMsg(UICtlMsg.BN_CLICKED, "Use2Btn", OnUseBtn);
+        shopInfoOb.AddMsg(UICtlMsg.GBN_CHECKED, "groundBox", OnShowTypeBtn);
 
         UITweenUtil.AddButtonTween(GetCmdTarget("ShopInfo/LastBtn"));
         UITweenUtil.AddButtonTween(GetCmdTarget("ShopInfo/NextBtn"));
@@ -142,9 +138,9 @@ public class FarmDlg : Dialog
 
 
         CmdTarget friendInfoOb = GetCmdTarget("FriendInfo");
-        friendInfoOb.AddMsg(UIMSG.msg_mbtnclick, "LastBtn", OnLastBtn);
-        friendInfoOb.AddMsg(UIMSG.msg_mbtnclick, "NextBtn", OnNextBtn);
-        friendInfoOb.AddMsg(UIMSG.msg_mbtnclick, "CloseBtn", OnCloseBtn);
+        friendInfoOb.AddMsg(UICtlMsg.BN_CLICKED, "LastBtn", OnLastBtn);
+        friendInfoOb.AddMsg(UICtlMsg.BN_CLICKED, "NextBtn", OnNextBtn);
+        friendInfoOb.AddMsg(UICtlMsg.BN_CLICKED, "CloseBtn", OnCloseBtn);
 
         UITweenUtil.AddButtonTween(GetCmdTarget("FriendInfo/LastBtn"));
         UITweenUtil.AddButtonTween(GetCmdTarget("FriendInfo/NextBtn"));
@@ -153,7 +149,7 @@ public class FarmDlg : Dialog
         for (int i = 1; i <= 7; i++)
         {
             CmdTarget tmpTarget = friendInfoOb.GetCmdTarget("Friend" + i);
-            tmpTarget.AddMsg(UIMSG.msg_mbtnclick, "Friend" + i + "Btn", OnFriendFarmBtn);
+            tmpTarget.AddMsg(UICtlMsg.BN_CLICKED, "Friend" + i + "Btn", OnFriendFarmBtn);
 
             // The index fills both placeholders of the path, for example
             // "FriendInfo/Friend3/Friend3Btn".
@@ -162,9 +158,9 @@ public class FarmDlg : Dialog
 
 
         CmdTarget logInfoOb = GetCmdTarget("LogInfo");
-        logInfoOb.AddMsg(UIMSG.msg_mbtnclick, "LastBtn", OnLastBtn);
-        logInfoOb.AddMsg(UIMSG.msg_mbtnclick, "NextBtn", OnNextBtn);
-        logInfoOb.AddMsg(UIMSG.msg_mbtnclick, "CloseBtn", OnCloseBtn);
+        logInfoOb.AddMsg(UICtlMsg.BN_CLICKED, "LastBtn", OnLastBtn);
+        logInfoOb.AddMsg(UICtlMsg.BN_CLICKED, "NextBtn", OnNextBtn);
+        logInfoOb.AddMsg(UICtlMsg.BN_CLICKED, "CloseBtn", OnCloseBtn);
 
         UITweenUtil.AddButtonTween(GetCmdTarget("LogInfo/LastBtn"));
         UITweenUtil.AddButtonTween(GetCmdTarget("LogInfo/NextBtn"));
@@ -490,7 +486,7 @@ public class FarmDlg : Dialog
             SendMsg(string.Format("Ground{0}/GroundLabel{1}", index, index), 7, ground.GetCurFruitCash() + "/" + ground.GetMaxFruitCash(),0);
         }
 
-        if (ground.DamageType == (int)PlantDamageType.PLANT_DAMAGE_WATER)
+        if (ground.DamageType == GlobalConst.GROUND_DAMAGE_TYPE_GANHAN)
         {
             if (!FarmMgr.Instance.GetCurFarmGid().Equals(MeMgr.Instance.GetMe().Gid))
             {
@@ -577,7 +573,7 @@ public class FarmDlg : Dialog
         {
             FarmShowInfo showInfo = shopInfoList[i + showPos];
 
-            if (showInfo.type == (int)FarmAttribute.TYPE_ITEM_USE)
+            if (showInfo.type == (int)DataType.ITEM)
             {
                 ItemData itemData = LoadObjectMgr.Instance.GetObjectData<ItemData>(showInfo.classId);
                 int itemNum = ItemMgr.Instance.GetItemAmount(showInfo.classId);
@@ -607,7 +603,7 @@ public class FarmDlg : Dialog
                 SendMsg(string.Format("ShopInfo/ItemLabe{0}", i + 3), 7, "已有:" + itemNum.ToString(),0);
 
                         //如果是种子且数量为0，启用“去商场购买按钮”
-                if ((itemData.ClassId == (int)ItemDefs.kItemsTypeSeedCommonId) && 0 == itemNum)
+                if ((itemData.ClassId == (int)ItemDef.ITEM_FERTILIZER_COMMON) && 0 == itemNum)
                 {
                     SendMsg(string.Format("ShopInfo/Use{0}Btn", i + 1), 120, true,0);
                 }
@@ -616,7 +612,7 @@ public class FarmDlg : Dialog
                     SendMsg(string.Format("ShopInfo/Use{0}Btn", i + 1), 120, false,0);
                 }
             }
-            else if (showInfo.type == (int)FarmAttribute.TYPE_SENTRY)
+            else if (showInfo.type == (int)DataType.SENTRY)
             {
                 SentryData sentryData = LoadObjectMgr.Instance.GetObjectData<SentryData>(showInfo.classId);
 
@@ -1136,7 +1132,7 @@ public class FarmDlg : Dialog
                 {
                     FarmMgr.Instance.TryToGetFruit(index);
                 }
-                else if (clickedGround.DamageType == (int)PlantDamageType.PLANT_DAMAGE_WATER)
+                else if (clickedGround.DamageType == GlobalConst.GROUND_DAMAGE_TYPE_GANHAN)
                 {
                     FarmMgr.Instance.TryToWaterGround(index);
                 }

@@ -6,7 +6,6 @@ using U2D.Mgrs;
 using U2D.DesignPattern;
 using U2D.Communication;
 using U2D.Kernel;
-using U2D.IO;
 using UnityEngine;
 
 
@@ -35,27 +34,27 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 		// it reads only once per Init.
 		MgrSchedule.mgrPostInit +=  LoadConfig;
 
-		MessageDispatcher.RegisterCallback ((int)NETWORK_CMD.SCPlayerFarmInfo, MsgSendFarmInfo);
-		MessageDispatcher.RegisterCallback ((int)NETWORK_CMD.SCPlayerFarmUpdate, MsgUpdateFarmInfo);
-		MessageDispatcher.RegisterCallback ((int)NETWORK_CMD.SCPlayerFarmGroundUpdate, MsgUpdateGroundInfo);
-		MessageDispatcher.RegisterCallback ((int)NETWORK_CMD.SCPlayerFarmSentryUpdate, MsgUpdateSentryInfo);
-		MessageDispatcher.RegisterCallback ((int)NETWORK_CMD.SCPlayerFarmOperLogUpdate, MsgUpdateFarmOperLog);
-		MessageDispatcher.RegisterCallback ((int)NETWORK_CMD.SCPlayerGetFriendsFarmInfo, MsgGetFriendFarmInfo);
-		MessageDispatcher.RegisterCallback ((int)NETWORK_CMD.SCPlayerQueryFarmInfo, MsgOpenFarmDlg);
-		MessageDispatcher.RegisterCallback ((int)NETWORK_CMD.SCAddCashByFruit, MsgAddCashByFruit);
+		MessageDispatcher.RegisterCallback (MessageCode.MSG_SEND_FARM_INFO_CODE, MsgSendFarmInfo);
+		MessageDispatcher.RegisterCallback (MessageCode.MSG_UPDATE_FARM_INFO_CODE, MsgUpdateFarmInfo);
+		MessageDispatcher.RegisterCallback (MessageCode.MSG_UPDATE_GROUND_INFO_CODE, MsgUpdateGroundInfo);
+		MessageDispatcher.RegisterCallback (MessageCode.MSG_UPDATE_SENTRY_INFO_CODE, MsgUpdateSentryInfo);
+		MessageDispatcher.RegisterCallback (MessageCode.MSG_UPDATE_FARM_OPERLOG_CODE, MsgUpdateFarmOperLog);
+		MessageDispatcher.RegisterCallback (MessageCode.MSG_GET_FRIEND_FARM_INFO_CODE, MsgGetFriendFarmInfo);
+		MessageDispatcher.RegisterCallback (MessageCode.MSG_OPEN_FARM_DLG_CODE, MsgOpenFarmDlg);
+		MessageDispatcher.RegisterCallback (MessageCode.MSG_ADD_CASH_BY_FRUIT_CODE, MsgAddCashByFruit);
 
 	}
 
 	public override void Dispose ()
 	{
-		MessageDispatcher.UnregisterCallback ((int)NETWORK_CMD.SCPlayerFarmInfo, MsgSendFarmInfo);
-		MessageDispatcher.UnregisterCallback ((int)NETWORK_CMD.SCPlayerFarmUpdate, MsgUpdateFarmInfo);
-		MessageDispatcher.UnregisterCallback ((int)NETWORK_CMD.SCPlayerFarmGroundUpdate, MsgUpdateGroundInfo);
-		MessageDispatcher.UnregisterCallback ((int)NETWORK_CMD.SCPlayerFarmSentryUpdate, MsgUpdateSentryInfo);
-		MessageDispatcher.UnregisterCallback ((int)NETWORK_CMD.SCPlayerFarmOperLogUpdate, MsgUpdateFarmOperLog);
-		MessageDispatcher.UnregisterCallback ((int)NETWORK_CMD.SCPlayerGetFriendsFarmInfo, MsgGetFriendFarmInfo);
-		MessageDispatcher.UnregisterCallback ((int)NETWORK_CMD.SCPlayerQueryFarmInfo, MsgOpenFarmDlg);
-		MessageDispatcher.UnregisterCallback ((int)NETWORK_CMD.SCAddCashByFruit, MsgAddCashByFruit);
+		MessageDispatcher.UnregisterCallback (MessageCode.MSG_SEND_FARM_INFO_CODE, MsgSendFarmInfo);
+		MessageDispatcher.UnregisterCallback (MessageCode.MSG_UPDATE_FARM_INFO_CODE, MsgUpdateFarmInfo);
+		MessageDispatcher.UnregisterCallback (MessageCode.MSG_UPDATE_GROUND_INFO_CODE, MsgUpdateGroundInfo);
+		MessageDispatcher.UnregisterCallback (MessageCode.MSG_UPDATE_SENTRY_INFO_CODE, MsgUpdateSentryInfo);
+		MessageDispatcher.UnregisterCallback (MessageCode.MSG_UPDATE_FARM_OPERLOG_CODE, MsgUpdateFarmOperLog);
+		MessageDispatcher.UnregisterCallback (MessageCode.MSG_GET_FRIEND_FARM_INFO_CODE, MsgGetFriendFarmInfo);
+		MessageDispatcher.UnregisterCallback (MessageCode.MSG_OPEN_FARM_DLG_CODE, MsgOpenFarmDlg);
+		MessageDispatcher.UnregisterCallback (MessageCode.MSG_ADD_CASH_BY_FRUIT_CODE, MsgAddCashByFruit);
 
 		// farmDict is set to null here, and Init recreates it because the manager can be
 		// re-initialised.
@@ -236,25 +235,25 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 		// The screen is refreshed only while the farm dialog is open and showing this farm.
 		// needUpdate[0] means level info, [1] means grounds and [3] means the sentry; this method
 		// never reads [2].
-		if ((bool)DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, DlgMgr.msgNameIsShow, 0, 0).GetValue<bool>() &&
+		if ((bool)DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>() &&
 			farmImpl.ownerGid.Equals(curFarmGid))
 		{
 			if (needUpdate[0])
 			{
 				// 刷新庄园等级
-				DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, DlgMgr.ExcuteFunc, "SetFarmSimpleInfo", null);
+				DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, UICtlMsg.CM_CALL_METHOD, "SetFarmSimpleInfo", null);
 			}
 
 			if (needUpdate[1])
 			{
 				// 刷新土地
-				DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, DlgMgr.ExcuteFunc, "ShowGroundInfo", null);
+				DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, UICtlMsg.CM_CALL_METHOD, "ShowGroundInfo", null);
 			}
 
 			if (needUpdate[3])
 			{
 				// 只有当前庄园是自己庄园的时候哨兵才会有更新信息
-				DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, DlgMgr.ExcuteFunc, "SetSentryInfo", null);
+				DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, UICtlMsg.CM_CALL_METHOD, "SetSentryInfo", null);
 			}
 		}
 		
@@ -263,7 +262,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 		// open.
 		if (farmImpl.ownerGid.Equals(myFarm.OwnerGid) && myFarm.OwnerGid.Equals(curFarmGid) && needUpdate[4])
 		{
-			DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, DlgMgr.ExcuteFunc, "LevelUpAni", null);
+			DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, UICtlMsg.CM_CALL_METHOD, "LevelUpAni", null);
 		}
 	}
 
@@ -308,10 +307,10 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 			ground.UpdateGround(groundImpl);
 		}
 
-		if ((bool)DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, DlgMgr.msgNameIsShow, 0, 0).GetValue<bool>() &&
+		if ((bool)DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>() &&
 			gid.Equals(curFarmGid))
 		{
-			DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, DlgMgr.ExcuteFunc, "SetSignalGroundInfo", ground.Index);
+			DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, UICtlMsg.CM_CALL_METHOD, "SetSignalGroundInfo", ground.Index);
 			if (newGround)
 			{
 				// 扩建新的土地了
@@ -321,7 +320,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 					// gets the expand flag.
 					GlobalFunction.Prompt("恭喜你，扩建土地成功。");
 				}
-				DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, DlgMgr.ExcuteFunc, "SetKuodiFlag", null);
+				DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, UICtlMsg.CM_CALL_METHOD, "SetKuodiFlag", null);
 			}
 		}
 	}
@@ -356,10 +355,10 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 			farm.sentry = sentry;
 		}
 
-		if ((bool)DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, DlgMgr.msgNameIsShow, 0, 0).GetValue<bool>() &&
+		if ((bool)DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>() &&
 			gid.Equals(curFarmGid))
 		{
-			DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, DlgMgr.ExcuteFunc, "SetSentryInfo", null);
+			DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, UICtlMsg.CM_CALL_METHOD, "SetSentryInfo", null);
 		}
 	}
 
@@ -395,10 +394,10 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 			friendFarmInfoDict.Add(friendFarmInfo.gid, friendFarmInfo);
 		}
 
-		if ((bool)DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, DlgMgr.msgNameIsShow, 0, 0).GetValue<bool>())
+		if ((bool)DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>())
 		{
 			// 刷新好友庄园信息
-			DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, DlgMgr.ExcuteFunc, "ShowFriendFramInfo", null);
+			DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, UICtlMsg.CM_CALL_METHOD, "ShowFriendFramInfo", null);
 		}
 	}
 
@@ -413,17 +412,17 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 
 	IEnumerator CoroutineOpenFarmDlg()
 	{
-		if (!(bool)DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, DlgMgr.msgNameIsShow, 0, 0).GetValue<bool>())
+		if (!(bool)DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>())
 		{
 			// The dialog must finish opening before InitFarmInfo can be sent to it, so this waits
 			// for the open coroutine. An already open dialog is only re-initialised.
 			yield return U2DHelper.Instance.StartCoroutine(MainDlg.CoroutineOpenDlg(DlgConsts.sFarmDlg));
-			DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, DlgMgr.ExcuteFunc, "InitFarmInfo", curFarmGid);
+			DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, UICtlMsg.CM_CALL_METHOD, "InitFarmInfo", curFarmGid);
 		}
 		else
 		{
 			// 刷新庄园信息
-			DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, DlgMgr.ExcuteFunc, "InitFarmInfo", curFarmGid);
+			DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, UICtlMsg.CM_CALL_METHOD, "InitFarmInfo", curFarmGid);
 		}
 	}
 
@@ -454,10 +453,10 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 		table["cash"] = cash;
 		table["index"] = ground.Index;
 
-		if ((bool)DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, DlgMgr.msgNameIsShow, 0, 0).GetValue<bool>())
+		if ((bool)DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>())
 		{
 			// 显示获取经验和粮草
-			DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, DlgMgr.ExcuteFunc, "ShowCash", table);
+			DlgMgr.SendMsg(DlgConsts.sFarmDlg, null, UICtlMsg.CM_CALL_METHOD, "ShowCash", table);
 		}
 	}
 
@@ -526,7 +525,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 	/// </summary>
 	public void TryToGetFriendFarmInfo()
 	{
-		Singleton<CommunicateMgr>.Instance.SendMessage((int)NETWORK_CMD.CSPlayerGetFriendsFarmInfo);
+		Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_GET_FRIEND_FARM_INFO_CODE);
 	}
 
 	/// <summary>
@@ -540,15 +539,15 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 		// the dialog for the new gid.
 		if (curFarmGid.Equals(gid))
 		{
-			Singleton<CommunicateMgr>.Instance.SendMessage((int)NETWORK_CMD.CSPlayerQueryFarmInfo, gid);
+			Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_VIEW_FARM_CODE, gid);
 		}
 		else
 		{
 			if (!curFarmGid.Equals(string.Empty))
 			{
-				Singleton<CommunicateMgr>.Instance.SendMessage((int)NETWORK_CMD.CSPlayerQuitFarm, curFarmGid);
+				Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_LEAVE_FARM_CODE, curFarmGid);
 			}
-			Singleton<CommunicateMgr>.Instance.SendMessage((int)NETWORK_CMD.CSPlayerQueryFarmInfo, gid);
+			Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_VIEW_FARM_CODE, gid);
 		}
 		curFarmGid = gid;
 	}
@@ -560,7 +559,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 	{
 		if (!curFarmGid.Equals(string.Empty))
 		{
-			Singleton<CommunicateMgr>.Instance.SendMessage((int)NETWORK_CMD.CSPlayerQuitFarm, curFarmGid);
+			Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_LEAVE_FARM_CODE, curFarmGid);
 		}
 		// An empty curFarmGid means no farm is being viewed, and every TryTo method returns early
 		// on it.
@@ -603,7 +602,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 			return;
 		}
 		
-		if (ground.DamageType != Ground.DAMAGE_TYPE_DROUGHT)
+		if (ground.DamageType != GlobalConst.GROUND_DAMAGE_TYPE_GANHAN)
 		{
 			GlobalFunction.Prompt("土地未处于干旱状态，不能浇水");
 			return;
@@ -615,7 +614,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 			return;
 		}
 
-		Singleton<CommunicateMgr>.Instance.SendMessage((int)NETWORK_CMD.CSPlayerFarmGroundWater, curFarmGid, index);
+		Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_WATER_GROUND_CODE, curFarmGid, index);
 	}
 
 	/// <summary>
@@ -659,7 +658,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 			GlobalFunction.Prompt(string.Format("扩建这块土地需要消耗{0}粮草，你的粮草不足。", addGroundConDic["NeedCash"]));
 			return;
 		}
-		Singleton<CommunicateMgr>.Instance.SendMessage((int)NETWORK_CMD.CSPlayerFarmGroundAdd, curFarmGid, index);
+		Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_ADD_GROUND_CODE, curFarmGid, index);
 
 	}
 	
@@ -728,7 +727,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 			return;
 		}
 		
-		Singleton<CommunicateMgr>.Instance.SendMessage((int)NETWORK_CMD.CSPlayerFarmGroundPlant, curFarmGid, index, cropId);
+		Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_PLANT_CROP_CODE, curFarmGid, index, cropId);
 	}
 	
 	/// <summary>
@@ -760,7 +759,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 				return;
 			}
 			
-			Singleton<CommunicateMgr>.Instance.SendMessage((int)NETWORK_CMD.CSPlayerFarmGroundGet, curFarmGid, index);
+			Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_GET_FRUIT_CODE, curFarmGid, index);
 		}
 		else
 		{
@@ -804,7 +803,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 				return;
 			}
 			
-			Singleton<CommunicateMgr>.Instance.SendMessage((int)NETWORK_CMD.CSPlayerFarmGroundGet, curFarmGid, index);
+			Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_GET_FRUIT_CODE, curFarmGid, index);
 		}
 	}
 
@@ -834,7 +833,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 			Ground ground = myFarm.GroundDict[index];
 			if (ground.IsWaitGet)
 			{
-				Singleton<CommunicateMgr>.Instance.SendMessage((int)NETWORK_CMD.CSPlayerFarmGroundGetAll, curFarmGid);
+				Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_GET_ALL_FRUIT_CODE, curFarmGid);
 				return;
 			}
 		}
@@ -873,7 +872,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 			int itemNeedNum = Singleton<ItemMgr>.Instance.GetItemAmount(classId);
 			if (itemNeedNum > 0)
 			{
-				Singleton<CommunicateMgr>.Instance.SendMessage((int)NETWORK_CMD.CSPlayerUseItemInFarm, curFarmGid, classId, index);
+				Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_USE_FERTILIZER_CODE, curFarmGid, classId, index);
 			}
 			else
 			{
@@ -917,7 +916,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 			}
 			else
 			{
-				Singleton<CommunicateMgr>.Instance.SendMessage((int)NETWORK_CMD.CSPlayerBuySentry, classId);
+				Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_BUY_SENTRY_CODE, classId);
 			}
 
 		}
@@ -940,8 +939,8 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 		{
 			// The exchange request is sent before the use request, so the purchase is queued ahead
 			// of using the item.
-			Singleton<CommunicateMgr>.Instance.SendMessage((int)NETWORK_CMD.CSPlayerExchangeItem, classId, 1, 2);
-			Singleton<CommunicateMgr>.Instance.SendMessage((int)NETWORK_CMD.CSPlayerUseItemInFarm, curFarmGid, classId, index);
+			Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_BUY_ITEM_CODE, classId, 1, 2);
+			Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_USE_FERTILIZER_CODE, curFarmGid, classId, index);
 		}
 	}
 
@@ -952,7 +951,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 	public void CfmToBuySentry(Hashtable table)
 	{
 		int classId = (int)table["classId"];
-		Singleton<CommunicateMgr>.Instance.SendMessage((int)NETWORK_CMD.CSPlayerBuySentry, classId);
+		Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_BUY_SENTRY_CODE, classId);
 	}
 
 	/// <summary>
@@ -990,7 +989,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 		foreach(int mVal in addList)
 		{
 			ItemData mItemData = Singleton<LoadObjectMgr>.Instance.GetObjectData<ItemData>(mVal);
-			if (mItemData.SubType != (int)ItemData.ItemSubType.Farm)
+			if (mItemData.SubType != GlobalConst.ITEM_MANOR_TYPE)
 			{
 				continue;
 			}

@@ -3,7 +3,6 @@ using U2D.ViewModel.Dlgs.UITween;
 using U2D.ViewModel.Dlgs.Ctrls.Context;
 using U2D.Util;
 using U2D.DesignPattern;
-using U2D.Logic;
 using U2D.Communication;
 using UnityEngine;
 
@@ -14,8 +13,8 @@ public class FindFriendDlg : ModalDlg
 {
 	public FindFriendDlg(string name, CmdTarget parent) : base(name, parent)
     {
-        AddMsg(MsgType.UI, "FindBtn", new UIMsgTransDelegate.MsgFunc(OnFindFriend));
-        AddMsg(MsgType.UI, "SmallCloseBtn", new UIMsgTransDelegate.MsgFunc(OnCloseBtn));
+        AddMsg(UICtlMsg.BN_CLICKED, "FindBtn", new UIMsgTransDelegate.MsgFunc(OnFindFriend));
+        AddMsg(UICtlMsg.BN_CLICKED, "SmallCloseBtn", new UIMsgTransDelegate.MsgFunc(OnCloseBtn));
     }
 
     /// <summary>

@@ -11,7 +11,6 @@ using U2D.Communication;
 using U2D.DesignPattern;
 using U2D.ViewModel.ViewMgrs;
 using U2D.Util;
-using U2D.Utility;
 
 /// <summary>
 /// Revenge list of players who attacked you. It shows two enemies per page through ListView, with
@@ -21,18 +20,18 @@ public class FuChouDlg : Dialog
 {
     public FuChouDlg(string name, CmdTarget parent) : base(name, parent)
     {
-        this.AddMsg((int)DlgMsgID.MSG_CLICK, "CloseBtn", OnCloseBtn);
+        this.AddMsg((int)UICtlMsg.BN_CLICKED, "CloseBtn", OnCloseBtn);
 
         // Hooks are registered in the constructor and removed only in Dispose, not in Cleanup.
         // OnHookRefresh therefore checks Visibled itself.
-        MessageDispatcher.RegisterHook((int)MessageDefine.ShadowDeleteShadowBeatRet, OnHookRefresh);
-        MessageDispatcher.RegisterHook((int)MessageDefine.ShadowBeatShadowRet, OnHookRefresh);
+        MessageDispatcher.RegisterHook(MessageCode.MSG_REMOVE_REVENGE_CODE, OnHookRefresh);
+        MessageDispatcher.RegisterHook(MessageCode.MSG_UPDATE_REVENGE_CODE, OnHookRefresh);
     }
 
     public override void Dispose()
     {
-        MessageDispatcher.UnregisterHook((int)MessageDefine.ShadowDeleteShadowBeatRet, OnHookRefresh);
-        MessageDispatcher.UnregisterHook((int)MessageDefine.ShadowBeatShadowRet, OnHookRefresh);
+        MessageDispatcher.UnregisterHook(MessageCode.MSG_REMOVE_REVENGE_CODE, OnHookRefresh);
+        MessageDispatcher.UnregisterHook(MessageCode.MSG_UPDATE_REVENGE_CODE, OnHookRefresh);
 
         base.Dispose();
     }
@@ -49,7 +48,7 @@ public class FuChouDlg : Dialog
         obList = new Dictionary<int, List<CmdTarget>>();
 
         GlobalFunction.CreateCommonCoverImg(this);
-        SendMsg("Content", (int)DlgMsgID.MSG_SET_TEXT, string.Empty, 0);
+        SendMsg("Content", (int)UICtlMsg.CM_SET_TEXT, string.Empty, 0);
 
         listView = GetCmdTarget("Panel").GetComponent<ListView>();
         listView.onShowGoods = ShowEnemyInfo;
@@ -89,11 +88,11 @@ public class FuChouDlg : Dialog
     void setPreobInfo(ShadowInfo info, CmdTarget ob, CmdTarget p)
     {
         string path = string.Format("Panel/{0}/{1}/", p.name, ob.name);
-        SendMsg(path + "Name", (int)DlgMsgID.MSG_SET_TEXT, info.name, 0);
+        SendMsg(path + "Name", (int)UICtlMsg.CM_SET_TEXT, info.name, 0);
 
-        SendMsg(path + "Level", (int)DlgMsgID.MSG_SET_TEXT, info.Level.ToString(), 0);
+        SendMsg(path + "Level", (int)UICtlMsg.CM_SET_TEXT, info.Level.ToString(), 0);
 
-        SendMsg(path + "ZhanGong", (int)DlgMsgID.MSG_SET_TEXT, info.ZhanGong.ToString(), 0);
+        SendMsg(path + "ZhanGong", (int)UICtlMsg.CM_SET_TEXT, info.ZhanGong.ToString(), 0);
 
         string btnPath = path + "ShanChuBtn";
         CmdTarget ct = GetCmdTarget(btnPath);
@@ -102,36 +101,36 @@ public class FuChouDlg : Dialog
         // Click handlers are keyed by "<row name>/<button>". The row name is the enemy Gid, which
         // GetGidByBtnName reads back from the text before the first slash. Since this runs on
         // every page show, the same handlers may be added again for reused rows.
-        p.AddMsg((int)DlgMsgID.MSG_CLICK, string.Format("{0}/ShanChuBtn", ob.name), OnShanChuBtn);
+        p.AddMsg((int)UICtlMsg.BN_CLICKED, string.Format("{0}/ShanChuBtn", ob.name), OnShanChuBtn);
 
         //暂时屏蔽短信功能
         btnPath = path + "DuiHuaBtn";
         ct = GetCmdTarget(btnPath);
         AddUISound(btnPath);
         AddBtnTween(ct);
-        p.AddMsg((int)DlgMsgID.MSG_CLICK, string.Format("{0}/DuiHuaBtn", ob.name), OnDuiHuaBtn);
+        p.AddMsg((int)UICtlMsg.BN_CLICKED, string.Format("{0}/DuiHuaBtn", ob.name), OnDuiHuaBtn);
 
         // Only one of ZhuiShaBtn and FuChouBtn is enabled: pursue after a win, revenge otherwise.
         if (info.WinFlag)
         {
-            SendMsg(path + "ZhuiShaBtn", (int)DlgMsgID.MSG_SET_ENABLE, true, 0);
-            SendMsg(path + "FuChouBtn", (int)DlgMsgID.MSG_SET_ENABLE, false, 0);
+            SendMsg(path + "ZhuiShaBtn", (int)UICtlMsg.CM_SET_COLLIDER_ENABLED, true, 0);
+            SendMsg(path + "FuChouBtn", (int)UICtlMsg.CM_SET_COLLIDER_ENABLED, false, 0);
             btnPath = path + "ZhuiShaBtn";
             ct = GetCmdTarget(btnPath);
             AddUISound(btnPath);
             AddBtnTween(ct);
-            p.AddMsg((int)DlgMsgID.MSG_CLICK, string.Format("{0}/ZhuiShaBtn", ob.name), OnZhuiShaBtn);
+            p.AddMsg((int)UICtlMsg.BN_CLICKED, string.Format("{0}/ZhuiShaBtn", ob.name), OnZhuiShaBtn);
         }
         else
         {
-            SendMsg(path + "ZhuiShaBtn", (int)DlgMsgID.MSG_SET_ENABLE, false, 0);
-            SendMsg(path + "FuChouBtn", (int)DlgMsgID.MSG_SET_ENABLE, true, 0);
+            SendMsg(path + "ZhuiShaBtn", (int)UICtlMsg.CM_SET_COLLIDER_ENABLED, false, 0);
+            SendMsg(path + "FuChouBtn", (int)UICtlMsg.CM_SET_COLLIDER_ENABLED, true, 0);
 
             btnPath = path + "FuChouBtn";
             ct = GetCmdTarget(btnPath);
             AddUISound(btnPath);
             AddBtnTween(ct);
-            p.AddMsg((int)DlgMsgID.MSG_CLICK, string.Format("{0}/FuChouBtn", ob.name), OnFuChouBtn);
+            p.AddMsg((int)UICtlMsg.BN_CLICKED, string.Format("{0}/FuChouBtn", ob.name), OnFuChouBtn);
         }
     }
 
@@ -143,11 +142,11 @@ public class FuChouDlg : Dialog
     {
         if (IsInit)
         {
-            CtlMsgObject obj = DlgMgr.SendMsg("FriendTalkDlg", null, (int)DlgMsgID.MSG_IS_VISIBLE, 0, 0);
+            CtlMsgObject obj = DlgMgr.SendMsg("FriendTalkDlg", null, (int)UICtlMsg.CM_GET_VISIBLED, 0, 0);
             bool bMap = obj.GetValue<bool>();
             if (bMap)
             {
-                DlgMgr.SendMsg("FriendTalkDlg", null, (int)DlgMsgID.MSG_CLOSE, 0, 0);
+                DlgMgr.SendMsg("FriendTalkDlg", null, (int)UICtlMsg.CM_CLOSE, 0, 0);
             }
         }
 
@@ -284,19 +283,19 @@ public class FuChouDlg : Dialog
     public void CfmShanChu(Hashtable table)
     {
         string gid = (string)table["gid"];
-        Singleton<CommunicateMgr>.Instance.SendMessage((int)MessageDefine.ShadowDeleteShadowBeatReq, new object[] { gid });
+        Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_REMOVE_REVENGE_CODE, new object[] { gid });
     }
 
     public CtlMsgObject OnDuiHuaBtn(object param, object paramEx)
     {
-        GlobalFunction.Prompt("功能暂未开放。", (int)MessageColor.GREEN);
+        GlobalFunction.Prompt("功能暂未开放。");
 
         return null;
     }
 
     IEnumerator OpenFriendTalkDlg(string iid)
     {
-        GlobalFunction.Prompt("功能暂未开放。", (int)MessageColor.GREEN);
+        GlobalFunction.Prompt("功能暂未开放。");
 
         yield break;
     }
@@ -308,7 +307,7 @@ public class FuChouDlg : Dialog
         int po = Singleton<ShadowCombatMgr>.Instance.GetChallengePoint();
         if (po < 1)
         {
-            GlobalFunction.Prompt("挑战点不足，无法追杀！", (int)MessageColor.GREEN);
+            GlobalFunction.Prompt("挑战点不足，无法追杀！");
             return null;
         }
 
@@ -342,7 +341,7 @@ public class FuChouDlg : Dialog
         int po = Singleton<ShadowCombatMgr>.Instance.GetChallengePoint();
         if(po < 1)
         {
-            GlobalFunction.Prompt("挑战点不足，无法复仇！", (int)MessageColor.GREEN);
+            GlobalFunction.Prompt("挑战点不足，无法复仇！");
             return null;
         }
         string gid = GetGidByBtnName(param.ToString());

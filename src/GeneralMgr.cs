@@ -7,8 +7,6 @@ using U2D.ViewModel.ViewMgrs;
 using U2D.Kernel;
 using U2D.Model.Feature.Common;
 using U2D.Mgrs;
-using SGMessage.Msg.Proto.General;
-using SGMessage.Msg.Proto.Item;
 using U2D.Model;
 
 /// <summary>
@@ -50,16 +48,16 @@ public class GeneralMgr : BaseMgrSingleton<GeneralMgr>
         InitStarToIconSuffix();
         InitMaterialGeneralClassIdList();
 
-        MessageDispatcher.RegisterCallback((int)MessageDef.MSG_QUERY_GENERAL_SELL, MsgSellGenerals);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_SELL_GENERALS_CODE, MsgSellGenerals);
 
-        MessageDispatcher.RegisterCallback((int)(int)MessageDef.MSG_QUERY_ALL_GENERALS, OnMsgAllGeneralList);
-        MessageDispatcher.RegisterCallback((int)(int)MessageDef.MSG_QUERY_ALL_MATERIALS, OnMsgSendMaterialList);
-        MessageDispatcher.RegisterCallback((int)(int)MessageDef.MSG_QUERY_GENERAL_INFO, OnUpdateGeneralInfo);
-        MessageDispatcher.RegisterCallback((int)(int)MessageDef.MSG_DELETE_TALENTUSE, OnMsgRemoveGeneral);
+        MessageDispatcher.RegisterCallback((int)MessageCode.MSG_ALL_GENERAL_LIST_CODE, OnMsgAllGeneralList);
+        MessageDispatcher.RegisterCallback((int)MessageCode.MSG_SEND_MATERIAL_LIST_CODE, OnMsgSendMaterialList);
+        MessageDispatcher.RegisterCallback((int)MessageCode.MSG_UPDATE_GENERAL_INFO_CODE, OnUpdateGeneralInfo);
+        MessageDispatcher.RegisterCallback((int)MessageCode.MSG_REMOVE_GENERAL_CODE, OnMsgRemoveGeneral);
 
-        MessageDispatcher.RegisterCallback((int)MessageDef.MSG_STRENGTH_GENERAL, OnMsgStrengthGeneral);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_STRENGTH_GENERAL_CODE, OnMsgStrengthGeneral);
 
-        MessageDispatcher.RegisterCallback((int)MessageDef.MSG_QUERY_QUAN, OnMsgQuanResult);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_QUAN_RESULT_CODE, OnMsgQuanResult);
 
         // Name tables are filled after all managers finish init, because the data loader must be
         // ready first.
@@ -68,16 +66,16 @@ public class GeneralMgr : BaseMgrSingleton<GeneralMgr>
 
     public override void Dispose()
     {
-        MessageDispatcher.UnregisterCallback((int)MessageDef.MSG_QUERY_GENERAL_SELL, MsgSellGenerals);
+        MessageDispatcher.UnregisterCallback(MessageCode.MSG_SELL_GENERALS_CODE, MsgSellGenerals);
 
-        MessageDispatcher.UnregisterCallback((int)(int)MessageDef.MSG_QUERY_ALL_GENERALS, OnMsgAllGeneralList);
-        MessageDispatcher.UnregisterCallback((int)(int)MessageDef.MSG_QUERY_ALL_MATERIALS, OnMsgSendMaterialList);
-        MessageDispatcher.UnregisterCallback((int)(int)MessageDef.MSG_QUERY_GENERAL_INFO, OnUpdateGeneralInfo);
-        MessageDispatcher.UnregisterCallback((int)(int)MessageDef.MSG_DELETE_TALENTUSE, OnMsgRemoveGeneral);
+        MessageDispatcher.UnregisterCallback((int)MessageCode.MSG_ALL_GENERAL_LIST_CODE, OnMsgAllGeneralList);
+        MessageDispatcher.UnregisterCallback((int)MessageCode.MSG_SEND_MATERIAL_LIST_CODE, OnMsgSendMaterialList);
+        MessageDispatcher.UnregisterCallback((int)MessageCode.MSG_UPDATE_GENERAL_INFO_CODE, OnUpdateGeneralInfo);
+        MessageDispatcher.UnregisterCallback((int)MessageCode.MSG_REMOVE_GENERAL_CODE, OnMsgRemoveGeneral);
 
-        MessageDispatcher.UnregisterCallback((int)MessageDef.MSG_STRENGTH_GENERAL, OnMsgStrengthGeneral);
+        MessageDispatcher.UnregisterCallback(MessageCode.MSG_STRENGTH_GENERAL_CODE, OnMsgStrengthGeneral);
 
-        MessageDispatcher.UnregisterCallback((int)MessageDef.MSG_QUERY_QUAN, OnMsgQuanResult);
+        MessageDispatcher.UnregisterCallback(MessageCode.MSG_QUAN_RESULT_CODE, OnMsgQuanResult);
 
         if (nameToClassId != null)
         {
@@ -408,7 +406,7 @@ public class GeneralMgr : BaseMgrSingleton<GeneralMgr>
         // Slots are indexed by each general's Index, so the returned list comes out in slot order
         // rather than dictionary order. A combat general whose Index falls outside 0 to
         // GENERAL_MAX_COMBAT_AMOUNT-1 throws here.
-        SgmrzGeneral[] sgms = new SgmrzGeneral[GsConst.GENERAL_MAX_COMBAT_AMOUNT];
+        SgmrzGeneral[] sgms = new SgmrzGeneral[GlobalConst.MAX_COMBATGENERAL_NUM];
         int combatCount = 0;
         foreach (SgmrzGeneral tmp in allGeneral.Values)
         {
@@ -429,7 +427,7 @@ public class GeneralMgr : BaseMgrSingleton<GeneralMgr>
 
         // Material generals go into a fresh slot array and are appended after all regular
         // generals, so the two groups never share or overwrite slots.
-        sgms = new SgmrzGeneral[GsConst.GENERAL_MAX_COMBAT_AMOUNT];
+        sgms = new SgmrzGeneral[GlobalConst.MAX_COMBATGENERAL_NUM];
         combatCount = 0;
         foreach (SgmrzGeneral tmp in allMaterial.Values)
         {
@@ -575,12 +573,12 @@ public class GeneralMgr : BaseMgrSingleton<GeneralMgr>
     }
     public void MsgSellGenerals(Channel channel, int msgNo, params Object[] args)
     {
-        if (DlgMgr.SendMsg(ConstDefine.GENERAL_LIST_DLG, PublicDefine.WINDOWS_NAME, (int)PublicDefine.MESSAGE.QUEYR_DIALOG_VISIBLE).GetValue<bool>())
+        if (DlgMgr.SendMsg(ConstDefine.GENERAL_LIST_DLG, null, (int)UICtlMsg.CM_GET_VISIBLED).GetValue<bool>())
         {
             // The result is forwarded only while the general list dialog is visible. Otherwise it
             // is dropped.
-            DlgMgr.SendMsg(ConstDefine.GENERAL_LIST_DLG, PublicDefine.WINDOWS_NAME, 
-                (int)PublicDefine.MESSAGE.SET_DATA_INVOKE, SgmzrString.SELL_RESULT, null);
+            DlgMgr.SendMsg(ConstDefine.GENERAL_LIST_DLG, null, 
+                (int)UICtlMsg.CM_CALL_METHOD, SgmzrString.SELL_RESULT, null);
         }
     }
 
@@ -652,7 +650,7 @@ public class GeneralMgr : BaseMgrSingleton<GeneralMgr>
         }
         // type is forwarded unchanged as the status value. The last argument is a position and is
         // 0 when none applies.
-        Singleton<CommunicateMgr>.Instance.SendMessage((int)(int)MessageDef.MSG_SET_GENERAL_STATUS, general.gameId, type, 0);
+        Singleton<CommunicateMgr>.Instance.SendMessage((int)MessageCode.CMD_SET_GENERAL_FLAG_CODE, general.gameId, type, 0);
     }
 
     /// <param name="general">要入战的武将</param>
@@ -667,7 +665,7 @@ public class GeneralMgr : BaseMgrSingleton<GeneralMgr>
             return;
         }
         // Status 1 means enter combat, and pos is the slot to take. isReplace is not sent.
-        Singleton<CommunicateMgr>.Instance.SendMessage((int)(int)MessageDef.MSG_SET_GENERAL_STATUS, general.gameId, 1, pos);
+        Singleton<CommunicateMgr>.Instance.SendMessage((int)MessageCode.CMD_SET_GENERAL_FLAG_CODE, general.gameId, 1, pos);
     }
 
     public void SetGeneralUsed(ShowGeneral general)
@@ -675,8 +673,8 @@ public class GeneralMgr : BaseMgrSingleton<GeneralMgr>
         // Only generals still flagged as new send the used status, which avoids repeating the
         // message.
         if (!general.isNew) return;
-        Singleton<CommunicateMgr>.Instance.SendMessage((int)(int)MessageDef.MSG_SET_GENERAL_STATUS, general.gameId, 
-            GsConst.GENERAL_STATUS_USED, 0);
+        Singleton<CommunicateMgr>.Instance.SendMessage((int)MessageCode.CMD_SET_GENERAL_FLAG_CODE, general.gameId, 
+            GlobalConst.G_USED_FLAG, 0);
     }
 
     /// <summary>
@@ -691,8 +689,8 @@ public class GeneralMgr : BaseMgrSingleton<GeneralMgr>
             return;
         }
 
-        Singleton<CommunicateMgr>.Instance.SendMessage((int)(int)MessageDef.MSG_SET_GENERAL_STATUS, general.gameId,
-            GsConst.GENERAL_STATUS_LOCK, 0);
+        Singleton<CommunicateMgr>.Instance.SendMessage((int)MessageCode.CMD_SET_GENERAL_FLAG_CODE, general.gameId,
+            GlobalConst.G_LOCK_FLAG, 0);
     }
 
     /// <summary>
@@ -707,8 +705,8 @@ public class GeneralMgr : BaseMgrSingleton<GeneralMgr>
             return;
         }
 
-        Singleton<CommunicateMgr>.Instance.SendMessage((int)(int)MessageDef.MSG_SET_GENERAL_STATUS, general.gameId,
-            GsConst.GENERAL_STATUS_UNLOCK, 0);
+        Singleton<CommunicateMgr>.Instance.SendMessage((int)MessageCode.CMD_SET_GENERAL_FLAG_CODE, general.gameId,
+            GlobalConst.G_CANCEL_LOCK_FLAG, 0);
     }
     #endregion
 
@@ -725,7 +723,7 @@ public class GeneralMgr : BaseMgrSingleton<GeneralMgr>
             // The replaced general is sent to rest before the incoming one takes its slot, and
             // both messages use the old general's CombatPos. With no general to replace, nothing
             // is sent.
-            SetGeneralRest(origeneral, GsConst.GENERAL_STATUS_REST);
+            SetGeneralRest(origeneral, GlobalConst.G_CANCEL_COMBAT_FLAG);
             SetGeneralCombat(general, true, origeneral.CombatPos);
         }        
     }
@@ -845,10 +843,10 @@ public class GeneralMgr : BaseMgrSingleton<GeneralMgr>
         int num = (int)args[0];
         // The strengthen result is shown only if its dialog is open.
         if (DlgMgr.SendMsg(ConstDefine.GENERAL_STRENGTH_DLG, 
-            PublicDefine.WINDOWS_NAME, (int)PublicDefine.MESSAGE.QUEYR_DIALOG_VISIBLE).GetValue<bool>())
+            null, (int)UICtlMsg.CM_GET_VISIBLED).GetValue<bool>())
         {
-            DlgMgr.SendMsg(ConstDefine.GENERAL_STRENGTH_DLG, PublicDefine.WINDOWS_NAME,
-                 (int)PublicDefine.MESSAGE.SET_DATA_INVOKE, SgmzrString.STRENGTH_RESULT, num);
+            DlgMgr.SendMsg(ConstDefine.GENERAL_STRENGTH_DLG, null,
+                 (int)UICtlMsg.CM_CALL_METHOD, SgmzrString.STRENGTH_RESULT, num);
         }
     }
 
@@ -913,15 +911,15 @@ public class GeneralMgr : BaseMgrSingleton<GeneralMgr>
     {
         switch(quality)
         {
-            case GsConst.GENERAL_QUALITY_WHITE:
+            case GlobalConst.WHITE_QUALITY:
                 return GsConst.QUAN_BOOK_WHITE_CLASS_ID;
-            case GsConst.GENERAL_QUALITY_YELLOW:
+            case GlobalConst.YELLOW_QUALITY:
                 return GsConst.QUAN_BOOK_YELLOW_CLASS_ID;
-            case GsConst.GENERAL_QUALITY_BLUE:
+            case GlobalConst.BLUE_QUALITY:
                 return GsConst.QUAN_BOOK_BLUE_CLASS_ID;
-            case GsConst.GENERAL_QUALITY_RED:
+            case GlobalConst.RED_QUALITY:
                 return GsConst.QUAN_BOOK_RED_CLASS_ID;
-            case GsConst.GENERAL_QUALITY_PURPLE:
+            case GlobalConst.PURPLE_QUALITY:
                 return GsConst.QUAN_BOOK_PURPLE_CLASS_ID;
             default:
                 return 0;

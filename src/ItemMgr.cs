@@ -3,7 +3,6 @@ using U2D.Mgrs;
 using U2D.DesignPattern;
 using U2D.Communication;
 using System.Collections.Generic;
-using U2D.Asset;
 using U2D.ViewModel.ViewMgrs;
 using U2D.Kernel;
 using System.Collections;
@@ -163,7 +162,7 @@ public class ItemMgr:BaseMgrSingleton<ItemMgr> {
             {
                 continue;
             }
-            if (item.SubType == (int)EquipRoomDlg.MaterialType.DoorNeedMiBaoItem)
+            if (item.SubType == GlobalConst.ITEM_MIBAO_TYPE)
             {
                 continue;
             }
@@ -186,7 +185,7 @@ public class ItemMgr:BaseMgrSingleton<ItemMgr> {
             {
                 continue;
             }
-            if (item.SubType != (int)EquipRoomDlg.MaterialType.DoorNeedMiBaoItem)
+            if (item.SubType != GlobalConst.ITEM_MIBAO_TYPE)
             {
                 continue;
             }
@@ -273,7 +272,7 @@ public class ItemMgr:BaseMgrSingleton<ItemMgr> {
 			param["classId"] = itemClassId;
 			param["num"] = itemNum;
 
-			DlgMgr.SendMsg("ShopDlg", null, (int)DlgMgr.eDlgMsgIndex.DMI_ACTION, "SetBuyAni", param);
+			DlgMgr.SendMsg("ShopDlg", null, (int)UICtlMsg.CM_CALL_METHOD, "SetBuyAni", param);
 		}
 	}
 
@@ -488,7 +487,7 @@ public class ItemMgr:BaseMgrSingleton<ItemMgr> {
             i++;
         }
 
-        CommunicateMgr.Instance.SendMessage((int)MsgNo.ReqSellItems, i, items);
+        CommunicateMgr.Instance.SendMessage(MessageCode.CMD_SELL_ITEM_CODE, i, items);
     }
   
 }

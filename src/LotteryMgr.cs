@@ -4,7 +4,6 @@ using U2D;
 using U2D.Mgrs;
 using U2D.Communication;
 using U2D.Util;
-using U2D.DefaultResource;
 using U2D.ViewModel.ViewMgrs;
 using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.DesignPattern;
@@ -19,11 +18,11 @@ public class LotteryMgr : BaseMgrSingleton<LotteryMgr>
     public override void Init()
     {
         base.Init();
-        MessageDispatcher.RegisterCallback((int)MsgDef.S2CMsg.LOTTERY_REWARD_INFO_NOTIFY, MsgDoLottery);
-        MessageDispatcher.RegisterCallback((int)MsgDef.S2CMsg.LOTTERY_REFRESH_NOTIFY, MsgRefreshLottery);
-        MessageDispatcher.RegisterCallback((int)MsgDef.S2CMsg.LOTTERY_GET_INFO_NOTIFY, MsgGetLotteryList);
-        MessageDispatcher.RegisterCallback((int)MsgDef.S2CMsg.LOTTERY_HIDE_NOTIFY, MsgShieldLottery);
-        MessageDispatcher.RegisterCallback((int)MsgDef.S2CMsg.LOTTERY_FAIL_NOTIFY, MsgLotteryFail);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_DO_LOTTERY_CODE, MsgDoLottery);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_REFRESH_LOTTERY_CODE, MsgRefreshLottery);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_GET_LOTTERY_LIST_CODE, MsgGetLotteryList);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_SHIELD_LOTTERY_CODE, MsgShieldLottery);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_LOTTERY_FAIL_CODE, MsgLotteryFail);
         TrapUtil.RegisterBeobserve("OnPurchase");
     }
 
@@ -33,10 +32,10 @@ public class LotteryMgr : BaseMgrSingleton<LotteryMgr>
     /// </summary>
     public override void Dispose()
     {
-        MessageDispatcher.UnregisterCallback((int)MsgDef.S2CMsg.LOTTERY_REWARD_INFO_NOTIFY, MsgDoLottery);
-        MessageDispatcher.UnregisterCallback((int)MsgDef.S2CMsg.LOTTERY_REFRESH_NOTIFY, MsgRefreshLottery);
-        MessageDispatcher.UnregisterCallback((int)MsgDef.S2CMsg.LOTTERY_GET_INFO_NOTIFY, MsgGetLotteryList);
-        MessageDispatcher.UnregisterCallback((int)MsgDef.S2CMsg.LOTTERY_HIDE_NOTIFY, MsgShieldLottery);
+        MessageDispatcher.UnregisterCallback(MessageCode.MSG_DO_LOTTERY_CODE, MsgDoLottery);
+        MessageDispatcher.UnregisterCallback(MessageCode.MSG_REFRESH_LOTTERY_CODE, MsgRefreshLottery);
+        MessageDispatcher.UnregisterCallback(MessageCode.MSG_GET_LOTTERY_LIST_CODE, MsgGetLotteryList);
+        MessageDispatcher.UnregisterCallback(MessageCode.MSG_SHIELD_LOTTERY_CODE, MsgShieldLottery);
         // Clearing the list makes TryToOpenDlg re-request the wheel after a re-init instead of
         // opening with stale slots.
         lotteryList.Clear();
@@ -78,7 +77,7 @@ public class LotteryMgr : BaseMgrSingleton<LotteryMgr>
         else
         {
             GlobalFunction.ShowLoadingDlg("LotteryDlg");
-            Singleton<CommunicateMgr>.Instance.SendMessage(MsgDef.C2SMsg.LOTTERY_GET_INFO_REQUEST);
+            Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_GET_LOTTERY_LIST_CODE);
         }
      }
 
@@ -87,7 +86,7 @@ public class LotteryMgr : BaseMgrSingleton<LotteryMgr>
         GlobalFunction.HideLoadingDlg("LotteryDlg");
         // The check keeps a second LotteryDlg from opening when a late server reply arrives while
         // the dialog is already showing.
-        if (!DlgMgr.SendMsg("LotteryDlg", null, (int)MsgDef.DlgCommonMsg.IS_DLG_OPENED).GetValue<bool>())
+        if (!DlgMgr.SendMsg("LotteryDlg", null, (int)UICtlMsg.CM_GET_VISIBLED).GetValue<bool>())
         {
              yield return U2DHelper.Instance.StartCoroutine(MainDlg.CoroutineOpenDlg("LotteryDlg"));
         }
@@ -110,9 +109,9 @@ public class LotteryMgr : BaseMgrSingleton<LotteryMgr>
         {
             TryToOpenDlg();
         }
-        else if (DlgMgr.SendMsg("LotteryDlg", string.Empty, (int)MsgDef.DlgCommonMsg.IS_DLG_OPENED).GetValue<bool>())
+        else if (DlgMgr.SendMsg("LotteryDlg", string.Empty, (int)UICtlMsg.CM_GET_VISIBLED).GetValue<bool>())
         {
-            DlgMgr.SendMsg("LotteryDlg", string.Empty, (int)MsgDef.DlgCommonMsg.UPDATE_INFO, "SetInfo", null);
+            DlgMgr.SendMsg("LotteryDlg", string.Empty, (int)UICtlMsg.CM_CALL_METHOD, "SetInfo", null);
         }
     }
 
@@ -180,7 +179,7 @@ public class LotteryMgr : BaseMgrSingleton<LotteryMgr>
             return;
         }
 
-        Singleton<CommunicateMgr>.Instance.SendMessage(MsgDef.C2SMsg.LOTTERY_REFRESH_REQ, true);
+        Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_REFRESH_LOTTERY_CODE, true);
     }
 
     /// <summary>
@@ -191,7 +190,7 @@ public class LotteryMgr : BaseMgrSingleton<LotteryMgr>
     {
         if (freeTimes >= 1 && free)
         {
-            Singleton<CommunicateMgr>.Instance.SendMessage(MsgDef.C2SMsg.LOTTERY_REWARD_INFO_REQ, false);
+            Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_DO_LOTTERY_CODE, false);
         }
         else
         {
@@ -213,7 +212,7 @@ public class LotteryMgr : BaseMgrSingleton<LotteryMgr>
         // The purchase is reported to observers before the request is sent, so it is counted even
         // if the server rejects the spin.
         TrapUtil.Trap("OnPurchase", "doLottery", 1, 6d);
-        Singleton<CommunicateMgr>.Instance.SendMessage(MsgDef.C2SMsg.LOTTERY_REWARD_INFO_REQ, true);
+        Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_DO_LOTTERY_CODE, true);
     }
 
     public void TryToShieldLottery(int index)
@@ -231,7 +230,7 @@ public class LotteryMgr : BaseMgrSingleton<LotteryMgr>
 
         // The dialog answers true while a spin is animating. Blocking is refused then, so the
         // wheel cannot change mid-spin.
-        CtlMsgObject ret = DlgMgr.SendMsg("LotteryDlg", null, (int)MsgDef.LotteryDlgMsg.TRYTO_SHIEDLOTTERY_INFO);
+        CtlMsgObject ret = DlgMgr.SendMsg("LotteryDlg", null, (int)UICtlMsg.LD_GET_LOTTERY_FLAG);
         bool canSelect = ret.GetValue<bool>();
         if (canSelect)
         {
@@ -253,7 +252,7 @@ public class LotteryMgr : BaseMgrSingleton<LotteryMgr>
         }
         int index = (int)table["index"];
         TrapUtil.Trap("OnPurchase", "shieldLottery", 1, 1d);
-        Singleton<CommunicateMgr>.Instance.SendMessage(MsgDef.C2SMsg.LOTTERY_HIDE_REQ, index);
+        Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_SHIELD_LOTTERY_CODE, index);
     }
 
     public int GetFreeTimes()

@@ -2,7 +2,6 @@ using U2D;
 using U2D.DesignPattern;
 using U2D.Mgrs;
 using U2D.ViewModel.ViewMgrs;
-using XmlConfig;
 using U2D.Communication;
 
 public class RecruitMgr : BaseMgrSingleton<RecruitMgr>
@@ -43,11 +42,11 @@ public class RecruitMgr : BaseMgrSingleton<RecruitMgr>
         }
         switch(type)
         {
-            case WindowsDefind.RecuitType.FreeType:
+            case GlobalConst.FREE_RECRUIT:
                 return CanRecruitByFree(num);
-            case WindowsDefind.RecuitType.GoldCoin:
+            case GlobalConst.GOLDCOIN_RECRUIT:
                 return CanRecruitByGoldCoin(num);
-            case WindowsDefind.RecuitType.FightScore:
+            case GlobalConst.FIGHTSCORE_RECRUIT:
                 return CanRecruitByFightScore(num);
         }
         return false;
@@ -59,7 +58,7 @@ public class RecruitMgr : BaseMgrSingleton<RecruitMgr>
     /// </summary>
     public bool CanRecruitByFree(int num)
     {
-        int curRecruitNum = Singleton<DailyInfoMgr>.Instance.GetDailyInfoByType((int)WindowsDefind.STATISTICS_TYPE.FREE_RECRUIT_GENERAL);
+        int curRecruitNum = Singleton<DailyInfoMgr>.Instance.GetDailyInfoByType(GlobalConst.DAILY_FREE_RECRUIT);
         int maxRecruitNum = Singleton<VipMgr>.Instance.GetFreeRecruitTimes(Singleton<MeMgr>.Instance.GetMe().VipLevel);
         if (curRecruitNum >= maxRecruitNum)
         {
@@ -110,12 +109,12 @@ public class RecruitMgr : BaseMgrSingleton<RecruitMgr>
     {
         switch (type)
         {
-            case WindowsDefind.RecuitType.FreeType:
+            case GlobalConst.FREE_RECRUIT:
                 return Singleton<VipMgr>.Instance.GetFreeRecruitTimes(Singleton<MeMgr>.Instance.GetMe().VipLevel)
-                     - Singleton<DailyInfoMgr>.Instance.GetDailyInfoByType((int)WindowsDefind.STATISTICS_TYPE.FREE_RECRUIT_GENERAL);
-            case WindowsDefind.RecuitType.GoldCoin:
+                     - Singleton<DailyInfoMgr>.Instance.GetDailyInfoByType(GlobalConst.DAILY_FREE_RECRUIT);
+            case GlobalConst.GOLDCOIN_RECRUIT:
                 return Singleton<MeMgr>.Instance.GetMe().GetFEconomy().GoldCoin / RECRUIT_GOLDCOIN_COST;
-            case WindowsDefind.RecuitType.FightScore:
+            case GlobalConst.FIGHTSCORE_RECRUIT:
                 return Singleton<MeMgr>.Instance.GetMe().GetFAttrib().FightScore / RECRUIT_FIGHTSCORE_COST;
         }
         return 0;
@@ -147,9 +146,9 @@ public class RecruitMgr : BaseMgrSingleton<RecruitMgr>
 
         // Forwards the result only when the recruit dialog is currently showing, so a closed
         // dialog gets nothing.
-        if (DlgMgr.SendMsg(RECRUIT_DLG, null, DLG_MSG_DEFIND.SHOWING, 0, 0).GetValue<bool>())
+        if (DlgMgr.SendMsg(RECRUIT_DLG, null, UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>())
         {
-            DlgMgr.SendMsg(RECRUIT_DLG, null, DLG_MSG_DEFIND.SEND_MSG, "ShowRecruitResult", generalTids);
+            DlgMgr.SendMsg(RECRUIT_DLG, null, UICtlMsg.CM_CALL_METHOD, "ShowRecruitResult", generalTids);
         }
     }
 }
