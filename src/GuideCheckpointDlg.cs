@@ -1,4 +1,3 @@
-using U2D.ViewModel.Dlgs.UITweener;
 using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.ViewModel.ViewMgrs;
 using U2D.DesignPattern;

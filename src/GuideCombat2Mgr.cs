@@ -1,9 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using U2D.ViewModel.Enums;
 using U2D.ViewModel.Dlgs.Ctrls;
-using U2D.ViewModel.ViewVos;
 using U2D.DesignPattern;
 using U2D.Mgrs;
 using U2D.ViewModel.ViewMgrs;

@@ -6,7 +6,6 @@ using U2D.Mgrs;
 using U2D.ViewModel.Dlgs;
 using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.ViewModel.ViewMgrs;
-using U2D.ViewModel.Tips;
 using UnityEngine;
  
 /// <summary>

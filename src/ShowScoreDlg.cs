@@ -5,8 +5,6 @@ using UnityEngine;
 using U2D.ViewModel.Dlgs.UITween;
 using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.ViewModel.Dlgs.Ctrls.Context;
-using U2D.ViewModel.Dlgs.Ctrls.Resource;
-using U2D.ViewModel.TextTable;
 using U2D.DesignPattern;
 using U2D.Util;
 using U2D.Mgrs;

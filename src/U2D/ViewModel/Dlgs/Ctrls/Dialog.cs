@@ -43,7 +43,7 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 			{
 				modalDlg = null;
 			}
-			if (!ctx.GetValue<CtlCleanupContext>().CleanupByUnity)
+			if (CtlContext.NULL == ctx || !ctx.GetValue<CtlCleanupContext>().CleanupByUnity)
 			{
 				Object.Destroy(go);
 			}
@@ -60,6 +60,11 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 			{
 				modalDlg = null;
 			}
+		}
+
+		/// <summary>显示状态改变时的回调，子类按需覆盖</summary>
+		protected virtual void OnChangeShowState(BasicBeobserve beObserve, string key, params object[] args)
+		{
 		}
 
 		public Transform FindChild(string path)

@@ -8,6 +8,9 @@ namespace U2D.ViewModel.Dlgs.Ctrls.Context
 	/// </summary>
 	public class CtlContext
 	{
+		/// <summary>不带任何值的上下文，用作参数的默认值</summary>
+		public const CtlContext NULL = null;
+
 		private readonly Dictionary<Type, object> values = new Dictionary<Type, object>();
 
 		public CtlContext()
