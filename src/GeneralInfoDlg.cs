@@ -136,7 +136,7 @@ public class GeneralInfoDlg : EmbedDlg
 		// reason even while another dialog is opening.
 		if(!Singleton<GeneralEvolutionMgr>.Instance.CanGeneralEvolution(_general, msg))
 		{
-			GlobalFunction.Prompt(msg.ToString(), (int)eMsgPromptType.eMsgPromptType_Middle);
+			GlobalFunction.Prompt(msg.ToString());
 			yield break;
 		}
 		// isOpening is shared by the evolution, strength and return buttons. A second tap while a

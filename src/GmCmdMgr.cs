@@ -172,7 +172,7 @@ public class GmCmdMgr : BaseMgrSingleton<GmCmdMgr>
         infoList.Add((string)args[0]);
 
         if (DlgMgr.SendMsg("GmCmdDlg", null, (int)UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>())
-            GlobalFunction.Prompt((string)args[0], (int)PromptWhere.All);
+            GlobalFunction.Prompt((string)args[0]);
     }
     void SendGmCmd(string cmdName, string cmdParas)
     {

@@ -3,6 +3,7 @@ using UnityEngine;
 using U2D.Mgrs;
 using U2D.DesignPattern;
 using U2D.Communication;
+using U2D.ViewModel.ViewMgrs;
 
 /*
  * 登录管理器主要处理客户端与服务端登录的相应和逻辑

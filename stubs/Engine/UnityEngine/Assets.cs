@@ -45,6 +45,15 @@ namespace UnityEngine
 			this.height = height;
 		}
 
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height)
+		{
+		}
+
+		/// <summary>Copies screen pixels into the texture; the screen is blank, so nothing changes.</summary>
+		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
+		{
+		}
+
 		public bool LoadImage(byte[] data)
 		{
 			return data != null;
@@ -53,6 +62,12 @@ namespace UnityEngine
 		public void Apply()
 		{
 		}
+	}
+
+	public enum TextureFormat
+	{
+		ARGB32 = 5,
+		RGB24 = 3,
 	}
 
 	public class Material : Object

@@ -154,6 +154,11 @@ namespace UnityEngine
 			return children.ToList().GetEnumerator();
 		}
 
+		public void Rotate(Vector3 eulerAngles)
+		{
+			localRotation = localRotation * Quaternion.Euler(eulerAngles);
+		}
+
 		public int GetChildCount()
 		{
 			return childCount;

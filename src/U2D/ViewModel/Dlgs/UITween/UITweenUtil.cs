@@ -74,6 +74,10 @@ namespace U2D.ViewModel.Dlgs.UITween
             : this(from, to, duration, 0, onFinish)
         { }
 
+        public TweenParam(T from, T to, float duration, float delay)
+            : this(from, to, duration, delay, null)
+        { }
+
         public T From { get; set; }
         public T To { get; set; }
     }
@@ -122,6 +126,10 @@ namespace U2D.ViewModel.Dlgs.UITween
             : this(from, to, finalTo, duration, finalDuration, 0, onFinish)
         { }
 
+        public TweenParam3(T from, T to, T finalTo, float duration, float finalDuration, float delay)
+            : this(from, to, finalTo, duration, finalDuration, delay, null)
+        { }
+
         public T FinalTo { get; set; }
         public float FinalDuration { get; set; }
     }
@@ -141,7 +149,7 @@ namespace U2D.ViewModel.Dlgs.UITween
             if (null == cmdTarget.GetComponent<ButtonTweener>())
                 cmdTarget.AddComponent<ButtonTweener>();
         }
-        public static void DisabledUITween(CmdTarget cmdTarget, System.Type tweenType)
+        public static void DisabledUITween(this CmdTarget cmdTarget, System.Type tweenType)
         {
             if (null == cmdTarget)
                 return;
@@ -153,7 +161,7 @@ namespace U2D.ViewModel.Dlgs.UITween
             }
         }
 
-        public static Tween2DPosition TweenUIPosition(CmdTarget cmdTarget, TweenParam<Vector2> param)
+        public static Tween2DPosition TweenUIPosition(this CmdTarget cmdTarget, TweenParam<Vector2> param)
         {
             if (null == cmdTarget)
                 return null;
@@ -189,7 +197,7 @@ namespace U2D.ViewModel.Dlgs.UITween
             return tween;
         }
 
-        public static TweenAlpha TweenUIAlpha(CmdTarget cmdTarget, TweenParam<float> param)
+        public static TweenAlpha TweenUIAlpha(this CmdTarget cmdTarget, TweenParam<float> param)
         {
             if (null == cmdTarget)
                 return null;
@@ -222,7 +230,7 @@ namespace U2D.ViewModel.Dlgs.UITween
         }
 
         #region 一些组合动画
-        public static void TweenUIBreath(CmdTarget cmdTarget, TweenParam1<Vector3> param, int times)
+        public static void TweenUIBreath(this CmdTarget cmdTarget, TweenParam1<Vector3> param, int times)
         {
             // Breathes from the current scale to To and back, times times.
             var _param = new TweenParam<Vector3>(cmdTarget.GetComponent<Transform>().localScale, param.To, param.Duration, param.Delay, param.OnFinish);
@@ -235,7 +243,7 @@ namespace U2D.ViewModel.Dlgs.UITween
         /// ping-pongs with no end, so OnFinish never fires. times 0 or a null target calls OnFinish
         /// at once.
         /// </summary>
-        public static void TweenUIAlpha(CmdTarget cmdTarget, TweenParam<float> param, int times)
+        public static void TweenUIAlpha(this CmdTarget cmdTarget, TweenParam<float> param, int times)
         {
             if (null == cmdTarget || times == 0)
             {
