@@ -1,9 +1,18 @@
-// Stand-in for the Unity engine's editor attributes on scripts: they only mark classes for the
-// editor, so here they carry nothing.
+// Stand-in for the Unity engine's editor and serialization attributes: markers only.
 using System;
 
 namespace UnityEngine
 {
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class SerializeField : Attribute
+	{
+	}
+
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class HideInInspector : Attribute
+	{
+	}
+
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class ExecuteInEditMode : Attribute
 	{
