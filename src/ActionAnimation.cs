@@ -105,7 +105,7 @@ public class ActionAnimation : ExecuteNode
             );
 
         var fightDlg = DlgMgr.GetCmdTarget("FightDlg");
-        Transform target = fightDlg;
+        Transform target = (Transform)fightDlg;
         // Places the sprite 0.02 below the FightDlg transform's z.
         float depth = target.position.z - 0.02f;
 

@@ -58,7 +58,7 @@ public class BaseDungeon : BaseCombatRoom {
     }
 
     protected void SendIdInfo() {
-        ViewMgrs.DlgMgr.SendMsg("FightDlg", null, (int)SGMRZ_CMD.TRIGGER_LOADING_FINISH, true);
+        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("FightDlg", null, UICtlMsg.CM_SET_VISIBLED, true);
 
         SgmrzCombatPlayer player = GetCombatPlayer() ;
         SgmrzCombatMonster monster = GetCombatMonster() ;

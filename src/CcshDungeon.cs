@@ -62,7 +62,7 @@ public class CcshDungeon : BaseDungeon {
         // init_energy plus enemy_energy, e.g. 100 + 200 = 300.
         player.Life = int.Parse((string)ReadCombatInfo("init_energy")) ;
         maxEnergy = int.Parse((string)ReadCombatInfo("init_energy")) + int.Parse((string)ReadCombatInfo("enemy_energy")) ;
-        fightDlg = ViewMgrs.DlgMgr.GetCmdTarget("FightDlg") as FightDlg ;
+        fightDlg = U2D.ViewModel.ViewMgrs.DlgMgr.GetCmdTarget("FightDlg") as FightDlg ;
         updateEnergy(player.Life, maxEnergy) ;
         // The first attack comes after 1 to 3 seconds; the period of -1 makes it one-shot, and
         // tryToAttack re-arms it each time.

@@ -17,6 +17,18 @@ using U2D.Mgrs;
 /// </summary>
 public class CombatBonusDlg : Dialog
 {
+    public const string Name = "CombatBonusDlg";
+
+    /// <summary>
+    /// 本对话框的控件消息号
+    /// </summary>
+    public class CMD
+    {
+        public const int CLOSE = UICtlMsg.CM_CLOSE;
+        public const int IS_VISIBLE = UICtlMsg.CM_GET_VISIBLED;
+        public const int DO_SOME_THING = UICtlMsg.CM_CALL_METHOD;
+    }
+
     private const string FIGHT_VICTORY_SOUND = "fight-victory";
     private const string FIGHT_FAILURE_SOUND = "fight-failure";
 

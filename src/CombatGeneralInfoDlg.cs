@@ -15,6 +15,17 @@ using UnityEngine;
 /// read-only for a boss, with Cast and Shield hidden.
 /// </summary>
 public class CombatGeneralInfoDlg : Dialog {
+    public const string Name = "CombatGeneralInfoDlg";
+
+    /// <summary>
+    /// 本对话框的控件消息号
+    /// </summary>
+    public class CMD
+    {
+        public const int IS_VISIBLE = UICtlMsg.CM_GET_VISIBLED;
+        public const int DO_SOME_THING = UICtlMsg.CM_CALL_METHOD;
+    }
+
     ShowGeneral general;
     bool heroGeneral = false;
     bool isBossGeneral = false;

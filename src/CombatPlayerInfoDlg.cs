@@ -20,6 +20,18 @@ using U2D.ViewModel.Dlgs.UITween;
 /// </summary>
 public class CombatPlayerInfoDlg : Dialog
 {
+    public const string Name = "CombatPlayerInfoDlg";
+
+    /// <summary>
+    /// 本对话框的控件消息号
+    /// </summary>
+    public class CMD
+    {
+        public const int SetVisible = UICtlMsg.CM_SET_VISIBLED;
+        public const int IS_VISIBLE = UICtlMsg.CM_GET_VISIBLED;
+        public const int DO_SOME_THING = UICtlMsg.CM_CALL_METHOD;
+    }
+
     /// <summary>
     /// Keys are the slot numbers "1".."5" as strings, matching the digit OnSelectGeneral cuts out
     /// of the frame control name.

@@ -10,4 +10,12 @@ public class Definer
     public const int FARM_PROPERTY_COUNT = 5;
     public const bool IS_NOTIFY = true;
     public const bool IS_NOT_NOTIFY = false;
+
+    /// <summary>ZbmmDungeon 一次消除增加的关卡秒数。</summary>
+    public const int ZBMM_ADDTIME_0 = 0;
+    public const int ZBMM_ADDTIME_10 = 10;
+    public const int ZBMM_ADDTIME_20 = 20;
+
+    /// <summary>ZjqcDungeon 的对手（MiBaoDungeon 同样用 2001）。</summary>
+    public const int ENEMY_HAND_OF_GOD = 2001;
 }

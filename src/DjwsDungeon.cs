@@ -180,10 +180,10 @@ public class DjwsDungeon : BaseDungeon {
         // A draw (id 0) or a loss sends no operator log; only a win sends the log the server uses
         // to verify the result.
         if (id == 0 || winnerId != player.Id) {
-            SetClientCombatResult((int)Constant.COMBAT_RESULT.LOSE) ;
+            SetClientCombatResult(GlobalConst.COMBAT_RESULT_FAILED) ;
             operatorLogList = null ;
         } else {
-            SetClientCombatResult((int)Constant.COMBAT_RESULT.WIN) ;
+            SetClientCombatResult(GlobalConst.COMBAT_RESULT_WIN) ;
             LinkedList<string> linkedList = GetFPlayerOperatorLog().GetOperatorLogList() ;
 
             if (linkedList != null) {

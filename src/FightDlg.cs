@@ -13,6 +13,19 @@ using U2D.Util;
 
 public class FightDlg : Dialog
 {
+    public const string Name = "FightDlg";
+
+    /// <summary>
+    /// 本对话框的控件消息号
+    /// </summary>
+    public class CMD
+    {
+        public const int SetVisible = UICtlMsg.CM_SET_VISIBLED;
+        public const int DO_SOME_THING = UICtlMsg.CM_CALL_METHOD;
+        public const int IS_ANI_OVER = UICtlMsg.FD_GET_DELAY_ATTACK_END;
+        public const int FLEE = UICtlMsg.FD_SET_COMBAT_RESULT;
+    }
+
     private ShowHero hero;
     private ShowMonster monster;
 

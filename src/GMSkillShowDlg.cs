@@ -232,7 +232,7 @@ public class GMSkillShowDlg : GMDlg
             return; 
         }
         // 播放特效
-        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlaySkillEffect(attackId, hitId, Skill_Static_Data.AttackType.Magic, "anyingtuxi");
+        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlaySkillEffect(attackId, hitId, GlobalConst.MP_OPP_POS, "anyingtuxi");
     }
     // 毒心[duxin]
     private void ShowDuxin()
@@ -243,7 +243,7 @@ public class GMSkillShowDlg : GMDlg
             return; 
         }
         // 播放特效
-        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlaySkillEffect(attackId, hitId, Skill_Static_Data.AttackType.Magic, "duxin");
+        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlaySkillEffect(attackId, hitId, GlobalConst.MP_OPP_POS, "duxin");
     }
     // 飞火流星[feihuoliuxing]
     private void ShowFeihuoliuxing()
@@ -254,7 +254,7 @@ public class GMSkillShowDlg : GMDlg
             return; 
         }
         // 播放特效
-        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlaySkillEffect(attackId, hitId, Skill_Static_Data.AttackType.Magic, "feihuoliuxing");
+        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlaySkillEffect(attackId, hitId, GlobalConst.MP_OPP_POS, "feihuoliuxing");
     }
     // 飞轮斩[feilunzhan]
     private void ShowFeilunzhan()
@@ -265,7 +265,7 @@ public class GMSkillShowDlg : GMDlg
             return; 
         }
         // 播放特效
-        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlaySkillEffect(attackId, hitId, Skill_Static_Data.AttackType.Magic, "feilunzhan");
+        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlaySkillEffect(attackId, hitId, GlobalConst.MP_OPP_POS, "feilunzhan");
     }
     // 轰天雷[hongtianlei]
     private void ShowHongtianlei()
@@ -289,7 +289,7 @@ public class GMSkillShowDlg : GMDlg
             return; 
         }
         // 播放特效
-        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlaySkillEffect(attackId, hitId, Skill_Static_Data.AttackType.NoMagic, "jiaxue1");
+        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlaySkillEffect(attackId, hitId, GlobalConst.MP_OUR_POS, "jiaxue1");
     }
     // 加血（二）[jiaxue2]
     private void ShowJiaxue2()
@@ -300,7 +300,7 @@ public class GMSkillShowDlg : GMDlg
             return; 
         }
         // 播放特效
-        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlaySkillEffect(attackId, hitId, Skill_Static_Data.AttackType.NoMagic, "jiaxue2");
+        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlaySkillEffect(attackId, hitId, GlobalConst.MP_OUR_POS, "jiaxue2");
     }
     // 飓风[jufeng]
     private void ShowJufeng()
@@ -311,7 +311,7 @@ public class GMSkillShowDlg : GMDlg
             return; 
         }
         // 播放特效
-        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlaySkillEffect(attackId, hitId, Skill_Static_Data.AttackType.NoMagic, "jufeng");
+        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlaySkillEffect(attackId, hitId, GlobalConst.MP_OUR_POS, "jufeng");
     }
     // 破坏棋盘（三）[pohuaiqipan3]
     private void ShowPohuai3()
@@ -323,7 +323,7 @@ public class GMSkillShowDlg : GMDlg
         }
         Rune rune = GetRune();
         // 播放特效
-        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlaySkillEffect(attackId, hitId, rune, Skill_Static_Data.AttackType.DestroyBoard3, "pohuaiqipan3");
+        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlaySkillEffect(attackId, hitId, rune, GlobalConst.MP_RUNE_ROW, "pohuaiqipan3");
     }
     // 破坏棋盘（二）[pohuaiqipan2]
     private void ShowPohuai2()
@@ -337,7 +337,7 @@ public class GMSkillShowDlg : GMDlg
         Rune rune = GetRune();
 
         // 播放特效
-        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlaySkillEffect(attackId, hitId, rune, Skill_Static_Data.AttackType.DestroyBoard2, "pohuaiqipan2");
+        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlaySkillEffect(attackId, hitId, rune, GlobalConst.MP_RUNE_COL, "pohuaiqipan2");
     }
     // 千刀万剐[qiandaowangua]
     private void ShowQiandaowangua()
@@ -348,7 +348,7 @@ public class GMSkillShowDlg : GMDlg
             return; 
         }
         // 播放特效
-        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlaySkillEffect(attackId, hitId, Skill_Static_Data.AttackType.Magic, "qiandaowangua");
+        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlaySkillEffect(attackId, hitId, GlobalConst.MP_OPP_POS, "qiandaowangua");
     }
     // 铁骑[tieqi]
     private void ShowTieqi()
@@ -359,7 +359,7 @@ public class GMSkillShowDlg : GMDlg
             return; 
         }
         // 播放特效
-        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlaySkillEffect(attackId, hitId, Skill_Static_Data.AttackType.Magic, "tieqi");
+        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlaySkillEffect(attackId, hitId, GlobalConst.MP_OPP_POS, "tieqi");
     }
     // 星陨[xingyun]
     private void ShowXingyun()
@@ -387,7 +387,7 @@ public class GMSkillShowDlg : GMDlg
             return; 
         }
         // 播放特效
-        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlaySkillEffect(attackId, hitId, Skill_Static_Data.AttackType.Magic, "yaozhan");
+        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlaySkillEffect(attackId, hitId, GlobalConst.MP_OPP_POS, "yaozhan");
     }
     private void ShowZhensha()
     {
@@ -397,7 +397,7 @@ public class GMSkillShowDlg : GMDlg
             return; 
         }
         // 播放特效
-        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlaySkillEffect(attackId, hitId, Skill_Static_Data.AttackType.Magic, "zhensha");
+        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlaySkillEffect(attackId, hitId, GlobalConst.MP_OPP_POS, "zhensha");
     }
     // 狂暴
     private void ShowKuangbao()
@@ -408,7 +408,7 @@ public class GMSkillShowDlg : GMDlg
             return; 
         }
         // 播放特效
-        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlaySkillEffect(attackId, hitId, Skill_Static_Data.AttackType.Magic, "kuangbao");
+        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlaySkillEffect(attackId, hitId, GlobalConst.MP_OPP_POS, "kuangbao");
     }
     // 烈焰枪
     private void ShowLieyanqiang()
@@ -419,7 +419,7 @@ public class GMSkillShowDlg : GMDlg
             return; 
         }
         // 播放特效
-        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlaySkillEffect(attackId, hitId, Skill_Static_Data.AttackType.Magic, "lieyanqiang");
+        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlaySkillEffect(attackId, hitId, GlobalConst.MP_OPP_POS, "lieyanqiang");
     }
     private void ShowShuimutianhua() {
         SgmrzCombatCharacter player = GetPlayer();
@@ -427,7 +427,7 @@ public class GMSkillShowDlg : GMDlg
         { 
             return; 
         }
-        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlaySkillEffectAlwayShow(attackId, attackId, hitId, Skill_Static_Data.AttackType.Magic, "shuimutianhua");
+        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlaySkillEffectAlwayShow(attackId, attackId, hitId, GlobalConst.MP_OPP_POS, "shuimutianhua");
     }
     // 拖刀计
     private void ShowTuodaoji()
@@ -438,7 +438,7 @@ public class GMSkillShowDlg : GMDlg
             return; 
         }
         // 播放特效
-        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlaySkillEffect(attackId, hitId, Skill_Static_Data.AttackType.Magic, "tuodaoji");
+        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlaySkillEffect(attackId, hitId, GlobalConst.MP_OPP_POS, "tuodaoji");
     }
     // 辅助1
     private void ShowFuzhu1()
@@ -449,7 +449,7 @@ public class GMSkillShowDlg : GMDlg
             return; 
         }
         // 播放特效
-        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlaySkillEffectAtUI(attackId, attackId, hitId, Skill_Static_Data.AttackType.Magic, "fuzhu1", "FightDlg");
+        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlaySkillEffectAtUI(attackId, attackId, hitId, GlobalConst.MP_OPP_POS, "fuzhu1", "FightDlg");
     }
 
     // 怒气
@@ -467,7 +467,7 @@ public class GMSkillShowDlg : GMDlg
 
         // 播放特效
         U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlayAngerNumber(attackId, attackId, hitId,
-                                                                                Skill_Static_Data.AttackType.Magic,
+                                                                                GlobalConst.MP_OPP_POS,
                                                                                 polars[rand.Next(polars.Length)],
                                                                                 rand.Next(-99, 99));
     }
@@ -485,7 +485,7 @@ public class GMSkillShowDlg : GMDlg
 
         // 播放特效
         U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlayLifeNumber(attackId, attackId, hitId,
-                                                                                    Skill_Static_Data.AttackType.Magic,
+                                                                                    GlobalConst.MP_OPP_POS,
                                                                                     rand.Next(-99, 99));
     }
 
@@ -503,7 +503,7 @@ public class GMSkillShowDlg : GMDlg
         }
 
         // 播放特效
-        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().ShowRound(attackId, hitId, Skill_Static_Data.AttackType.Magic, round);
+        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().ShowRound(attackId, hitId, GlobalConst.MP_OPP_POS, round);
 
         // The decrement happens after the value is shown, so successive clicks display 10, 9, ...,
         // 0. The next decrement reaches -1 and resets the counter to 10.
@@ -525,9 +525,9 @@ public class GMSkillShowDlg : GMDlg
         }
 
         // 播放流火
-        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlaySkillEffect(player.Id, player.OpponentId, Skill_Static_Data.AttackType.Magic, "feihuoliuxing").PlaySound(-1, "attack2");
+        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlaySkillEffect(player.Id, player.OpponentId, GlobalConst.MP_OPP_POS, "feihuoliuxing").PlaySound(-1, "attack2");
         // 播放特效数值显示
-        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlayAngerNumber(player.Id, player.OpponentId, Skill_Static_Data.AttackType.Magic, "Water", -7);
+        U2D.DesignPattern.Singleton<SkillEffectMgr>.Instance.Action().PlayAngerNumber(player.Id, player.OpponentId, GlobalConst.MP_OPP_POS, "Water", -7);
     }
 
     /// <summary>

@@ -91,7 +91,7 @@ public class GeneralActionDlg : Dialog
             spPosZ = child.transform.localPosition.z;
         }
         generalSp = tk2dx.CreateSprite<U2DSprite>("GeneralSprite");
-        generalSp.ChildOf(this);
+        generalSp.ChildOf((Transform)this);
         generalSp.transform.localScale = Vector3.one;
         generalSp.name = "GeneralSp";
         // One unit in front of the "sprite" marker's z, so the portrait draws inside the frame; if

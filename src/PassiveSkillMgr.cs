@@ -227,7 +227,7 @@ public class PassiveSkillMgr : BaseMgrSingleton<PassiveSkillMgr>
         {
             // Each step moves from the previous cell, so continue on an empty cell still advances
             // the walk.
-            tempIndex = RuneMgr.Instance.GetIndexByDir(tempIndex, (int)eDirection.top);
+            tempIndex = RuneMgr.Instance.GetIndexByDir(tempIndex, ALLDIR.TOP);
             if (tempIndex == -1)
             {
                 break;
@@ -242,7 +242,7 @@ public class PassiveSkillMgr : BaseMgrSingleton<PassiveSkillMgr>
         tempIndex = index;
         while (true)
         {
-            tempIndex = RuneMgr.Instance.GetIndexByDir(tempIndex, (int)eDirection.bottom);
+            tempIndex = RuneMgr.Instance.GetIndexByDir(tempIndex, ALLDIR.BOTTOM);
             if (tempIndex == -1)
             {
                 break;
@@ -257,7 +257,7 @@ public class PassiveSkillMgr : BaseMgrSingleton<PassiveSkillMgr>
         tempIndex = index;
         while (true)
         {
-            tempIndex = RuneMgr.Instance.GetIndexByDir(tempIndex, (int)eDirection.topLeft);
+            tempIndex = RuneMgr.Instance.GetIndexByDir(tempIndex, ALLDIR.TOPLEFT);
             if (tempIndex == -1)
             {
                 break;
@@ -272,7 +272,7 @@ public class PassiveSkillMgr : BaseMgrSingleton<PassiveSkillMgr>
         tempIndex = index;
         while (true)
         {
-            tempIndex = RuneMgr.Instance.GetIndexByDir(tempIndex, (int)eDirection.bottomRight);
+            tempIndex = RuneMgr.Instance.GetIndexByDir(tempIndex, ALLDIR.BOTTOMRIGHT);
             if (tempIndex == -1)
             {
                 break;

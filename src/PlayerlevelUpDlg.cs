@@ -10,6 +10,17 @@ using U2D.ViewModel.ViewMgrs;
 
 public class PlayerlevelUpDlg : Dialog
 {
+    public const string Name = "PlayerlevelUpDlg";
+
+    /// <summary>
+    /// 本对话框的控件消息号
+    /// </summary>
+    public class CMD
+    {
+        public const int CLOSE = UICtlMsg.CM_CLOSE;
+        public const int IS_VISIBLE = UICtlMsg.CM_GET_VISIBLED;
+    }
+
     bool isChaoYue;
     int dungeonLevel = -1;
     bool cleanFightDlg;

@@ -1022,9 +1022,9 @@ public class RuneMgr : BaseMgrSingleton<RuneMgr>
                 if (runeType.Contains("attack"))
                 {
                     int id = cob.GetCurId();
-                    PId obj = (PId)IdMgr.Instance.GetObjectById(id);
-                    SgmrzCombatCharacter player = obj.GetParents<SgmrzCombatCharacter>();
-                    player.addBombCount(1);
+                    PId curObj = (PId)IdMgr.Instance.GetObjectById(id);
+                    SgmrzCombatCharacter curPlayer = curObj.GetParents<SgmrzCombatCharacter>();
+                    curPlayer.addBombCount(1);
                 }
             }
             else

@@ -167,7 +167,7 @@ public class ScoreMgr : BaseMgrSingleton<ScoreMgr>
         }
         // The rank data is kept in fields before the dialog is notified, so it can read it back
         // through GetMyRank and GetRankArr.
-        DlgMgr.SendMsg("EnterCombatDlg", null, (int)EnterCombatDlg.DlgMessageTypes.ShowRankInfo, "ShowRankInfo", null);
+        DlgMgr.SendMsg("EnterCombatDlg", null, UICtlMsg.CM_CALL_METHOD, "ShowRankInfo", null);
     }
 
     public int GetMyRank()

@@ -6,6 +6,14 @@ using U2D.DesignPattern;
 
 public class SgmrzCombatGeneral : SgmrzGeneral
 {
+    /// <summary>
+    /// Skill positions of a general (GetSkillByPos).
+    /// </summary>
+    public enum SkillNum
+    {
+        zero = 0,
+    }
+
     public SgmrzCombatGeneral(int classId)
         : base(classId)
     {

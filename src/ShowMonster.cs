@@ -26,7 +26,7 @@ public class ShowMonster : ShowPlayer
 
     public void OnClick()
     {
-        CtlMsgObject msg = ViewMgrs.DlgMgr.SendMsg("FightDlg", null, (int)FightDlg.EventID.FightCommand, "OnMonsterClick", null);
+        CtlMsgObject msg = U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("FightDlg", null, (int)UICtlMsg.CM_CALL_METHOD, "OnMonsterClick", null);
     }
 
 }

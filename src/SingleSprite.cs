@@ -159,7 +159,7 @@ public class SingleSprite : MonoBehaviour
         // space.
         var worldPos = U2D.DesignPattern.Singleton<ProjectObjectMgr>.Instance.Take("Fight UI Root (2D)/Camera").camera.ScreenToWorldPoint(U2D.DesignPattern.Singleton<ProjectObjectMgr>.Instance.Take("tk2dCamera").camera.WorldToScreenPoint(rune.position));
         CmdTarget target = DlgMgr.GetCmdTarget("FightDlg");
-        Transform targetTrans = target;
+        Transform targetTrans = (Transform)target;
         // 0.02 nearer the camera than the fight dialog, so the tip draws on top of it.
         var depth = targetTrans.position.z - 0.02f; // 在UI的层级前面
         ShowOtherTurnTip(new Vector3(worldPos.x, worldPos.y, depth), string.Empty);
@@ -234,7 +234,7 @@ public class SingleSprite : MonoBehaviour
 
 		//UI
 		CmdTarget target = DlgMgr.GetCmdTarget("FightDlg");
-		Transform targetTrans = target;
+		Transform targetTrans = (Transform)target;
 
 		float scrouce = targetTrans.position.z - 0.02f;
 

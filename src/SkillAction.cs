@@ -1,6 +1,6 @@
 using UnityEngine;
 using tk2dxNS;
-using U2D.ViewModel;
+using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.DesignPattern;
 using System.Collections;
 
@@ -30,22 +30,22 @@ public class SkillAction : ExecuteNode
 
         switch (pos)
         {
-            case (int)SkillMagicPos.Opponent:
+            case GlobalConst.MP_OPP_POS:
                 result = GetOppPos();
                 break;
-            case (int)SkillMagicPos.Myself:
+            case GlobalConst.MP_OUR_POS:
                 result = GetOurPos();
                 break;
-            case (int)SkillMagicPos.DyingRunePos:
+            case GlobalConst.MP_TARGET_RUNE:
                 result = GetTargetRunePos();
                 break;
-            case (int)SkillMagicPos.ChessboardCenter:
+            case GlobalConst.MP_CHESSBOARD_CENTER:
                 result = GetChessBoardCenterPos();
                 break;
-            case (int)SkillMagicPos.RuneRow:
+            case GlobalConst.MP_RUNE_ROW:
                 result = GetRuneRowPos();
                 break;
-            case (int)SkillMagicPos.RuneCol:
+            case GlobalConst.MP_RUNE_COL:
                 result = GetRuneColPos();
                 break;
             // An unknown placement leaves the effect at the origin rather than failing.
@@ -123,7 +123,7 @@ public class SkillAction : ExecuteNode
                 Vector3 pos=ProjectObjectMgr.Instance.Take("tk2dCamera").camera.WorldToScreenPoint(magic.position);
                 GameObject uiCamera = ProjectObjectMgr.Instance.Take("Fight UI Root (2D)/Camera");
                 Vector3 uiPos=uiCamera.camera.ScreenToWorldPoint(pos);
-                Transform target = ViewMgrs.DlgMgr.GetCmdTarget(dlgName).GetComponent<Transform>();
+                Transform target = U2D.ViewModel.ViewMgrs.DlgMgr.GetCmdTarget(dlgName).GetComponent<Transform>();
                 // Placed slightly in front of the target on z so the effect draws above it.
                 uiPos.z = target.position.z-0.02f;
                 magic.ChildOf(target.gameObject);
@@ -166,7 +166,7 @@ public class SkillAction : ExecuteNode
     {
         // "hitId" is required here; if the fighter is not found, the origin is used.
         int id = (int)magicMap["hitId"];
-        CtlMsgObject obj = ViewMgrs.DlgMgr.SendMsg("FightDlg", null, (int)FightDlg.EventID.GetShowPlayerById, id,0);
+        CtlMsgObject obj = U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("FightDlg", null, (int)UICtlMsg.FD_GET_SHOWPLAYER, id,0);
         ShowPlayer player = obj.GetValue<ShowPlayer>();
         if(null != player)
         {
@@ -179,7 +179,7 @@ public class SkillAction : ExecuteNode
     Vector2 GetOurPos()
     {
         int id = (int)magicMap["attackId"];
-        CtlMsgObject obj = ViewMgrs.DlgMgr.SendMsg("FightDlg", null, (int)FightDlg.EventID.GetShowPlayerById, id,0);
+        CtlMsgObject obj = U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("FightDlg", null, (int)UICtlMsg.FD_GET_SHOWPLAYER, id,0);
         ShowPlayer player = obj.GetValue<ShowPlayer>();
         if(null != player)
         {

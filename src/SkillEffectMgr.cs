@@ -239,7 +239,7 @@ public class SkillEffectMgr : BaseMgrSingleton< SkillEffectMgr >
 			// again so that reparenting doesn't change its displayed size.
 			Vector2 s = showNumber.number.size;
 			
-			tk2dx.SpriteChildOf(DlgMgr.GetCmdTarget("FightDlg"), showNumber.number);
+			tk2dx.SpriteChildOf((Transform)DlgMgr.GetCmdTarget("FightDlg"), showNumber.number);
         	showNumber.number.transform.localScale = Vector3.one;
         	tk2dx.SetSpritePosition( showNumber.number, originalPos );
 			tk2dx.SetSpriteSize( showNumber.number, s);

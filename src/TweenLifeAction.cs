@@ -39,7 +39,7 @@ public class TweenLifeAction : ExecuteNode
     #region derive from ExecuteNode
     public override void Running()
     {
-        FightDlg dlg = ViewMgrs.DlgMgr.GetCmdTarget<FightDlg>("FightDlg");
+        FightDlg dlg = U2D.ViewModel.ViewMgrs.DlgMgr.GetCmdTarget<FightDlg>("FightDlg");
         if (null == dlg)
         {
             // With no fight dialog the node starts but never sets _isEnd.
@@ -64,7 +64,7 @@ public class TweenLifeAction : ExecuteNode
         // The target is clamped to 0..maxLife. For example, with curLife 30, damage 50 and maxLife
         // 100, the result is 0; with negative damage (a heal) of -200, it is 100.
         int toValue = Mathf.Min(Mathf.Max(player.curLife - damage, 0), player.maxLife);
-        TweenNumber tween = TweenNumber.Begin(dlg, duration, fromValue, toValue);
+        TweenNumber tween = TweenNumber.Begin((GameObject)dlg, duration, fromValue, toValue);
         // Each tween step writes the interpolated integer life to the bar that matches this side.
         tween.onUpdateNumber = (factor, from, to)=>
         {

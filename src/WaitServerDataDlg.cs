@@ -1,6 +1,7 @@
 using U2D.Util;
 using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.ViewModel.ViewMgrs;
+using Context = U2D.ViewModel.Dlgs.Ctrls.Context;
 
 /// <summary>
 /// Waiting overlay that reports a loading failure if it is still open after 25 seconds.

@@ -160,7 +160,7 @@ public class ZbmmDungeon : BaseDungeon
         {
             count = info.count;
             string polar = info.polar;
-            if(polar != PolarityProperty.SOLDIER)
+            if(polar != KeysConst.Polar.SOLDIERS)
             {
                 // Three in a row makes infantry, four makes cavalry, and five or more makes
                 // cavalry and grants the 10-second bonus.
@@ -270,7 +270,7 @@ public class ZbmmDungeon : BaseDungeon
             do
             {
                 Rune rune = null;
-                if((rune = runeList[runeIndex]) == null || rune.polar ==  PolarityProperty.SOLDIER)
+                if((rune = runeList[runeIndex]) == null || rune.polar ==  KeysConst.Polar.SOLDIERS)
                 {
                     runeIndex = RuneMgr.Instance.GetIndexByDir(runeIndex, ALLDIR.LEFT);
                     index++;
@@ -295,7 +295,7 @@ public class ZbmmDungeon : BaseDungeon
             do
             {
                 Rune rune = null;
-                if ((rune = runeList[runeIndex]) == null || rune.polar == PolarityProperty.SOLDIER)
+                if ((rune = runeList[runeIndex]) == null || rune.polar == KeysConst.Polar.SOLDIERS)
                 {
                     runeIndex = RuneMgr.Instance.GetIndexByDir(runeIndex, dir);
                     index++;

@@ -95,12 +95,12 @@ public class ZjqcDungeon : DjwsDungeon
         // An id of 0, or any winner other than the local player, counts as a defeat.
         if(id == 0 || winnerId != player.Id)
         {
-            SetClientCombatResult(COMBAT_RESULT_DEFEAT);
+            SetClientCombatResult(GlobalConst.COMBAT_RESULT_FAILED);
             podLog = null;
         }
         else
         {
-            SetClientCombatResult(COMBAT_RESULT_WIN);
+            SetClientCombatResult(GlobalConst.COMBAT_RESULT_WIN);
             // Only a win sends the operation log, copied in order, so the server can replay it.
             LinkedList<string> operLogList = GetFPlayerOperatorLog().GetOperatorLogList();
             if(operLogList != null)

@@ -1,9 +1,20 @@
 // Stand-in for NGUI's NGUIMath: the bounds that the widgets under a transform cover, each widget
-// a rectangle of its size (relativeSize times its scale) centred on its position.
+// a rectangle of its size (relativeSize times its scale) centred on its position; pixel rectangles
+// as texture coordinates.
 using UnityEngine;
 
 public static class NGUIMath
 {
+	/// <summary>A rectangle in texture pixels (top-left origin) as texture coordinates (bottom-left origin, 0..1).</summary>
+	public static Rect ConvertToTexCoords(Rect rect, int width, int height)
+	{
+		if (width == 0 || height == 0)
+		{
+			return rect;
+		}
+		return new Rect(rect.x / width, 1f - (rect.y + rect.height) / height, rect.width / width, rect.height / height);
+	}
+
 	public static Bounds CalculateAbsoluteWidgetBounds(Transform trans)
 	{
 		return Calculate(trans, null);

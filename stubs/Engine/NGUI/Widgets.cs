@@ -115,6 +115,23 @@ public interface IAtlas
 public class UIAtlas : MonoBehaviour, IAtlas
 {
 	private readonly Dictionary<string, IAtlas.Sprite> sprites = new Dictionary<string, IAtlas.Sprite>();
+	private Texture mTexture;
+
+	/// <summary>The atlas's one texture: blank, large enough for the sprites.</summary>
+	public Texture texture
+	{
+		get { return mTexture ?? (mTexture = new Texture2D(1024, 1024)); }
+	}
+
+	public Texture GetTexture(int index)
+	{
+		return texture;
+	}
+
+	public Texture GetTexture(IAtlas.Sprite sprite)
+	{
+		return GetTexture(sprite.index);
+	}
 
 	public List<IAtlas.Sprite> spriteList
 	{
@@ -301,6 +318,12 @@ public class UIPanel : MonoBehaviour
 public class UIRoot : MonoBehaviour
 {
 	public static List<UIRoot> list = new List<UIRoot>();
+
+	/// <summary>The UI's height in virtual pixels: the screen height.</summary>
+	public int activeHeight
+	{
+		get { return Screen.height; }
+	}
 
 	private void Awake()
 	{
