@@ -9,7 +9,7 @@ public class CastSkillTipDlg : Dialog
 {
   public CastSkillTipDlg(string name, CmdTarget parent) : base(name, parent)
   {
-    this.AddMsg(ControlMsg.MessageNumberDown, "CancelBtn", new UIMsgTransDelegate.MsgFunc(this.OnCancelBtn));
+    this.AddMsg(UICtlMsg.BN_CLICKED, "CancelBtn", new UIMsgTransDelegate.MsgFunc(this.OnCancelBtn));
   }
 
   public override bool Create()
@@ -27,7 +27,7 @@ public class CastSkillTipDlg : Dialog
     // Fixed offset from the given position, so the tip appears beside the anchor.
     pos.x += 392f;
     pos.y += 13f;
-	DlgMgr.SendMsg(name, null, ControlMsg.SetPos, pos.x, pos.y);
+	DlgMgr.SendMsg(name, null, UICtlMsg.CM_SET_POS, pos.x, pos.y);
     GuideMgr.Instance.CSUseRuneSkill();
   }
 

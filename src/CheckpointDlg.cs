@@ -48,16 +48,16 @@ public class CheckpointDlg : EmbedDlg {
 		}
 	}
 	public CheckpointDlg(string name, CmdTarget parent) : base(name, parent) {
-		AddMsg( (int) MsgDefine.DRAG, null, OnDrag );
-		AddCoroutineMsg((int)MsgDefine.CLICK, null, OnObjectClick);
-		AddMsg((int) MsgDefine.CLICK, "BackBtn", OnBackBtn);
-		AddMsg((int) MsgDefine.CLICK, "BackwardBtn", OnLastPageBtn);
-		AddMsg((int) MsgDefine.CLICK, "ForwardBtn", OnNextPageBtn);
-		MessageDispatcher.RegisterHook((int)CenterToGWCSDefine.PROTOCOL_PLAYER_INFO, HookMsgUpdatePlayerInfo);
+		AddMsg( UICtlMsg.DLGS_ONDRAG, null, OnDrag );
+		AddCoroutineMsg(UICtlMsg.BN_CLICKED, null, OnObjectClick);
+		AddMsg(UICtlMsg.BN_CLICKED, "BackBtn", OnBackBtn);
+		AddMsg(UICtlMsg.BN_CLICKED, "BackwardBtn", OnLastPageBtn);
+		AddMsg(UICtlMsg.BN_CLICKED, "ForwardBtn", OnNextPageBtn);
+		MessageDispatcher.RegisterHook(MessageCode.MSG_UPDATE_PLAYER_INFO_CODE, HookMsgUpdatePlayerInfo);
 	}
 
 	public override void Dispose () {
-		MessageDispatcher.UnregisterHook((int)CenterToGWCSDefine.PROTOCOL_PLAYER_INFO, HookMsgUpdatePlayerInfo);
+		MessageDispatcher.UnregisterHook(MessageCode.MSG_UPDATE_PLAYER_INFO_CODE, HookMsgUpdatePlayerInfo);
 		base.Dispose();
 	}
 
@@ -67,9 +67,9 @@ public class CheckpointDlg : EmbedDlg {
 		// A 1x1 box is enough for the background image to receive press and drag events.
 		var collider = ctl.AddComponent<BoxCollider>();
 		collider.size = new Vector3(1, 1, 0);
-		AddMsg( (int)RenWuDefine.OnPress, "BackImg ( Sprite )", OnDrag );
+		AddMsg( UICtlMsg.BN_PRESS_UP, "BackImg ( Sprite )", OnDrag );
 
-		SendMsg("BackBtn", (int)CtlMsgType.CTL_SPRITE_SET_VISIBLE, false);
+		SendMsg("BackBtn", UICtlMsg.CM_SET_VISIBLED, false);
 		showPagePos = new Vector2[SHOW_PAGE_COUNT];
 		for(int i = 0; i < SHOW_PAGE_COUNT; i++) {
 			CmdTarget ctTarget = GetCmdTarget(i.ToString());
@@ -124,7 +124,7 @@ public class CheckpointDlg : EmbedDlg {
 	void ShowPage(int page) {
 		int showPage = GetShowPage(page);
 		for(int i = 0; i < SHOW_PAGE_COUNT; i++) {
-			SendMsg(string.Format("{0}", i), (int)CtlMsgType.CTL_SPRITE_SET_VISIBLE, i == showPage);
+			SendMsg(string.Format("{0}", i), UICtlMsg.CM_SET_VISIBLED, i == showPage);
 		}
 
 		SetDlgInfo(page);
@@ -275,48 +275,48 @@ public class CheckpointDlg : EmbedDlg {
 			i = (id - 1) % LEVEL_COUNT;
 			CmdTarget levelLable = GetCmdTarget(string.Format("{0}/{1:D2}", idx, i));
 			if(id > maxCanEnter) {//未开启
-				levelLable.SendMsg( string.Format("Btn{0}_{1:D2}", idx, i), (int)CtlMsgType.CTL_SET_GRAPHIC_CAST_SHADOW, true );
+				levelLable.SendMsg( string.Format("Btn{0}_{1:D2}", idx, i), UICtlMsg.BM_SET_GRAY, true );
 				AudioClipUtil.AddUISound(this.name, string.Format("{0}/{1:D2}/Btn{0}_{1:D2}", idx,i, idx, i), "button_click");
-				levelLable.SendMsg("StarBack ( Sprite )", (int)CtlMsgType.CTL_SET_GRAPHIC_GRAY, 0);
-				levelLable.SendMsg("Star1 ( Sprite )", (int)CtlMsgType.CTL_SPRITE_SET_VISIBLE, false);
-				levelLable.SendMsg("Star2 ( Sprite )", (int)CtlMsgType.CTL_SPRITE_SET_VISIBLE, false);
-				levelLable.SendMsg("Star3 ( Sprite )", (int)CtlMsgType.CTL_SPRITE_SET_VISIBLE, false);
+				levelLable.SendMsg("StarBack ( Sprite )", UICtlMsg.SPM_SET_GRAY, 0);
+				levelLable.SendMsg("Star1 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+				levelLable.SendMsg("Star2 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+				levelLable.SendMsg("Star3 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
 				// Slot 0 has no path segment to switch.
 				if(i > 0) {
-					SendMsg(string.Format("{0}/{1}Path/Path{2} ( Sprite )", idx, idx, i), (int)CtlMsgType.CTL_SPRITE_SET_VISIBLE, false);
+					SendMsg(string.Format("{0}/{1}Path/Path{2} ( Sprite )", idx, idx, i), UICtlMsg.CM_SET_VISIBLED, false);
 				}
 			} else {
-				levelLable.SendMsg( string.Format("Btn{0}_{1:D2}", idx, i), (int)CtlMsgType.CTL_SET_GRAPHIC_CAST_SHADOW, false );
+				levelLable.SendMsg( string.Format("Btn{0}_{1:D2}", idx, i), UICtlMsg.BM_SET_GRAY, false );
                 AudioClipUtil.AddUISound(this.name, string.Format("{0}/{1:D2}/Btn{0}_{1:D2}", idx, i, idx, i), "button_click");
-				levelLable.SendMsg("StarBack ( Sprite )", (int)CtlMsgType.CTL_SET_GRAPHIC_COLOR, 0);
+				levelLable.SendMsg("StarBack ( Sprite )", UICtlMsg.SPM_SET_NORMAL, 0);
 				SgmrzPlayer me = MeMgr.Instance.GetMe();
 				FAttrib fAttrib = me.GetFAttrib();
 		        int score = fAttrib.GetDjwsScoreByLevel(id);
 		        int starNum = ScoreMgr.Instance.GetStarNum(score);
 				for(int c = 1; c <= 3; c++) {
-					levelLable.SendMsg(string.Format("Star{0} ( Sprite )", c), (int)CtlMsgType.CTL_SPRITE_SET_VISIBLE, c <= starNum);
+					levelLable.SendMsg(string.Format("Star{0} ( Sprite )", c), UICtlMsg.CM_SET_VISIBLED, c <= starNum);
 				}
 				if(i > 0) {//第一个关卡的路径会和下一页的最后一个显示重叠，显示会有问题
-					SendMsg(string.Format("{0}/{1}Path/Path{2} ( Sprite )", idx, idx, i), (int)CtlMsgType.CTL_SPRITE_SET_VISIBLE, true);
+					SendMsg(string.Format("{0}/{1}Path/Path{2} ( Sprite )", idx, idx, i), UICtlMsg.CM_SET_VISIBLED, true);
 				}
 			}
 			// Every fifth level is a boss and shows a portrait from the general data.
 			if(id % LEVEL_COUNT == 0) {
 				GeneralData gData = GlobalFunction.GetGeneralDataByDungeonId(id);
-				levelLable.SendMsg("PortraitBack ( Sprite )", (int)CtlMsgType.CTL_SPRITE_SET_ATLAS, sharedAtlas);
-				levelLable.SendMsg("PortraitBack ( Sprite )", (int)CtlMsgType.CTL_SPRITE_SET_SPRITE, GetQualityImg(gData.Quality));
-				levelLable.SendMsg("Portrait ( Sprite )", (int)CtlMsgType.CTL_SPRITE_SET_ATLAS, generalAtlas);
-				levelLable.SendMsg("Portrait ( Sprite )", (int)CtlMsgType.CTL_SPRITE_SET_SPRITE, gData.Portrait);
+				levelLable.SendMsg("PortraitBack ( Sprite )", UICtlMsg.STM_SET_UIATLAS, sharedAtlas);
+				levelLable.SendMsg("PortraitBack ( Sprite )", UICtlMsg.SPM_SET_SPRITE, GetQualityImg(gData.Quality));
+				levelLable.SendMsg("Portrait ( Sprite )", UICtlMsg.STM_SET_UIATLAS, generalAtlas);
+				levelLable.SendMsg("Portrait ( Sprite )", UICtlMsg.SPM_SET_SPRITE, gData.Portrait);
 			}
 			//显示新关卡
 			if(id == maxCanEnter && MeMgr.Instance.GetMe().DungeonId < maxCanEnter) {
 				CmdTarget newDungeon = FindNewDungeon(levelLable, idx, i);
-				newDungeon.SendMsg("NewSprite", (int)CtlMsgType.CTL_SPRITE_SET_VISIBLE, true);
-				newDungeon.SendMsg("FogSprite", (int)CtlMsgType.CTL_SPRITE_SET_VISIBLE, false);
+				newDungeon.SendMsg("NewSprite", UICtlMsg.CM_SET_VISIBLED, true);
+				newDungeon.SendMsg("FogSprite", UICtlMsg.CM_SET_VISIBLED, false);
 			} else {
-				levelLable.SendMsg("NewDungeon", (int)CtlMsgType.CTL_SPRITE_SET_VISIBLE, false);
+				levelLable.SendMsg("NewDungeon", UICtlMsg.CM_SET_VISIBLED, false);
 			}
-			levelLable.SendMsg("Index", (int) CtlMsgType.CTL_LABEL_CHANGE_TEXT, id.ToString(), 0);
+			levelLable.SendMsg("Index", UICtlMsg.CM_SET_TEXT, id.ToString(), 0);
 			UITweenUtil.AddButtonTween(levelLable.GetCmdTarget(string.Format("Btn{0}_{1:D2}", idx, i)));
 		}
 		SetTipInfo();
@@ -324,16 +324,16 @@ public class CheckpointDlg : EmbedDlg {
 
 	public void SetTipInfo() {
 		if(curPage <= MIN_PAGE) {
-			SendMsg("BackwardBtn", (int)CtlMsgType.CTL_SPRITE_SET_VISIBLE, false);
+			SendMsg("BackwardBtn", UICtlMsg.CM_SET_VISIBLED, false);
 		} else {
-			SendMsg("BackwardBtn", (int)CtlMsgType.CTL_SPRITE_SET_VISIBLE, true);
+			SendMsg("BackwardBtn", UICtlMsg.CM_SET_VISIBLED, true);
 		}
 		int maxPage = GetPageNumByDungeonId(curMaxDungeonId);
 		// Forward stays lit at DUNGEON_MAX so that pressing it shows the prompt.
 		if(maxPage > curPage || curMaxDungeonId == GlobalFunction.DUNGEON_MAX) {
-			SendMsg("ForwardBtn", (int)CtlMsgType.CTL_SET_GRAPHIC_CAST_SHADOW, false);
+			SendMsg("ForwardBtn", UICtlMsg.BM_SET_GRAY, false);
 		} else {
-			SendMsg("ForwardBtn", (int)CtlMsgType.CTL_SET_GRAPHIC_CAST_SHADOW, true);
+			SendMsg("ForwardBtn", UICtlMsg.BM_SET_GRAY, true);
 		}
 	}
 
@@ -361,7 +361,7 @@ public class CheckpointDlg : EmbedDlg {
 
 
         yield return CmdTarget.StartCoroutine(LoadUtil.CoroutineTryOpenDlg("EnterCombatDlg",""));
-		DlgMgr.SendMsg("EnterCombatDlg", null, (int) CtlMsgType.CTL_DIALOG_INVOKE_METHOD, "SetDungeonLevel", level);
+		DlgMgr.SendMsg("EnterCombatDlg", null, UICtlMsg.CM_CALL_METHOD, "SetDungeonLevel", level);
 		// Recorded after the combat dialog opens, so a level unlocked by that fight counts as new
 		// when the map is shown again.
 		maxCanEnterDungeon = MeMgr.Instance.GetMaxCanEnterDungeonId();
@@ -390,7 +390,7 @@ public class CheckpointDlg : EmbedDlg {
 	public CtlMsgObject OnBackBtn(object param, object paramEx) {
 		Cleanup();
 		if(false == string.IsNullOrEmpty(MainDlg.curShowDlg)) {
-			DlgMgr.SendMsg(MainDlg.curShowDlg, null, (int)CtlMsgType.CTL_SPRITE_SET_VISIBLE, true);
+			DlgMgr.SendMsg(MainDlg.curShowDlg, null, UICtlMsg.CM_SET_VISIBLED, true);
 		} else {
 			MainDlg.OpenDlg("MainLoginDlg");
 		}
@@ -419,7 +419,7 @@ public class CheckpointDlg : EmbedDlg {
         var newSprite = newDungeon.GetCmdTarget("NewSprite");
         var fogSprite = newDungeon.GetCmdTarget("FogSprite");
         string btnName = string.Format("Btn{0}_{1:D2}", page, index);
-        dungeon.SendMsg(btnName, (int)CtlMsgType.CTL_SET_GRAPHIC_CAST_SHADOW, true);
+        dungeon.SendMsg(btnName, UICtlMsg.BM_SET_GRAY, true);
         newSprite.Visibled = false;
         UISpriteAnimationEx uiAni = fogSprite.GetComponent<UISpriteAnimationEx>();
         uiAni.namePrefix = "fog";
@@ -434,12 +434,12 @@ public class CheckpointDlg : EmbedDlg {
             if(index != 0){
                 int pageClear = (preDungeonId - 1) % LEVEL_COUNT;
                 string clearStr = string.Format("{0}/{1:D2}/NewDungeon", GetShowPage(GetPageNumByDungeonId(preDungeonId)), pageClear);
-                SendMsg(clearStr, (int)CtlMsgType.CTL_SPRITE_SET_VISIBLE, false);
+                SendMsg(clearStr, UICtlMsg.CM_SET_VISIBLED, false);
             }
 
-            dungeon.SendMsg(btnName, (int)CtlMsgType.CTL_SET_GRAPHIC_CAST_SHADOW, false);
-            dungeon.SendMsg("StarBack ( Sprite )", (int)CtlMsgType.CTL_SET_GRAPHIC_COLOR, 0);
-            SendMsg(string.Format("{0}/{1}Path/Path{2} ( Sprite )", page, page, index), (int)CtlMsgType.CTL_SPRITE_SET_VISIBLE, true);
+            dungeon.SendMsg(btnName, UICtlMsg.BM_SET_GRAY, false);
+            dungeon.SendMsg("StarBack ( Sprite )", UICtlMsg.SPM_SET_NORMAL, 0);
+            SendMsg(string.Format("{0}/{1}Path/Path{2} ( Sprite )", page, page, index), UICtlMsg.CM_SET_VISIBLED, true);
             newSprite.Visibled = true;
             fogSprite.Visibled = false;
         };

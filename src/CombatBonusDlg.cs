@@ -59,7 +59,7 @@ public class CombatBonusDlg : Dialog
     {
         // Closing is a coroutine because it may have to wait for the next dialog to load before
         // sending it data.
-        AddCoroutineMsg((int)UIMsgGame.ENUM_NGUI_PRESS, "CloseBtn", OnReturnBtn);
+        AddCoroutineMsg(UICtlMsg.BN_CLICKED, "CloseBtn", OnReturnBtn);
     }
 
     public override bool Create()
@@ -69,8 +69,8 @@ public class CombatBonusDlg : Dialog
             return false;
         }
         
-        imgs = DesignPattern.Singleton<ProjectObjectMgr>.Instance.Take("PortraitAtlas");
-        itemImgs = DesignPattern.Singleton<ProjectObjectMgr>.Instance.Take("itemAtlas");
+        imgs = Singleton<ProjectObjectMgr>.Instance.Take("PortraitAtlas");
+        itemImgs = Singleton<ProjectObjectMgr>.Instance.Take("itemAtlas");
 
         AudioClipUtil.AddUISound("CombatBonusDlg", "CloseBtn", "button_click");
         UITweenUtil.AddButtonTween(GetCmdTarget("CloseBtn"));
@@ -84,13 +84,13 @@ public class CombatBonusDlg : Dialog
 
         // The player info dialog is sent a message to rebuild itself. A general info dialog still
         // open from the battle is destroyed so it does not sit over the result.
-        if (DlgMgr.SendMsg("CombatPlayerInfoDlg", null, (int)UIMsgDlg.VISIBLED).GetValue<bool>())
+        if (DlgMgr.SendMsg("CombatPlayerInfoDlg", null, UICtlMsg.CM_GET_VISIBLED).GetValue<bool>())
         {
-            DlgMgr.SendMsg("CombatPlayerInfoDlg", null, (int)UIMsgDlg.OTHER_BEGIN, "CreateDlgWhenEnterCombat");
+            DlgMgr.SendMsg("CombatPlayerInfoDlg", null, UICtlMsg.CM_CALL_METHOD, "CreateDlgWhenEnterCombat");
         }
-        if (DlgMgr.SendMsg("CombatGeneralInfoDlg", null, (int)UIMsgDlg.VISIBLED).GetValue<bool>())
+        if (DlgMgr.SendMsg("CombatGeneralInfoDlg", null, UICtlMsg.CM_GET_VISIBLED).GetValue<bool>())
         {
-            DlgMgr.SendMsg("CombatGeneralInfoDlg", null, (int)UIMsgDlg.DESTROY);
+            DlgMgr.SendMsg("CombatGeneralInfoDlg", null, UICtlMsg.CM_CLOSE);
         }
 
         return true;
@@ -126,9 +126,9 @@ public class CombatBonusDlg : Dialog
     public IEnumerator OnReturnBtn(object param, object paramEx)
     { 
         // A general detail dialog opened by tapping a card must go before the next screen opens.
-        if (DlgMgr.SendMsg("CombatGeneralInfoDlg", null, (int)UIMsgDlg.VISIBLED).GetValue<bool>())
+        if (DlgMgr.SendMsg("CombatGeneralInfoDlg", null, UICtlMsg.CM_GET_VISIBLED).GetValue<bool>())
         {
-            DlgMgr.SendMsg("CombatGeneralInfoDlg", null, (int)UIMsgDlg.DESTROY);
+            DlgMgr.SendMsg("CombatGeneralInfoDlg", null, UICtlMsg.CM_CLOSE);
         }
 
         GuideMgr.Instance.CSWhenClickCBDCloseBtn();
@@ -147,12 +147,12 @@ public class CombatBonusDlg : Dialog
             // Cleared before opening so the level-up screen is shown only once per level-up.
             MeMgr.Instance.ClearIsLevelUp();
             yield return StartCoroutine(LoadUtil.CoroutineTryOpenDlg("PlayerlevelUpDlg", this.name));
-            DlgMgr.SendMsg("PlayerlevelUpDlg", string.Empty, (int)UIMsgDlg.OTHER_BEGIN, "SetInfo", table);
+            DlgMgr.SendMsg("PlayerlevelUpDlg", string.Empty, UICtlMsg.CM_CALL_METHOD, "SetInfo", table);
         }
         else if (showScoreDlg)
         {
             yield return StartCoroutine(LoadUtil.CoroutineTryOpenDlg("ShowScoreDlg", this.name));
-            DlgMgr.SendMsg("ShowScoreDlg", string.Empty, (int)UIMsgDlg.OTHER_BEGIN, "SetInfo", table);
+            DlgMgr.SendMsg("ShowScoreDlg", string.Empty, UICtlMsg.CM_CALL_METHOD, "SetInfo", table);
         }
         else
         {
@@ -233,7 +233,7 @@ public class CombatBonusDlg : Dialog
             string tips = (string)table["tips"];
             if (string.IsNullOrEmpty(tips) == false)
             {
-                GlobalFunction.Prompt(tips, 3f);
+                GlobalFunction.Prompt(tips, 3);
             }
         }
     }
@@ -241,14 +241,14 @@ public class CombatBonusDlg : Dialog
     private void ShowInfo()
     {
         //隐藏各种结果显示
-        SendMsg("TextPanel/Exp", (int)UIMsgDlg.ADD_CHILD_VISIBLE, false);
-        SendMsg("TextPanel/Cash", (int)UIMsgDlg.ADD_CHILD_VISIBLE, false);
-        SendMsg("TextPanel/General", (int)UIMsgDlg.ADD_CHILD_VISIBLE, false);
-        SendMsg("TextPanel/FightScore", (int)UIMsgDlg.ADD_CHILD_VISIBLE, false);
-        SendMsg("TextPanel/GetZhanGong", (int)UIMsgDlg.ADD_CHILD_VISIBLE, false);
-        SendMsg("TextPanel/LostCash", (int)UIMsgDlg.ADD_CHILD_VISIBLE, false);
-        SendMsg("TextPanel/LostZhanGong", (int)UIMsgDlg.ADD_CHILD_VISIBLE, false);
-        SendMsg("TextPanel/Tip", (int)UIMsgDlg.ADD_CHILD_VISIBLE, false);
+        SendMsg("TextPanel/Exp", UICtlMsg.CM_SET_VISIBLED, false);
+        SendMsg("TextPanel/Cash", UICtlMsg.CM_SET_VISIBLED, false);
+        SendMsg("TextPanel/General", UICtlMsg.CM_SET_VISIBLED, false);
+        SendMsg("TextPanel/FightScore", UICtlMsg.CM_SET_VISIBLED, false);
+        SendMsg("TextPanel/GetZhanGong", UICtlMsg.CM_SET_VISIBLED, false);
+        SendMsg("TextPanel/LostCash", UICtlMsg.CM_SET_VISIBLED, false);
+        SendMsg("TextPanel/LostZhanGong", UICtlMsg.CM_SET_VISIBLED, false);
+        SendMsg("TextPanel/Tip", UICtlMsg.CM_SET_VISIBLED, false);
 
         ShowWinFlag();
     }
@@ -256,12 +256,12 @@ public class CombatBonusDlg : Dialog
     private void ShowWinFlag()
     {
         // Both fireworks start hidden. YanHuaShow shows them only after a win.
-        SendMsg("Yanhua1 ( Sprite )", (int)UIMsgDlg.ADD_CHILD_VISIBLE, false);
-        SendMsg("Yanhua2 ( Sprite )", (int)UIMsgDlg.ADD_CHILD_VISIBLE, false);
+        SendMsg("Yanhua1 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+        SendMsg("Yanhua2 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
         if (isWin)
         {
-            SendMsg("Win", (int)UIMsgDlg.ADD_CHILD_VISIBLE, false);
-            SendMsg("Fail", (int)UIMsgDlg.ADD_CHILD_VISIBLE, false);
+            SendMsg("Win", UICtlMsg.CM_SET_VISIBLED, false);
+            SendMsg("Fail", UICtlMsg.CM_SET_VISIBLED, false);
 
             CmdTarget image = GetCmdTarget("AniPanel/WinAni ( Sprite )");
             CmdTarget aniPanel = GetCmdTarget("AniPanel");
@@ -278,9 +278,9 @@ public class CombatBonusDlg : Dialog
         }
         else
         {
-            SendMsg("Win", (int)UIMsgDlg.ADD_CHILD_VISIBLE, false);
-            SendMsg("Fail", (int)UIMsgDlg.ADD_CHILD_VISIBLE, true);
-            SendMsg("AniPanel/WinAni ( Sprite )", (int)UIMsgDlg.ADD_CHILD_VISIBLE, false);
+            SendMsg("Win", UICtlMsg.CM_SET_VISIBLED, false);
+            SendMsg("Fail", UICtlMsg.CM_SET_VISIBLED, true);
+            SendMsg("AniPanel/WinAni ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
             CmdTarget fail = GetCmdTarget("Fail");
             // Fail path: the banner scales up at the centre, waits 0.4 s, slides up to y=200, and
             // only then shows the bonus rows.
@@ -290,7 +290,7 @@ public class CombatBonusDlg : Dialog
                 UITweenUtil.TweenUIPosition(fail, new TweenParam<Vector2>(new Vector2(0, 0), new Vector2(0, 200), 0.2f, 0.4f, ShowBonusInfo));
             }));
         }
-        DesignPattern.Singleton<GameMgr>.Instance.PlayBgSound(isWin ? FIGHT_VICTORY_SOUND : FIGHT_FAILURE_SOUND, false);
+        Singleton<GameMgr>.Instance.PlayBgSound(isWin ? FIGHT_VICTORY_SOUND : FIGHT_FAILURE_SOUND, false);
     }
 
     /// <summary>
@@ -405,15 +405,15 @@ public class CombatBonusDlg : Dialog
 
         if (bonusInfo.hasFightScore())
         {
-            SendMsg("TextPanel/FightScore/FightScoreLabel", (int)UIMsgLabel.SET_TEXT, bonusInfo.fightScore.ToString());
+            SendMsg("TextPanel/FightScore/FightScoreLabel", UICtlMsg.CM_SET_TEXT, bonusInfo.fightScore.ToString());
         }
-        SendMsg("TextPanel/FightScore", (int)UIMsgDlg.ADD_CHILD_VISIBLE, true);
+        SendMsg("TextPanel/FightScore", UICtlMsg.CM_SET_VISIBLED, true);
         UITweenUtil.TweenUIPosition(GetCmdTarget("TextPanel/FightScore"), new TweenParam<Vector2>(new Vector2(960, 0), new Vector2(0, 0), 0.2f, time));
         time += 0.2f;
 
         if (isWin == false)
         {
-            SendMsg("TextPanel/Tip", (int)UIMsgDlg.ADD_CHILD_VISIBLE, true);
+            SendMsg("TextPanel/Tip", UICtlMsg.CM_SET_VISIBLED, true);
             UITweenUtil.TweenUIPosition(GetCmdTarget("TextPanel/Tip"), new TweenParam<Vector2>(new Vector2(-960, -258), new Vector2(0, -258), 0.2f, time));
         }
     }
@@ -427,34 +427,34 @@ public class CombatBonusDlg : Dialog
         // Zero counts as a gain. A negative value shows the loss row instead.
         if (cash >= 0)
         {
-            SendMsg("TextPanel/Cash", (int)UIMsgDlg.ADD_CHILD_VISIBLE, true);
-            SendMsg("TextPanel/Cash/CashLabel", (int)UIMsgLabel.SET_TEXT, cash.ToString());
+            SendMsg("TextPanel/Cash", UICtlMsg.CM_SET_VISIBLED, true);
+            SendMsg("TextPanel/Cash/CashLabel", UICtlMsg.CM_SET_TEXT, cash.ToString());
         }
         else
         {
-            SendMsg("TextPanel/LostCash", (int)UIMsgDlg.ADD_CHILD_VISIBLE, true);
+            SendMsg("TextPanel/LostCash", UICtlMsg.CM_SET_VISIBLED, true);
             string temp_cash = cash.ToString();
             // Drops the leading minus sign, because the loss row's own label already says it is a
             // loss: -150 shows as "150".
             temp_cash = temp_cash.Remove(0, 1);
-            SendMsg("TextPanel/LostCash/LostCashLabel", (int)UIMsgLabel.SET_TEXT, temp_cash);
+            SendMsg("TextPanel/LostCash/LostCashLabel", UICtlMsg.CM_SET_TEXT, temp_cash);
         }
         if (zhanGong >= 0)
         {
-            SendMsg("TextPanel/GetZhanGong", (int)UIMsgDlg.ADD_CHILD_VISIBLE, true);
-            SendMsg("TextPanel/GetZhanGong/GetZhanGongLabel", (int)UIMsgLabel.SET_TEXT, zhanGong.ToString());
+            SendMsg("TextPanel/GetZhanGong", UICtlMsg.CM_SET_VISIBLED, true);
+            SendMsg("TextPanel/GetZhanGong/GetZhanGongLabel", UICtlMsg.CM_SET_TEXT, zhanGong.ToString());
         }
         else
         {
-            SendMsg("TextPanel/LostZhanGong", (int)UIMsgDlg.ADD_CHILD_VISIBLE, true);
+            SendMsg("TextPanel/LostZhanGong", UICtlMsg.CM_SET_VISIBLED, true);
             string temp_zhanGong = zhanGong.ToString();
             temp_zhanGong = temp_zhanGong.Remove(0, 1);
-            SendMsg("TextPanel/LostZhanGong/LostZhanGongLabel", (int)UIMsgLabel.SET_TEXT, temp_zhanGong);
+            SendMsg("TextPanel/LostZhanGong/LostZhanGongLabel", UICtlMsg.CM_SET_TEXT, temp_zhanGong);
         }
 
         if (isWin == false)
         {
-            SendMsg("TextPanel/Tip", (int)UIMsgDlg.ADD_CHILD_VISIBLE, true);
+            SendMsg("TextPanel/Tip", UICtlMsg.CM_SET_VISIBLED, true);
             UITweenUtil.TweenUIPosition(GetCmdTarget("TextPanel/Tip"), new TweenParam<Vector2>(new Vector2(-960, -258), new Vector2(0, -258), 0.2f, time));
         }
     }
@@ -465,20 +465,20 @@ public class CombatBonusDlg : Dialog
 
         if (bonusInfo.hasExp())
         {
-            SendMsg("TextPanel/Exp/ExpLabel", (int)UIMsgLabel.SET_TEXT, bonusInfo.exp.ToString());
+            SendMsg("TextPanel/Exp/ExpLabel", UICtlMsg.CM_SET_TEXT, bonusInfo.exp.ToString());
         }
         else
         {
-            SendMsg("TextPanel/Exp/ExpLabel", (int)UIMsgLabel.SET_TEXT, "0");
+            SendMsg("TextPanel/Exp/ExpLabel", UICtlMsg.CM_SET_TEXT, "0");
         }
 
         if (bonusInfo.hasCash())
         {
-            SendMsg("TextPanel/Cash/CashLabel", (int)UIMsgLabel.SET_TEXT, bonusInfo.cash.ToString());
+            SendMsg("TextPanel/Cash/CashLabel", UICtlMsg.CM_SET_TEXT, bonusInfo.cash.ToString());
         }
         else
         {
-            SendMsg("TextPanel/Cash/CashLabel", (int)UIMsgLabel.SET_TEXT, "0");
+            SendMsg("TextPanel/Cash/CashLabel", UICtlMsg.CM_SET_TEXT, "0");
         }
 
         // When any general, book or item was rewarded, the label is left blank because the cards
@@ -487,16 +487,16 @@ public class CombatBonusDlg : Dialog
             (bonusInfo.hasBookIds() && bonusInfo.bookIds.Length > 0) ||
             (bonusInfo.hasItems() && bonusInfo.items.Length > 0))
         {
-            SendMsg("TextPanel/General/GeneralLabel", (int)UIMsgLabel.SET_TEXT, (string.Empty));
+            SendMsg("TextPanel/General/GeneralLabel", UICtlMsg.CM_SET_TEXT, (string.Empty));
         }
         else
         {
-            SendMsg("TextPanel/General/GeneralLabel", (int)UIMsgLabel.SET_TEXT, "无");
+            SendMsg("TextPanel/General/GeneralLabel", UICtlMsg.CM_SET_TEXT, "无");
         }
 
-        SendMsg("TextPanel/Exp", (int)UIMsgDlg.ADD_CHILD_VISIBLE, true);
-        SendMsg("TextPanel/Cash", (int)UIMsgDlg.ADD_CHILD_VISIBLE, true);
-        SendMsg("TextPanel/General", (int)UIMsgDlg.ADD_CHILD_VISIBLE, true);
+        SendMsg("TextPanel/Exp", UICtlMsg.CM_SET_VISIBLED, true);
+        SendMsg("TextPanel/Cash", UICtlMsg.CM_SET_VISIBLED, true);
+        SendMsg("TextPanel/General", UICtlMsg.CM_SET_VISIBLED, true);
 
         UITweenUtil.TweenUIPosition(GetCmdTarget("TextPanel/Exp"), new TweenParam<Vector2>(new Vector2(-960, 46), new Vector2(0, 46), 0.2f, time));
         time += 0.2f;
@@ -508,7 +508,7 @@ public class CombatBonusDlg : Dialog
 
         if (isWin == false)
         {
-            SendMsg("TextPanel/Tip", (int)UIMsgDlg.ADD_CHILD_VISIBLE, true);
+            SendMsg("TextPanel/Tip", UICtlMsg.CM_SET_VISIBLED, true);
             UITweenUtil.TweenUIPosition(GetCmdTarget("TextPanel/Tip"), new TweenParam<Vector2>(new Vector2(-960, -258), new Vector2(0, -258), 0.2f, time));
         }
     }
@@ -518,22 +518,22 @@ public class CombatBonusDlg : Dialog
         float time = 0f;
 
         // This type shows money only. Experience and the general row stay hidden.
-        SendMsg("TextPanel/Exp", (int)UIMsgDlg.ADD_CHILD_VISIBLE, false);
-        SendMsg("TextPanel/Cash", (int)UIMsgDlg.ADD_CHILD_VISIBLE, true);
-        SendMsg("TextPanel/General", (int)UIMsgDlg.ADD_CHILD_VISIBLE, false);
+        SendMsg("TextPanel/Exp", UICtlMsg.CM_SET_VISIBLED, false);
+        SendMsg("TextPanel/Cash", UICtlMsg.CM_SET_VISIBLED, true);
+        SendMsg("TextPanel/General", UICtlMsg.CM_SET_VISIBLED, false);
 
         if (bonusInfo.hasCash())
         {
-            SendMsg("TextPanel/Cash/CashLabel", (int)UIMsgLabel.SET_TEXT, bonusInfo.cash.ToString());
+            SendMsg("TextPanel/Cash/CashLabel", UICtlMsg.CM_SET_TEXT, bonusInfo.cash.ToString());
         }
         else
         {
-            SendMsg("TextPanel/Cash/CashLabel", (int)UIMsgLabel.SET_TEXT, "0");
+            SendMsg("TextPanel/Cash/CashLabel", UICtlMsg.CM_SET_TEXT, "0");
         }
 
         if (isWin == false)
         {
-            SendMsg("TextPanel/Tip", (int)UIMsgDlg.ADD_CHILD_VISIBLE, true);
+            SendMsg("TextPanel/Tip", UICtlMsg.CM_SET_VISIBLED, true);
             UITweenUtil.TweenUIPosition(GetCmdTarget("TextPanel/Tip"), new TweenParam<Vector2>(new Vector2(-960, -258), new Vector2(0, -258), 0.2f, time));
         }
     }
@@ -836,7 +836,7 @@ public class CombatBonusDlg : Dialog
                 // which is the index.
                 sprite.AddComponent<BoxCollider>().size = new Vector3(1, 1, 0);
                 sprite.GetComponent<BoxCollider>().center = new Vector3(0, 0, 0);
-                t1.AddCoroutineMsg((int)UIMsgGame.ENUM_NGUI_CLICK, sprite.name, OnClickGeneral);
+                t1.AddCoroutineMsg(UICtlMsg.BN_CLICKED, sprite.name, OnClickGeneral);
                 int currentIndex = Int32.Parse(t1.name);
                 // Only cards in the scroll grid (index 5 and up) pass drags to the scrolling
                 // panel.
@@ -953,15 +953,15 @@ public class CombatBonusDlg : Dialog
     {
         switch (quality)
         {
-            case (int)ItemConstant.ItemQuality.BAI:
+            case GlobalConst.WHITE_QUALITY:
                 return "link_10";
-            case (int)ItemConstant.ItemQuality.LV:
+            case GlobalConst.RED_QUALITY:
                 return "link_15";
-            case (int)ItemConstant.ItemQuality.LAN:
+            case GlobalConst.YELLOW_QUALITY:
                 return "link_13";
-            case (int)ItemConstant.ItemQuality.ZI:
+            case GlobalConst.BLUE_QUALITY:
                 return "link_11";
-            case (int)ItemConstant.ItemQuality.HUANG:
+            case GlobalConst.PURPLE_QUALITY:
                 return "link_12";
         }
         return "link_10";
@@ -975,15 +975,15 @@ public class CombatBonusDlg : Dialog
     {
         switch (quality)
         {
-            case (int)ItemConstant.ItemQuality.BAI:
+            case GlobalConst.WHITE_QUALITY:
                 return "link_16";
-            case (int)ItemConstant.ItemQuality.LV:
+            case GlobalConst.RED_QUALITY:
                 return "link_9";
-            case (int)ItemConstant.ItemQuality.LAN:
+            case GlobalConst.YELLOW_QUALITY:
                 return "link_8";
-            case (int)ItemConstant.ItemQuality.ZI:
+            case GlobalConst.BLUE_QUALITY:
                 return "link_6";
-            case (int)ItemConstant.ItemQuality.HUANG:
+            case GlobalConst.PURPLE_QUALITY:
                 return "link_7";
         }
         return "link_16";
@@ -1032,19 +1032,19 @@ public class CombatBonusDlg : Dialog
             table["isDestroyAtlas"] = true;
             table["castVisible"] = false;
             table["heroGeneral"] = false;
-            DlgMgr.SendMsg("CombatGeneralInfoDlg", null, (int)UIMsgDlg.OTHER_BEGIN, "ShowGeneralInfo", table);
+            DlgMgr.SendMsg("CombatGeneralInfoDlg", null, UICtlMsg.CM_CALL_METHOD, "ShowGeneralInfo", table);
         }
         else if (goods is ShowBook)
         {
             ShowBook book = goods as ShowBook;
             string str = string.Format("{0}\n等级：{1}\n说明：{2}", book.name, book.Level, book.desc);
-            GlobalFunction.Prompt(str, 10f);
+            GlobalFunction.Prompt(str, 10);
         }
         else
         {
             ShowItem item = goods as ShowItem;
             string str = string.Format("{0}\n数量：{1}\n说明：{2}", item.name, item.num, item.desc);
-            GlobalFunction.Prompt(str, 10f);
+            GlobalFunction.Prompt(str, 10);
         }
         yield break;
     }

@@ -24,11 +24,11 @@ public class CombatGeneralDlg : Dialog
 
     public CombatGeneralDlg(String name, CmdTarget parent) : base(name, parent)
     {
-        this.AddMsg((int)MsgID.MsgID_UI_UIEventDrags, null, OnDragging);
-        this.AddMsg((int)MsgID.MsgID_UI_UIEventPress_OnOff, null, OnSpritePress);
+        this.AddMsg(UICtlMsg.DLGS_ONDRAG, null, OnDragging);
+        this.AddMsg(UICtlMsg.BN_PRESS_DOWN, null, OnSpritePress);
         // Tap handling is a coroutine so the details dialog can be awaited before isOpening is
         // cleared.
-        this.AddCoroutineMsg((int)MsgID.MsgID_UI_UIEventPress, null, OnGeneralBtn);
+        this.AddCoroutineMsg(UICtlMsg.BN_CLICKED, null, OnGeneralBtn);
     }
 
     private float time = 0f;
@@ -73,7 +73,7 @@ public class CombatGeneralDlg : Dialog
         // position.
         for (i = 0; i < 5; ++i)
         {
-            this.SendMsg(String.Format("GeneralSp{0}", i + 1), (int)MsgID.MsgID_UI_UIActive, false);
+            this.SendMsg(String.Format("GeneralSp{0}", i + 1), UICtlMsg.CM_SET_VISIBLED, false);
         }
         List<String> atlases = new List<string>();
         if (generalList != null && generalList.Count > 0)
@@ -129,10 +129,10 @@ public class CombatGeneralDlg : Dialog
                 // The slot comes from the hero's CombatPos, not its index in the list. CombatPos
                 // must be 1..5, or setPos below goes out of range.
                 string cmdName = String.Format("GeneralSp{0}", general.CombatPos);
-                this.SendMsg(cmdName, (int)MsgID.MsgID_UI_UIActive, true);
-                this.SendMsg(cmdName, (int)MsgID.MsgID_UI_UiSetAtlas, go.GetComponent<UIAtlas>());
+                this.SendMsg(cmdName, UICtlMsg.CM_SET_VISIBLED, true);
+                this.SendMsg(cmdName, UICtlMsg.STM_SET_UIATLAS, go.GetComponent<UIAtlas>());
                 String icon = GeneralMgr.Instance.GetGeneralImgName(general, 4);
-                this.SendMsg(cmdName, (int)MsgID.MsgID_UI_UISetSprite, icon, 1);
+                this.SendMsg(cmdName, UICtlMsg.SPM_SET_SPRITE, icon, 1);
 
                 setPos[general.CombatPos - 1] = true;
                 // Add throws if two heroes share a CombatPos. Only slots in this map react to
@@ -154,9 +154,9 @@ public class CombatGeneralDlg : Dialog
         int num = index + 1;
         GameObject go = DynamicAtlasMgr.Instance.Take(DEFAULT_ATLAS);
         String cmdName = String.Format("GeneralSp{0}", num);
-        this.SendMsg(cmdName, (int)MsgID.MsgID_UI_UIActive, true);
-        this.SendMsg(cmdName, (int)MsgID.MsgID_UI_UiSetAtlas, go.GetComponent<UIAtlas>());
-        this.SendMsg(cmdName, (int)MsgID.MsgID_UI_UISetSprite, String.Format("DefaultCard{0}", num), 1);
+        this.SendMsg(cmdName, UICtlMsg.CM_SET_VISIBLED, true);
+        this.SendMsg(cmdName, UICtlMsg.STM_SET_UIATLAS, go.GetComponent<UIAtlas>());
+        this.SendMsg(cmdName, UICtlMsg.SPM_SET_SPRITE, String.Format("DefaultCard{0}", num), 1);
     }
 
     private IEnumerator OnGeneralBtn(System.Object param, System.Object paramEx)

@@ -34,9 +34,9 @@ public class CombatGeneralInfoDlg : Dialog {
 
 
     public CombatGeneralInfoDlg(String name, CmdTarget parent) : base(name, parent) {
-        this.AddVoidMsg((int)MsgID.MsgID_UI_UIEventClick, "Cast", OnCastBtn);
-        this.AddMsg((int)MsgID.MsgID_UI_UIEventClick, "Btn", OnCloseBtn);
-        this.AddMsg((int)MsgID.MsgID_UI_UIEventClick, "ShieldBtn", OnShieldBtn);
+        this.AddVoidMsg(UICtlMsg.BN_CLICKED, "Cast", OnCastBtn);
+        this.AddMsg(UICtlMsg.BN_CLICKED, "Btn", OnCloseBtn);
+        this.AddMsg(UICtlMsg.BN_CLICKED, "ShieldBtn", OnShieldBtn);
 
     }
 
@@ -47,8 +47,8 @@ public class CombatGeneralInfoDlg : Dialog {
         Initialize();
 
         // When the player info panel is open, it is told that this dialog was created.
-        if (DlgMgr.SendMsg("CombatPlayerInfoDlg", null, (int)MsgID.MsgID_UI_UIObjCheckActive, 0).GetValue<bool>()) {
-            DlgMgr.SendMsg("CombatPlayerInfoDlg", null, (int)MsgID.MsgID_UI_UIGeneralsgmrzsEvent, "CreateDlgWhenEnterCombat", null);
+        if (DlgMgr.SendMsg("CombatPlayerInfoDlg", null, UICtlMsg.CM_GET_VISIBLED, 0).GetValue<bool>()) {
+            DlgMgr.SendMsg("CombatPlayerInfoDlg", null, UICtlMsg.CM_CALL_METHOD, "CreateDlgWhenEnterCombat", null);
         }
 
         Singleton<GuideCombat2Mgr>.Instance.Gc2TryUseSkill();
@@ -84,7 +84,7 @@ public class CombatGeneralInfoDlg : Dialog {
     public void SetCastBtnState() {
         // Cast is shown only for the hero marked heroGeneral. This overrides castVisible set
         // earlier in ShowGeneralInfo.
-        SendMsg("Cast", (int)MsgID.MsgID_UI_UIActive, heroGeneral);
+        SendMsg("Cast", UICtlMsg.CM_SET_VISIBLED, heroGeneral);
     }
 
     public void ShowGeneralInfo(System.Collections.Hashtable info) {
@@ -100,7 +100,7 @@ public class CombatGeneralInfoDlg : Dialog {
         if (info.ContainsKey("castVisible")) {
             castVisible = (bool)(info["castVisible"]);
         }
-        this.SendMsg("Cast", (int)MsgID.MsgID_UI_UIActive, castVisible);
+        this.SendMsg("Cast", UICtlMsg.CM_SET_VISIBLED, castVisible);
         if (castVisible) {
             CmdTarget cmdtarget = this.GetCmdTarget("CoverImg/CoverPrefab");
             if (cmdtarget != null) {
@@ -112,7 +112,7 @@ public class CombatGeneralInfoDlg : Dialog {
         if (info.ContainsKey("shieldVisible")) {
             shieldVisible = (bool)(info["shieldVisible"]);
         }
-        this.SendMsg("ShieldBtn", (int)MsgID.MsgID_UI_UIActive, shieldVisible);
+        this.SendMsg("ShieldBtn", UICtlMsg.CM_SET_VISIBLED, shieldVisible);
 
         if (info.ContainsKey("shieldIndex")) {
             shieldIndex = (int)(info["shieldIndex"]);
@@ -123,27 +123,27 @@ public class CombatGeneralInfoDlg : Dialog {
     }
 
     private void ShowBasicInfo(ShowGeneral general) {
-        this.SendMsg("name", (int)MsgID.MsgID_UI_UIFillText, general.name);
-        this.SendMsg("Level", (int)MsgID.MsgID_UI_UIFillText, general.level.ToString());
+        this.SendMsg("name", UICtlMsg.CM_SET_TEXT, general.name);
+        this.SendMsg("Level", UICtlMsg.CM_SET_TEXT, general.level.ToString());
         //武将星级
         int i = 1;
         for (i = 1; i <= general.star; ++i) {
-            this.SendMsg(String.Format("Star{0} ( Sprite )", i), (int)MsgID.MsgID_UI_UIActive, true);
+            this.SendMsg(String.Format("Star{0} ( Sprite )", i), UICtlMsg.CM_SET_VISIBLED, true);
         }
         // Hides the remaining star sprites up to three, starting right after the last one lit.
         for (; i <= 3; ++i) {
-            this.SendMsg(String.Format("Star{0} ( Sprite )", i), (int)MsgID.MsgID_UI_UIActive, false);
+            this.SendMsg(String.Format("Star{0} ( Sprite )", i), UICtlMsg.CM_SET_VISIBLED, false);
         }
 
         //再显示武将大图与品阶标示符。
-        this.SendMsg("GeneralImg ( Sprite )", (int)MsgID.MsgID_UI_UiSetAtlas, imgs.GetComponent<UIAtlas>());
-        this.SendMsg("GeneralImg ( Sprite )", (int)MsgID.MsgID_UI_UISetSprite, general.portrait);
+        this.SendMsg("GeneralImg ( Sprite )", UICtlMsg.STM_SET_UIATLAS, imgs.GetComponent<UIAtlas>());
+        this.SendMsg("GeneralImg ( Sprite )", UICtlMsg.SPM_SET_SPRITE, general.portrait);
 
-        this.SendMsg("QImg ( Sprite )", (int)MsgID.MsgID_UI_UISetSprite, ChangeQImg(general.quality));
+        this.SendMsg("QImg ( Sprite )", UICtlMsg.SPM_SET_SPRITE, ChangeQImg(general.quality));
         // The score uses only level and quality. The other two inputs are fixed at 0.
         int generalFightCapability = UtilFormula.calcGeneralFightCapability(general.level, general.quality, 0, 0);
-        this.SendMsg("Score", (int)MsgID.MsgID_UI_UIFillText, generalFightCapability.ToString());
-        this.SendMsg("skill_desc", (int)MsgID.MsgID_UI_UIFillText, "    " + general.skill.desc);
+        this.SendMsg("Score", UICtlMsg.CM_SET_TEXT, generalFightCapability.ToString());
+        this.SendMsg("skill_desc", UICtlMsg.CM_SET_TEXT, "    " + general.skill.desc);
     }
 
     /// <summary>
@@ -186,8 +186,8 @@ public class CombatGeneralInfoDlg : Dialog {
         // The clone is disposed once the ShowGeneral is built, so the dialog keeps no reference to
         // it.
         tempGeneral.Dispose();
-        SendMsg("Cast", (int)MsgID.MsgID_UI_UIActive, false);
-        SendMsg("ShieldBtn", (int)MsgID.MsgID_UI_UIActive, false);
+        SendMsg("Cast", UICtlMsg.CM_SET_VISIBLED, false);
+        SendMsg("ShieldBtn", UICtlMsg.CM_SET_VISIBLED, false);
         ShowBasicInfo(general);
     }
 
@@ -255,7 +255,7 @@ public class CombatGeneralInfoDlg : Dialog {
     }
 
     private IEnumerator ShowCastSkillTipDlg(string ctlName) {
-        bool showing = DlgMgr.SendMsg("CastSkillTipDlg", null, (int)MsgID.MsgID_UI_UIObjCheckActive, 0).GetValue<bool>();
+        bool showing = DlgMgr.SendMsg("CastSkillTipDlg", null, UICtlMsg.CM_GET_VISIBLED, 0).GetValue<bool>();
         if (!showing) {
             yield return StartCoroutine(LoadUtil.CoroutineTryOpenDlg("CastSkillTipDlg", string.Empty));
         }
@@ -263,13 +263,13 @@ public class CombatGeneralInfoDlg : Dialog {
         // If this dialog was hidden while the tip was loading, the tip is told to close and the
         // skill is not used.
         if (!Visibled) {
-            DlgMgr.SendMsg("CastSkillTipDlg", null, (int)MsgID.MsgID_Generalfjsi_CreateDlgWhenGeneralDie, 0);
+            DlgMgr.SendMsg("CastSkillTipDlg", null, UICtlMsg.CM_CLOSE, 0);
             yield break;
         }
 
         CmdTarget ob = DlgMgr.GetCmdTarget("FightDlg", ctlName);
         Vector2 pos = new Vector2(ob.Pos.x, ob.Pos.y);
-        DlgMgr.SendMsg("CastSkillTipDlg", null, (int)MsgID.MsgID_UI_UIGeneralsgmrzsEvent, "SetDlgPos", pos);
+        DlgMgr.SendMsg("CastSkillTipDlg", null, UICtlMsg.CM_CALL_METHOD, "SetDlgPos", pos);
 
         Singleton<CombatMgr>.Instance.UseSkill(general);
         Singleton<ShowRuneMgr>.Instance.RefreshAfterUseSkill(null);

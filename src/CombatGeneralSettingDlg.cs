@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using U2D.Communication;
 using U2D.DesignPattern;
 using U2D.Mgrs;
+using U2D.Util;
 using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.ViewModel.Dlgs.UITween;
 using U2D.ViewModel.ViewMgrs;
@@ -17,10 +18,10 @@ public class CombatGeneralSettingDlg : Dialog {
     GameObject imgs;
 
     public CombatGeneralSettingDlg(String name, CmdTarget parent) : base(name, parent) {
-        this.AddVoidMsg((int)MsgID.MsgID_UI_UIEventClick, null, OnGeneralBtn);
-        this.AddVoidMsg((int)MsgID.MsgID_UI_UIEventClick, "CloseBtn", OnCloseBtn);
+        this.AddVoidMsg(UICtlMsg.BN_CLICKED, null, OnGeneralBtn);
+        this.AddVoidMsg(UICtlMsg.BN_CLICKED, "CloseBtn", OnCloseBtn);
         // The hook refreshes the buttons whenever combat heroes change, and only after init.
-        MessageDispatcher.RegisterHook((int)MsgID.MsgID_CombatGeneral_Upadte, OnHookUpdateGeneralInfo);
+        MessageDispatcher.RegisterHook(MessageCode.MSG_UPDATE_GENERAL_INFO_CODE, OnHookUpdateGeneralInfo);
     }
 
     public override bool Create() {
@@ -74,42 +75,42 @@ public class CombatGeneralSettingDlg : Dialog {
             if (skill != null) {
                 Dictionary<string, int> dic = skill.NeedPolarVar;
                 foreach (var d in dic) {
-                    cmdTarget.SendMsg(string.Format("Anger{0}Img ( Sprite )", indexAnger + 1), (int)MsgID.MsgID_UI_UIActive, true);
+                    cmdTarget.SendMsg(string.Format("Anger{0}Img ( Sprite )", indexAnger + 1), UICtlMsg.CM_SET_VISIBLED, true);
                     // The sprite name is built as "link_" plus the element key.
-                    cmdTarget.SendMsg(string.Format("Anger{0}Img ( Sprite )", indexAnger + 1), (int)MsgID.MsgID_UI_UISetSprite, "link_" + d.Key, 1);
-                    cmdTarget.SendMsg(string.Format("Anger{0}", indexAnger + 1), (int)MsgID.MsgID_UI_UIActive, true);
-                    cmdTarget.SendMsg(string.Format("Anger{0}", indexAnger + 1), (int)MsgID.MsgID_UI_UIFillText, d.Value.ToString(), null);
+                    cmdTarget.SendMsg(string.Format("Anger{0}Img ( Sprite )", indexAnger + 1), UICtlMsg.SPM_SET_SPRITE, "link_" + d.Key, 1);
+                    cmdTarget.SendMsg(string.Format("Anger{0}", indexAnger + 1), UICtlMsg.CM_SET_VISIBLED, true);
+                    cmdTarget.SendMsg(string.Format("Anger{0}", indexAnger + 1), UICtlMsg.CM_SET_TEXT, d.Value.ToString(), null);
                     indexAnger += 1;
                 }
                 // The layout has two element rows, and unused rows are hidden. A skill needing
                 // more than two elements would address rows that are not there.
                 for (; indexAnger < 2; ++indexAnger) {
-                    cmdTarget.SendMsg(string.Format("Anger{0}Img ( Sprite )", indexAnger + 1), (int)MsgID.MsgID_UI_UIActive, false);
-                    cmdTarget.SendMsg(string.Format("Anger{0}", indexAnger + 1), (int)MsgID.MsgID_UI_UIActive, false);
+                    cmdTarget.SendMsg(string.Format("Anger{0}Img ( Sprite )", indexAnger + 1), UICtlMsg.CM_SET_VISIBLED, false);
+                    cmdTarget.SendMsg(string.Format("Anger{0}", indexAnger + 1), UICtlMsg.CM_SET_VISIBLED, false);
                 }
-                cmdTarget.SendMsg("Border ( Sprite )", (int)MsgID.MsgID_UI_UIActive, true);
-                cmdTarget.SendMsg("Border ( Sprite )", (int)MsgID.MsgID_UI_UISetSprite, GetKuangImgName(general.quality), 1);
-                cmdTarget.SendMsg("GeneralImg ( Sprite )", (int)MsgID.MsgID_UI_UIActive, true);
-                cmdTarget.SendMsg("GeneralImg ( Sprite )", (int)MsgID.MsgID_UI_UiSetAtlas, imgs.GetComponent<UIAtlas>());
-                cmdTarget.SendMsg("GeneralImg ( Sprite )", (int)MsgID.MsgID_UI_UISetSprite, general.portrait);
-                cmdTarget.SendMsg("TipSprite ( Sprite )", (int)MsgID.MsgID_UI_UIActive, false);
-                cmdTarget.SendMsg("Name", (int)MsgID.MsgID_UI_UIActive, true);
-                cmdTarget.SendMsg("Name", (int)MsgID.MsgID_UI_UIFillText, general.name);
-                cmdTarget.SendMsg("Level", (int)MsgID.MsgID_UI_UIActive, true);
-                cmdTarget.SendMsg("Level", (int)MsgID.MsgID_UI_UIFillText, general.level.ToString());
-                cmdTarget.SendMsg("LevelImg ( Sprite )", (int)MsgID.MsgID_UI_UIActive, true);
+                cmdTarget.SendMsg("Border ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true);
+                cmdTarget.SendMsg("Border ( Sprite )", UICtlMsg.SPM_SET_SPRITE, GetKuangImgName(general.quality), 1);
+                cmdTarget.SendMsg("GeneralImg ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true);
+                cmdTarget.SendMsg("GeneralImg ( Sprite )", UICtlMsg.STM_SET_UIATLAS, imgs.GetComponent<UIAtlas>());
+                cmdTarget.SendMsg("GeneralImg ( Sprite )", UICtlMsg.SPM_SET_SPRITE, general.portrait);
+                cmdTarget.SendMsg("TipSprite ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+                cmdTarget.SendMsg("Name", UICtlMsg.CM_SET_VISIBLED, true);
+                cmdTarget.SendMsg("Name", UICtlMsg.CM_SET_TEXT, general.name);
+                cmdTarget.SendMsg("Level", UICtlMsg.CM_SET_VISIBLED, true);
+                cmdTarget.SendMsg("Level", UICtlMsg.CM_SET_TEXT, general.level.ToString());
+                cmdTarget.SendMsg("LevelImg ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true);
             }
         } else {
-            cmdTarget.SendMsg("Anger1Img ( Sprite )", (int)MsgID.MsgID_UI_UIActive, false);
-            cmdTarget.SendMsg("Anger1", (int)MsgID.MsgID_UI_UIActive, false);
-            cmdTarget.SendMsg("Anger2Img ( Sprite )", (int)MsgID.MsgID_UI_UIActive, false);
-            cmdTarget.SendMsg("Anger2", (int)MsgID.MsgID_UI_UIActive, false);
-            cmdTarget.SendMsg("Border ( Sprite )", (int)MsgID.MsgID_UI_UIActive, false);
-            cmdTarget.SendMsg("GeneralImg ( Sprite )", (int)MsgID.MsgID_UI_UIActive, false);
-            cmdTarget.SendMsg("TipSprite ( Sprite )", (int)MsgID.MsgID_UI_UIActive, true);
-            cmdTarget.SendMsg("Name", (int)MsgID.MsgID_UI_UIActive, false);
-            cmdTarget.SendMsg("Level", (int)MsgID.MsgID_UI_UIActive, false);
-            cmdTarget.SendMsg("LevelImg ( Sprite )", (int)MsgID.MsgID_UI_UIActive, false);
+            cmdTarget.SendMsg("Anger1Img ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+            cmdTarget.SendMsg("Anger1", UICtlMsg.CM_SET_VISIBLED, false);
+            cmdTarget.SendMsg("Anger2Img ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+            cmdTarget.SendMsg("Anger2", UICtlMsg.CM_SET_VISIBLED, false);
+            cmdTarget.SendMsg("Border ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+            cmdTarget.SendMsg("GeneralImg ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+            cmdTarget.SendMsg("TipSprite ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true);
+            cmdTarget.SendMsg("Name", UICtlMsg.CM_SET_VISIBLED, false);
+            cmdTarget.SendMsg("Level", UICtlMsg.CM_SET_VISIBLED, false);
+            cmdTarget.SendMsg("LevelImg ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
         }
     }
 

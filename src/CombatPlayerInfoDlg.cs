@@ -53,13 +53,13 @@ public class CombatPlayerInfoDlg : Dialog
     public CombatPlayerInfoDlg(string name, CmdTarget parent)
         : base(name, parent)
     {
-        AddMsg((uint)UIMsgTransDelegate.UIMsgType.eSingleLeftClick, "HeroHide ( Sprite )", OnHidePlayerInfo);
-        AddMsg((uint)UIMsgTransDelegate.UIMsgType.eSingleLeftClick, "MonsterHide ( Sprite )", OnHideMonsterInfo);
-        AddMsg((uint)UIMsgTransDelegate.UIMsgType.eSingleLeftClick, "MonsterShow ( Sprite )", OnShowMonsterInfo);
-        AddMsg((uint)UIMsgTransDelegate.UIMsgType.eSingleLeftClick, "HeroShow ( Sprite )", OnShowPlayerInfo);
+        AddMsg(UICtlMsg.BN_CLICKED, "HeroHide ( Sprite )", OnHidePlayerInfo);
+        AddMsg(UICtlMsg.BN_CLICKED, "MonsterHide ( Sprite )", OnHideMonsterInfo);
+        AddMsg(UICtlMsg.BN_CLICKED, "MonsterShow ( Sprite )", OnShowMonsterInfo);
+        AddMsg(UICtlMsg.BN_CLICKED, "HeroShow ( Sprite )", OnShowPlayerInfo);
         // A null control name catches drags on any control; OnDrag sorts them out by name and drag
         // direction.
-        AddMsg((uint)UIMsgTransDelegate.UIMsgType.eDrag, null, OnDrag);
+        AddMsg(UICtlMsg.DLGS_ONDRAG, null, OnDrag);
     }
 
     public override bool Create()
@@ -78,7 +78,7 @@ public class CombatPlayerInfoDlg : Dialog
         AddBoxCollider("MoveGroup/CoverImg/CoverPrefab");
         
         CmdTarget moveGroup = GetCmdTarget("MoveGroup");
-        moveGroup.AddMsg((uint) UIMsgTransDelegate.UIMsgType.eButtonClick, "Flee", OnFleeBtn);
+        moveGroup.AddMsg(UICtlMsg.BN_CLICKED, "Flee", OnFleeBtn);
         AudioClipUtil.AddUISound("CombatPlayerInfoDlg", "MoveGroup/Flee", "button_click");
         UITweenUtil.AddButtonTween(GetCmdTarget("MoveGroup/Flee"));
 
@@ -90,9 +90,9 @@ public class CombatPlayerInfoDlg : Dialog
 
         // Only one of the two combat panels may be open, so a general info panel that is showing
         // is collapsed here and before each slide-in.
-        if (DlgMgr.SendMsg("CombatGeneralInfoDlg", null, (uint)UIMsgTransDelegate.UIMsgType.eContainerShowPart, 0, 0).GetValue<bool>())
+        if (DlgMgr.SendMsg("CombatGeneralInfoDlg", null, UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>())
         {
-            DlgMgr.SendMsg("CombatGeneralInfoDlg", null, (uint)UIMsgTransDelegate.UIMsgType.eContainerHidePart, 0, 0);
+            DlgMgr.SendMsg("CombatGeneralInfoDlg", null, UICtlMsg.CM_CLOSE, 0, 0);
         }
         return true;
     }
@@ -123,7 +123,7 @@ public class CombatPlayerInfoDlg : Dialog
 
         if (hideSpriteBreathTimerId != -1)
         {
-            RunTimerUtil.DeleteTimer(hideSpriteBreathTimerId);
+            TimerUtil.DeleteTimer(hideSpriteBreathTimerId);
             hideSpriteBreathTimerId = -1;
         }
         generalIcon = string.Empty;                     // 选中的武将所用图集
@@ -137,11 +137,11 @@ public class CombatPlayerInfoDlg : Dialog
 
     public void HideTipsSprite()
     {
-        SendMsg("HeroHide ( Sprite )", (uint)UIMsgTransDelegate.UIMsgType.eCtrVisible, false, 0);
-        SendMsg("HeroShow ( Sprite )", (uint)UIMsgTransDelegate.UIMsgType.eCtrVisible, false, 0);
-        SendMsg("MonsterHide ( Sprite )", (uint)UIMsgTransDelegate.UIMsgType.eCtrVisible, false, 0);
-        SendMsg("MonsterShow ( Sprite )", (uint)UIMsgTransDelegate.UIMsgType.eCtrVisible, false, 0);
-        SendMsg("MoveGroup/CoverImg", (uint)UIMsgTransDelegate.UIMsgType.eCtrVisible, false, 0);
+        SendMsg("HeroHide ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false, 0);
+        SendMsg("HeroShow ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false, 0);
+        SendMsg("MonsterHide ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false, 0);
+        SendMsg("MonsterShow ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false, 0);
+        SendMsg("MoveGroup/CoverImg", UICtlMsg.CM_SET_VISIBLED, false, 0);
     }
 
     /// <summary>
@@ -158,9 +158,9 @@ public class CombatPlayerInfoDlg : Dialog
         isMoving = true;
         HideTipsSprite();
 
-        if (DlgMgr.SendMsg("CombatGeneralInfoDlg", null, (uint)UIMsgTransDelegate.UIMsgType.eContainerShowPart, 0, 0).GetValue<bool>())
+        if (DlgMgr.SendMsg("CombatGeneralInfoDlg", null, UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>())
         {
-            DlgMgr.SendMsg("CombatGeneralInfoDlg", null, (uint)UIMsgTransDelegate.UIMsgType.eContainerHidePart, 0, 0);
+            DlgMgr.SendMsg("CombatGeneralInfoDlg", null, UICtlMsg.CM_CLOSE, 0, 0);
         }
         CmdTarget moveGroup = GetCmdTarget("MoveGroup");
         // Slides from x = -617 (off screen left) to 0. The end callback swaps the arrows and
@@ -168,11 +168,11 @@ public class CombatPlayerInfoDlg : Dialog
         UITweenUtil.TweenUIPosition(moveGroup, new TweenParam<Vector2>(new Vector2(-617, 0), new Vector2(-0f, 0), 0.5f,
             0f, delegate(CmdTarget cmdTarget)
             {
-                SendMsg("MonsterShow ( Sprite )", (uint)UIMsgTransDelegate.UIMsgType.eCtrVisible, true, 0);
-                SendMsg("HeroHide ( Sprite )", (uint)UIMsgTransDelegate.UIMsgType.eCtrVisible, true, 0);
-                SendMsg("HeroHide ( Sprite )", (uint)UIMsgTransDelegate.UIMsgType.eContainerUpdateSize, 145f, 153f);
-                SendMsg("MoveGroup/CoverImg", (uint)UIMsgTransDelegate.UIMsgType.eCtrVisible, true, 0);
-                SendMsg("MoveGroup/CoverImg", (uint)UIMsgTransDelegate.UIMsgType.eContainerUpdateSize, 0f, 0f);
+                SendMsg("MonsterShow ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true, 0);
+                SendMsg("HeroHide ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true, 0);
+                SendMsg("HeroHide ( Sprite )", UICtlMsg.CM_SET_POS, 145f, 153f);
+                SendMsg("MoveGroup/CoverImg", UICtlMsg.CM_SET_VISIBLED, true, 0);
+                SendMsg("MoveGroup/CoverImg", UICtlMsg.CM_SET_POS, 0f, 0f);
                 StartHideSpriteBreathTimer();
                 isMoving = false;
             }
@@ -196,13 +196,13 @@ public class CombatPlayerInfoDlg : Dialog
         UITweenUtil.TweenUIPosition(moveGroup, new TweenParam<Vector2>(Pos, new Vector2(-617, 0), 0.5f,
             0f, delegate(CmdTarget cmdTarget)
             {
-                SendMsg("MonsterShow ( Sprite )", (uint)UIMsgTransDelegate.UIMsgType.eCtrVisible, true, 0);
-                SendMsg("HeroShow ( Sprite )", (uint)UIMsgTransDelegate.UIMsgType.eCtrVisible, true, 0);
-                SendMsg("HeroShow ( Sprite )", (uint)UIMsgTransDelegate.UIMsgType.eContainerUpdateSize, -470f, 153f);
+                SendMsg("MonsterShow ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true, 0);
+                SendMsg("HeroShow ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true, 0);
+                SendMsg("HeroShow ( Sprite )", UICtlMsg.CM_SET_POS, -470f, 153f);
                 // The breath timer only pulses the Hide arrows, so it stops once the panel is
                 // away. The id is not reset to -1 here; StartHideSpriteBreathTimer and Cleanup
                 // delete it again by id.
-                RunTimerUtil.DeleteTimer(hideSpriteBreathTimerId);
+                TimerUtil.DeleteTimer(hideSpriteBreathTimerId);
                 isMoving = false;
             }
             )
@@ -220,9 +220,9 @@ public class CombatPlayerInfoDlg : Dialog
         }
         isMoving = true;
         HideTipsSprite();
-	    if (DlgMgr.SendMsg("CombatGeneralInfoDlg", null, (uint)UIMsgTransDelegate.UIMsgType.eContainerShowPart, 0, 0).GetValue<bool>())
+	    if (DlgMgr.SendMsg("CombatGeneralInfoDlg", null, UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>())
         {
-            DlgMgr.SendMsg("CombatGeneralInfoDlg", null, (uint)UIMsgTransDelegate.UIMsgType.eContainerHidePart, 0, 0);
+            DlgMgr.SendMsg("CombatGeneralInfoDlg", null, UICtlMsg.CM_CLOSE, 0, 0);
         }
 
         CmdTarget moveGroup = GetCmdTarget("MoveGroup");
@@ -231,14 +231,14 @@ public class CombatPlayerInfoDlg : Dialog
         UITweenUtil.TweenUIPosition(moveGroup, new TweenParam<Vector2>(new Vector2(960, 0), new Vector2(347, 0), 0.5f,
             0f, delegate(CmdTarget cmdTarget)
             {
-                SendMsg("HeroShow ( Sprite )", (uint)UIMsgTransDelegate.UIMsgType.eCtrVisible, true, 0);
-                SendMsg("HeroShow ( Sprite )", (uint)UIMsgTransDelegate.UIMsgType.eContainerUpdateSize, -470f, 153f);
-                SendMsg("MonsterHide ( Sprite )", (uint)UIMsgTransDelegate.UIMsgType.eCtrVisible, true, 0);
-                SendMsg("MonsterHide ( Sprite )", (uint)UIMsgTransDelegate.UIMsgType.eContainerUpdateSize, -142f, 153f);
-                SendMsg("MoveGroup/CoverImg", (uint)UIMsgTransDelegate.UIMsgType.eCtrVisible, true, 0);
+                SendMsg("HeroShow ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true, 0);
+                SendMsg("HeroShow ( Sprite )", UICtlMsg.CM_SET_POS, -470f, 153f);
+                SendMsg("MonsterHide ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true, 0);
+                SendMsg("MonsterHide ( Sprite )", UICtlMsg.CM_SET_POS, -142f, 153f);
+                SendMsg("MoveGroup/CoverImg", UICtlMsg.CM_SET_VISIBLED, true, 0);
                 // The cover moves by -347 to make up for the group's x of 347, so it stays centred
                 // on screen.
-                SendMsg("MoveGroup/CoverImg", (uint)UIMsgTransDelegate.UIMsgType.eContainerUpdateSize, -347f, 0f);
+                SendMsg("MoveGroup/CoverImg", UICtlMsg.CM_SET_POS, -347f, 0f);
                 StartHideSpriteBreathTimer();
                 isMoving = false;
             }
@@ -263,11 +263,11 @@ public class CombatPlayerInfoDlg : Dialog
             {
                 // Puts the group back at the player's off-screen x = -617, the start point
                 // ShowPlayerInfo tweens from.
-                SendMsg("MoveGroup", (uint)UIMsgTransDelegate.UIMsgType.eContainerUpdateSize, -617f, 0f);
-                SendMsg("MonsterShow ( Sprite )", (uint)UIMsgTransDelegate.UIMsgType.eCtrVisible, true, 0);
-                SendMsg("HeroShow ( Sprite )", (uint)UIMsgTransDelegate.UIMsgType.eCtrVisible, true, 0);
-                SendMsg("HeroShow ( Sprite )", (uint)UIMsgTransDelegate.UIMsgType.eContainerUpdateSize, -470f, 153f);
-                RunTimerUtil.DeleteTimer(hideSpriteBreathTimerId);
+                SendMsg("MoveGroup", UICtlMsg.CM_SET_POS, -617f, 0f);
+                SendMsg("MonsterShow ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true, 0);
+                SendMsg("HeroShow ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true, 0);
+                SendMsg("HeroShow ( Sprite )", UICtlMsg.CM_SET_POS, -470f, 153f);
+                TimerUtil.DeleteTimer(hideSpriteBreathTimerId);
                 isMoving = false;
             }
             )
@@ -320,15 +320,15 @@ public class CombatPlayerInfoDlg : Dialog
 
     public void SetFleeBtnState()
     {
-        // The enable flag is false exactly when fleeing is allowed; this branch pattern is
-        // repeated in SetDlgInfo.
+        // The button is greyed unless fleeing is allowed; this branch pattern is repeated in
+        // SetDlgInfo.
         if (CombatRoomMgr.Instance.IsMyRound() && CombatRoomMgr.Instance.GetRoom().IsInState(CombatStateType.WaitOperate))
         {
-            SendMsg("MoveGroup/Flee", (uint)UIMsgTransDelegate.UIMsgType.eCtrlEnable, false, 0);
+            SendMsg("MoveGroup/Flee", UICtlMsg.BM_SET_GRAY, false, 0);
         }
         else
         {
-            SendMsg("MoveGroup/Flee", (uint)UIMsgTransDelegate.UIMsgType.eCtrlEnable, true, 0);
+            SendMsg("MoveGroup/Flee", UICtlMsg.BM_SET_GRAY, true, 0);
         }
     }
 
@@ -343,23 +343,23 @@ public class CombatPlayerInfoDlg : Dialog
         PId obj = (PId) IdMgr.Instance.GetObjectById(id);
         SgmrzCombatCharacter combatCharacter = obj.GetParents<SgmrzCombatCharacter>();
 
-        SendMsg("MoveGroup", (uint)UIMsgTransDelegate.UIMsgType.eCtrVisible, true, 0);
+        SendMsg("MoveGroup", UICtlMsg.CM_SET_VISIBLED, true, 0);
         curShowId = id;
 		if(combatCharacter is SgmrzCombatPlayer)
 		{
-            SendMsg("MoveGroup/Flee", (uint)UIMsgTransDelegate.UIMsgType.eCtrVisible, true, 0);
+            SendMsg("MoveGroup/Flee", UICtlMsg.CM_SET_VISIBLED, true, 0);
             if (CombatRoomMgr.Instance.IsMyRound() && CombatRoomMgr.Instance.GetRoom().IsInState(CombatStateType.WaitOperate))
             {
-                SendMsg("MoveGroup/Flee", (uint)UIMsgTransDelegate.UIMsgType.eCtrlEnable, false, 0);
+                SendMsg("MoveGroup/Flee", UICtlMsg.BM_SET_GRAY, false, 0);
             }
             else
             {
-                SendMsg("MoveGroup/Flee", (uint)UIMsgTransDelegate.UIMsgType.eCtrlEnable, true, 0);
+                SendMsg("MoveGroup/Flee", UICtlMsg.BM_SET_GRAY, true, 0);
             }
         }
 		else
 		{
-			SendMsg("MoveGroup/Flee", (uint)UIMsgTransDelegate.UIMsgType.eCtrVisible, false, 0);
+			SendMsg("MoveGroup/Flee", UICtlMsg.CM_SET_VISIBLED, false, 0);
 		}
         
         // 武将信息
@@ -381,9 +381,9 @@ public class CombatPlayerInfoDlg : Dialog
 
     void ShowBasicInfo(SgmrzCombatCharacter player)
     {
-        SendMsg("MoveGroup/PlayerLevel", (uint) UIMsgTransDelegate.UIMsgType.eCtrParamChange, player.Level.ToString(), 0);
-        SendMsg("MoveGroup/Attack", (uint)UIMsgTransDelegate.UIMsgType.eCtrParamChange, player.Attack.ToString(), 0);
-        SendMsg("MoveGroup/Life", (uint)UIMsgTransDelegate.UIMsgType.eCtrParamChange, player.Life.ToString(), 0);
+        SendMsg("MoveGroup/PlayerLevel", UICtlMsg.CM_SET_TEXT, player.Level.ToString(), 0);
+        SendMsg("MoveGroup/Attack", UICtlMsg.CM_SET_TEXT, player.Attack.ToString(), 0);
+        SendMsg("MoveGroup/Life", UICtlMsg.CM_SET_TEXT, player.Life.ToString(), 0);
     }
 
     void ShowGeneralInfo(SgmrzCombatCharacter player)
@@ -391,15 +391,15 @@ public class CombatPlayerInfoDlg : Dialog
         List<SgmrzCombatGeneral> general = player.GetAllCombatGeneral();
         if (general == null || general.Count == 0)
         {
-            SendMsg("MoveGroup/SkillDesc", (uint)UIMsgTransDelegate.UIMsgType.eCtrVisible, false, 0);
-            SendMsg("MoveGroup/Star", (uint)UIMsgTransDelegate.UIMsgType.eCtrVisible, false, 0);
-            SendMsg("MoveGroup/GeneralLevel", (uint)UIMsgTransDelegate.UIMsgType.eCtrVisible, false, 0);
-            SendMsg("MoveGroup/GeneralName", (uint)UIMsgTransDelegate.UIMsgType.eCtrVisible, false, 0);
-            SendMsg("MoveGroup/GeneralImg ( Sprite )", (uint)UIMsgTransDelegate.UIMsgType.eCtrVisible, false, 0);
+            SendMsg("MoveGroup/SkillDesc", UICtlMsg.CM_SET_VISIBLED, false, 0);
+            SendMsg("MoveGroup/Star", UICtlMsg.CM_SET_VISIBLED, false, 0);
+            SendMsg("MoveGroup/GeneralLevel", UICtlMsg.CM_SET_VISIBLED, false, 0);
+            SendMsg("MoveGroup/GeneralName", UICtlMsg.CM_SET_VISIBLED, false, 0);
+            SendMsg("MoveGroup/GeneralImg ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false, 0);
             // With no generals, the detail area and all five slots are hidden.
             for (int i = 1; i <= 5; i++)
             {
-                SendMsg(string.Format("MoveGroup/General{0}", i), (uint) UIMsgTransDelegate.UIMsgType.eCtrVisible, false, 0);
+                SendMsg(string.Format("MoveGroup/General{0}", i), UICtlMsg.CM_SET_VISIBLED, false, 0);
             }
             return;
         }
@@ -410,21 +410,21 @@ public class CombatPlayerInfoDlg : Dialog
         foreach (var item in general)
         {
             group = string.Format("MoveGroup/General{0}", count);
-            SendMsg(group, (uint) UIMsgTransDelegate.UIMsgType.eCtrVisible, true, 0);
-            SendMsg(group + "/Portrait ( Sprite )", (uint)UIMsgTransDelegate.UIMsgType.eSpriteChange, imgs.GetComponent<UIAtlas>(), 0);
-            SendMsg(group + "/Portrait ( Sprite )", (uint)UIMsgTransDelegate.UIMsgType.eSpriteSpriteNameChange, item.GetPortrait(), 0);
+            SendMsg(group, UICtlMsg.CM_SET_VISIBLED, true, 0);
+            SendMsg(group + "/Portrait ( Sprite )", UICtlMsg.STM_SET_UIATLAS, imgs.GetComponent<UIAtlas>(), 0);
+            SendMsg(group + "/Portrait ( Sprite )", UICtlMsg.SPM_SET_SPRITE, item.GetPortrait(), 0);
             IAtlas.Sprite sp = imgs.GetComponent<UIAtlas>().GetSprite(item.GetPortrait());
             // Portraits are drawn at half the atlas size, e.g. a 120x160 sprite shows at 60x80.
-            SendMsg(group + "/Portrait ( Sprite )", (uint)UIMsgTransDelegate.UIMsgType.eCtrlSizeChange, (float)(sp.outer.width * 0.5), (float)(sp.outer.height * 0.5));
+            SendMsg(group + "/Portrait ( Sprite )", UICtlMsg.CM_SET_SIZE, (float)(sp.outer.width * 0.5), (float)(sp.outer.height * 0.5));
 
             string kuangName = GetQualityKuangName(item.GetQuality());
             string childName = string.Format("Kuang{0} ( Sprite )", count);
-            SendMsg(group + "/" + childName, (uint)UIMsgTransDelegate.UIMsgType.eSpriteSpriteNameChange, kuangName, 0);
+            SendMsg(group + "/" + childName, UICtlMsg.SPM_SET_SPRITE, kuangName, 0);
 
             CmdTarget cmdtarget = GetCmdTarget(group);
             // The handler is added again on each refresh.
-            cmdtarget.AddMsg((uint)UIMsgTransDelegate.UIMsgType.eSingleLeftClick, "Kuang" + count + " ( Sprite )", OnSelectGeneral);
-            SendMsg(group + "/SelectImg ( Sprite )", (uint)UIMsgTransDelegate.UIMsgType.eCtrVisible, false, 0);
+            cmdtarget.AddMsg(UICtlMsg.BN_CLICKED, "Kuang" + count + " ( Sprite )", OnSelectGeneral);
+            SendMsg(group + "/SelectImg ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false, 0);
 
             generalCtlInfo[count.ToString()] = item;
             count++;
@@ -433,7 +433,7 @@ public class CombatPlayerInfoDlg : Dialog
         for (; count <= 5; count ++)
         {
             group = string.Format("MoveGroup/General{0}", count);
-            SendMsg(group, (uint)UIMsgTransDelegate.UIMsgType.eCtrVisible, false, 0);
+            SendMsg(group, UICtlMsg.CM_SET_VISIBLED, false, 0);
         }
 
         ShowSingleGeneralInfo(1);
@@ -499,22 +499,22 @@ public class CombatPlayerInfoDlg : Dialog
             string group = string.Format("MoveGroup/General{0}/SelectImg ( Sprite )", i);
             if (i == index)
             {
-                SendMsg(group, (uint) UIMsgTransDelegate.UIMsgType.eCtrVisible, true, 0);
+                SendMsg(group, UICtlMsg.CM_SET_VISIBLED, true, 0);
             }
             else
             {
-                SendMsg(group, (uint) UIMsgTransDelegate.UIMsgType.eCtrVisible, false, 0);
+                SendMsg(group, UICtlMsg.CM_SET_VISIBLED, false, 0);
             }
         }
 
         // Assumes each general has an active skill at slot 0; a null here throws.
         CombatActiveSkill activeSkill = general.GetSkillByPos<CombatActiveSkill>(0);
-        SendMsg("MoveGroup/SkillDesc", (uint)UIMsgTransDelegate.UIMsgType.eCtrVisible, true, 0);
-        SendMsg("MoveGroup/SkillDesc", (uint) UIMsgTransDelegate.UIMsgType.eCtrParamChange, activeSkill.Desc, 0);
+        SendMsg("MoveGroup/SkillDesc", UICtlMsg.CM_SET_VISIBLED, true, 0);
+        SendMsg("MoveGroup/SkillDesc", UICtlMsg.CM_SET_TEXT, activeSkill.Desc, 0);
         
-        SendMsg("MoveGroup/GeneralName", (uint) UIMsgTransDelegate.UIMsgType.eCtrParamChange, general.Name.ToString(), 0);
-        SendMsg("MoveGroup/GeneralLevel", (uint) UIMsgTransDelegate.UIMsgType.eCtrParamChange, general.Level.ToString(), 0);
-        SendMsg("MoveGroup/Star", (uint) UIMsgTransDelegate.UIMsgType.eCtrParamChange, general.Star.ToString(), 0);
+        SendMsg("MoveGroup/GeneralName", UICtlMsg.CM_SET_TEXT, general.Name.ToString(), 0);
+        SendMsg("MoveGroup/GeneralLevel", UICtlMsg.CM_SET_TEXT, general.Level.ToString(), 0);
+        SendMsg("MoveGroup/Star", UICtlMsg.CM_SET_TEXT, general.Star.ToString(), 0);
 
         GeneralData data = LoadObjectMgr.Instance.GetObjectData<GeneralData>(general.ClassId);
         generalIcon = data.IconAtlas;
@@ -553,13 +553,13 @@ public class CombatPlayerInfoDlg : Dialog
             yield break;
         }
 
-        SendMsg("MoveGroup/GeneralImg ( Sprite )", (uint)UIMsgTransDelegate.UIMsgType.eCtrVisible, true, 0);
-        SendMsg("MoveGroup/GeneralImg ( Sprite )", (uint)UIMsgTransDelegate.UIMsgType.eSpriteChange, atlas.GetComponent<UIAtlas>(), 0);
-        SendMsg("MoveGroup/GeneralImg ( Sprite )", (uint)UIMsgTransDelegate.UIMsgType.eSpriteSpriteNameChange, iconImg, 0);
+        SendMsg("MoveGroup/GeneralImg ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true, 0);
+        SendMsg("MoveGroup/GeneralImg ( Sprite )", UICtlMsg.STM_SET_UIATLAS, atlas.GetComponent<UIAtlas>(), 0);
+        SendMsg("MoveGroup/GeneralImg ( Sprite )", UICtlMsg.SPM_SET_SPRITE, iconImg, 0);
 
         IAtlas.Sprite sp = atlas.GetComponent<UIAtlas>().GetSprite(iconImg);
         // The big image is drawn at 80% of its atlas size, e.g. 400x500 becomes 320x400.
-        SendMsg("MoveGroup/GeneralImg ( Sprite )", (uint)UIMsgTransDelegate.UIMsgType.eCtrlSizeChange, (float)(sp.outer.width * 0.8), (float)(sp.outer.height * 0.8));
+        SendMsg("MoveGroup/GeneralImg ( Sprite )", UICtlMsg.CM_SET_SIZE, (float)(sp.outer.width * 0.8), (float)(sp.outer.height * 0.8));
     }
 
     public CtlMsgObject OnHidePlayerInfo(object param, object paramEx)
@@ -633,12 +633,12 @@ public class CombatPlayerInfoDlg : Dialog
     {
         if (hideSpriteBreathTimerId != -1)
         {
-            RunTimerUtil.DeleteTimer(hideSpriteBreathTimerId);
+            TimerUtil.DeleteTimer(hideSpriteBreathTimerId);
             hideSpriteBreathTimerId = -1;
         }
         // Pulses every 3000 ms after a 3000 ms first delay; any old timer is deleted first so only
         // one runs.
-        hideSpriteBreathTimerId = RunTimerUtil.SetTimer(3000, 3000, HideSpriteBreath, null);
+        hideSpriteBreathTimerId = TimerUtil.SetTimer(3000, 3000, HideSpriteBreath, null);
     }
 
     void HideSpriteBreath(object state)
@@ -665,13 +665,13 @@ public class CombatPlayerInfoDlg : Dialog
         isMoving = false;
         curShowId = -1;
 
-        SendMsg("MoveGroup", (uint) UIMsgTransDelegate.UIMsgType.eCtrVisible, false, 0f);
+        SendMsg("MoveGroup", UICtlMsg.CM_SET_VISIBLED, false, 0f);
 
-        SendMsg("MonsterShow ( Sprite )", (uint)UIMsgTransDelegate.UIMsgType.eCtrVisible, true, 0);
-        SendMsg("HeroShow ( Sprite )", (uint)UIMsgTransDelegate.UIMsgType.eCtrVisible, true, 0);
-        SendMsg("HeroShow ( Sprite )", (uint)UIMsgTransDelegate.UIMsgType.eContainerUpdateSize, -470f, 153f);
+        SendMsg("MonsterShow ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true, 0);
+        SendMsg("HeroShow ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true, 0);
+        SendMsg("HeroShow ( Sprite )", UICtlMsg.CM_SET_POS, -470f, 153f);
 
-        SendMsg("MonsterHide ( Sprite )", (uint)UIMsgTransDelegate.UIMsgType.eCtrVisible, false, 0);
-        SendMsg("HeroHide ( Sprite )", (uint)UIMsgTransDelegate.UIMsgType.eCtrVisible, false, 0);
+        SendMsg("MonsterHide ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false, 0);
+        SendMsg("HeroHide ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false, 0);
     }
 }

@@ -36,23 +36,23 @@ public class EnterCombatDlg : EmbedDlg
     public EnterCombatDlg(string name, CmdTarget parent)
         : base(name, parent)
     {
-        AddMsg((int)MsgEnum.UIBUTTON_CLICK, "CloseBtn", OnCloseBtn);
-        AddMsg((int)MsgEnum.UIBUTTON_CLICK, "AutoFightBtn", OnAutoBtn);
-        AddMsg((int)MsgEnum.UIBUTTON_CLICK, "FightBtn", OnFightBtn);
-        AddMsg((int)MsgEnum.UIBUTTON_CLICK, "Group1/AutoBtn", OnAddAutoFightTimes);
-        AddMsg((int)MsgEnum.UIBUTTON_CLICK, "Group1/ConBtn", OnAddCon);
-        AddMsg((int)MsgEnum.UIBUTTON_CLICK, "RankBtn", OnRankInfoBtn);
-        AddCoroutineMsg((int)MsgEnum.UIBUTTON_CLICK, "viewBtn", OnViewBtn);
-        AddCoroutineMsg((int)MsgEnum.UIBUTTON_CLICK, "QuanBtn", OnQuanBtn);
-        MessageDispatcher.RegisterHook((int)MsgEnum.MSG_UPDATE_PLAYERINFO, HookMsgUpdatePlayerInfo);
-        MessageDispatcher.RegisterHook((int)MsgEnum.CSMsgAddAutoFightTimes, HookMsgUpdateAutoFight);
+        AddMsg(UICtlMsg.BN_CLICKED, "CloseBtn", OnCloseBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "AutoFightBtn", OnAutoBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "FightBtn", OnFightBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "Group1/AutoBtn", OnAddAutoFightTimes);
+        AddMsg(UICtlMsg.BN_CLICKED, "Group1/ConBtn", OnAddCon);
+        AddMsg(UICtlMsg.BN_CLICKED, "RankBtn", OnRankInfoBtn);
+        AddCoroutineMsg(UICtlMsg.BN_CLICKED, "viewBtn", OnViewBtn);
+        AddCoroutineMsg(UICtlMsg.BN_CLICKED, "QuanBtn", OnQuanBtn);
+        MessageDispatcher.RegisterHook(MessageCode.MSG_UPDATE_PLAYER_INFO_CODE, HookMsgUpdatePlayerInfo);
+        MessageDispatcher.RegisterHook(MessageCode.MSG_UPDATE_DAILY_INFO_CODE, HookMsgUpdateAutoFight);
     }
 
     public override void Dispose()
     {
         // Hooks are removed here so the dispatcher never calls back into a disposed dialog.
-        MessageDispatcher.UnregisterHook((int)MsgEnum.MSG_UPDATE_PLAYERINFO, HookMsgUpdatePlayerInfo);
-        MessageDispatcher.UnregisterHook((int)MsgEnum.CSMsgAddAutoFightTimes, HookMsgUpdateAutoFight);
+        MessageDispatcher.UnregisterHook(MessageCode.MSG_UPDATE_PLAYER_INFO_CODE, HookMsgUpdatePlayerInfo);
+        MessageDispatcher.UnregisterHook(MessageCode.MSG_UPDATE_DAILY_INFO_CODE, HookMsgUpdateAutoFight);
         base.Dispose();
     }
 
@@ -93,7 +93,7 @@ public class EnterCombatDlg : EmbedDlg
         obList = new Dictionary<int, List<CmdTarget>>();
         rankInfoList = new List<RankInfoImpl>(10);
 
-        SendMsg("Group1/PlayerName", (int)MsgEnum.UILABEL_SETTITLE, string.Empty, 0);
+        SendMsg("Group1/PlayerName", UICtlMsg.CM_SET_TEXT, string.Empty, 0);
 
         listView = GetCmdTarget("Panel").GetComponent<ListView>();
         listView.onShowGoods = OnShowRank;
@@ -115,9 +115,9 @@ public class EnterCombatDlg : EmbedDlg
 
     private void HideRankInfoCtls(bool show)
     {
-        SendMsg("Panel", (int)MsgEnum.CSMsgShow, show, 0);
-        SendMsg("Group1", (int)MsgEnum.CSMsgShow, !show, 0);
-        SendMsg("Group2", (int)MsgEnum.CSMsgShow, show, 0);
+        SendMsg("Panel", UICtlMsg.CM_SET_VISIBLED, show, 0);
+        SendMsg("Group1", UICtlMsg.CM_SET_VISIBLED, !show, 0);
+        SendMsg("Group2", UICtlMsg.CM_SET_VISIBLED, show, 0);
     }
 
     private void AddUISound(string ctlName)
@@ -157,12 +157,12 @@ public class EnterCombatDlg : EmbedDlg
         }
 
         // 关闭自动战斗信息窗口
-        if (this.IsInit && DlgMgr.SendMsg("CombatGeneralInfoDlg", null, (int)MsgEnum.UIDLG_IS_VISIBLED, 0, 0).GetValue<bool>())
-            DlgMgr.SendMsg("CombatGeneralInfoDlg", null, (int)MsgEnum.UIDLG_CLOSE, 0, 0);
+        if (this.IsInit && DlgMgr.SendMsg("CombatGeneralInfoDlg", null, UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>())
+            DlgMgr.SendMsg("CombatGeneralInfoDlg", null, UICtlMsg.CM_CLOSE, 0, 0);
 
         // 关闭增加体力对话框
-        if (this.IsInit && DlgMgr.SendMsg("AddConDlg", null, (int)MsgEnum.UIDLG_IS_VISIBLED, 0, 0).GetValue<bool>())
-            DlgMgr.SendMsg("AddConDlg", null, (int)MsgEnum.UIDLG_CLOSE, 0, 0);
+        if (this.IsInit && DlgMgr.SendMsg("AddConDlg", null, UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>())
+            DlgMgr.SendMsg("AddConDlg", null, UICtlMsg.CM_CLOSE, 0, 0);
         
         // Atlases go back to the pool before the names are nulled; Back needs the names.
         Singleton<DynamicAtlasMgr>.Instance.Back(meAtlasName, "EnterCombatDlg");
@@ -220,7 +220,7 @@ public class EnterCombatDlg : EmbedDlg
 
         sb.Append("[-]");
         string dropString = sb.ToString();
-        SendMsg("Group1/Desc", (int)MsgEnum.UILABEL_SETTITLE, dropString, 0);
+        SendMsg("Group1/Desc", UICtlMsg.CM_SET_TEXT, dropString, 0);
 
         // needCon must be set before SetOtherInfo, which compares it with the current stamina.
         needCon = int.Parse(ht["needCon"].ToString());
@@ -229,9 +229,9 @@ public class EnterCombatDlg : EmbedDlg
         // three star sprites are always set; starNum 2 shows Star1 and Star2 and hides Star3.
         int sn = 1;
         for (; sn <= starNum; sn++)
-            SendMsg(string.Format("Group1/Star{0} ( Sprite )", sn), (int)MsgEnum.CSMsgShow, true, 0);
+            SendMsg(string.Format("Group1/Star{0} ( Sprite )", sn), UICtlMsg.CM_SET_VISIBLED, true, 0);
         for (; sn <= 3; sn++)
-            SendMsg(string.Format("Group1/Star{0} ( Sprite )", sn), (int)MsgEnum.CSMsgShow, false, 0);
+            SendMsg(string.Format("Group1/Star{0} ( Sprite )", sn), UICtlMsg.CM_SET_VISIBLED, false, 0);
 
         // Stamina and auto fight counts are refreshed on every level change, not just on create.
         SetOtherInfo();
@@ -249,9 +249,9 @@ public class EnterCombatDlg : EmbedDlg
         int bai = score / 100;
         int shi = (score - 100 * bai) / 10;
         int ge = score - 100 * bai - 10 * shi;
-        SendMsg("Group1/Score3 ( Sprite )", (int)MsgEnum.UISPRITE_UPDATESPRITE, GetRankImg(bai), 0);
-        SendMsg("Group1/Score2 ( Sprite )", (int)MsgEnum.UISPRITE_UPDATESPRITE, GetRankImg(shi), 0);
-        SendMsg("Group1/Score1 ( Sprite )", (int)MsgEnum.UISPRITE_UPDATESPRITE, GetRankImg(ge), 0);
+        SendMsg("Group1/Score3 ( Sprite )", UICtlMsg.SPM_SET_SPRITE, GetRankImg(bai), 0);
+        SendMsg("Group1/Score2 ( Sprite )", UICtlMsg.SPM_SET_SPRITE, GetRankImg(shi), 0);
+        SendMsg("Group1/Score1 ( Sprite )", UICtlMsg.SPM_SET_SPRITE, GetRankImg(ge), 0);
     }
 
     private void SetOtherInfo()
@@ -261,21 +261,21 @@ public class EnterCombatDlg : EmbedDlg
         curCon = player.GetFCon().Con;
         StringBuilder conSB = new StringBuilder();
         conSB.Append(curCon).Append("/").Append(player.GetFCon().getMaxCon());
-        SendMsg("Group1/Con", (int)MsgEnum.UILABEL_SETTITLE, conSB.ToString(), 0);
-        SendMsg("Group1/ConTime", (int)MsgEnum.UILABEL_SETTITLE, string.Empty, 0);
+        SendMsg("Group1/Con", UICtlMsg.CM_SET_TEXT, conSB.ToString(), 0);
+        SendMsg("Group1/ConTime", UICtlMsg.CM_SET_TEXT, string.Empty, 0);
         // 设置自动战斗次数
         conSB = new StringBuilder();
         int maxTimes = MeMgr.Instance.GetMaxAutoFightTimes();
         // -1 from GetMaxAutoFightTimes means no daily limit on auto fights.
         if (maxTimes == -1)
-            SendMsg("Group1/Auto", (int)MsgEnum.UILABEL_SETTITLE, "无限制", 0);
+            SendMsg("Group1/Auto", UICtlMsg.CM_SET_TEXT, "无限制", 0);
         else
         {
             // Remaining times are the daily maximum minus the count used today (daily info type
             // 4); with a max of 20 and 7 used, the label reads "7" no, it reads "13/20".
             curAutoFightTimes = maxTimes - DailyInfoMgr.Instance.GetDailyInfoByType(4);
             conSB.Append(curAutoFightTimes).Append("/").Append(maxTimes);
-            SendMsg("Group1/Auto", (int)MsgEnum.UILABEL_SETTITLE, conSB.ToString(), 0);
+            SendMsg("Group1/Auto", UICtlMsg.CM_SET_TEXT, conSB.ToString(), 0);
         }
         string tmpCon = needCon.ToString();
         // When stamina is short the number turns red and starts flashing; otherwise any running
@@ -287,7 +287,7 @@ public class EnterCombatDlg : EmbedDlg
         }
         else
             StopCoroutine("ShowConAni");
-        SendMsg("Group1/NeedCon", (int)MsgEnum.UILABEL_SETTITLE, needConPrefix + tmpCon, 0);
+        SendMsg("Group1/NeedCon", UICtlMsg.CM_SET_TEXT, needConPrefix + tmpCon, 0);
     }
 
     /// <summary>
@@ -305,9 +305,9 @@ public class EnterCombatDlg : EmbedDlg
             string redCon = "[FF0000]" + witheCon + "[-]";
             for (int i = 0; i < 3; i++)
             {
-                SendMsg("Group1/NeedCon", (int)MsgEnum.UILABEL_SETTITLE, needConPrefix + witheCon, 0);
+                SendMsg("Group1/NeedCon", UICtlMsg.CM_SET_TEXT, needConPrefix + witheCon, 0);
                 yield return new WaitForSeconds(0.05f);
-                SendMsg("Group1/NeedCon", (int)MsgEnum.UILABEL_SETTITLE, needConPrefix + redCon, 0);
+                SendMsg("Group1/NeedCon", UICtlMsg.CM_SET_TEXT, needConPrefix + redCon, 0);
                 yield return new WaitForSeconds(0.05f);
             }
             yield return new WaitForSeconds(10f);
@@ -323,8 +323,8 @@ public class EnterCombatDlg : EmbedDlg
         GeneralData data = GetGeneralDataByDungeonId(dungeonLevel);
         meAtlasName = string.Format("{0}_c", MeMgr.Instance.GetMe().GetPortrait());
         monsterAtlasName = string.Format("{0}_c", data.Portrait);
-        SendMsg("Group1/PlayerInfo1 ( Sprite )", (int)MsgEnum.CSMsgShow, false, 0);
-        SendMsg("Group1/PlayerInfo2 ( Sprite )", (int)MsgEnum.CSMsgShow, false, 0);
+        SendMsg("Group1/PlayerInfo1 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false, 0);
+        SendMsg("Group1/PlayerInfo2 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false, 0);
         // Each atlas applied for here is handed back in Cleanup under the same owner name
         // "EnterCombatDlg".
         Singleton<DynamicAtlasMgr>.Instance.ApplyFor(new string[] { meAtlasName, monsterAtlasName } , "EnterCombatDlg", delegate(bool isDirect) {
@@ -358,32 +358,32 @@ public class EnterCombatDlg : EmbedDlg
         // opposite. The fight buttons shown depend on this branch.
         if (dungeonLevel % 5 == 0)
         {
-            SendMsg("Group1/PlayerInfo1 ( Sprite )", (int)MsgEnum.CSMsgShow, true, 0);
-            SendMsg("Group1/PlayerInfo1 ( Sprite )", (int)MsgEnum.UISPRITE_SETATLAS, (e1.GetComponent("UIAtlas") as UIAtlas), 0);
-            SendMsg("Group1/PlayerInfo1 ( Sprite )", (int)MsgEnum.UISPRITE_UPDATESPRITE, rightIconSp, 0);
-            SendMsg("Group1/VsImg ( Sprite )", (int)MsgEnum.CSMsgShow, true, 0);
+            SendMsg("Group1/PlayerInfo1 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true, 0);
+            SendMsg("Group1/PlayerInfo1 ( Sprite )", UICtlMsg.STM_SET_UIATLAS, (e1.GetComponent("UIAtlas") as UIAtlas), 0);
+            SendMsg("Group1/PlayerInfo1 ( Sprite )", UICtlMsg.SPM_SET_SPRITE, rightIconSp, 0);
+            SendMsg("Group1/VsImg ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true, 0);
 
-            SendMsg("Group1/PlayerInfo2 ( Sprite )", (int)MsgEnum.CSMsgShow, true, 0);
-            SendMsg("Group1/PlayerInfo2 ( Sprite )", (int)MsgEnum.UISPRITE_SETATLAS, (e2.GetComponent("UIAtlas") as UIAtlas), 0);
-            SendMsg("Group1/PlayerInfo2 ( Sprite )", (int)MsgEnum.UISPRITE_UPDATESPRITE, leftIconSp, 0);
-            SendMsg("QuanBtn", (int)MsgEnum.CSMsgShow, false, 0);
-            SendMsg("Group1/PlayerName", (int)MsgEnum.UILABEL_SETTITLE, player.Name, 0);
-            SendMsg("AutoFightBtn", (int)MsgEnum.CSMsgShow, false, 0);
-            SendMsg("viewBtn", (int)MsgEnum.CSMsgShow, true, 0);
+            SendMsg("Group1/PlayerInfo2 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true, 0);
+            SendMsg("Group1/PlayerInfo2 ( Sprite )", UICtlMsg.STM_SET_UIATLAS, (e2.GetComponent("UIAtlas") as UIAtlas), 0);
+            SendMsg("Group1/PlayerInfo2 ( Sprite )", UICtlMsg.SPM_SET_SPRITE, leftIconSp, 0);
+            SendMsg("QuanBtn", UICtlMsg.CM_SET_VISIBLED, false, 0);
+            SendMsg("Group1/PlayerName", UICtlMsg.CM_SET_TEXT, player.Name, 0);
+            SendMsg("AutoFightBtn", UICtlMsg.CM_SET_VISIBLED, false, 0);
+            SendMsg("viewBtn", UICtlMsg.CM_SET_VISIBLED, true, 0);
         }
         else
         {
-            SendMsg("Group1/VsImg ( Sprite )", (int)MsgEnum.CSMsgShow, true, 0);
-            SendMsg("Group1/PlayerInfo1 ( Sprite )", (int)MsgEnum.CSMsgShow, true, 0);
-            SendMsg("Group1/PlayerInfo1 ( Sprite )", (int)MsgEnum.UISPRITE_SETATLAS, (e1.GetComponent("UIAtlas") as UIAtlas), 0);
-            SendMsg("Group1/PlayerInfo1 ( Sprite )", (int)MsgEnum.UISPRITE_UPDATESPRITE, rightIconSp, 0);
-            SendMsg("Group1/PlayerInfo2 ( Sprite )", (int)MsgEnum.CSMsgShow, true, 0);
-            SendMsg("Group1/PlayerInfo2 ( Sprite )", (int)MsgEnum.UISPRITE_SETATLAS, (e2.GetComponent("UIAtlas") as UIAtlas), 0);
-            SendMsg("Group1/PlayerInfo2 ( Sprite )", (int)MsgEnum.UISPRITE_UPDATESPRITE, leftIconSp, 0);
-            SendMsg("Group1/PlayerName", (int)MsgEnum.UILABEL_SETTITLE, player.Name, 0);
-            SendMsg("QuanBtn", (int)MsgEnum.CSMsgShow, false, 0);
-            SendMsg("viewBtn", (int)MsgEnum.CSMsgShow, false, 0);
-            SendMsg("AutoFightBtn", (int)MsgEnum.CSMsgShow, true, 0);
+            SendMsg("Group1/VsImg ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true, 0);
+            SendMsg("Group1/PlayerInfo1 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true, 0);
+            SendMsg("Group1/PlayerInfo1 ( Sprite )", UICtlMsg.STM_SET_UIATLAS, (e1.GetComponent("UIAtlas") as UIAtlas), 0);
+            SendMsg("Group1/PlayerInfo1 ( Sprite )", UICtlMsg.SPM_SET_SPRITE, rightIconSp, 0);
+            SendMsg("Group1/PlayerInfo2 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true, 0);
+            SendMsg("Group1/PlayerInfo2 ( Sprite )", UICtlMsg.STM_SET_UIATLAS, (e2.GetComponent("UIAtlas") as UIAtlas), 0);
+            SendMsg("Group1/PlayerInfo2 ( Sprite )", UICtlMsg.SPM_SET_SPRITE, leftIconSp, 0);
+            SendMsg("Group1/PlayerName", UICtlMsg.CM_SET_TEXT, player.Name, 0);
+            SendMsg("QuanBtn", UICtlMsg.CM_SET_VISIBLED, false, 0);
+            SendMsg("viewBtn", UICtlMsg.CM_SET_VISIBLED, false, 0);
+            SendMsg("AutoFightBtn", UICtlMsg.CM_SET_VISIBLED, true, 0);
         }
     }
 
@@ -421,7 +421,7 @@ public class EnterCombatDlg : EmbedDlg
     /// </summary>
     private void InitUpdatePointTimer()
     {
-        SendMsg("Group1/ConTime", (int)MsgEnum.UILABEL_SETTITLE, string.Empty, 0);
+        SendMsg("Group1/ConTime", UICtlMsg.CM_SET_TEXT, string.Empty, 0);
         // Ticks every 500 ms to refresh the stamina recovery countdown; the id is kept so Cleanup
         // can delete the timer.
         updateTimerId = TimerUtil.SetTimer(500, 500, UpdateAutoFightCount, null);
@@ -461,11 +461,11 @@ public class EnterCombatDlg : EmbedDlg
         long conLeftTime = player.GetFCon().GetNextTimeUpdateCon();
         // At full stamina nothing recovers, so the countdown label is cleared.
         if (player.GetFCon().Con == player.GetFCon().getMaxCon())
-            SendMsg("Group1/ConTime", (int)MsgEnum.UILABEL_SETTITLE, string.Empty, 0);
+            SendMsg("Group1/ConTime", UICtlMsg.CM_SET_TEXT, string.Empty, 0);
         else
         {
             string str = GlobalFunction.UpdateLeftTime(conLeftTime, string.Empty);
-            SendMsg("Group1/ConTime", (int)MsgEnum.UILABEL_SETTITLE, str, 0);
+            SendMsg("Group1/ConTime", UICtlMsg.CM_SET_TEXT, str, 0);
         }
     }
 #endregion
@@ -586,7 +586,7 @@ public class EnterCombatDlg : EmbedDlg
         Hashtable table = new Hashtable();
         table["level"] = dungeonLevel;
         table["operatorId"] = false;
-        DlgMgr.SendMsg("CombatGeneralInfoDlg", null, (int)MsgEnum.UIDLG_DLGINTERFACE_MSG, "SetBossInfo", table);
+        DlgMgr.SendMsg("CombatGeneralInfoDlg", null, UICtlMsg.CM_CALL_METHOD, "SetBossInfo", table);
     }
 
     public void HookMsgUpdatePlayerInfo(int msgNo)
@@ -628,7 +628,7 @@ public class EnterCombatDlg : EmbedDlg
     public CtlMsgObject OnRankInfoBtn(object param, object paramEx)
     {
         // The reply is expected to call ShowRankInfo with the ranking data.
-        Singleton<CommunicateMgr>.Instance.SendMessage((int)MsgEnum.NTF_Get_DjwsRankInfo, new object[1] { dungeonLevel });
+        Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_GET_DJWS_RANK_CODE, new object[1] { dungeonLevel });
         return null;
     }
 
@@ -640,17 +640,17 @@ public class EnterCombatDlg : EmbedDlg
         CmdTarget selectBtn = ob.GetCmdTarget("NormalImg ( Sprite )");
         selectBtn.AddComponent<ListViewContent>().listView = listView;
         // The press message carries the row name, which OnSelectRankItem uses to find it.
-        p.AddMsg((int)MsgEnum.UIBUTTON_PRESS, "" + index + "/NormalImg ( Sprite )", OnSelectRankItem);
+        p.AddMsg(UICtlMsg.BN_PRESS_DOWN, "" + index + "/NormalImg ( Sprite )", OnSelectRankItem);
         return ob;
     }
 
     private void SetPreobInfo(RankInfoImpl info, CmdTarget ob, CmdTarget p)
     {
         string path = string.Format("{0}/{1}/{2}/", "Panel",p.name, ob.name);
-        SendMsg(path + "Name", (int)MsgEnum.UILABEL_SETTITLE, info.name, 0);
-        SendMsg(path + "Score", (int)MsgEnum.UILABEL_SETTITLE, info.para.ToString(), 0);
+        SendMsg(path + "Name", UICtlMsg.CM_SET_TEXT, info.name, 0);
+        SendMsg(path + "Score", UICtlMsg.CM_SET_TEXT, info.para.ToString(), 0);
         string spriteName = GetRankImg(info.rank);
-        SendMsg(path + "Rank ( Sprite )", (int)MsgEnum.UISPRITE_UPDATESPRITE, spriteName, 0);
+        SendMsg(path + "Rank ( Sprite )", UICtlMsg.SPM_SET_SPRITE, spriteName, 0);
         CmdTarget rank = GetCmdTarget(path + "Rank ( Sprite )");
         UISprite s1 = rank.GetComponent<UISprite>();
         s1.MakePixelPerfect();
@@ -659,18 +659,18 @@ public class EnterCombatDlg : EmbedDlg
         if (info.rank <= 3 && info.rank > 0)
         {
             string jiangpaiName = GetJiangPaiImg(info.rank);
-            SendMsg(path + "JiangPai ( Sprite )", (int)MsgEnum.CSMsgShow, true, 0);
-            SendMsg(path + "JiangPai ( Sprite )", (int)MsgEnum.UISPRITE_UPDATESPRITE, jiangpaiName, 0);
+            SendMsg(path + "JiangPai ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true, 0);
+            SendMsg(path + "JiangPai ( Sprite )", UICtlMsg.SPM_SET_SPRITE, jiangpaiName, 0);
             CmdTarget jiangpai = GetCmdTarget(path + "JiangPai ( Sprite )");
             UISprite s2 = jiangpai.GetComponent<UISprite>();
             s2.MakePixelPerfect();
         }
         else
         {
-            SendMsg(path + "JiangPai ( Sprite )", (int)MsgEnum.CSMsgShow, false, 0);
+            SendMsg(path + "JiangPai ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false, 0);
         }
         // Reused rows may still show a selection, so it is hidden on every fill.
-        SendMsg(path + "SelectImg ( Sprite )", (int)MsgEnum.CSMsgShow, false, 0);
+        SendMsg(path + "SelectImg ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false, 0);
     }
 
     public void OnShowRank(int curPage)
@@ -756,27 +756,27 @@ public class EnterCombatDlg : EmbedDlg
         // 设置自己的评分和排名
         if (rank <= 3 && rank > 0)
         {
-            SendMsg("Group2/MyRankInfo/MyJiangPai ( Sprite )", (int)MsgEnum.CSMsgShow, true, 0);
-            SendMsg("Group2/MyRankInfo/MyJiangPai ( Sprite )", (int)MsgEnum.UISPRITE_UPDATESPRITE, GetJiangPaiImg(rank), 0);
+            SendMsg("Group2/MyRankInfo/MyJiangPai ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true, 0);
+            SendMsg("Group2/MyRankInfo/MyJiangPai ( Sprite )", UICtlMsg.SPM_SET_SPRITE, GetJiangPaiImg(rank), 0);
             CmdTarget jiangpai = GetCmdTarget("Group2/MyRankInfo/MyJiangPai ( Sprite )");
             UISprite s1 = jiangpai.GetComponent<UISprite>();
             s1.MakePixelPerfect();
         }
         else
-            SendMsg("Group2/MyRankInfo/MyJiangPai ( Sprite )", (int)MsgEnum.CSMsgShow, false, 0);
+            SendMsg("Group2/MyRankInfo/MyJiangPai ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false, 0);
         string sprt = string.Empty;
         // Rank 0 means the player is not ranked and gets the fallback digit sprite.
         if (rank == 0)
             sprt = "link_num_11";
         else
             sprt = GetRankImg(rank);
-        SendMsg("Group2/MyRankInfo/MyRank ( Sprite )", (int)MsgEnum.UISPRITE_UPDATESPRITE, sprt, 0);
+        SendMsg("Group2/MyRankInfo/MyRank ( Sprite )", UICtlMsg.SPM_SET_SPRITE, sprt, 0);
         CmdTarget rr = GetCmdTarget("Group2/MyRankInfo/MyRank ( Sprite )");
         UISprite s2 = rr.GetComponent<UISprite>();
         s2.MakePixelPerfect();
         int score = MeMgr.Instance.GetMe().GetFAttrib().GetDjwsScoreByLevel(dungeonLevel);
-        SendMsg("Group2/MyRankInfo/MyScore", (int)MsgEnum.UILABEL_SETTITLE, score.ToString(), 0);
-        SendMsg("Group2/MyRankInfo/MyName", (int)MsgEnum.UILABEL_SETTITLE, MeMgr.Instance.GetMe().Name, 0);
+        SendMsg("Group2/MyRankInfo/MyScore", UICtlMsg.CM_SET_TEXT, score.ToString(), 0);
+        SendMsg("Group2/MyRankInfo/MyName", UICtlMsg.CM_SET_TEXT, MeMgr.Instance.GetMe().Name, 0);
     }
 
     public string GetJiangPaiImg(int rank)
@@ -820,7 +820,7 @@ public class EnterCombatDlg : EmbedDlg
     {
         // The old highlight is removed first so only one row is marked at a time.
         if (selectOb != null)
-            selectOb.SendMsg("SelectImg ( Sprite )", (int)MsgEnum.CSMsgShow, false, 0);
+            selectOb.SendMsg("SelectImg ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false, 0);
         string name = param.ToString();
         string path = string.Format("Panel/Grid/{0}", name);
         CmdTarget ob = GetCmdTarget(path);
@@ -828,7 +828,7 @@ public class EnterCombatDlg : EmbedDlg
         if (ob == null)
             return null;
         selectOb = ob;
-        ob.SendMsg("SelectImg ( Sprite )", (int)MsgEnum.CSMsgShow, true, 0);
+        ob.SendMsg("SelectImg ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true, 0);
         return null;
     }
     #endregion

@@ -62,7 +62,7 @@ public class FightDlg : Dialog
         AddMsg(3000, null, OnSetCombatResult);
         AddMsg(3001, null, OnGetShowPlayer);
         AddMsg(3002, null, OnGetDelayAttackEnd);
-        AddMsg(CtlMessage.OnClick, "Exit", OnFleeBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "Exit", OnFleeBtn);
     }
     #endregion
 
@@ -119,9 +119,9 @@ public class FightDlg : Dialog
         this.magics = new List<string>();
         this.generalAtlas = new List<string>();
 
-        this.SendMsg("HeroSkill", CtlMsgType.CmdControl_SetVisible, false);
-        this.SendMsg("MonsterSkill", CtlMsgType.CmdControl_SetVisible, false);
-        this.SendMsg("Exit", CtlMsgType.CmdControl_SetVisible, false, 0);
+        this.SendMsg("HeroSkill", UICtlMsg.CM_SET_VISIBLED, false);
+        this.SendMsg("MonsterSkill", UICtlMsg.CM_SET_VISIBLED, false);
+        this.SendMsg("Exit", UICtlMsg.CM_SET_VISIBLED, false, 0);
 
         //变量初使化
         this.heroAtlasName = string.Empty;
@@ -131,51 +131,51 @@ public class FightDlg : Dialog
 
         UIAtlas fightAtlas = ProjectObjectMgr.Instance.Take("FightAtlas").GetComponent<UIAtlas>();
 
-        SendMsg("HeroMetalSprite ( Sprite )", CtlMsgType.BatchControl_SetAtlas, fightAtlas);
-        SendMsg("HeroMetalSprite ( Sprite )", CtlMsgType.CmdControl_SetVisible, false);
+        SendMsg("HeroMetalSprite ( Sprite )", UICtlMsg.STM_SET_UIATLAS, fightAtlas);
+        SendMsg("HeroMetalSprite ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
         CreateAnimation("HeroMetalSprite ( Sprite )", "Metal");
 
-        SendMsg("HeroWoodSprite ( Sprite )", CtlMsgType.BatchControl_SetAtlas, fightAtlas);
-        SendMsg("HeroWoodSprite ( Sprite )", CtlMsgType.CmdControl_SetVisible, false);
+        SendMsg("HeroWoodSprite ( Sprite )", UICtlMsg.STM_SET_UIATLAS, fightAtlas);
+        SendMsg("HeroWoodSprite ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
         CreateAnimation("HeroWoodSprite ( Sprite )", "Wood");
 
-        SendMsg("HeroWaterSprite ( Sprite )", CtlMsgType.BatchControl_SetAtlas, fightAtlas);
-        SendMsg("HeroWaterSprite ( Sprite )", CtlMsgType.CmdControl_SetVisible, false);
+        SendMsg("HeroWaterSprite ( Sprite )", UICtlMsg.STM_SET_UIATLAS, fightAtlas);
+        SendMsg("HeroWaterSprite ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
         CreateAnimation("HeroWaterSprite ( Sprite )", "Water");
 
-        SendMsg("HeroFireSprite ( Sprite )", CtlMsgType.BatchControl_SetAtlas, fightAtlas);
-        SendMsg("HeroFireSprite ( Sprite )", CtlMsgType.CmdControl_SetVisible, false);
+        SendMsg("HeroFireSprite ( Sprite )", UICtlMsg.STM_SET_UIATLAS, fightAtlas);
+        SendMsg("HeroFireSprite ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
         CreateAnimation("HeroFireSprite ( Sprite )", "Fire");
 
-        SendMsg("HeroEarthSprite ( Sprite )", CtlMsgType.BatchControl_SetAtlas, fightAtlas);
-        SendMsg("HeroEarthSprite ( Sprite )", CtlMsgType.CmdControl_SetVisible, false);
+        SendMsg("HeroEarthSprite ( Sprite )", UICtlMsg.STM_SET_UIATLAS, fightAtlas);
+        SendMsg("HeroEarthSprite ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
         CreateAnimation("HeroEarthSprite ( Sprite )", "Earth");
 
-        SendMsg("monsterMetalSprite ( Sprite )", CtlMsgType.BatchControl_SetAtlas, fightAtlas);
-        SendMsg("monsterMetalSprite ( Sprite )", CtlMsgType.CmdControl_SetVisible, false);
+        SendMsg("monsterMetalSprite ( Sprite )", UICtlMsg.STM_SET_UIATLAS, fightAtlas);
+        SendMsg("monsterMetalSprite ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
         CreateAnimation("monsterMetalSprite ( Sprite )", "Metal");
 
-        SendMsg("monsterWoodSprite ( Sprite )", CtlMsgType.BatchControl_SetAtlas, fightAtlas);
-        SendMsg("monsterWoodSprite ( Sprite )", CtlMsgType.CmdControl_SetVisible, false);
+        SendMsg("monsterWoodSprite ( Sprite )", UICtlMsg.STM_SET_UIATLAS, fightAtlas);
+        SendMsg("monsterWoodSprite ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
         CreateAnimation("monsterWoodSprite ( Sprite )", "Wood");
 
-        SendMsg("monsterWaterSprite ( Sprite )", CtlMsgType.BatchControl_SetAtlas, fightAtlas);
-        SendMsg("monsterWaterSprite ( Sprite )", CtlMsgType.CmdControl_SetVisible, false);
+        SendMsg("monsterWaterSprite ( Sprite )", UICtlMsg.STM_SET_UIATLAS, fightAtlas);
+        SendMsg("monsterWaterSprite ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
         CreateAnimation("monsterWaterSprite ( Sprite )", "Water");
 
-        SendMsg("monsterFireSprite ( Sprite )", CtlMsgType.BatchControl_SetAtlas, fightAtlas);
-        SendMsg("monsterFireSprite ( Sprite )", CtlMsgType.CmdControl_SetVisible, false);
+        SendMsg("monsterFireSprite ( Sprite )", UICtlMsg.STM_SET_UIATLAS, fightAtlas);
+        SendMsg("monsterFireSprite ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
         CreateAnimation("monsterFireSprite ( Sprite )", "Fire");
 
-        SendMsg("monsterEarthSprite ( Sprite )", CtlMsgType.BatchControl_SetAtlas, fightAtlas);
-        SendMsg("monsterEarthSprite ( Sprite )", CtlMsgType.CmdControl_SetVisible, false);
+        SendMsg("monsterEarthSprite ( Sprite )", UICtlMsg.STM_SET_UIATLAS, fightAtlas);
+        SendMsg("monsterEarthSprite ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
         CreateAnimation("monsterEarthSprite ( Sprite )", "Earth");
 
-        SendMsg("HeroCoverSprite", CtlMsgType.CmdControl_SetVisible, false);
-        SendMsg("MonsterCoverSprite", CtlMsgType.CmdControl_SetVisible, false);
+        SendMsg("HeroCoverSprite", UICtlMsg.CM_SET_VISIBLED, false);
+        SendMsg("MonsterCoverSprite", UICtlMsg.CM_SET_VISIBLED, false);
 
-        SendMsg("HeroAttack ( Sprite )", CtlMsgType.CmdControl_SetVisible, false);
-        SendMsg("MonsterAttack ( Sprite )", CtlMsgType.CmdControl_SetVisible, false);
+        SendMsg("HeroAttack ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+        SendMsg("MonsterAttack ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
 
 
         return true;
@@ -194,7 +194,7 @@ public class FightDlg : Dialog
         this.CloseRelativeDlgs();
 
         this.CleanMagic();
-        this.SendMsg("Exit", CtlMsgType.CmdControl_SetVisible, false, 0);
+        this.SendMsg("Exit", UICtlMsg.CM_SET_VISIBLED, false, 0);
         
         // Every atlas collected by LoadGeneralAtlas was applied for under the "FightDlg" owner, so
         // each one is handed back under that same owner before the list is emptied.
@@ -282,8 +282,8 @@ public class FightDlg : Dialog
 
     private void CloseRelativeDlgs()
     {
-        DlgMgr.SendMsg("CombatPlayerInfoDlg", null, (int)U2D.ViewModel.Dlgs.Ctrls.CtlMessage.ControlEnd, 0, 0);
-        DlgMgr.SendMsg("SystemMessageDlg", null, (int)U2D.ViewModel.Dlgs.Ctrls.CtlMessage.ControlEnd, 0, 0);
+        DlgMgr.SendMsg("CombatPlayerInfoDlg", null, UICtlMsg.CM_CLOSE, 0, 0);
+        DlgMgr.SendMsg("SystemMessageDlg", null, UICtlMsg.CM_CLOSE, 0, 0);
     }
     /// <summary>
     /// Pre-builds pooled sprites for the "Hero" and "Monster" names, which SetHeroInfo and
@@ -645,14 +645,14 @@ public class FightDlg : Dialog
     {
         if ("HeroLifePro/HeroLife" == name)
         {
-            SendMsg("HeroLifePro", CtlMsgType.BarControl_SetPercent, (float)curValue / (float)maxValue);
+            SendMsg("HeroLifePro", UICtlMsg.SLM_SET_VALUE, (float)curValue / (float)maxValue);
         }
         else
         {
-            SendMsg("monsterLifePro", CtlMsgType.BarControl_SetPercent, (float)curValue / (float)maxValue);
+            SendMsg("monsterLifePro", UICtlMsg.SLM_SET_VALUE, (float)curValue / (float)maxValue);
         }
 
-        SendMsg(name, CtlMsgType.TextControlSetText, curValue.ToString()+"/"+maxValue.ToString());
+        SendMsg(name, UICtlMsg.CM_SET_TEXT, curValue.ToString()+"/"+maxValue.ToString());
 
         // The warning uses trueMaxLife, not the maxLife shown on the bar. With trueMaxLife 1000 it
         // starts at 200 or less. At 0 life the warning is hidden.
@@ -855,8 +855,8 @@ public class FightDlg : Dialog
 
         player.curLife = player.curLife + (int)table["score"];
 
-        SendMsg("HeroLifePro", CtlMsgType.SliderControl_SetValue, 0);
-        SendMsg("HeroLifePro/HeroLife", CtlMsgType.TextControlSetText, player.curLife.ToString());
+        SendMsg("HeroLifePro", UICtlMsg.SLM_SET_VALUE, 0);
+        SendMsg("HeroLifePro/HeroLife", UICtlMsg.CM_SET_TEXT, player.curLife.ToString());
 
     }
     public void AddScore(Hashtable table)
@@ -904,8 +904,8 @@ public class FightDlg : Dialog
         int curEnergy = (int)table["curEnergy"];
         int maxEnergy = (int)table["maxEnergy"];
 
-        SendMsg("TimeLeftPro", CtlMsgType.SliderControl_SetValue, (float)curEnergy / (float)maxEnergy);
-        SendMsg("TimeLeftPro", CtlMsgType.TextControlSetText, curEnergy.ToString() + "/" + maxEnergy.ToString());
+        SendMsg("TimeLeftPro", UICtlMsg.SLM_SET_VALUE, (float)curEnergy / (float)maxEnergy);
+        SendMsg("TimeLeftPro", UICtlMsg.CM_SET_TEXT, curEnergy.ToString() + "/" + maxEnergy.ToString());
     }
 
     #region 战斗中的UI显示
@@ -1160,7 +1160,7 @@ public class FightDlg : Dialog
         }
         foreach (var item in polarMap)
         {
-            this.SendMsg(heroType + gameType + item.Key, CtlMsgType.TextControlSetText, item.Value.ToString());
+            this.SendMsg(heroType + gameType + item.Key, UICtlMsg.CM_SET_TEXT, item.Value.ToString());
         }
     }
 
@@ -1324,16 +1324,16 @@ public class FightDlg : Dialog
         Dialog dlg = DlgMgr.GetCmdTarget<Dialog>("CombatPlayerInfoDlg");
         if (dlg != null && dlg.IsInit)
         {
-            if (!DlgMgr.SendMsg("CombatPlayerInfoDlg", null, (int)CtlMessage.IsVisible).GetValue<bool>())
+            if (!DlgMgr.SendMsg("CombatPlayerInfoDlg", null, UICtlMsg.CM_GET_VISIBLED).GetValue<bool>())
             {
-                DlgMgr.SendMsg("CombatPlayerInfoDlg", null, (int)CtlMessage.ControlSetVisible, true);
+                DlgMgr.SendMsg("CombatPlayerInfoDlg", null, UICtlMsg.CM_SET_VISIBLED, true);
             }
         }
         else
         {
             yield return CmdTarget.StartCoroutine(LoadUtil.CoroutineTryOpenDlg("CombatPlayerInfoDlg"));
         }
-        DlgMgr.SendMsg("CombatPlayerInfoDlg", null, (int)CtlMessage.ControlCallback, "SetDlgInfo", id);
+        DlgMgr.SendMsg("CombatPlayerInfoDlg", null, UICtlMsg.CM_CALL_METHOD, "SetDlgInfo", id);
 
     }
 
@@ -1357,7 +1357,7 @@ public class FightDlg : Dialog
         for (int i = 1; i <= 5; i++)
         {
             string obj = name + i;
-            this.SendMsg(obj, CtlMsgType.CmdControl_SetVisible, false);
+            this.SendMsg(obj, UICtlMsg.CM_SET_VISIBLED, false);
         }
     }
 
@@ -1456,19 +1456,19 @@ public class FightDlg : Dialog
             CmdTarget target = this.GetCmdTarget(npc);
             target.Visibled = true;
             string s = string.Format("{0}/0/", npc);
-            this.SendMsg(s + "0 ( Sprite )", CtlMsgType.CmdControl_SetVisible, true);
-            this.SendMsg(s + "BackImg1 ( Sprite )", CtlMsgType.CmdControl_SetVisible, false);
-            this.SendMsg(s + "BackImg2 ( Sprite )", CtlMsgType.CmdControl_SetVisible, false);
-            this.SendMsg(s + "NuqiMan1 ( Sprite )", CtlMsgType.CmdControl_SetVisible, false);
-            this.SendMsg(s + "NuqiMan2 ( Sprite )", CtlMsgType.CmdControl_SetVisible, false);
-            this.SendMsg(s + "BackImg3 ( Sprite )", CtlMsgType.CmdControl_SetVisible, false);
-            this.SendMsg(s + "kuang ( Sprite )", CtlMsgType.CmdControl_SetVisible, false);
-            this.SendMsg(s + "Label1", CtlMsgType.CmdControl_SetVisible, false);
-            this.SendMsg(s + "Label2", CtlMsgType.CmdControl_SetVisible, false);
-            this.SendMsg(s + "Label3", CtlMsgType.CmdControl_SetVisible, false);
+            this.SendMsg(s + "0 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true);
+            this.SendMsg(s + "BackImg1 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+            this.SendMsg(s + "BackImg2 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+            this.SendMsg(s + "NuqiMan1 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+            this.SendMsg(s + "NuqiMan2 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+            this.SendMsg(s + "BackImg3 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+            this.SendMsg(s + "kuang ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+            this.SendMsg(s + "Label1", UICtlMsg.CM_SET_VISIBLED, false);
+            this.SendMsg(s + "Label2", UICtlMsg.CM_SET_VISIBLED, false);
+            this.SendMsg(s + "Label3", UICtlMsg.CM_SET_VISIBLED, false);
 
-            this.SendMsg(s + "TipSprite", CtlMsgType.CmdControl_SetVisible, true);
-            this.SendMsg(s + "TipSprite", CtlMsgType.SpriteControlSetSpriteName, string.Format("slc_HeroPos{0}", index));
+            this.SendMsg(s + "TipSprite", UICtlMsg.CM_SET_VISIBLED, true);
+            this.SendMsg(s + "TipSprite", UICtlMsg.SPM_SET_SPRITE, string.Format("slc_HeroPos{0}", index));
 
             // Empty slots still get click handlers, so OnClickSkillBtn can tell the player which
             // level the slot needs.
@@ -1518,21 +1518,21 @@ public class FightDlg : Dialog
         holder.Visibled = true;
 
         string s = string.Format("{0}/0/", objectName);
-        this.SendMsg(s + "0 ( Sprite )", CtlMsgType.BatchControl_SetAtlas, this.imgs.GetComponent<UIAtlas>());
-        this.SendMsg(s + "0 ( Sprite )", CtlMsgType.SpriteControlSetSpriteName, general.portrait, 1);
+        this.SendMsg(s + "0 ( Sprite )", UICtlMsg.STM_SET_UIATLAS, this.imgs.GetComponent<UIAtlas>());
+        this.SendMsg(s + "0 ( Sprite )", UICtlMsg.SPM_SET_SPRITE, general.portrait, 1);
 
         //预先设置大小 这样可以直接使用资源中的大小
 
         IAtlas.Sprite spr = this.imgs.GetComponent<UIAtlas>().GetSprite(general.portrait);
         // Portraits are drawn at half their size in the atlas, so a 200x240 sprite becomes
         // 100x120.
-        this.SendMsg(s + "0 ( Sprite )", CtlMsgType.SpriteControlSetSize,
+        this.SendMsg(s + "0 ( Sprite )", UICtlMsg.CM_SET_SIZE,
             spr.outer.width * 0.5f, spr.outer.height * 0.5f);
 
         // A portrait starts grey. RefreshSkillEach turns it normal once the skill is active.
-        this.SendMsg(s + "0 ( Sprite )", CtlMsgType.SpriteControlSetGray, true);
+        this.SendMsg(s + "0 ( Sprite )", UICtlMsg.SPM_SET_GRAY, true);
 
-        this.SendMsg(s + "TipSprite", CtlMsgType.CmdControl_SetVisible, false);
+        this.SendMsg(s + "TipSprite", UICtlMsg.CM_SET_VISIBLED, false);
 
         ShowSkill skillObj = general.skill;
 
@@ -1558,26 +1558,26 @@ public class FightDlg : Dialog
         UITweener t = TweenAlphaEx.Begin(backImg3.GetComponent<Transform>().gameObject, 0.8f, 0.0f);
         t.style = UITweener.Style.PingPong;
 
-        this.SendMsg(s + "BackImg1 ( Sprite )", CtlMsgType.CmdControl_SetVisible, false);
-        this.SendMsg(s + "BackImg2 ( Sprite )", CtlMsgType.CmdControl_SetVisible, false);
-        this.SendMsg(s + "NuqiMan1 ( Sprite )", CtlMsgType.CmdControl_SetVisible, false);
-        this.SendMsg(s + "NuqiMan2 ( Sprite )", CtlMsgType.CmdControl_SetVisible, false);
-        this.SendMsg(s + "BackImg3 ( Sprite )", CtlMsgType.CmdControl_SetVisible, false);
-        this.SendMsg(s + "Label1", CtlMsgType.CmdControl_SetVisible, false);
-        this.SendMsg(s + "Label2", CtlMsgType.CmdControl_SetVisible, false);
-        this.SendMsg(s + "Label3", CtlMsgType.CmdControl_SetVisible, false);
+        this.SendMsg(s + "BackImg1 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+        this.SendMsg(s + "BackImg2 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+        this.SendMsg(s + "NuqiMan1 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+        this.SendMsg(s + "NuqiMan2 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+        this.SendMsg(s + "BackImg3 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+        this.SendMsg(s + "Label1", UICtlMsg.CM_SET_VISIBLED, false);
+        this.SendMsg(s + "Label2", UICtlMsg.CM_SET_VISIBLED, false);
+        this.SendMsg(s + "Label3", UICtlMsg.CM_SET_VISIBLED, false);
         string kuangToChoice = this.GetKuangImgName(general.quality);
-        this.SendMsg(s + "kuang ( Sprite )", CtlMsgType.CmdControl_SetVisible, true);
-        this.SendMsg(s + "kuang ( Sprite )", CtlMsgType.SpriteControlSetSpriteName, kuangToChoice);
+        this.SendMsg(s + "kuang ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true);
+        this.SendMsg(s + "kuang ( Sprite )", UICtlMsg.SPM_SET_SPRITE, kuangToChoice);
 
         index = 1;
         foreach (string polar in polarNeeded.Keys)
         {
-            this.SendMsg(s + "Label" + index, CtlMsgType.CmdControl_SetVisible, true);
-            this.SendMsg(s + "Label" + index, CtlMsgType.TextControlSetText, polarNeeded[polar].ToString());
-            this.SendMsg(s + "BackImg" + index + " ( Sprite )", CtlMsgType.CmdControl_SetVisible, true);
+            this.SendMsg(s + "Label" + index, UICtlMsg.CM_SET_VISIBLED, true);
+            this.SendMsg(s + "Label" + index, UICtlMsg.CM_SET_TEXT, polarNeeded[polar].ToString());
+            this.SendMsg(s + "BackImg" + index + " ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true);
             string matName = this.GetDotMaterialByPolar(polar);
-            this.SendMsg(s + "BackImg" + index + " ( Sprite )", CtlMsgType.SpriteControlSetSpriteName, matName);
+            this.SendMsg(s + "BackImg" + index + " ( Sprite )", UICtlMsg.SPM_SET_SPRITE, matName);
             Dictionary<string, int> tempMap = player.GetFPolar().PolarMap;
             int polarNumNeeded = polarNeeded[polar];
             //角色的当前怒气值
@@ -1588,12 +1588,12 @@ public class FightDlg : Dialog
             // as 0.
             if (currentPolarNum >= polarNumNeeded)
             {
-                this.SendMsg(s + "NuqiMan" + index + " ( Sprite )", CtlMsgType.CmdControl_SetVisible, true);
-                this.SendMsg(s + "Label" + index, CtlMsgType.TextControlSetColor, Color.red);
+                this.SendMsg(s + "NuqiMan" + index + " ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true);
+                this.SendMsg(s + "Label" + index, UICtlMsg.BTM_SET_TEXTCOLOR, Color.red);
             }
             else
             {
-                this.SendMsg(s + "Label" + index, CtlMsgType.TextControlSetColor, Color.white);
+                this.SendMsg(s + "Label" + index, UICtlMsg.BTM_SET_TEXTCOLOR, Color.white);
             }
             index++;
         }
@@ -1609,9 +1609,9 @@ public class FightDlg : Dialog
     private void AddSkillBtnEvent(string objectName)
     {
         CmdTarget skill = this.GetCmdTarget(string.Format("{0}/0", objectName));
-        skill.AddMsg(CtlMessage.OnClick, objectName, OnClickSkillBtn);
-        skill.AddMsg(CtlMessage.OnDraggin, objectName, OnDraggin);
-        skill.AddMsg(CtlMessage.OnDropTo, objectName, OnDropTo);
+        skill.AddMsg(UICtlMsg.BN_CLICKED, objectName, OnClickSkillBtn);
+        skill.AddMsg(UICtlMsg.DLGS_ONDRAG, objectName, OnDraggin);
+        skill.AddMsg(UICtlMsg.DLGS_ONDROP, objectName, OnDropTo);
 
     }
 
@@ -1699,22 +1699,22 @@ public class FightDlg : Dialog
         string s = string.Format("{0}/0/", objName);
         if (skillObj.isActive)
         {
-            this.SendMsg(s + "0 ( Sprite )", CtlMsgType.SpriteControlSetNormal, true);
-            this.SendMsg(s + "BackImg3 ( Sprite )", CtlMsgType.CmdControl_SetVisible, true);
+            this.SendMsg(s + "0 ( Sprite )", UICtlMsg.SPM_SET_NORMAL, true);
+            this.SendMsg(s + "BackImg3 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true);
         }
         else
         {
-            this.SendMsg(s + "0 ( Sprite )", CtlMsgType.SpriteControlSetGray, true);
-            this.SendMsg(s + "BackImg3 ( Sprite )", CtlMsgType.CmdControl_SetVisible, false);
+            this.SendMsg(s + "0 ( Sprite )", UICtlMsg.SPM_SET_GRAY, true);
+            this.SendMsg(s + "BackImg3 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
         }
         if (skillObj.cd == 0)
         {
-            this.SendMsg(s + "Label3", CtlMsgType.CmdControl_SetVisible, false);
+            this.SendMsg(s + "Label3", UICtlMsg.CM_SET_VISIBLED, false);
         }
         else
         {
-            this.SendMsg(s + "Label3", CtlMsgType.CmdControl_SetVisible, true);
-            this.SendMsg(s + "Label3", CtlMsgType.TextControlSetText, skillObj.cd.ToString());
+            this.SendMsg(s + "Label3", UICtlMsg.CM_SET_VISIBLED, true);
+            this.SendMsg(s + "Label3", UICtlMsg.CM_SET_TEXT, skillObj.cd.ToString());
         }
         int index = 1;
         Dictionary<string, int> polarNeeded = skillObj.NeedPolarVar;
@@ -1726,15 +1726,15 @@ public class FightDlg : Dialog
             polarOwned.TryGetValue(polar, out currentPolarNum);
             if (currentPolarNum >= polarNumNeeded)
             {
-                this.SendMsg(s + "BackImg" + index + " ( Sprite )", CtlMsgType.SpriteControlSetLight, 0);
-                this.SendMsg(s + "Label" + index, CtlMsgType.TextControlSetColor, Color.red);
-                this.SendMsg(s + "NuqiMan" + index + " ( Sprite )", CtlMsgType.CmdControl_SetVisible, true);
+                this.SendMsg(s + "BackImg" + index + " ( Sprite )", UICtlMsg.SPM_SET_HIGHLIGHT, 0);
+                this.SendMsg(s + "Label" + index, UICtlMsg.BTM_SET_TEXTCOLOR, Color.red);
+                this.SendMsg(s + "NuqiMan" + index + " ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true);
             }
             else
             {
-                this.SendMsg(s + "BackImg" + index + " ( Sprite )", CtlMsgType.SpriteControlSetNormal, 0);
-                this.SendMsg(s + "Label" + index, CtlMsgType.TextControlSetColor, Color.white);
-                this.SendMsg(s + "NuqiMan" + index + " ( Sprite )", CtlMsgType.CmdControl_SetVisible, false);
+                this.SendMsg(s + "BackImg" + index + " ( Sprite )", UICtlMsg.SPM_SET_NORMAL, 0);
+                this.SendMsg(s + "Label" + index, UICtlMsg.BTM_SET_TEXTCOLOR, Color.white);
+                this.SendMsg(s + "NuqiMan" + index + " ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
             }
             index++;
         }
@@ -1765,9 +1765,9 @@ public class FightDlg : Dialog
 
     public CtlMsgObject OnClickSkillBtn(object param, object paramEx)
     {
-        if (DlgMgr.SendMsg("CastSkillTipDlg", null, (int)CtlMessage.IsVisible).GetValue<bool>())
+        if (DlgMgr.SendMsg("CastSkillTipDlg", null, UICtlMsg.CM_GET_VISIBLED).GetValue<bool>())
         {
-            DlgMgr.SendMsg("CastSkillTipDlg", null, (int)CtlMessage.ControlEnd);
+            DlgMgr.SendMsg("CastSkillTipDlg", null, UICtlMsg.CM_CLOSE);
         }
         string name = (string)param;
         ShowGeneral general = SkillMgr.Instance.GetShowGeneralByObjectName(name);
@@ -1824,7 +1824,7 @@ public class FightDlg : Dialog
 
         GuideCombat3Mgr.Instance.CsGc3ClickSkill();
 
-        if (!DlgMgr.SendMsg("CombatGeneralInfoDlg", null, (int)CtlMessage.IsVisible).GetValue<bool>())
+        if (!DlgMgr.SendMsg("CombatGeneralInfoDlg", null, UICtlMsg.CM_GET_VISIBLED).GetValue<bool>())
         {
             yield return CmdTarget.StartCoroutine(LoadUtil.CoroutineTryOpenDlg("CombatGeneralInfoDlg"));
         }
@@ -1834,7 +1834,7 @@ public class FightDlg : Dialog
         table["heroGeneral"] = heroGeneral;
         table["isDestroyAtlas"] = false;
 
-        DlgMgr.SendMsg("CombatGeneralInfoDlg", null, (int)CtlMessage.ControlCallback, "ShowGeneralInfo", table);
+        DlgMgr.SendMsg("CombatGeneralInfoDlg", null, UICtlMsg.CM_CALL_METHOD, "ShowGeneralInfo", table);
 
         string type = GuideMgr.Instance.GetCurGtSkill();
 
@@ -1900,7 +1900,7 @@ public class FightDlg : Dialog
     {
         foreach (string sound in sounds)
         {
-            GameObject obj = SoundMgr.Instance.FindAudioClip(sound);
+            AudioClip obj = SoundMgr.Instance.FindAudioClip(sound);
             if (null == obj)
             {
                 U2D.LoadRes.Context.ILoadContext[] contexts = U2D.Util.AudioClipUtil.GetAuidoLoadContext(sound, UnityEngine.AudioType.WAV);
@@ -1955,8 +1955,8 @@ public class FightDlg : Dialog
         bool heroFlag = (bool)table["heroFlag"];
         bool monsterFlag = (bool)table["monsterFlag"];
 
-        this.SendMsg("HeroAttack ( Sprite )", CtlMsgType.CmdControl_SetVisible, heroFlag);
-        this.SendMsg("MonsterAttack ( Sprite )", CtlMsgType.CmdControl_SetVisible, monsterFlag);
+        this.SendMsg("HeroAttack ( Sprite )", UICtlMsg.CM_SET_VISIBLED, heroFlag);
+        this.SendMsg("MonsterAttack ( Sprite )", UICtlMsg.CM_SET_VISIBLED, monsterFlag);
     }
 
     /// <summary>

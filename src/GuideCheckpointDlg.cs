@@ -13,10 +13,10 @@ public class GuideCheckpointDlg : Dialog
     public GuideCheckpointDlg(string name, CmdTarget parent)
         : base(name, parent)
     {
-        AddMsg((int)UnityMsg.OnClick, "GCBtn1", OnGCBtn1);
-        AddMsg((int)UnityMsg.OnClick, "GCBtn2", OnGCBtn2);
-        AddMsg((int)UnityMsg.OnClick, "GCBtn3", OnGCBtn3);
-        AddMsg((int)UnityMsg.OnClick, "ForwardBtn", OnForwardBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "GCBtn1", OnGCBtn1);
+        AddMsg(UICtlMsg.BN_CLICKED, "GCBtn2", OnGCBtn2);
+        AddMsg(UICtlMsg.BN_CLICKED, "GCBtn3", OnGCBtn3);
+        AddMsg(UICtlMsg.BN_CLICKED, "ForwardBtn", OnForwardBtn);
     }
     public override void Dispose()
     {

@@ -39,9 +39,9 @@ public class GuideClickDlg : Dialog
         // The result of base.Create is ignored, so this dialog always reports success.
         base.Create();
 
-        SendMsg("SelectImg", (int)UnityMsg.SetVisible, false, 0);
-        SendMsg("HorMoveSprite", (int)UnityMsg.SetVisible, false, 0);
-        SendMsg("VerMoveSprite", (int)UnityMsg.SetVisible, false, 0);
+        SendMsg("SelectImg", UICtlMsg.CM_SET_VISIBLED, false, 0);
+        SendMsg("HorMoveSprite", UICtlMsg.CM_SET_VISIBLED, false, 0);
+        SendMsg("VerMoveSprite", UICtlMsg.CM_SET_VISIBLED, false, 0);
 
         SetGuideHide();
         return true;
@@ -63,51 +63,51 @@ public class GuideClickDlg : Dialog
     public void GuideToTopRight(Vector2 pos)
     {
         SetGuideHide();
-        SendMsg("upSprite", (int)UnityMsg.SetVisible, true, 0);
-        SendMsg("upSprite", (int)UnityMsg.SetRotate, -50f, 0);
+        SendMsg("upSprite", UICtlMsg.CM_SET_VISIBLED, true, 0);
+        SendMsg("upSprite", UICtlMsg.STM_SET_ROTATION, -50f, 0);
         // Moves the arrow 100 down and 100 left of the target so the arrow, turned -50 degrees,
         // points up and right at it; a target at (500, 300) puts the arrow at (400, 200).
         pos.y -= 100;
         pos.x -= 100 ;
-        SendMsg("upSprite", (int)UnityMsg.SetSamplePos, pos.x, pos.y);
+        SendMsg("upSprite", UICtlMsg.CM_SET_POS, pos.x, pos.y);
     }
 
     //引导 下
     public void GuideToBottom(Vector2 pos)
     {
         SetGuideHide();
-        SendMsg("downSprite", (int)UnityMsg.SetVisible, true, 0);
+        SendMsg("downSprite", UICtlMsg.CM_SET_VISIBLED, true, 0);
         // The down arrow sits 100 above the target; up arrows sit 100 below it.
         pos.y += 100;
-        SendMsg("downSprite", (int)UnityMsg.SetSamplePos, pos.x, pos.y);
+        SendMsg("downSprite", UICtlMsg.CM_SET_POS, pos.x, pos.y);
     }
 
     //引导 上
     public void GuideToTop(Vector2 pos)
     {
         SetGuideHide();
-        SendMsg("upSprite", (int)UnityMsg.SetVisible, true, 0);
+        SendMsg("upSprite", UICtlMsg.CM_SET_VISIBLED, true, 0);
         pos.y -= 100;
-        SendMsg("upSprite", (int)UnityMsg.SetSamplePos, pos.x, pos.y);
+        SendMsg("upSprite", UICtlMsg.CM_SET_POS, pos.x, pos.y);
     }
 
     //引导 左
     public void GuideToLeft(Vector2 pos)
     {
         SetGuideHide();
-        SendMsg("leftSprite", (int)UnityMsg.SetVisible, true, 0);
+        SendMsg("leftSprite", UICtlMsg.CM_SET_VISIBLED, true, 0);
         // Side arrows sit 200 away horizontally, on the side opposite the direction they point.
         pos.x += 200;
-        SendMsg("leftSprite", (int)UnityMsg.SetSamplePos, pos.x, pos.y);
+        SendMsg("leftSprite", UICtlMsg.CM_SET_POS, pos.x, pos.y);
     }
 
     //引导 右
     public void GuideToRight(Vector2 pos)
     {
         SetGuideHide();
-        SendMsg("rightSprite", (int)UnityMsg.SetVisible, true, 0);
+        SendMsg("rightSprite", UICtlMsg.CM_SET_VISIBLED, true, 0);
         pos.x -= 200;
-        SendMsg("rightSprite", (int)UnityMsg.SetSamplePos, pos.x, pos.y);
+        SendMsg("rightSprite", UICtlMsg.CM_SET_POS, pos.x, pos.y);
     }
 
     /// <summary>
@@ -115,10 +115,10 @@ public class GuideClickDlg : Dialog
     /// </summary>
     public void SetGuideHide()
     { 
-        SendMsg("upSprite", (int)UnityMsg.SetVisible, false, 0);
-        SendMsg("downSprite", (int)UnityMsg.SetVisible, false, 0);
-        SendMsg("leftSprite", (int)UnityMsg.SetVisible, false, 0);
-        SendMsg("rightSprite", (int)UnityMsg.SetVisible, false, 0);
+        SendMsg("upSprite", UICtlMsg.CM_SET_VISIBLED, false, 0);
+        SendMsg("downSprite", UICtlMsg.CM_SET_VISIBLED, false, 0);
+        SendMsg("leftSprite", UICtlMsg.CM_SET_VISIBLED, false, 0);
+        SendMsg("rightSprite", UICtlMsg.CM_SET_VISIBLED, false, 0);
     }
 
     public void OnlyShowCoverImg() { 
@@ -151,7 +151,7 @@ public class GuideClickDlg : Dialog
             }
         }
         if (isBreath) {
-            UITweenUtil.TweenUIBreath(target, new TweenParam1<Vector3>(new Vector3(1.1f, 1.1f, 1.1f), 0.5f));
+            UITweenUtil.TweenUIBreath(target, new TweenParam1<Vector3>(new Vector3(1.1f, 1.1f, 1.1f), 0.5f), -1);
         }
     }
 
@@ -188,7 +188,7 @@ public class GuideClickDlg : Dialog
             target.Pos = vec;
         }
 
-        SendMsg(target.name, (int)UnityMsg.SetSprite, spriteName, 0);
+        SendMsg(target.name, UICtlMsg.SPM_SET_SPRITE, spriteName, 0);
 
     
 
@@ -196,7 +196,7 @@ public class GuideClickDlg : Dialog
         {
             // The breath scale multiplies the size because this target's scale holds its pixel
             // size.
-            UITweenUtil.TweenUIBreath(target, new TweenParam1<Vector3>(new Vector3(1.1f*target.Size.x, 1.1f * target.Size.y, 1.1f), 0.5f));
+            UITweenUtil.TweenUIBreath(target, new TweenParam1<Vector3>(new Vector3(1.1f*target.Size.x, 1.1f * target.Size.y, 1.1f), 0.5f), -1);
         }
     }
 

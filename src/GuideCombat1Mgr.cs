@@ -84,13 +84,13 @@ public class GuideCombat1Mgr : BaseMgrSingleton<GuideCombat1Mgr>
     {
         // Each info dialog is handled only when it is open. The player dialog is sent a command
         // rather than closed, while the general dialog is closed asynchronously.
-        if (DlgMgr.SendMsg("CombatPlayerInfoDlg", null, (byte)U2DDlgCmdEnumDef.CheckIsOpenDlg, 0, 0).GetValue<bool>())
+        if (DlgMgr.SendMsg("CombatPlayerInfoDlg", null, UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>())
         {
-            DlgMgr.SendMsg("CombatPlayerInfoDlg", null, (byte)U2DDlgCmdEnumDef.AnyPram, "CreateDlgWhenEnterCombat", 0);
+            DlgMgr.SendMsg("CombatPlayerInfoDlg", null, UICtlMsg.CM_CALL_METHOD, "CreateDlgWhenEnterCombat", 0);
         }
-        if (DlgMgr.SendMsg("CombatGeneralInfoDlg", null, (byte)U2DDlgCmdEnumDef.CheckIsOpenDlg, 0, 0).GetValue<bool>())
+        if (DlgMgr.SendMsg("CombatGeneralInfoDlg", null, UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>())
         {
-            DlgMgr.SendMsg("CombatGeneralInfoDlg", null, (byte)U2DDlgCmdEnumDef.AsyncCloseDlg, 0, 0);
+            DlgMgr.SendMsg("CombatGeneralInfoDlg", null, UICtlMsg.CM_CLOSE, 0, 0);
         }
     }
     /// <summary>
@@ -159,16 +159,16 @@ public class GuideCombat1Mgr : BaseMgrSingleton<GuideCombat1Mgr>
     private IEnumerator Gc1GuideOperRound()
     {
         yield return U2DHelper.Instance.StartCoroutine(LoadUtil.OpenDlg("SystemMessageDlg", string.Empty));
-        DlgMgr.SendMsg("SystemMessageDlg", null, (byte)U2DDlgCmdEnumDef.AnyPram, "OpenTween", null);
+        DlgMgr.SendMsg("SystemMessageDlg", null, UICtlMsg.CM_CALL_METHOD, "OpenTween", null);
         string text = "    左侧是你的阵营，绿色闪烁框出现在左侧，就代表轮到你来操作！";
-        DlgMgr.SendMsg("SystemMessageDlg", null, (byte)U2DDlgCmdEnumDef.AnyPram, "SetSystemText", text);
+        DlgMgr.SendMsg("SystemMessageDlg", null, UICtlMsg.CM_CALL_METHOD, "SetSystemText", text);
         string ctlName = "HeroAttack ( Sprite )";
         CmdTarget sprite = DlgMgr.GetCmdTarget("FightDlg", ctlName);
         if (sprite == null)
         {
             // Failure path: the message box is closed and the current guide type is cleared. The
             // stored step is not advanced, so a later Try call retries this same step.
-            DlgMgr.SendMsg("SystemMessageDlg", string.Empty, (byte)U2DDlgCmdEnumDef.AsyncCloseDlg, 0, 0);
+            DlgMgr.SendMsg("SystemMessageDlg", string.Empty, UICtlMsg.CM_CLOSE, 0, 0);
             SetCurGuideType(null);
             yield break;
         }
@@ -213,14 +213,14 @@ public class GuideCombat1Mgr : BaseMgrSingleton<GuideCombat1Mgr>
     private IEnumerator Gc1GuideLifeTips()
     {
         yield return U2DHelper.Instance.StartCoroutine(LoadUtil.OpenDlg("SystemMessageDlg", string.Empty));
-        DlgMgr.SendMsg("SystemMessageDlg", null, (byte)U2DDlgCmdEnumDef.AnyPram, "OpenTween", null);
+        DlgMgr.SendMsg("SystemMessageDlg", null, UICtlMsg.CM_CALL_METHOD, "OpenTween", null);
         string text = "    正在闪烁的红条，是你当前状态下拥有的气血值，当你的气血值减少到“0”时，则战斗失败。";
-        DlgMgr.SendMsg("SystemMessageDlg", null, (byte)U2DDlgCmdEnumDef.AnyPram, "SetSystemText", text);
+        DlgMgr.SendMsg("SystemMessageDlg", null, UICtlMsg.CM_CALL_METHOD, "SetSystemText", text);
         string ctlName = "HeroLifePro";
         CmdTarget cmdOb = DlgMgr.GetCmdTarget("FightDlg", ctlName);
         if (cmdOb == null)
         {
-            DlgMgr.SendMsg("SystemMessageDlg", string.Empty, (byte)U2DDlgCmdEnumDef.AsyncCloseDlg, 0, 0);
+            DlgMgr.SendMsg("SystemMessageDlg", string.Empty, UICtlMsg.CM_CLOSE, 0, 0);
             SetCurGuideType(null);
             yield break;
         }
@@ -229,7 +229,7 @@ public class GuideCombat1Mgr : BaseMgrSingleton<GuideCombat1Mgr>
         Hashtable param = new Hashtable();
         param["cloneCtlName"] = "FightDlg/HeroLifePro";
         param["pos"] = cmdOb.Pos;
-        DlgMgr.SendMsg("SystemMessageDlg", null, (byte)U2DDlgCmdEnumDef.AnyPram, "CreateGuideCmdTarget", param);
+        DlgMgr.SendMsg("SystemMessageDlg", null, UICtlMsg.CM_CALL_METHOD, "CreateGuideCmdTarget", param);
     }
     //关闭生命提示
     public void CsGc1CloseLifeTips()
@@ -256,9 +256,9 @@ public class GuideCombat1Mgr : BaseMgrSingleton<GuideCombat1Mgr>
     private IEnumerator Gc1GuideSkeleton1Tips()
     {
         yield return U2DHelper.Instance.StartCoroutine(LoadUtil.OpenDlg("SystemMessageDlg", string.Empty));
-        DlgMgr.SendMsg("SystemMessageDlg", null, (byte)U2DDlgCmdEnumDef.AnyPram, "OpenTween", null);
+        DlgMgr.SendMsg("SystemMessageDlg", null, UICtlMsg.CM_CALL_METHOD, "OpenTween", null);
         string text = "减少敌方气血值最直接的方法是消除“白色骷髅”或“红色骷髅”。请按照提示移动棋子。\n消除骷髅造成的伤害，与己方主公[FF0000]攻击力[-]有关。";
-        DlgMgr.SendMsg("SystemMessageDlg", null, (byte)U2DDlgCmdEnumDef.AnyPram, "SetSystemText", text);
+        DlgMgr.SendMsg("SystemMessageDlg", null, UICtlMsg.CM_CALL_METHOD, "SetSystemText", text);
     }
     //关闭打该棋子提示
     public void CsGc1CloseSkeleton1Tips()
@@ -301,7 +301,7 @@ public class GuideCombat1Mgr : BaseMgrSingleton<GuideCombat1Mgr>
         Singleton<GuideMgr>.Instance.SetLimitInput(moveKey);
         Singleton<GuideMgr>.Instance.SetMoveRuneInfo(moveKey, info.polar);
         Singleton<GuideMgr>.Instance.SetRuneBreath(moveKey, info);
-        DlgMgr.SendMsg("GuideClickDlg", null, (byte)U2DDlgCmdEnumDef.AnyPram, "OnlyShowCoverImg", null);
+        DlgMgr.SendMsg("GuideClickDlg", null, UICtlMsg.CM_CALL_METHOD, "OnlyShowCoverImg", null);
     }
     //引导打该棋子
     public void CsGc1Skeleton1()
@@ -330,16 +330,16 @@ public class GuideCombat1Mgr : BaseMgrSingleton<GuideCombat1Mgr>
     public IEnumerator Gc1GuideEnemyRound()
     {
         yield return U2DHelper.Instance.StartCoroutine(LoadUtil.OpenDlg("SystemMessageDlg", string.Empty));
-        DlgMgr.SendMsg("SystemMessageDlg", null, (byte)U2DDlgCmdEnumDef.AnyPram, "OpenTween", null);
+        DlgMgr.SendMsg("SystemMessageDlg", null, UICtlMsg.CM_CALL_METHOD, "OpenTween", null);
         // The enemy steps flip the message box horizontally to point at the right-hand side.
-        DlgMgr.SendMsg("SystemMessageDlg", null, (byte)U2DDlgCmdEnumDef.AnyPram, "showFlipHorizontal", null);
+        DlgMgr.SendMsg("SystemMessageDlg", null, UICtlMsg.CM_CALL_METHOD, "showFlipHorizontal", null);
         string text = "    右侧是敌方的阵营，绿色闪烁框出现在右侧，则代表轮到敌方操作！此时，你不能移动棋子哦。";
-        DlgMgr.SendMsg("SystemMessageDlg", null, (byte)U2DDlgCmdEnumDef.AnyPram, "SetSystemText", text);
+        DlgMgr.SendMsg("SystemMessageDlg", null, UICtlMsg.CM_CALL_METHOD, "SetSystemText", text);
         string ctlName = "MonsterAttack ( Sprite )";
         CmdTarget sprite = DlgMgr.GetCmdTarget("FightDlg", ctlName);
         if (sprite == null)
         {
-            DlgMgr.SendMsg("SystemMessageDlg", string.Empty, (byte)U2DDlgCmdEnumDef.AsyncCloseDlg, 0, 0);
+            DlgMgr.SendMsg("SystemMessageDlg", string.Empty, UICtlMsg.CM_CLOSE, 0, 0);
             SetCurGuideType(null);
             yield break;
         }
@@ -378,22 +378,22 @@ public class GuideCombat1Mgr : BaseMgrSingleton<GuideCombat1Mgr>
     private IEnumerator Gc1GuideEnemyLife()
     {
         yield return U2DHelper.Instance.StartCoroutine(LoadUtil.OpenDlg("SystemMessageDlg", string.Empty));
-        DlgMgr.SendMsg("SystemMessageDlg", null, (byte)U2DDlgCmdEnumDef.AnyPram, "OpenTween", null);
-        DlgMgr.SendMsg("SystemMessageDlg", null, (byte)U2DDlgCmdEnumDef.AnyPram, "showFlipHorizontal", null);
+        DlgMgr.SendMsg("SystemMessageDlg", null, UICtlMsg.CM_CALL_METHOD, "OpenTween", null);
+        DlgMgr.SendMsg("SystemMessageDlg", null, UICtlMsg.CM_CALL_METHOD, "showFlipHorizontal", null);
         string text = "    正在闪烁的红条，是敌方当前状态下拥有的气血值，当敌方气血值减少到“0”时，则战斗胜利。";
-        DlgMgr.SendMsg("SystemMessageDlg", null, (byte)U2DDlgCmdEnumDef.AnyPram, "SetSystemText", text);
+        DlgMgr.SendMsg("SystemMessageDlg", null, UICtlMsg.CM_CALL_METHOD, "SetSystemText", text);
         string ctlName = "monsterLifePro";
         CmdTarget cmdOb = DlgMgr.GetCmdTarget("FightDlg", ctlName);
         if (cmdOb == null)
         {
-            DlgMgr.SendMsg("SystemMessageDlg", string.Empty, (byte)U2DDlgCmdEnumDef.AsyncCloseDlg, 0, 0);
+            DlgMgr.SendMsg("SystemMessageDlg", string.Empty, UICtlMsg.CM_CLOSE, 0, 0);
             SetCurGuideType(null);
             yield break;
         }
         Hashtable param = new Hashtable();
         param["cloneCtlName"] = "FightDlg/monsterLifePro";
         param["pos"] = cmdOb.Pos;
-        DlgMgr.SendMsg("SystemMessageDlg", null, (byte)U2DDlgCmdEnumDef.AnyPram, "CreateGuideCmdTarget", param);
+        DlgMgr.SendMsg("SystemMessageDlg", null, UICtlMsg.CM_CALL_METHOD, "CreateGuideCmdTarget", param);
     }
     //关闭敌方生命值提示
     public void CsGc1CloseEnemyLifeTips()
@@ -436,12 +436,12 @@ public class GuideCombat1Mgr : BaseMgrSingleton<GuideCombat1Mgr>
     private IEnumerator Gc1GuideSkeleton2Tips()
     {
         yield return U2DHelper.Instance.StartCoroutine(LoadUtil.OpenDlg("SystemMessageDlg", string.Empty));
-        DlgMgr.SendMsg("SystemMessageDlg", null, (byte)U2DDlgCmdEnumDef.AnyPram, "OpenTween", null);
+        DlgMgr.SendMsg("SystemMessageDlg", null, UICtlMsg.CM_CALL_METHOD, "OpenTween", null);
         // The click dialog left over from the first guided move is hidden before the next tip is
         // shown.
         Singleton<GuideMgr>.Instance.HideGuideClickDlg();
         string text = "消除的骷髅中，若是带有“红色骷髅”，则会对敌方造成更大的伤害，每个“红色骷髅”的伤害相当于“3”个“白色骷髅”伤害。";
-        DlgMgr.SendMsg("SystemMessageDlg", null, (byte)U2DDlgCmdEnumDef.AnyPram, "SetSystemText", text);
+        DlgMgr.SendMsg("SystemMessageDlg", null, UICtlMsg.CM_CALL_METHOD, "SetSystemText", text);
     }
     //关闭打该棋子提示
     public void CsGc1CloseSkeleton2Tips()
@@ -480,7 +480,7 @@ public class GuideCombat1Mgr : BaseMgrSingleton<GuideCombat1Mgr>
         Singleton<GuideMgr>.Instance.SetLimitInput(moveKey);
         Singleton<GuideMgr>.Instance.SetMoveRuneInfo(moveKey, info.polar);
         Singleton<GuideMgr>.Instance.SetRuneBreath(moveKey, info);
-        DlgMgr.SendMsg("GuideClickDlg", null, (byte)U2DDlgCmdEnumDef.AnyPram, "OnlyShowCoverImg", null);
+        DlgMgr.SendMsg("GuideClickDlg", null, UICtlMsg.CM_CALL_METHOD, "OnlyShowCoverImg", null);
     }
     //引导打该棋子
     public void CsGc1Skeleton2()

@@ -100,13 +100,13 @@ public class GuideCombat2Mgr: BaseMgrSingleton<GuideCombat2Mgr>
 	/// </summary>
 	private void CloseInfoDlg()
 	{
-		if (DlgMgr.SendMsg("CombatPlayerInfoDlg", null, (int)DLG_MSG_TYPE.DMT_Visible).GetValue<bool>())
+		if (DlgMgr.SendMsg("CombatPlayerInfoDlg", null, UICtlMsg.CM_GET_VISIBLED).GetValue<bool>())
 		{
-			DlgMgr.SendMsg("CombatPlayerInfoDlg", null, (int)DLG_MSG_TYPE.DMT_CallFunc, "CreateDlgWhenEnterCombat");
+			DlgMgr.SendMsg("CombatPlayerInfoDlg", null, UICtlMsg.CM_CALL_METHOD, "CreateDlgWhenEnterCombat");
 		}
-		if (DlgMgr.SendMsg("CombatGeneralInfoDlg", null, (int)DLG_MSG_TYPE.DMT_Visible).GetValue<bool>())
+		if (DlgMgr.SendMsg("CombatGeneralInfoDlg", null, UICtlMsg.CM_GET_VISIBLED).GetValue<bool>())
 		{
-			DlgMgr.SendMsg("CombatGeneralInfoDlg", null, (int)DLG_MSG_TYPE.DMT_Close);
+			DlgMgr.SendMsg("CombatGeneralInfoDlg", null, UICtlMsg.CM_CLOSE);
 		}
 	}
 
@@ -167,9 +167,9 @@ public class GuideCombat2Mgr: BaseMgrSingleton<GuideCombat2Mgr>
 	{
 		yield return U2DHelper.Instance.StartCoroutine(LoadUtil.OpenDlg ("SystemMessageDlg", string.Empty));
 
-		DlgMgr.SendMsg("SystemMessageDlg",null,(int)DLG_MSG_TYPE.DMT_CallFunc,"TopOpen",null);
+		DlgMgr.SendMsg("SystemMessageDlg",null,UICtlMsg.CM_CALL_METHOD,"TopOpen",null);
 		string mstr = "    正在闪烁的是你的参战武将，武将格上对应的棋子及其下方的数字，指的是消除5个“蓝色”棋子和4个“绿色”棋子即可释放该武将的技能。";
-		DlgMgr.SendMsg("SystemMessageDlg",null,(int)DLG_MSG_TYPE.DMT_CallFunc,"SetSystemText",mstr);
+		DlgMgr.SendMsg("SystemMessageDlg",null,UICtlMsg.CM_CALL_METHOD,"SetSystemText",mstr);
 
 		CmdTarget cmdOb = DlgMgr.GetCmdTarget ("FightDlg","heroSkill1");
 		// Places the clone 200 units below the skill slot, e.g. a slot at y 300 puts the copy at y
@@ -178,7 +178,7 @@ public class GuideCombat2Mgr: BaseMgrSingleton<GuideCombat2Mgr>
 		Hashtable param = new Hashtable();
 		param["cloneCtlName"] = "FightDlg/heroSkill1";
 		param["pos"] = pos;
-		DlgMgr.SendMsg("SystemMessageDlg",null,(int)DLG_MSG_TYPE.DMT_CallFunc,"CreateGuideCmdTarget",param);
+		DlgMgr.SendMsg("SystemMessageDlg",null,UICtlMsg.CM_CALL_METHOD,"CreateGuideCmdTarget",param);
     }
 
 	public void CsGc2CloseIntroGeneral()
@@ -212,14 +212,14 @@ public class GuideCombat2Mgr: BaseMgrSingleton<GuideCombat2Mgr>
 	{
 		yield return U2DHelper.Instance.StartCoroutine(LoadUtil.OpenDlg ("SystemMessageDlg", string.Empty));
 		
-		DlgMgr.SendMsg("SystemMessageDlg",null,(int)DLG_MSG_TYPE.DMT_CallFunc,"OpenTween",null);
+		DlgMgr.SendMsg("SystemMessageDlg",null,UICtlMsg.CM_CALL_METHOD,"OpenTween",null);
 		string mstr = "    由于携带了武将上阵，你的气血值得到了加成，你的气血值=[FF0000]主公气血值+武将气血值[-]。";
-		DlgMgr.SendMsg("SystemMessageDlg",null,(int)DLG_MSG_TYPE.DMT_CallFunc,"SetSystemText",mstr);
+		DlgMgr.SendMsg("SystemMessageDlg",null,UICtlMsg.CM_CALL_METHOD,"SetSystemText",mstr);
 		
 		string ctlName = "HeroLifePro";
 		CmdTarget cmdOb = DlgMgr.GetCmdTarget ("FightDlg",ctlName);
 		if(cmdOb == null){
-			DlgMgr.SendMsg("SystemMessageDlg","",(int)DLG_MSG_TYPE.DMT_Close);
+			DlgMgr.SendMsg("SystemMessageDlg","",UICtlMsg.CM_CLOSE);
 			// Clearing the current guide type makes later CanChangeState calls fail, so the
 			// tutorial halts here instead of advancing.
 			SetCurGuideType(null);
@@ -229,7 +229,7 @@ public class GuideCombat2Mgr: BaseMgrSingleton<GuideCombat2Mgr>
 		Hashtable param = new Hashtable();
 		param["cloneCtlName"] = "FightDlg/HeroLifePro";
 		param["pos"] = cmdOb.Pos;
-		DlgMgr.SendMsg("SystemMessageDlg",null,(int)DLG_MSG_TYPE.DMT_CallFunc,"CreateGuideCmdTarget",param);
+		DlgMgr.SendMsg("SystemMessageDlg",null,UICtlMsg.CM_CALL_METHOD,"CreateGuideCmdTarget",param);
 	}
 	
 	public void CsGc2GuideAddLife()
@@ -259,9 +259,9 @@ public class GuideCombat2Mgr: BaseMgrSingleton<GuideCombat2Mgr>
 	{
 		yield return U2DHelper.Instance.StartCoroutine(LoadUtil.OpenDlg ("SystemMessageDlg", string.Empty));
 		
-		DlgMgr.SendMsg("SystemMessageDlg",null,(int)DLG_MSG_TYPE.DMT_CallFunc,"OpenTween",null);
+		DlgMgr.SendMsg("SystemMessageDlg",null,UICtlMsg.CM_CALL_METHOD,"OpenTween",null);
 		string mstr = "    3个及3个以上同色棋子相连，即产生消除，消除的同时可收集对应颜色的元素。";
-		DlgMgr.SendMsg("SystemMessageDlg",null,(int)DLG_MSG_TYPE.DMT_CallFunc,"SetSystemText",mstr);
+		DlgMgr.SendMsg("SystemMessageDlg",null,UICtlMsg.CM_CALL_METHOD,"SetSystemText",mstr);
 	}
 	
 	public void CsGc2CollectPolarTips()
@@ -306,7 +306,7 @@ public class GuideCombat2Mgr: BaseMgrSingleton<GuideCombat2Mgr>
 		GuideMgr.Instance.SetLimitInput(moveKey);
 		GuideMgr.Instance.SetMoveRuneInfo(moveKey, info.polar);
 		GuideMgr.Instance.SetRuneBreath(moveKey, info);
-		DlgMgr.SendMsg("GuideClickDlg",null,(int)DLG_MSG_TYPE.DMT_CallFunc,"OnlyShowCoverImg",null);
+		DlgMgr.SendMsg("GuideClickDlg",null,UICtlMsg.CM_CALL_METHOD,"OnlyShowCoverImg",null);
     }
 
 	public void CsGc2CollectPolar()
@@ -340,14 +340,14 @@ public class GuideCombat2Mgr: BaseMgrSingleton<GuideCombat2Mgr>
 	{
 		yield return U2DHelper.Instance.StartCoroutine(LoadUtil.OpenDlg ("SystemMessageDlg", string.Empty));
 		
-		DlgMgr.SendMsg("SystemMessageDlg",null,(int)DLG_MSG_TYPE.DMT_CallFunc,"BottomOpen",null);
+		DlgMgr.SendMsg("SystemMessageDlg",null,UICtlMsg.CM_CALL_METHOD,"BottomOpen",null);
 		string mstr = "    此处各个棋子下方对应的数字代表你当前收集该种元素的总值。";
-		DlgMgr.SendMsg("SystemMessageDlg",null,(int)DLG_MSG_TYPE.DMT_CallFunc,"SetSystemText",mstr);
+		DlgMgr.SendMsg("SystemMessageDlg",null,UICtlMsg.CM_CALL_METHOD,"SetSystemText",mstr);
 		
 		string ctlName = "HeroTotalPolar";
 		CmdTarget cmdOb = DlgMgr.GetCmdTarget ("FightDlg",ctlName);
 		if(cmdOb == null){
-			DlgMgr.SendMsg("SystemMessageDlg","",(int)DLG_MSG_TYPE.DMT_Close);
+			DlgMgr.SendMsg("SystemMessageDlg","",UICtlMsg.CM_CLOSE);
 			SetCurGuideType(null);
 			yield break;
 		}
@@ -357,7 +357,7 @@ public class GuideCombat2Mgr: BaseMgrSingleton<GuideCombat2Mgr>
 		Hashtable param = new Hashtable();
 		param["cloneCtlName"] = "FightDlg/HeroTotalPolar";
 		param["pos"] = pos;
-		DlgMgr.SendMsg("SystemMessageDlg",null,(int)DLG_MSG_TYPE.DMT_CallFunc,"CreateGuideCmdTargetGroup",param);
+		DlgMgr.SendMsg("SystemMessageDlg",null,UICtlMsg.CM_CALL_METHOD,"CreateGuideCmdTargetGroup",param);
 	}
 	
 	public void CsGc2TotalPolarTips()
@@ -398,9 +398,9 @@ public class GuideCombat2Mgr: BaseMgrSingleton<GuideCombat2Mgr>
 	{
 		yield return U2DHelper.Instance.StartCoroutine(LoadUtil.OpenDlg ("SystemMessageDlg", string.Empty));
 		
-		DlgMgr.SendMsg("SystemMessageDlg",null,(int)DLG_MSG_TYPE.DMT_CallFunc,"OpenTween",null);
+		DlgMgr.SendMsg("SystemMessageDlg",null,UICtlMsg.CM_CALL_METHOD,"OpenTween",null);
 		string mstr = "    4个或4个以上直线消除，能[0000FF]额外获得1次[-]行动机会。";
-		DlgMgr.SendMsg("SystemMessageDlg",null,(int)DLG_MSG_TYPE.DMT_CallFunc,"SetSystemText",mstr);
+		DlgMgr.SendMsg("SystemMessageDlg",null,UICtlMsg.CM_CALL_METHOD,"SetSystemText",mstr);
 	}
 	
 	public void CsGc2FourRuneTips()
@@ -441,7 +441,7 @@ public class GuideCombat2Mgr: BaseMgrSingleton<GuideCombat2Mgr>
 		GuideMgr.Instance.SetLimitInput(moveKey);
 		GuideMgr.Instance.SetMoveRuneInfo(moveKey, info.polar);
 		GuideMgr.Instance.SetRuneBreath(moveKey, info);
-		DlgMgr.SendMsg("GuideClickDlg",null,(int)DLG_MSG_TYPE.DMT_CallFunc,"OnlyShowCoverImg",null);
+		DlgMgr.SendMsg("GuideClickDlg",null,UICtlMsg.CM_CALL_METHOD,"OnlyShowCoverImg",null);
     }
 	
 	public void CsGc2FourRune()
@@ -471,9 +471,9 @@ public class GuideCombat2Mgr: BaseMgrSingleton<GuideCombat2Mgr>
 	{
 		yield return U2DHelper.Instance.StartCoroutine(LoadUtil.OpenDlg ("SystemMessageDlg", string.Empty));
 		
-		DlgMgr.SendMsg("SystemMessageDlg",null,(int)DLG_MSG_TYPE.DMT_CallFunc,"OpenTween",null);
+		DlgMgr.SendMsg("SystemMessageDlg",null,UICtlMsg.CM_CALL_METHOD,"OpenTween",null);
 		string mstr = "    你已经收集满该武将技能释放的元素了，点击武将头像，在弹出的武将技能窗口中点击“使用技能”，即可释放武将技能了，释放后，收集的元素总值减少对应值。";
-		DlgMgr.SendMsg("SystemMessageDlg",null,(int)DLG_MSG_TYPE.DMT_CallFunc,"SetSystemText",mstr);
+		DlgMgr.SendMsg("SystemMessageDlg",null,UICtlMsg.CM_CALL_METHOD,"SetSystemText",mstr);
 	}
 	
 	public void CsGc2UseSkillTips()
@@ -517,13 +517,13 @@ public class GuideCombat2Mgr: BaseMgrSingleton<GuideCombat2Mgr>
 		// y stays on the slot row.
 		pos.x = ob.Pos.x + imgOb.Pos.x;
 		pos.y = ob.Pos.y;
-		DlgMgr.SendMsg("GuideClickDlg",null,(int)DLG_MSG_TYPE.DMT_CallFunc,"GuideToLeft",pos);
-		DlgMgr.SendMsg("GuideClickDlg",null,(int)DLG_MSG_TYPE.DMT_CallFunc,"SetRelativeCmdTarget","FightDlg/"+ctlName);
+		DlgMgr.SendMsg("GuideClickDlg",null,UICtlMsg.CM_CALL_METHOD,"GuideToLeft",pos);
+		DlgMgr.SendMsg("GuideClickDlg",null,UICtlMsg.CM_CALL_METHOD,"SetRelativeCmdTarget","FightDlg/"+ctlName);
 		
 		Hashtable param = new Hashtable();
 		param["cloneCtlName"] = "FightDlg/"+ctlName;
 		param["pos"] = ob.Pos;
-		DlgMgr.SendMsg("GuideClickDlg",null,(int)DLG_MSG_TYPE.DMT_CallFunc,"CreateGuideCmdTarget",param);
+		DlgMgr.SendMsg("GuideClickDlg",null,UICtlMsg.CM_CALL_METHOD,"CreateGuideCmdTarget",param);
 		
 		CmdTarget cloneOb = DlgMgr.GetCmdTarget ("GuideClickDlg",ctlName);
 		if(cloneOb != null){
@@ -551,8 +551,8 @@ public class GuideCombat2Mgr: BaseMgrSingleton<GuideCombat2Mgr>
 		}
 		// Only the player panel is reset here; the general info dialog is left open because its
 		// Cast button is the target of this step.
-		if(DlgMgr.SendMsg("CombatPlayerInfoDlg",null,(int)DLG_MSG_TYPE.DMT_Visible).GetValue<bool>()){
-			DlgMgr.SendMsg("CombatPlayerInfoDlg",null,(int)DLG_MSG_TYPE.DMT_CallFunc,"CreateDlgWhenEnterCombat");
+		if(DlgMgr.SendMsg("CombatPlayerInfoDlg",null,UICtlMsg.CM_GET_VISIBLED).GetValue<bool>()){
+			DlgMgr.SendMsg("CombatPlayerInfoDlg",null,UICtlMsg.CM_CALL_METHOD,"CreateDlgWhenEnterCombat");
 		}
 		
 		SetCurGuideType("guideCombat2");
@@ -578,12 +578,12 @@ public class GuideCombat2Mgr: BaseMgrSingleton<GuideCombat2Mgr>
 		// Shields the Cast button's tween so it stays still while highlighted.
 		GuideMgr.Instance.ShieldTween(btn);
 
-		DlgMgr.SendMsg("GuideClickDlg",null,(int)DLG_MSG_TYPE.DMT_CallFunc,"GuideToBottom",btn.Pos);
-		DlgMgr.SendMsg("GuideClickDlg",null,(int)DLG_MSG_TYPE.DMT_CallFunc,"SetRelativeCmdTarget","CombatGeneralInfoDlg/Cast");
+		DlgMgr.SendMsg("GuideClickDlg",null,UICtlMsg.CM_CALL_METHOD,"GuideToBottom",btn.Pos);
+		DlgMgr.SendMsg("GuideClickDlg",null,UICtlMsg.CM_CALL_METHOD,"SetRelativeCmdTarget","CombatGeneralInfoDlg/Cast");
 		Hashtable param = new Hashtable();
 		param["cloneCtlName"] = "CombatGeneralInfoDlg/Cast";
 		param["pos"] = btn.Pos;
-		DlgMgr.SendMsg("GuideClickDlg",null,(int)DLG_MSG_TYPE.DMT_CallFunc,"CreateGuideCmdTarget",param);
+		DlgMgr.SendMsg("GuideClickDlg",null,UICtlMsg.CM_CALL_METHOD,"CreateGuideCmdTarget",param);
 	}
 	
 	public void CsGc2UseSkill()
@@ -614,16 +614,16 @@ public class GuideCombat2Mgr: BaseMgrSingleton<GuideCombat2Mgr>
 	{
 		yield return U2DHelper.Instance.StartCoroutine(LoadUtil.OpenDlg ("SystemMessageDlg", string.Empty));
 		
-		DlgMgr.SendMsg("SystemMessageDlg",null,(int)DLG_MSG_TYPE.DMT_CallFunc,"OpenTween",null);
+		DlgMgr.SendMsg("SystemMessageDlg",null,UICtlMsg.CM_CALL_METHOD,"OpenTween",null);
 		// Hides the click overlay left by the cast step before showing the damage prompt.
 		GuideMgr.Instance.HideGuideClickDlg();
 		string mstr = "    武将的技能伤害，能对敌方造成更强的伤害，以后的战斗中，一定要及时释放武将技能哦。";
-		DlgMgr.SendMsg("SystemMessageDlg",null,(int)DLG_MSG_TYPE.DMT_CallFunc,"SetSystemText",mstr);
+		DlgMgr.SendMsg("SystemMessageDlg",null,UICtlMsg.CM_CALL_METHOD,"SetSystemText",mstr);
 		
 		string ctlName = "monsterLifePro";
 		CmdTarget cmdOb = DlgMgr.GetCmdTarget ("FightDlg",ctlName);
 		if(cmdOb == null){
-			DlgMgr.SendMsg("SystemMessageDlg","",(int)DLG_MSG_TYPE.DMT_Close);
+			DlgMgr.SendMsg("SystemMessageDlg","",UICtlMsg.CM_CLOSE);
 			SetCurGuideType(null);
 			yield break;
 		}
@@ -631,10 +631,10 @@ public class GuideCombat2Mgr: BaseMgrSingleton<GuideCombat2Mgr>
 		Hashtable param = new Hashtable();
 		param["cloneCtlName"] = "FightDlg/monsterLifePro";
 		param["pos"] = cmdOb.Pos;
-		DlgMgr.SendMsg("SystemMessageDlg",null,(int)DLG_MSG_TYPE.DMT_CallFunc,"CreateGuideCmdTarget",param);
+		DlgMgr.SendMsg("SystemMessageDlg",null,UICtlMsg.CM_CALL_METHOD,"CreateGuideCmdTarget",param);
 		// The real enemy health bar is hidden while its clone is shown, so only the highlighted
 		// copy is visible.
-		DlgMgr.SendMsg("FightDlg","monsterLifePro",(int)DLG_MSG_TYPE.DMT_SetVisible,false);
+		DlgMgr.SendMsg("FightDlg","monsterLifePro",UICtlMsg.CM_SET_VISIBLED,false);
 	}
 	
 	public void CsGc2SkillTips()
@@ -645,7 +645,7 @@ public class GuideCombat2Mgr: BaseMgrSingleton<GuideCombat2Mgr>
 		ClearAcceptInput();
 		// Restores the enemy health bar hidden when this prompt opened; skipping this would leave
 		// it invisible for the rest of the battle.
-		DlgMgr.SendMsg("FightDlg","monsterLifePro",(int)DLG_MSG_TYPE.DMT_SetVisible,true);
+		DlgMgr.SendMsg("FightDlg","monsterLifePro",UICtlMsg.CM_SET_VISIBLED,true);
 		curGc2State = GC2_USE_SKILL_AGAIN_TIPS;
 		SetGuideState("guideCombat2",curGc2State);
 	}
@@ -681,9 +681,9 @@ public class GuideCombat2Mgr: BaseMgrSingleton<GuideCombat2Mgr>
 	{
 		yield return U2DHelper.Instance.StartCoroutine(LoadUtil.OpenDlg ("SystemMessageDlg", string.Empty));
 		
-		DlgMgr.SendMsg("SystemMessageDlg",null,(int)DLG_MSG_TYPE.DMT_CallFunc,"OpenTween",null);
+		DlgMgr.SendMsg("SystemMessageDlg",null,UICtlMsg.CM_CALL_METHOD,"OpenTween",null);
 		string mstr = "    武将技能元素又收集满啦，可以使用技能咯。";
-		DlgMgr.SendMsg("SystemMessageDlg",null,(int)DLG_MSG_TYPE.DMT_CallFunc,"SetSystemText",mstr);
+		DlgMgr.SendMsg("SystemMessageDlg",null,UICtlMsg.CM_CALL_METHOD,"SetSystemText",mstr);
 	}
 	
 	public void CsGc2UseSkillAgainTips()
@@ -726,13 +726,13 @@ public class GuideCombat2Mgr: BaseMgrSingleton<GuideCombat2Mgr>
 		Vector2 pos = new Vector2(0f,0f);
 		pos.x = ob.Pos.x + imgOb.Pos.x;
 		pos.y = ob.Pos.y;
-		DlgMgr.SendMsg("GuideClickDlg",null,(int)DLG_MSG_TYPE.DMT_CallFunc,"GuideToLeft",pos);
-		DlgMgr.SendMsg("GuideClickDlg",null,(int)DLG_MSG_TYPE.DMT_CallFunc,"SetRelativeCmdTarget","FightDlg/"+ctlName);
+		DlgMgr.SendMsg("GuideClickDlg",null,UICtlMsg.CM_CALL_METHOD,"GuideToLeft",pos);
+		DlgMgr.SendMsg("GuideClickDlg",null,UICtlMsg.CM_CALL_METHOD,"SetRelativeCmdTarget","FightDlg/"+ctlName);
 		
 		Hashtable param = new Hashtable();
 		param["cloneCtlName"] = "FightDlg/"+ctlName;
 		param["pos"] = ob.Pos;
-		DlgMgr.SendMsg("GuideClickDlg",null,(int)DLG_MSG_TYPE.DMT_CallFunc,"CreateGuideCmdTarget",param);
+		DlgMgr.SendMsg("GuideClickDlg",null,UICtlMsg.CM_CALL_METHOD,"CreateGuideCmdTarget",param);
 		
 		CmdTarget cloneOb = DlgMgr.GetCmdTarget ("GuideClickDlg",ctlName);
 		if(cloneOb != null){
@@ -759,8 +759,8 @@ public class GuideCombat2Mgr: BaseMgrSingleton<GuideCombat2Mgr>
 		}
 		// As in the first cast, the general info dialog stays open so its Cast button can be
 		// highlighted.
-		if(DlgMgr.SendMsg("CombatPlayerInfoDlg",null,(int)DLG_MSG_TYPE.DMT_Visible).GetValue<bool>()){
-			DlgMgr.SendMsg("CombatPlayerInfoDlg",null,(int)DLG_MSG_TYPE.DMT_CallFunc,"CreateDlgWhenEnterCombat");
+		if(DlgMgr.SendMsg("CombatPlayerInfoDlg",null,UICtlMsg.CM_GET_VISIBLED).GetValue<bool>()){
+			DlgMgr.SendMsg("CombatPlayerInfoDlg",null,UICtlMsg.CM_CALL_METHOD,"CreateDlgWhenEnterCombat");
 		}
 		
 		SetCurGuideType("guideCombat2");
@@ -783,12 +783,12 @@ public class GuideCombat2Mgr: BaseMgrSingleton<GuideCombat2Mgr>
 		SetAcceptInput(limitList);
 		GuideMgr.Instance.ShieldTween(btn);
 		
-		DlgMgr.SendMsg("GuideClickDlg",null,(int)DLG_MSG_TYPE.DMT_CallFunc,"GuideToBottom",btn.Pos);
-		DlgMgr.SendMsg("GuideClickDlg",null,(int)DLG_MSG_TYPE.DMT_CallFunc,"SetRelativeCmdTarget","CombatGeneralInfoDlg/Cast");
+		DlgMgr.SendMsg("GuideClickDlg",null,UICtlMsg.CM_CALL_METHOD,"GuideToBottom",btn.Pos);
+		DlgMgr.SendMsg("GuideClickDlg",null,UICtlMsg.CM_CALL_METHOD,"SetRelativeCmdTarget","CombatGeneralInfoDlg/Cast");
 		Hashtable param = new Hashtable();
 		param["cloneCtlName"] = "CombatGeneralInfoDlg/Cast";
 		param["pos"] = btn.Pos;
-		DlgMgr.SendMsg("GuideClickDlg",null,(int)DLG_MSG_TYPE.DMT_CallFunc,"CreateGuideCmdTarget",param);
+		DlgMgr.SendMsg("GuideClickDlg",null,UICtlMsg.CM_CALL_METHOD,"CreateGuideCmdTarget",param);
 	}
 	
 	public void CsGc2UseSkillAgain()

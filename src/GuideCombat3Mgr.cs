@@ -86,16 +86,16 @@ public class GuideCombat3Mgr : BaseMgrSingleton<GuideCombat3Mgr>
     {
         bool isOpen;
 
-        isOpen = DlgMgr.SendMsg("CombatPlayerInfoDlg", null, DlgMgr.MSG_ISOPEN, 0, 0).GetValue<bool>();
+        isOpen = DlgMgr.SendMsg("CombatPlayerInfoDlg", null, UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>();
         if (isOpen)
         {
-            DlgMgr.SendMsg("CombatPlayerInfoDlg", null, DlgMgr.MSG_OTHERCMD, "CreateDlgWhenEnterCombat", 0);
+            DlgMgr.SendMsg("CombatPlayerInfoDlg", null, UICtlMsg.CM_CALL_METHOD, "CreateDlgWhenEnterCombat", 0);
         }
 
-        isOpen = DlgMgr.SendMsg("CombatGeneralInfoDlg", null, DlgMgr.MSG_ISOPEN, 0, 0).GetValue<bool>();
+        isOpen = DlgMgr.SendMsg("CombatGeneralInfoDlg", null, UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>();
         if (isOpen)
         {
-            DlgMgr.SendMsg("CombatGeneralInfoDlg", null, DlgMgr.MSG_CLOSE, 0, 0);
+            DlgMgr.SendMsg("CombatGeneralInfoDlg", null, UICtlMsg.CM_CLOSE, 0, 0);
         }
     }
 
@@ -188,12 +188,12 @@ public class GuideCombat3Mgr : BaseMgrSingleton<GuideCombat3Mgr>
         // taken from the control only.
         pos.x = ob.Pos.x + imgOb.Pos.x;
         pos.y = ob.Pos.y;
-        DlgMgr.SendMsg("GuideClickDlg", null, DlgMgr.MSG_OTHERCMD, GuideMgr.CMD_SET_LEFT, pos);
-        DlgMgr.SendMsg("GuideClickDlg", null, DlgMgr.MSG_OTHERCMD, GuideMgr.CMD_SET_REL_TARGET, "FightDlg/" + ctlName);
+        DlgMgr.SendMsg("GuideClickDlg", null, UICtlMsg.CM_CALL_METHOD, GuideMgr.CMD_SET_LEFT, pos);
+        DlgMgr.SendMsg("GuideClickDlg", null, UICtlMsg.CM_CALL_METHOD, GuideMgr.CMD_SET_REL_TARGET, "FightDlg/" + ctlName);
         Hashtable param = new Hashtable();
         param[GuideMgr.PARAM_CLONE_CTLNAME] = "FightDlg/" + ctlName;
         param[GuideMgr.PARAM_POS] = ob.Pos;
-        DlgMgr.SendMsg("GuideClickDlg", null, DlgMgr.MSG_OTHERCMD, GuideMgr.CMD_CREATE_GUIDE_CMDTARGET, param);
+        DlgMgr.SendMsg("GuideClickDlg", null, UICtlMsg.CM_CALL_METHOD, GuideMgr.CMD_CREATE_GUIDE_CMDTARGET, param);
         // The cloned skill control in the overlay would otherwise show its cooldown label, so that
         // label is hidden when present.
         CmdTarget cloneOb = DlgMgr.GetCmdTarget("GuideClickDlg", ctlName);
@@ -234,10 +234,10 @@ public class GuideCombat3Mgr : BaseMgrSingleton<GuideCombat3Mgr>
 
         // Unlike the other steps, this one leaves CombatGeneralInfoDlg open, because the cast
         // button lives inside it.
-        bool isOpen = DlgMgr.SendMsg("CombatPlayerInfoDlg", null, DlgMgr.MSG_ISOPEN, 0, 0).GetValue<bool>();
+        bool isOpen = DlgMgr.SendMsg("CombatPlayerInfoDlg", null, UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>();
         if (isOpen)
         {
-            DlgMgr.SendMsg("CombatPlayerInfoDlg", null, DlgMgr.MSG_OTHERCMD, "CreateDlgWhenEnterCombat", 0);
+            DlgMgr.SendMsg("CombatPlayerInfoDlg", null, UICtlMsg.CM_CALL_METHOD, "CreateDlgWhenEnterCombat", 0);
         }
 
         SetCurGuideType("guideComabt3");
@@ -262,14 +262,14 @@ public class GuideCombat3Mgr : BaseMgrSingleton<GuideCombat3Mgr>
         
         Singleton<GuideMgr>.Instance.ShieldTween(btn);
         
-        DlgMgr.SendMsg("GuideClickDlg", null, DlgMgr.MSG_OTHERCMD, GuideMgr.CMD_SET_BOTTOM, btn.Pos);
+        DlgMgr.SendMsg("GuideClickDlg", null, UICtlMsg.CM_CALL_METHOD, GuideMgr.CMD_SET_BOTTOM, btn.Pos);
         
-        DlgMgr.SendMsg("GuideClickDlg", null, DlgMgr.MSG_OTHERCMD, GuideMgr.CMD_SET_REL_TARGET,
+        DlgMgr.SendMsg("GuideClickDlg", null, UICtlMsg.CM_CALL_METHOD, GuideMgr.CMD_SET_REL_TARGET,
                        "CombatGeneralInfoDlg/" + GuideMgr.BTN_CAST);
         Hashtable param = new Hashtable();
         param[GuideMgr.PARAM_CLONE_CTLNAME] = "CombatGeneralInfoDlg/" + GuideMgr.BTN_CAST;
         param[GuideMgr.PARAM_POS] = btn.Pos;
-        DlgMgr.SendMsg("GuideClickDlg", null, DlgMgr.MSG_OTHERCMD, GuideMgr.CMD_CREATE_GUIDE_CMDTARGET, param);
+        DlgMgr.SendMsg("GuideClickDlg", null, UICtlMsg.CM_CALL_METHOD, GuideMgr.CMD_CREATE_GUIDE_CMDTARGET, param);
     }
     public void CsGc3UseSkill()
     {
@@ -301,13 +301,13 @@ public class GuideCombat3Mgr : BaseMgrSingleton<GuideCombat3Mgr>
     IEnumerator Gc3SkillTips()
     {
         yield return U2DHelper.Instance.StartCoroutine(LoadUtil.OpenDlg("SystemMessageDlg", string.Empty));
-        DlgMgr.SendMsg("SystemMessageDlg", null, DlgMgr.MSG_OTHERCMD, "OpenTween", null);
+        DlgMgr.SendMsg("SystemMessageDlg", null, UICtlMsg.CM_CALL_METHOD, "OpenTween", null);
         // The praise message replaces the click overlay, so the pointer is hidden after the
         // message dialog opens.
         Singleton<GuideMgr>.Instance.HideGuideClickDlg();
 
         string text = "    太厉害了！经过强化，您的武将技能伤害得到了加强，竟然一刀秒杀敌人!";
-        DlgMgr.SendMsg("SystemMessageDlg", null, DlgMgr.MSG_OTHERCMD, "SetSystemText", text);
+        DlgMgr.SendMsg("SystemMessageDlg", null, UICtlMsg.CM_CALL_METHOD, "SetSystemText", text);
 
     }
     public void CsGc3SkillTips()

@@ -18,8 +18,8 @@ public class GuideCoverDlg : Dialog
     {
         if (!base.Create())
             return false;
-        SendMsg("CoverSprite", (int)UnityMsg.SetAtlas, imgs.GetComponent<UIAtlas>(), 0);
-        SendMsg("CoverSprite", (int)UnityMsg.SetSprite, "00113", 0);
+        SendMsg("CoverSprite", UICtlMsg.STM_SET_UIATLAS, imgs.GetComponent<UIAtlas>(), 0);
+        SendMsg("CoverSprite", UICtlMsg.SPM_SET_SPRITE, "00113", 0);
         return true;
     }
 }

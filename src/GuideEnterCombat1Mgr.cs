@@ -149,7 +149,7 @@ public class GuideEnterCombat1Mgr : BaseMgrSingleton<GuideEnterCombat1Mgr>
         // The main screen may have closed while the overlay was loading. In that case the guide is
         // abandoned: the current type is cleared and input is freed, while the saved step stays
         // unchanged.
-        if (!DlgMgr.SendMsg("MainDlg", null, DlgMgr.MSG_ISOPEN, 0, 0).GetValue<bool>())                                //MainDlg
+        if (!DlgMgr.SendMsg("MainDlg", null, UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>())                                //MainDlg
         {
             Singleton<GuideMgr>.Instance.HideGuideClickDlg();
             SetCurGuideType(null);
@@ -176,17 +176,17 @@ public class GuideEnterCombat1Mgr : BaseMgrSingleton<GuideEnterCombat1Mgr>
         pos.x = panel.Pos.x + grid.Pos.x  + btn.Pos.x;
         pos.y = panel.Pos.y + grid.Pos.y + btn.Pos.y;
 
-        DlgMgr.SendMsg("GuideClickDlg", null, DlgMgr.MSG_OTHERCMD, GuideMgr.CMD_SET_BOTTOM , pos );
+        DlgMgr.SendMsg("GuideClickDlg", null, UICtlMsg.CM_CALL_METHOD, GuideMgr.CMD_SET_BOTTOM , pos );
         
 
-        DlgMgr.SendMsg("GuideClickDlg", null, DlgMgr.MSG_OTHERCMD, GuideMgr.CMD_SET_REL_TARGET, "MainDlg/Panel/Grid/JiaoChengBtn");   // MainDlg
+        DlgMgr.SendMsg("GuideClickDlg", null, UICtlMsg.CM_CALL_METHOD, GuideMgr.CMD_SET_REL_TARGET, "MainDlg/Panel/Grid/JiaoChengBtn");   // MainDlg
 
 
         string cloneCtlName = "MainDlg/Panel/Grid/JiaoChengBtn";                                                            // MainDlg
         Hashtable table = new Hashtable();
         table[GuideMgr.PARAM_CLONE_CTLNAME] = cloneCtlName;
         table[GuideMgr.PARAM_POS] = pos;
-        DlgMgr.SendMsg("GuideClickDlg", null, DlgMgr.MSG_OTHERCMD, GuideMgr.CMD_CREATE_GUIDE_CMDTARGET, table);
+        DlgMgr.SendMsg("GuideClickDlg", null, UICtlMsg.CM_CALL_METHOD, GuideMgr.CMD_CREATE_GUIDE_CMDTARGET, table);
     }
     public void GEC1CsClkZhanYiBtn()
     {
@@ -224,7 +224,7 @@ public class GuideEnterCombat1Mgr : BaseMgrSingleton<GuideEnterCombat1Mgr>
         yield return U2DHelper.Instance.StartCoroutine(LoadUtil.OpenDlg("GuideClickDlg", string.Empty));
         // If the checkpoint dialog is not open, the overlay and input lock are dropped, and the
         // state stays GEC1_CLK_GCBTN1 so the step can be retried.
-        if (!DlgMgr.SendMsg("GuideCheckpointDlg", null, DlgMgr.MSG_ISOPEN, 0, 0).GetValue<bool>())                     // GuideCheckpointDlg
+        if (!DlgMgr.SendMsg("GuideCheckpointDlg", null, UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>())                     // GuideCheckpointDlg
         {
             Singleton<GuideMgr>.Instance.HideGuideClickDlg();
             SetCurGuideType(null);
@@ -241,15 +241,15 @@ public class GuideEnterCombat1Mgr : BaseMgrSingleton<GuideEnterCombat1Mgr>
 
         Singleton<GuideMgr>.Instance.ShieldTween(btn);
 
-        DlgMgr.SendMsg("GuideClickDlg", null, DlgMgr.MSG_OTHERCMD, GuideMgr.CMD_SET_BOTTOM, btn.Pos);
+        DlgMgr.SendMsg("GuideClickDlg", null, UICtlMsg.CM_CALL_METHOD, GuideMgr.CMD_SET_BOTTOM, btn.Pos);
 
-        DlgMgr.SendMsg("GuideClickDlg", null, DlgMgr.MSG_OTHERCMD, GuideMgr.CMD_SET_REL_TARGET,
+        DlgMgr.SendMsg("GuideClickDlg", null, UICtlMsg.CM_CALL_METHOD, GuideMgr.CMD_SET_REL_TARGET,
                        "GuideCheckpointDlg/GCBtn1");                                                                    // GuideCheckpointDlg
         string cloneCtlName = "GuideCheckpointDlg/GCBtn1";                                                              // GuideCheckpointDlg
         Hashtable table = new Hashtable();
         table[GuideMgr.PARAM_CLONE_CTLNAME] = cloneCtlName;
         table[GuideMgr.PARAM_POS] = btn.Pos;
-        DlgMgr.SendMsg("GuideClickDlg", null, DlgMgr.MSG_OTHERCMD, GuideMgr.CMD_CREATE_GUIDE_CMDTARGET, table);
+        DlgMgr.SendMsg("GuideClickDlg", null, UICtlMsg.CM_CALL_METHOD, GuideMgr.CMD_CREATE_GUIDE_CMDTARGET, table);
     }
     public void GEC1CsClkGc1Btn()
     {

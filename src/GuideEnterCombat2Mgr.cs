@@ -154,7 +154,7 @@ public class GuideEnterCombat2Mgr : BaseMgrSingleton<GuideEnterCombat2Mgr>
         yield return U2DHelper.Instance.StartCoroutine(LoadUtil.OpenDlg("GuideClickDlg", string.Empty));
         // If the main screen is gone, the overlay is hidden, the current guide type is cleared and
         // input is freed. Because the saved step is untouched, a later Try restarts here.
-        if (!DlgMgr.SendMsg("MainDlg", null, DlgMgr.MSG_ISOPEN, 0, 0).GetValue<bool>())                                //MainDlg
+        if (!DlgMgr.SendMsg("MainDlg", null, UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>())                                //MainDlg
         {
             Singleton<GuideMgr>.Instance.HideGuideClickDlg();
             SetCurGuideType(null);
@@ -181,16 +181,16 @@ public class GuideEnterCombat2Mgr : BaseMgrSingleton<GuideEnterCombat2Mgr>
         pos.x = panel.Pos.x + grid.Pos.x + btn.Pos.x;
         pos.y = panel.Pos.y + grid.Pos.y + btn.Pos.y;
 
-        DlgMgr.SendMsg("GuideClickDlg", null, DlgMgr.MSG_OTHERCMD, GuideMgr.CMD_SET_BOTTOM, pos);
+        DlgMgr.SendMsg("GuideClickDlg", null, UICtlMsg.CM_CALL_METHOD, GuideMgr.CMD_SET_BOTTOM, pos);
 
-        DlgMgr.SendMsg("GuideClickDlg", null, DlgMgr.MSG_OTHERCMD, GuideMgr.CMD_SET_REL_TARGET, "MainDlg/Panel/Grid/JiaoChengBtn");   // MainDlg
+        DlgMgr.SendMsg("GuideClickDlg", null, UICtlMsg.CM_CALL_METHOD, GuideMgr.CMD_SET_REL_TARGET, "MainDlg/Panel/Grid/JiaoChengBtn");   // MainDlg
 
 
         string cloneCtlName = "MainDlg/Panel/Grid/JiaoChengBtn";                                                            // MainDlg
         Hashtable table = new Hashtable();
         table[GuideMgr.PARAM_CLONE_CTLNAME] = cloneCtlName;
         table[GuideMgr.PARAM_POS] = pos;
-        DlgMgr.SendMsg("GuideClickDlg", null, DlgMgr.MSG_OTHERCMD, GuideMgr.CMD_CREATE_GUIDE_CMDTARGET, table);
+        DlgMgr.SendMsg("GuideClickDlg", null, UICtlMsg.CM_CALL_METHOD, GuideMgr.CMD_CREATE_GUIDE_CMDTARGET, table);
     }
     public void GEC2CsClkZhanYiBtn()
     {
@@ -225,7 +225,7 @@ public class GuideEnterCombat2Mgr : BaseMgrSingleton<GuideEnterCombat2Mgr>
         yield return U2DHelper.Instance.StartCoroutine(LoadUtil.OpenDlg("GuideClickDlg", string.Empty));
         // If the checkpoint dialog closed, the guide stops without advancing, so GEC2TryClkGc2Btn
         // can run this step again.
-        if (!DlgMgr.SendMsg("GuideCheckpointDlg", null, DlgMgr.MSG_ISOPEN, 0, 0).GetValue<bool>())                     // GuideCheckpointDlg
+        if (!DlgMgr.SendMsg("GuideCheckpointDlg", null, UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>())                     // GuideCheckpointDlg
         {
             Singleton<GuideMgr>.Instance.HideGuideClickDlg();
             SetCurGuideType(null);
@@ -242,15 +242,15 @@ public class GuideEnterCombat2Mgr : BaseMgrSingleton<GuideEnterCombat2Mgr>
 
         Singleton<GuideMgr>.Instance.ShieldTween(btn);
 
-        DlgMgr.SendMsg("GuideClickDlg", null, DlgMgr.MSG_OTHERCMD, GuideMgr.CMD_SET_BOTTOM, btn.Pos);
+        DlgMgr.SendMsg("GuideClickDlg", null, UICtlMsg.CM_CALL_METHOD, GuideMgr.CMD_SET_BOTTOM, btn.Pos);
 
-        DlgMgr.SendMsg("GuideClickDlg", null, DlgMgr.MSG_OTHERCMD, GuideMgr.CMD_SET_REL_TARGET,
+        DlgMgr.SendMsg("GuideClickDlg", null, UICtlMsg.CM_CALL_METHOD, GuideMgr.CMD_SET_REL_TARGET,
                        "GuideCheckpointDlg/GCBtn2");                                                                    // GuideCheckpointDlg
         string cloneCtlName = "GuideCheckpointDlg/GCBtn2";                                                              // GuideCheckpointDlg
         Hashtable table = new Hashtable();
         table[GuideMgr.PARAM_CLONE_CTLNAME] = cloneCtlName;
         table[GuideMgr.PARAM_POS] = btn.Pos;
-        DlgMgr.SendMsg("GuideClickDlg", null, DlgMgr.MSG_OTHERCMD, GuideMgr.CMD_CREATE_GUIDE_CMDTARGET, table);
+        DlgMgr.SendMsg("GuideClickDlg", null, UICtlMsg.CM_CALL_METHOD, GuideMgr.CMD_CREATE_GUIDE_CMDTARGET, table);
     }
     public void GEC2CsClkGc2Btn()
     {

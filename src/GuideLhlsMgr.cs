@@ -211,7 +211,7 @@ public class GuideLhlsMgr : BaseMgrSingleton<GuideLhlsMgr>
         yield return U2DHelper.Instance.StartCoroutine(LoadUtil.OpenDlg("GuideClickDlg", string.Empty));
         // If MainDlg reports false, the guide type is also cleared. The stored state stays
         // GL_CLK_SY, so a later GLTryClkSy can run again.
-        bool btn = DlgMgr.SendMsg("MainDlg", null, (int)MainDlgMsg.FLUSH_LOGIN_PACK_MOUDLE, 0, 0).GetValue<bool>();
+        bool btn = DlgMgr.SendMsg("MainDlg", null, UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>();
         if (!btn)
         {
             Singleton<GuideMgr>.Instance.HideGuideClickDlg();

@@ -27,6 +27,16 @@ using U2D.ViewModel.Dlgs.UITween;
 /// </summary>
 public class GuideMgr : BaseMgrSingleton<GuideMgr>
 {
+    // GuideClickDlg 的方法名与 CreateGuideCmdTarget 参数表的键
+    public const string CMD_SET_LEFT = "GuideToLeft";
+    public const string CMD_SET_BOTTOM = "GuideToBottom";
+    public const string CMD_SET_REL_TARGET = "SetRelativeCmdTarget";
+    public const string CMD_CREATE_GUIDE_CMDTARGET = "CreateGuideCmdTarget";
+    public const string PARAM_CLONE_CTLNAME = "cloneCtlName";
+    public const string PARAM_POS = "pos";
+    // CombatGeneralInfoDlg 的释放技能按钮
+    public const string BTN_CAST = "Cast";
+
     /// <summary>
     /// The end state must stay distinct from every sub-step constant below, because those share one
     /// int per guide type in guideStateInfo.
@@ -125,8 +135,8 @@ public class GuideMgr : BaseMgrSingleton<GuideMgr>
     public override void Init()
     {
         base.Init();
-        MessageDispatcher.RegisterCallback((int)MessageDef.MSG_GUIDE_INFO, OnMsgGuideInfo);
-        MessageDispatcher.RegisterCallback((int)MessageDef.MSG_SAVE_GUIDE_RESULT, OnMsgSaveGuideResult);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_GUIDE_INFO_CODE, OnMsgGuideInfo);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_SAVE_GUIDE_RESULT_CODE, OnMsgSaveGuideResult);
         ReadLocalSaveGuideInfo();
         InitGuideInfo();
     }
@@ -136,8 +146,8 @@ public class GuideMgr : BaseMgrSingleton<GuideMgr>
     /// </summary>
     public override void Dispose()
     {
-        MessageDispatcher.UnregisterCallback((int)MessageDef.MSG_GUIDE_INFO, OnMsgGuideInfo);
-        MessageDispatcher.UnregisterCallback((int)MessageDef.MSG_SAVE_GUIDE_RESULT, OnMsgSaveGuideResult);        
+        MessageDispatcher.UnregisterCallback(MessageCode.MSG_GUIDE_INFO_CODE, OnMsgGuideInfo);
+        MessageDispatcher.UnregisterCallback(MessageCode.MSG_SAVE_GUIDE_RESULT_CODE, OnMsgSaveGuideResult);        
         if( null != UICamera.acceptInputs )
         {
         	ClearAcceptInput();
@@ -1443,7 +1453,7 @@ public class GuideMgr : BaseMgrSingleton<GuideMgr>
 			{
 				continue;
 			}
-			tokenName = DlgMgr.SendMsg("GeneralListDlg", null, (int)MessageDef.MSG_GUIDE_TOKEN_ITEM_NAME, show.gameId, 0).GetValue<string>();
+			tokenName = DlgMgr.SendMsg("GeneralListDlg", null, UICtlMsg.GL_GET_BTN_NAME, show.gameId, 0).GetValue<string>();
 			
 			if( string.IsNullOrEmpty(tokenName) )
 			{
@@ -1521,9 +1531,9 @@ public class GuideMgr : BaseMgrSingleton<GuideMgr>
 		CmdTarget cloneOb = DlgMgr.GetCmdTarget("GuideClickDlg", btnName);
 		if( null != cloneOb)
 		{
-            cloneOb.SendMsg("Star1 ( Sprite )", (int)MessageDef.SET_ACTIVED, DlgMgr.SendMsg("GeneralListDlg", name + "/Star1 ( Sprite )", (int)MessageDef.GET_ACTIVED).GetValue<bool>());
-            cloneOb.SendMsg("Star2 ( Sprite )", (int)MessageDef.SET_ACTIVED, DlgMgr.SendMsg("GeneralListDlg", name + "/Star2 ( Sprite )", (int)MessageDef.GET_ACTIVED).GetValue<bool>());
-            cloneOb.SendMsg("Star3 ( Sprite )", (int)MessageDef.SET_ACTIVED, DlgMgr.SendMsg("GeneralListDlg", name + "/Star3 ( Sprite )", (int)MessageDef.GET_ACTIVED).GetValue<bool>());
+            cloneOb.SendMsg("Star1 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, DlgMgr.SendMsg("GeneralListDlg", name + "/Star1 ( Sprite )", UICtlMsg.CM_GET_VISIBLED).GetValue<bool>());
+            cloneOb.SendMsg("Star2 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, DlgMgr.SendMsg("GeneralListDlg", name + "/Star2 ( Sprite )", UICtlMsg.CM_GET_VISIBLED).GetValue<bool>());
+            cloneOb.SendMsg("Star3 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, DlgMgr.SendMsg("GeneralListDlg", name + "/Star3 ( Sprite )", UICtlMsg.CM_GET_VISIBLED).GetValue<bool>());
 		}
 	}
 
@@ -2994,7 +3004,7 @@ public class GuideMgr : BaseMgrSingleton<GuideMgr>
 		
 		// The dialog returns a path of at least three parts, "panel/grid/item"; the first two give
 		// the offsets and the third names the cloned item.
-		string btnName = DlgMgr.SendMsg("BenefitDlg", string.Empty, (int)MessageDef.MSG_GUIDE_CLK_FULI_BTN).GetValue<string>();
+		string btnName = DlgMgr.SendMsg("BenefitDlg", string.Empty, UICtlMsg.BD_GET_FINISH_BTN_NAME).GetValue<string>();
 		if( btnName == null )
 		{
 			HideGuideClickDlg();
@@ -3037,20 +3047,20 @@ public class GuideMgr : BaseMgrSingleton<GuideMgr>
 		CmdTarget t = DlgMgr.GetCmdTarget("GuideClickDlg", nameStrs[2]);
 		if( null != t )
 		{
-			bool selectS = btn.SendMsg("Select ( Sprite )", (int)MessageDef.MSG_GET_ACTIVED).GetValue<bool>();
-			string portrailS = btn.SendMsg("Portrail ( Sprite )", (int)MessageDef.GET_FILE_NAME).GetValue<string>();
-			string desc = btn.SendMsg("Desc", (int)MessageDef.MSG_GET_TEXT).GetValue<string>();
-			string finishRate = btn.SendMsg("FinishRate", (int)MessageDef.MSG_GET_TEXT).GetValue<string>();
-			string itemBtnS = btn.SendMsg("ItemBtn", (int)MessageDef.MSG_GET_ICON_NAME).GetValue<string>();
-			bool complete1S = btn.SendMsg("Complete1 ( Sprite )", (int)MessageDef.MSG_GET_ACTIVED).GetValue<bool>();
-			bool complete2S = btn.SendMsg("Complete2 ( Sprite )", (int)MessageDef.MSG_GET_ACTIVED).GetValue<bool>();
-			t.SendMsg("Select ( Sprite )", (int)MessageDef.SET_ACTIVED, selectS);
-			t.SendMsg("Portrail ( Sprite )", (int)MessageDef.SET_FILE_NAME, portrailS);
-			t.SendMsg("Desc", (int)MessageDef.MSG_SET_TEXT, desc);
-			t.SendMsg("FinishRate", (int)MessageDef.MSG_SET_TEXT, finishRate);
-			t.SendMsg("ItemBtn", (int)MessageDef.SET_CURRENT_ICON, itemBtnS);
-			t.SendMsg("Complete1 ( Sprite )", (int)MessageDef.SET_ACTIVED, complete1S);
-			t.SendMsg("Complete2 ( Sprite )", (int)MessageDef.SET_ACTIVED, complete2S);
+			bool selectS = btn.SendMsg("Select ( Sprite )", UICtlMsg.CM_GET_VISIBLED).GetValue<bool>();
+			string portrailS = btn.SendMsg("Portrail ( Sprite )", UICtlMsg.SPM_GET_SPRITE).GetValue<string>();
+			string desc = btn.SendMsg("Desc", UICtlMsg.CM_GET_TEXT).GetValue<string>();
+			string finishRate = btn.SendMsg("FinishRate", UICtlMsg.CM_GET_TEXT).GetValue<string>();
+			string itemBtnS = btn.SendMsg("ItemBtn", UICtlMsg.IBM_GETSPRITE_NAME).GetValue<string>();
+			bool complete1S = btn.SendMsg("Complete1 ( Sprite )", UICtlMsg.CM_GET_VISIBLED).GetValue<bool>();
+			bool complete2S = btn.SendMsg("Complete2 ( Sprite )", UICtlMsg.CM_GET_VISIBLED).GetValue<bool>();
+			t.SendMsg("Select ( Sprite )", UICtlMsg.CM_SET_VISIBLED, selectS);
+			t.SendMsg("Portrail ( Sprite )", UICtlMsg.SPM_SET_SPRITE, portrailS);
+			t.SendMsg("Desc", UICtlMsg.CM_SET_TEXT, desc);
+			t.SendMsg("FinishRate", UICtlMsg.CM_SET_TEXT, finishRate);
+			t.SendMsg("ItemBtn", UICtlMsg.BM_SET_NORMAL_IMG, itemBtnS);
+			t.SendMsg("Complete1 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, complete1S);
+			t.SendMsg("Complete2 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, complete2S);
 		}
 	}
 	

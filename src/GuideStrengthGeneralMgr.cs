@@ -241,13 +241,13 @@ public class GuideStrengthGeneralMgr : U2D.Mgrs.BaseMgrSingleton<GuideStrengthGe
         // 35.
         pos.x = panel.Pos.x + grid.Pos.x + btn.Pos.x;
         pos.y = panel.Pos.y + grid.Pos.y + btn.Pos.y;
-        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, (int)U2D.ViewModel.Dlgs.Ctrls.CmdTarget.CtlMsgEnum.CallMethod, "GuideToBottom", pos);
-        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, (int)U2D.ViewModel.Dlgs.Ctrls.CmdTarget.CtlMsgEnum.CallMethod, "SetRelativeCmdTarget", "MainDlg/Panel/Grid/JunYingBtn");
+        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, UICtlMsg.CM_CALL_METHOD, "GuideToBottom", pos);
+        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, UICtlMsg.CM_CALL_METHOD, "SetRelativeCmdTarget", "MainDlg/Panel/Grid/JunYingBtn");
 
         System.Collections.Hashtable param = new System.Collections.Hashtable();
         param["cloneCtlName"] = "MainDlg/Panel/Grid/JunYingBtn";
         param["pos"] = pos;
-        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, (int)U2D.ViewModel.Dlgs.Ctrls.CmdTarget.CtlMsgEnum.CallMethod, "CreateGuideCmdTarget", param);
+        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, UICtlMsg.CM_CALL_METHOD, "CreateGuideCmdTarget", param);
     }
 
     public void GSGCsClkJunYing()
@@ -287,7 +287,7 @@ public class GuideStrengthGeneralMgr : U2D.Mgrs.BaseMgrSingleton<GuideStrengthGe
                 continue;
             }
 
-            page = U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GeneralListDlg", null, (int)U2D.ViewModel.Dlgs.GeneralDlg.GeneralListDlg.CtlMsgEnum.GetGenPageByGameId, general.gameId, 0).GetValue<string>();
+            page = U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GeneralListDlg", null, UICtlMsg.GL_GET_BTN_NAME, general.gameId, 0).GetValue<string>();
             if (string.IsNullOrEmpty(page) == true)
             {
                 continue;
@@ -345,21 +345,21 @@ public class GuideStrengthGeneralMgr : U2D.Mgrs.BaseMgrSingleton<GuideStrengthGe
         UnityEngine.Vector2 pos = new UnityEngine.Vector2(0f, 0f);
         pos.x = panel.Pos.x + grid.Pos.x + ob.Pos.x;
         pos.y = panel.Pos.y + grid.Pos.y + ob.Pos.y;
-        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, (int)U2D.ViewModel.Dlgs.Ctrls.CmdTarget.CtlMsgEnum.CallMethod, "GuideToBottom", pos);
-        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, (int)U2D.ViewModel.Dlgs.Ctrls.CmdTarget.CtlMsgEnum.CallMethod, "SetRelativeCmdTarget", "GeneralListDlg/" + ctlName);
+        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, UICtlMsg.CM_CALL_METHOD, "GuideToBottom", pos);
+        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, UICtlMsg.CM_CALL_METHOD, "SetRelativeCmdTarget", "GeneralListDlg/" + ctlName);
 
         System.Collections.Hashtable param = new System.Collections.Hashtable();
         param["cloneCtlName"] = "GeneralListDlg/" + ctlName;
         param["pos"] = pos;
-        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, (int)U2D.ViewModel.Dlgs.Ctrls.CmdTarget.CtlMsgEnum.CallMethod, "CreateGuideCmdTarget", param);
+        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, UICtlMsg.CM_CALL_METHOD, "CreateGuideCmdTarget", param);
         // The clone copies the gray state of the three star sprites from the original, so it looks
         // the same.
         U2D.ViewModel.Dlgs.Ctrls.CmdTarget cloneOb = U2D.ViewModel.ViewMgrs.DlgMgr.GetCmdTarget("GuideClickDlg", btnName);
         if (cloneOb != null)
         {
-            cloneOb.SendMsg("Star1 ( Sprite )", (int)U2D.ViewModel.Dlgs.Ctrls.CmdTarget.CtlMsgEnum.SetSpriteGray, U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GeneralListDlg", ctlName + "/Star1 ( Sprite )", (int)U2D.ViewModel.Dlgs.GeneralDlg.GeneralListDlg.CtlMsgEnum.GetSpriteGray, 0, 0).GetValue<bool>());
-            cloneOb.SendMsg("Star2 ( Sprite )", (int)U2D.ViewModel.Dlgs.Ctrls.CmdTarget.CtlMsgEnum.SetSpriteGray, U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GeneralListDlg", ctlName + "/Star2 ( Sprite )", (int)U2D.ViewModel.Dlgs.GeneralDlg.GeneralListDlg.CtlMsgEnum.GetSpriteGray, 0, 0).GetValue<bool>());
-            cloneOb.SendMsg("Star3 ( Sprite )", (int)U2D.ViewModel.Dlgs.Ctrls.CmdTarget.CtlMsgEnum.SetSpriteGray, U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GeneralListDlg", ctlName + "/Star3 ( Sprite )", (int)U2D.ViewModel.Dlgs.GeneralDlg.GeneralListDlg.CtlMsgEnum.GetSpriteGray, 0, 0).GetValue<bool>());
+            cloneOb.SendMsg("Star1 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GeneralListDlg", ctlName + "/Star1 ( Sprite )", UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>());
+            cloneOb.SendMsg("Star2 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GeneralListDlg", ctlName + "/Star2 ( Sprite )", UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>());
+            cloneOb.SendMsg("Star3 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GeneralListDlg", ctlName + "/Star3 ( Sprite )", UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>());
         }
     }
 
@@ -406,13 +406,13 @@ public class GuideStrengthGeneralMgr : U2D.Mgrs.BaseMgrSingleton<GuideStrengthGe
 
         this.ShieldTween(generalBtnOb);
 
-        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, (int)U2D.ViewModel.Dlgs.Ctrls.CmdTarget.CtlMsgEnum.CallMethod, "GuideToBottom", generalBtnOb.Pos);
-        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, (int)U2D.ViewModel.Dlgs.Ctrls.CmdTarget.CtlMsgEnum.CallMethod, "SetRelativeCmdTarget", "GeneralInfoDlg/StrengthBtn");
+        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, UICtlMsg.CM_CALL_METHOD, "GuideToBottom", generalBtnOb.Pos);
+        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, UICtlMsg.CM_CALL_METHOD, "SetRelativeCmdTarget", "GeneralInfoDlg/StrengthBtn");
 
         System.Collections.Hashtable param = new System.Collections.Hashtable();
         param["cloneCtlName"] = "GeneralInfoDlg/StrengthBtn";
         param["pos"] = generalBtnOb.Pos;
-        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, (int)U2D.ViewModel.Dlgs.Ctrls.CmdTarget.CtlMsgEnum.CallMethod, "CreateGuideCmdTarget", param);
+        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, UICtlMsg.CM_CALL_METHOD, "CreateGuideCmdTarget", param);
     }
 
     public void GSGCsClkStrengthBtn()
@@ -443,7 +443,7 @@ public class GuideStrengthGeneralMgr : U2D.Mgrs.BaseMgrSingleton<GuideStrengthGe
     {
         yield return U2DHelper.Instance.StartCoroutine(LoadUtil.OpenDlg("SystemMessageDlg"));
         string text = "    强化能够有效的提升武将的能力。";
-        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("SystemMessageDlg", null, (int)U2D.ViewModel.Dlgs.Ctrls.CmdTarget.CtlMsgEnum.CallMethod, "SetSystemText", text);
+        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("SystemMessageDlg", null, UICtlMsg.CM_CALL_METHOD, "SetSystemText", text);
     }
 
     public void GSGCsSgTips()
@@ -472,7 +472,7 @@ public class GuideStrengthGeneralMgr : U2D.Mgrs.BaseMgrSingleton<GuideStrengthGe
         // The material slot to highlight comes from the dialog's consumed count. Steps 4 and 5 run
         // the same query, so after the first material is added, the second query should return the
         // next slot.
-        U2D.ViewModel.Dlgs.Ctrls.CtlMsgObject retMsg = U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GeneralStrengthDlg", null, (int)U2D.ViewModel.Dlgs.GeneralDlg.GeneralStrengthDlg.CtlMsgEnum.GetPageByConsumeCnt, 0, 0);
+        U2D.ViewModel.Dlgs.Ctrls.CtlMsgObject retMsg = U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GeneralStrengthDlg", null, UICtlMsg.GS_GET_VICE, 0, 0);
         if (retMsg == null)
         {
             this.ClearAcceptInput();
@@ -514,13 +514,13 @@ public class GuideStrengthGeneralMgr : U2D.Mgrs.BaseMgrSingleton<GuideStrengthGe
         UnityEngine.Vector2 pos = new UnityEngine.Vector2(0f, 0f);
         pos.x = panel.Pos.x + grid.Pos.x + ob.Pos.x;
         pos.y = panel.Pos.y + grid.Pos.y + ob.Pos.y;
-        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, (int)U2D.ViewModel.Dlgs.Ctrls.CmdTarget.CtlMsgEnum.CallMethod, "GuideToBottom", pos);
-        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, (int)U2D.ViewModel.Dlgs.Ctrls.CmdTarget.CtlMsgEnum.CallMethod, "SetRelativeCmdTarget", "GeneralStrengthDlg/" + name);
+        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, UICtlMsg.CM_CALL_METHOD, "GuideToBottom", pos);
+        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, UICtlMsg.CM_CALL_METHOD, "SetRelativeCmdTarget", "GeneralStrengthDlg/" + name);
 
         System.Collections.Hashtable param = new System.Collections.Hashtable();
         param["cloneCtlName"] = "GeneralStrengthDlg/" + name;
         param["pos"] = pos;
-        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, (int)U2D.ViewModel.Dlgs.Ctrls.CmdTarget.CtlMsgEnum.CallMethod, "CreateGuideCmdTarget", param);
+        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, UICtlMsg.CM_CALL_METHOD, "CreateGuideCmdTarget", param);
     }
 
     public void GSGCsSelectViceGeneral1()
@@ -545,7 +545,7 @@ public class GuideStrengthGeneralMgr : U2D.Mgrs.BaseMgrSingleton<GuideStrengthGe
             return;
         }
 
-        U2D.ViewModel.Dlgs.Ctrls.CtlMsgObject retMsg = U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GeneralStrengthDlg", null, (int)U2D.ViewModel.Dlgs.GeneralDlg.GeneralStrengthDlg.CtlMsgEnum.GetPageByConsumeCnt, 0, 0);
+        U2D.ViewModel.Dlgs.Ctrls.CtlMsgObject retMsg = U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GeneralStrengthDlg", null, UICtlMsg.GS_GET_VICE, 0, 0);
         if (retMsg == null)
         {
             this.ClearAcceptInput();
@@ -586,13 +586,13 @@ public class GuideStrengthGeneralMgr : U2D.Mgrs.BaseMgrSingleton<GuideStrengthGe
         UnityEngine.Vector2 pos = new UnityEngine.Vector2(0f, 0f);
         pos.x = panel.Pos.x + grid.Pos.x + ob.Pos.x;
         pos.y = panel.Pos.y + grid.Pos.y + ob.Pos.y;
-        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, (int)U2D.ViewModel.Dlgs.Ctrls.CmdTarget.CtlMsgEnum.CallMethod, "GuideToBottom", pos);
-        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, (int)U2D.ViewModel.Dlgs.Ctrls.CmdTarget.CtlMsgEnum.CallMethod, "SetRelativeCmdTarget", "GeneralStrengthDlg/" + name);
+        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, UICtlMsg.CM_CALL_METHOD, "GuideToBottom", pos);
+        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, UICtlMsg.CM_CALL_METHOD, "SetRelativeCmdTarget", "GeneralStrengthDlg/" + name);
 
         System.Collections.Hashtable param = new System.Collections.Hashtable();
         param["cloneCtlName"] = "GeneralStrengthDlg/" + name;
         param["pos"] = pos;
-        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, (int)U2D.ViewModel.Dlgs.Ctrls.CmdTarget.CtlMsgEnum.CallMethod, "CreateGuideCmdTarget", param);
+        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, UICtlMsg.CM_CALL_METHOD, "CreateGuideCmdTarget", param);
     }
 
 
@@ -626,7 +626,7 @@ public class GuideStrengthGeneralMgr : U2D.Mgrs.BaseMgrSingleton<GuideStrengthGe
     {
         yield return U2DHelper.Instance.StartCoroutine(LoadUtil.OpenDlg("SystemMessageDlg"));
         string text = "    除了手动选择强化材料以外，还可以点击“自动选择”批量强化。";
-        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("SystemMessageDlg", null, (int)U2D.ViewModel.Dlgs.Ctrls.CmdTarget.CtlMsgEnum.CallMethod, "SetSystemText", text);
+        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("SystemMessageDlg", null, UICtlMsg.CM_CALL_METHOD, "SetSystemText", text);
     }
 
     public void GSGCsAutoTips()
@@ -672,8 +672,8 @@ public class GuideStrengthGeneralMgr : U2D.Mgrs.BaseMgrSingleton<GuideStrengthGe
 
         this.ShieldTween(selectBtn);
 
-        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, (int)U2D.ViewModel.Dlgs.Ctrls.CmdTarget.CtlMsgEnum.CallMethod, "GuideToTop", selectBtn.Pos);
-        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, (int)U2D.ViewModel.Dlgs.Ctrls.CmdTarget.CtlMsgEnum.CallMethod, "SetRelativeCmdTarget", "GeneralStrengthDlg/SelectBtn");
+        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, UICtlMsg.CM_CALL_METHOD, "GuideToTop", selectBtn.Pos);
+        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, UICtlMsg.CM_CALL_METHOD, "SetRelativeCmdTarget", "GeneralStrengthDlg/SelectBtn");
 
         System.Collections.Hashtable param = new System.Collections.Hashtable();
         param["cloneCtlName"] = "GeneralStrengthDlg/SelectBtn";
@@ -681,7 +681,7 @@ public class GuideStrengthGeneralMgr : U2D.Mgrs.BaseMgrSingleton<GuideStrengthGe
         // Only this clone is made to breathe. The strengthen clone below animates its inner sprite
         // instead.
         param["isBreath"] = true;
-        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, (int)U2D.ViewModel.Dlgs.Ctrls.CmdTarget.CtlMsgEnum.CallMethod, "CreateGuideCmdTarget", param);
+        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, UICtlMsg.CM_CALL_METHOD, "CreateGuideCmdTarget", param);
     }
 
     public void GSGCsSelectViceAuto()
@@ -728,14 +728,14 @@ public class GuideStrengthGeneralMgr : U2D.Mgrs.BaseMgrSingleton<GuideStrengthGe
 
         this.ShieldTween(strengthBtn);
 
-        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, (int)U2D.ViewModel.Dlgs.Ctrls.CmdTarget.CtlMsgEnum.CallMethod, "GuideToBottom", strengthBtn.Pos);
-        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, (int)U2D.ViewModel.Dlgs.Ctrls.CmdTarget.CtlMsgEnum.CallMethod, "SetRelativeCmdTarget", "GeneralStrengthDlg/PlayerInfo");
+        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, UICtlMsg.CM_CALL_METHOD, "GuideToBottom", strengthBtn.Pos);
+        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, UICtlMsg.CM_CALL_METHOD, "SetRelativeCmdTarget", "GeneralStrengthDlg/PlayerInfo");
 
         System.Collections.Hashtable param = new System.Collections.Hashtable();
         param["cloneCtlName"] = "GeneralStrengthDlg/PlayerInfo";
         param["pos"] = strengthBtn.Pos;
         param["isBreath"] = false;
-        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, (int)U2D.ViewModel.Dlgs.Ctrls.CmdTarget.CtlMsgEnum.CallMethod, "CreateGuideCmdTarget", param);
+        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GuideClickDlg", null, UICtlMsg.CM_CALL_METHOD, "CreateGuideCmdTarget", param);
 
         U2D.ViewModel.Dlgs.Ctrls.CmdTarget cloneOb = U2D.ViewModel.ViewMgrs.DlgMgr.GetCmdTarget("GuideClickDlg", "PlayerInfo");
         if (cloneOb != null)
@@ -784,7 +784,7 @@ public class GuideStrengthGeneralMgr : U2D.Mgrs.BaseMgrSingleton<GuideStrengthGe
     {
         yield return U2DHelper.Instance.StartCoroutine(LoadUtil.OpenDlg("SystemMessageDlg"));
         string text = "    你已强化了武将的能力，再去战斗教程中感受一下强化后武将的能力吧。";
-        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("SystemMessageDlg", null, (int)U2D.ViewModel.Dlgs.Ctrls.CmdTarget.CtlMsgEnum.CallMethod, "SetSystemText", text);
+        U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("SystemMessageDlg", null, UICtlMsg.CM_CALL_METHOD, "SetSystemText", text);
         // The guide is marked finished and saved as soon as the last tip is shown, before the
         // player closes it. Quitting at this point therefore still counts as completed.
         this.GSGEndStrengthGeneral();

@@ -21,8 +21,8 @@ public class QuanDlg : Dialog
     public QuanDlg(string name, CmdTarget parent)
         : base(name, parent)
     {
-        AddMsg((int)CtlDefine.DefaultCtlMsgId.MB_BTNCLICK, "CloseBtn", OnCloseBtn);
-        AddMsg((int)CtlDefine.DefaultCtlMsgId.MB_BTNCLICK, "QuanBtn", OnQuanBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "CloseBtn", OnCloseBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "QuanBtn", OnQuanBtn);
     }
 
     public override bool Create()
@@ -82,26 +82,26 @@ public class QuanDlg : Dialog
         ShowQuanGeneralInfo();
 
         showQuanGeneral = true;
-        SendMsg("QuanBtn", (int)CtlDefine.DefaultCtlMsgId.MB_ENABLED, false);
+        SendMsg("QuanBtn", UICtlMsg.CM_SET_COLLIDER_ENABLED, false);
         return null;
     }
     private void ShowQuanInfo()
     {
         for (int i = 1; i <= 5; i++)
         {
-            SendMsg(string.Format("QuanBackImg{0} ( Sprite )", i), (int)CtlDefine.DefaultCtlMsgId.MB_ENABLED, false);
-            SendMsg(string.Format("QuanImg{0} ( Sprite )", i), (int)CtlDefine.DefaultCtlMsgId.MB_ENABLED, false);
+            SendMsg(string.Format("QuanBackImg{0} ( Sprite )", i), UICtlMsg.CM_SET_COLLIDER_ENABLED, false);
+            SendMsg(string.Format("QuanImg{0} ( Sprite )", i), UICtlMsg.CM_SET_COLLIDER_ENABLED, false);
         }
 
-        SendMsg("PressFlag ( Sprite )", (int)CtlDefine.DefaultCtlMsgId.MB_ENABLED, false);
+        SendMsg("PressFlag ( Sprite )", UICtlMsg.CM_SET_COLLIDER_ENABLED, false);
         GeneralMgr.Instance.SetCanQuan(true);
-        SendMsg("QuanBtn", (int)CtlDefine.DefaultCtlMsgId.MB_ENABLED, true);
+        SendMsg("QuanBtn", UICtlMsg.CM_SET_COLLIDER_ENABLED, true);
         
     }
 
     private void ShowQuanGeneralInfo()
     {
-        SendMsg("PressFlag ( Sprite )", (int)CtlDefine.DefaultCtlMsgId.MB_ENABLED, false);
+        SendMsg("PressFlag ( Sprite )", UICtlMsg.CM_SET_COLLIDER_ENABLED, false);
         string id = string.Format("{0}{1}", DugeonType.PRACTISE, dungeonLevel);
         Hashtable dugeonTable = DugeonConfigMgr.Instance.readCongfigInfo(id);
         Dictionary<string, string> monsterInfo = (Dictionary<string, string>)dugeonTable["monster"];
@@ -137,14 +137,14 @@ public class QuanDlg : Dialog
     private void ShowSingleQuanGenralInfo(int classId, int index)
     {
         string backImg = string.Format("QuanBackImg{0} ( Sprite )", index);
-        SendMsg(backImg, (int)CtlDefine.DefaultCtlMsgId.MB_ENABLED, true);
+        SendMsg(backImg, UICtlMsg.CM_SET_COLLIDER_ENABLED, true);
         string portraitImg = string.Format("QuanImg{0} ( Sprite )", index);
-        SendMsg(portraitImg, (int)CtlDefine.DefaultCtlMsgId.MB_ENABLED, true);
+        SendMsg(portraitImg, UICtlMsg.CM_SET_COLLIDER_ENABLED, true);
         string portraiBig = LoadObjectMgr.Instance.GetObjectData<GeneralData>(classId).Portrait;
-        SendMsg(portraitImg, (int)CtlDefine.DefaultCtlMsgId.CTL_SET_ATLAS, imgs.GetComponent<UIAtlas>());
-        SendMsg(portraitImg, (int)CtlDefine.DefaultCtlMsgId.CTL_SET_SPRITENAME, portraiBig);
+        SendMsg(portraitImg, UICtlMsg.STM_SET_UIATLAS, imgs.GetComponent<UIAtlas>());
+        SendMsg(portraitImg, UICtlMsg.SPM_SET_SPRITE, portraiBig);
         AddBoxCollider(portraitImg);
-        AddMsg((int)CtlDefine.DefaultCtlMsgId.MB_PRESSED, portraitImg, OnClickQuanGeneral);
+        AddMsg(UICtlMsg.BN_PRESS_DOWN, portraitImg, OnClickQuanGeneral);
         //上阵武将信息
         SgmrzGeneral genModel = LoadObjectMgr.Instance.CloneObject<SgmrzGeneral>(classId);
         //通过classId生成general信息
@@ -170,9 +170,9 @@ public class QuanDlg : Dialog
     public CtlMsgObject OnClickQuanGeneral(object param, object paramEx)
     {
         string quanCtrlName = (string)param;
-        SendMsg("PressFlag ( Sprite )", (int)CtlDefine.DefaultCtlMsgId.MB_ENABLED, true);
+        SendMsg("PressFlag ( Sprite )", UICtlMsg.CM_SET_COLLIDER_ENABLED, true);
         CmdTarget cmd = GetCmdTarget(quanCtrlName);
-        SendMsg("PressFlag ( Sprite )", (int)CtlDefine.DefaultCtlMsgId.CTL_SET_POS, cmd.Pos.x, cmd.Pos.y);
+        SendMsg("PressFlag ( Sprite )", UICtlMsg.CM_SET_POS, cmd.Pos.x, cmd.Pos.y);
 
         ShowGeneral general = null;
         if (!quanCtlInfo.TryGetValue(quanCtrlName, out general))
@@ -194,6 +194,6 @@ public class QuanDlg : Dialog
         table["returnDlg"] = "QuanDlg";
         table["operatorId"] = false;
         table["ShowQuan"] = true;
-        DlgMgr.SendMsg("GeneralInfoDlg", null, (int)CtlDefine.DefaultCtlMsgId.CTL_SET_INFO, "SetInfo", table);
+        DlgMgr.SendMsg("GeneralInfoDlg", null, UICtlMsg.CM_CALL_METHOD, "SetInfo", table);
     }
 }

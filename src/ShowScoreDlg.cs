@@ -42,7 +42,7 @@ public class ShowScoreDlg : Dialog
 
     public ShowScoreDlg(string name, CmdTarget parent) : base(name, parent)
     {
-        AddMsg(UIMsg.UI_CLICK, "CloseBtn", OnCloseBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "CloseBtn", OnCloseBtn);
     }
 
     public override bool Create()
@@ -61,7 +61,7 @@ public class ShowScoreDlg : Dialog
         // 动态建立背景透明图片
         GlobalFunction.CreateCommonCoverImg(this);
         // Tapping the transparent cover calls StopAni, which skips the rest of the animation.
-        AddVoidMsg(UIMsg.UI_SYS_EVENT, "CoverImg/CoverPrefab", StopAni);
+        AddVoidMsg(UICtlMsg.BN_CLICKED, "CoverImg/CoverPrefab", StopAni);
 
         InitCtls();
         return true;
@@ -72,34 +72,34 @@ public class ShowScoreDlg : Dialog
     /// </summary>
     void InitCtls()
     {
-        this.SendMsg("Back1 ( Sprite )", UIMsg.SEND_SHOW, false);
-        this.SendMsg("Back2 ( Sprite )", UIMsg.SEND_SHOW, false);
-        this.SendMsg("Back3 ( Sprite )", UIMsg.SEND_SHOW, false);
-        this.SendMsg("BackImg ( Sprite )", UIMsg.SEND_SHOW, false);
-        this.SendMsg("ChaoYue ( Sprite )", UIMsg.SEND_SHOW, false);
-        this.SendMsg("ZuiJia ( Sprite )", UIMsg.SEND_SHOW, false);
-        this.SendMsg("CloseBtn", UIMsg.SEND_SHOW, false);
-        this.SendMsg("Score1_pgsb", UIMsg.SEND_SHOW, false);
-        this.SendMsg("Score2_pgsb", UIMsg.SEND_SHOW, false);
-        this.SendMsg("Score3_pgsb", UIMsg.SEND_SHOW, false);
-        this.SendMsg("Score4_pgsb", UIMsg.SEND_SHOW, false);
-        this.SendMsg("Score5_pgsb", UIMsg.SEND_SHOW, false);
-        this.SendMsg("Scroe1", UIMsg.SEND_SHOW, false);
-        this.SendMsg("Scroe2", UIMsg.SEND_SHOW, false);
-        this.SendMsg("Scroe3", UIMsg.SEND_SHOW, false);
-        this.SendMsg("Scroe4", UIMsg.SEND_SHOW, false);
-        this.SendMsg("Scroe5", UIMsg.SEND_SHOW, false);
-        this.SendMsg("TotalScroe", UIMsg.SEND_SHOW, false);
-        this.SendMsg("ScroeImg1 ( Sprite )", UIMsg.SEND_SHOW, false);
-        this.SendMsg("ScroeImg2 ( Sprite )", UIMsg.SEND_SHOW, false);
-        this.SendMsg("ScroeImg3 ( Sprite )", UIMsg.SEND_SHOW, false);
-        this.SendMsg("ScroeImg4 ( Sprite )", UIMsg.SEND_SHOW, false);
-        this.SendMsg("ScroeImg5 ( Sprite )", UIMsg.SEND_SHOW, false);
-        this.SendMsg("Star1 ( Sprite )", UIMsg.SEND_SHOW, false);
-        this.SendMsg("Star2 ( Sprite )", UIMsg.SEND_SHOW, false);
-        this.SendMsg("Star3 ( Sprite )", UIMsg.SEND_SHOW, false);
-        this.SendMsg("TopImg1 ( Sprite )", UIMsg.SEND_SHOW, false);
-        this.SendMsg("TopImg2 ( Sprite )", UIMsg.SEND_SHOW, false);
+        this.SendMsg("Back1 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+        this.SendMsg("Back2 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+        this.SendMsg("Back3 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+        this.SendMsg("BackImg ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+        this.SendMsg("ChaoYue ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+        this.SendMsg("ZuiJia ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+        this.SendMsg("CloseBtn", UICtlMsg.CM_SET_VISIBLED, false);
+        this.SendMsg("Score1_pgsb", UICtlMsg.CM_SET_VISIBLED, false);
+        this.SendMsg("Score2_pgsb", UICtlMsg.CM_SET_VISIBLED, false);
+        this.SendMsg("Score3_pgsb", UICtlMsg.CM_SET_VISIBLED, false);
+        this.SendMsg("Score4_pgsb", UICtlMsg.CM_SET_VISIBLED, false);
+        this.SendMsg("Score5_pgsb", UICtlMsg.CM_SET_VISIBLED, false);
+        this.SendMsg("Scroe1", UICtlMsg.CM_SET_VISIBLED, false);
+        this.SendMsg("Scroe2", UICtlMsg.CM_SET_VISIBLED, false);
+        this.SendMsg("Scroe3", UICtlMsg.CM_SET_VISIBLED, false);
+        this.SendMsg("Scroe4", UICtlMsg.CM_SET_VISIBLED, false);
+        this.SendMsg("Scroe5", UICtlMsg.CM_SET_VISIBLED, false);
+        this.SendMsg("TotalScroe", UICtlMsg.CM_SET_VISIBLED, false);
+        this.SendMsg("ScroeImg1 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+        this.SendMsg("ScroeImg2 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+        this.SendMsg("ScroeImg3 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+        this.SendMsg("ScroeImg4 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+        this.SendMsg("ScroeImg5 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+        this.SendMsg("Star1 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+        this.SendMsg("Star2 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+        this.SendMsg("Star3 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+        this.SendMsg("TopImg1 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+        this.SendMsg("TopImg2 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
     }
 
     /// <summary>

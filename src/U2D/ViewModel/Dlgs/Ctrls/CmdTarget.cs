@@ -692,6 +692,9 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 					return null;
 				case InternalCtlMsg.CM_GET_TEXT:
 					return CtlMsgObject.Create(Text);
+				case InternalCtlMsg.CM_SET_SIZE:
+					Size = new Vector2(Convert.ToSingle(param), Convert.ToSingle(paramEx));
+					return null;
 				case InternalCtlMsg.CM_SET_FOCUS:
 					SendMessage("OnSelect", (bool)param, SendMessageOptions.DontRequireReceiver);
 					return null;

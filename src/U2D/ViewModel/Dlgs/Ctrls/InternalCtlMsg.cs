@@ -21,6 +21,8 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 		public const int CM_SET_TEXT = 7;
 		/// <summary>获取文本：返回 string</summary>
 		public const int CM_GET_TEXT = 8;
+		/// <summary>设置尺寸：param 为宽，paramEx 为高</summary>
+		public const int CM_SET_SIZE = 9;
 		/// <summary>设置焦点：param 为 bool</summary>
 		public const int CM_SET_FOCUS = 11;
 		/// <summary>调用方法：param 为方法名，paramEx 为参数，返回方法的返回值</summary>
