@@ -232,7 +232,7 @@ namespace UnityEngine
 			{
 				return loaded;
 			}
-			if (loaded is TextAsset)
+			if (loaded is TextAsset || type == typeof(TextAsset))
 			{
 				return null;
 			}
@@ -280,7 +280,8 @@ namespace UnityEngine
 			}
 			if (type == typeof(TextAsset))
 			{
-				return null;
+				// Text packed into a bundle of art is art too: blank, with no bytes.
+				return new TextAsset(name, new byte[0]);
 			}
 			if (type.GetConstructor(Type.EmptyTypes) != null)
 			{
