@@ -1,7 +1,7 @@
 using UnityEngine;
 using U2D.DesignPattern;
 using U2D.Communication;
-using U2D.ViewModel.Dlgs;
+using U2D.ViewModel.Dlgs.UITween;
 using U2D.ViewModel.ViewMgrs;
 using U2D.ViewModel.Dlgs.Ctrls;
 using U2D.ViewModel.Dlgs.Ctrls.Context;
