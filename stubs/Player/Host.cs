@@ -47,6 +47,9 @@ namespace Player
 			Store91.Settings.Nickname = options.Nickname;
 			File.WriteAllText(Debug.logFile, string.Empty);
 			U2D.DesignPattern.Singleton<U2D.Mgrs.Log.LogManager>.Instance.Append(new PlayerLogAppend(this));
+			// The project's own scripts sit on its prefabs; a blank prefab answers them blank too.
+			System.Reflection.Assembly client = typeof(U2D.Kernel.U2dStartup).Assembly;
+			Placeholder.AutoComponentTypes.Add(t => t.Assembly == client && typeof(MonoBehaviour).IsAssignableFrom(t));
 			EngineLoop.Levels.Clear();
 			EngineLoop.Levels.AddRange(new[] { "InitGame", "Login", "Game" });
 			EngineLoop.LevelBuilder = BuildLevel;
@@ -113,8 +116,10 @@ namespace Player
 					Make("U2dStartup", "U2D.Kernel.U2dStartup", c => ((U2D.Kernel.U2dStartup)c).listener = options.Listener);
 					Make("tk2dxInstance", "tk2dxNS.tk2dxInstance");
 					Make("PreLoader", "PreLoader");
+					Make("Normal UI Root (2D)", "UIRoot");
 					break;
 				case "Login":
+					Make("Normal UI Root (2D)", "UIRoot");
 					Make("LoginLoader", "LoginLoader");
 					break;
 				case "Game":

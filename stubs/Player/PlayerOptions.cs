@@ -9,7 +9,7 @@ namespace Player
 		public const string Usage = "usage: Player [--listener NAME] [--script FILE] [--data DIR] [--persistent DIR] [--account NAME] [--session TEXT] [--nickname NAME]";
 
 		/// <summary>The AppListener the first scene's U2dStartup makes.</summary>
-		public string Listener = "TestAppListener";
+		public string Listener = "Entry";
 
 		public string Script;
 

@@ -87,6 +87,7 @@ namespace Client.Tests
 		{
 			MgrSchedule.Reset();
 			EngineLoop.Reset();
+			CmdTarget.Initialize(new CmdTargetContext());
 			Host host = new Host(new PlayerOptions { Listener = listener, DataDir = ".", PersistentDir = Path.GetTempPath() }) { Out = output };
 			host.Start();
 			return host;
@@ -112,14 +113,14 @@ namespace Client.Tests
 			StringWriter output = new StringWriter();
 			Host host = StartPlayer(typeof(ConfirmListener).AssemblyQualifiedName, output);
 
-			Run(host, "wait 0.5", "screen", "click ConfirmDlg/CfmBtn", "wait 0.1");
-			Assert.Contains("ConfirmDlg/Content  text=确定要出售吗？", output.ToString());
+			Run(host, "wait 0.5", "screen", "click \"Normal UI Root (2D)/ConfirmDlg/CfmBtn\"", "wait 0.1");
+			Assert.Contains("Normal UI Root (2D)/ConfirmDlg/Content  text=确定要出售吗？", output.ToString());
 			Assert.Null(Confirmed);
-			Assert.NotNull(Host.FindShown("ConfirmDlg"));
+			Assert.NotNull(Host.FindShown("Normal UI Root (2D)/ConfirmDlg"));
 
 			Run(host, "wait 0.4");
 			Assert.Equal(7, Confirmed);
-			Assert.Null(Host.FindShown("ConfirmDlg"));
+			Assert.Null(Host.FindShown("Normal UI Root (2D)/ConfirmDlg"));
 			Assert.False(DlgMgr.SendMsg("ConfirmDlg", null, UICtlMsg.CM_GET_VISIBLED).GetValue<bool>());
 		}
 
@@ -130,11 +131,11 @@ namespace Client.Tests
 			StringWriter output = new StringWriter();
 			Host host = StartPlayer(typeof(FormListener).AssemblyQualifiedName, output);
 
-			Run(host, "wait 0.2", "type FormDlg/Form/Name 张飞", "click FormDlg/Form/OkBtn", "screen");
+			Run(host, "wait 0.2", "type \"Normal UI Root (2D)/FormDlg/Form/Name\" 张飞", "click \"Normal UI Root (2D)/FormDlg/Form/OkBtn\"", "screen");
 
 			Assert.Equal("张飞", FormDlg.Typed);
 			Assert.Equal("OkBtn", FormDlg.Clicked);
-			Assert.Contains("FormDlg/Form/Name  text=张飞", output.ToString());
+			Assert.Contains("Normal UI Root (2D)/FormDlg/Form/Name  text=张飞", output.ToString());
 		}
 
 		[Fact]
@@ -145,11 +146,11 @@ namespace Client.Tests
 			Run(host, "wait 0.2");
 
 			DlgMgr.SendMsg("FormDlg", "Form/OkBtn", UICtlMsg.BM_SET_GRAY, true);
-			Run(host, "click FormDlg/Form/OkBtn");
+			Run(host, "click \"Normal UI Root (2D)/FormDlg/Form/OkBtn\"");
 			Assert.Null(FormDlg.Clicked);
 
 			DlgMgr.SendMsg("FormDlg", "Form/OkBtn", UICtlMsg.BM_SET_GRAY, false);
-			Run(host, "click FormDlg/Form/OkBtn");
+			Run(host, "click \"Normal UI Root (2D)/FormDlg/Form/OkBtn\"");
 			Assert.Equal("OkBtn", FormDlg.Clicked);
 		}
 

@@ -222,7 +222,7 @@ namespace UnityEngine
 					return new TextAsset(Path.GetFileName(path), File.ReadAllBytes(file));
 				}
 			}
-			return Placeholder.Create(Path.GetFileName(path));
+			return Placeholder.CreateAsset(Path.GetFileName(path));
 		}
 
 		public static Object Load(string path, Type type)
@@ -267,11 +267,11 @@ namespace UnityEngine
 		{
 			if (type == typeof(GameObject) || type == typeof(Object))
 			{
-				return Placeholder.Create(name);
+				return Placeholder.CreateAsset(name);
 			}
 			if (typeof(Component).IsAssignableFrom(type))
 			{
-				GameObject go = Placeholder.Create(name);
+				GameObject go = Placeholder.CreateAsset(name);
 				return go.GetComponent(type) ?? go.AddComponent(type);
 			}
 			if (type == typeof(Texture2D) || type == typeof(Texture))
@@ -330,10 +330,6 @@ namespace UnityEngine
 			if (!loaded.TryGetValue(key, out asset) || asset == null)
 			{
 				asset = Assets.Blank(assetName, type);
-				if (asset is GameObject go)
-				{
-					go.SetActive(false);
-				}
 				loaded[key] = asset;
 			}
 			return asset;

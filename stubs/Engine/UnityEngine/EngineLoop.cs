@@ -40,7 +40,7 @@ namespace UnityEngine
 
 		public static IEnumerable<GameObject> AllGameObjects()
 		{
-			return gameObjects.Where(g => !g.destroyed).ToArray();
+			return gameObjects.Where(g => !g.destroyed && !g.transform.root.gameObject.isAsset).ToArray();
 		}
 
 		internal static void DestroyLater(Object obj, float t)

@@ -10,6 +10,8 @@ namespace UnityEngine
 	{
 		internal readonly List<Component> components = new List<Component>();
 		internal bool keepOnLoad;
+		/// <summary>A loaded asset (a prefab): not in the scene, never awake; its copies are.</summary>
+		internal bool isAsset;
 		private bool activeSelfValue = true;
 		private Transform transformValue;
 
@@ -58,7 +60,7 @@ namespace UnityEngine
 			get
 			{
 				Transform parent = transform.parent;
-				return activeSelfValue && !destroyed && (parent == null || parent.gameObject.activeInHierarchy);
+				return activeSelfValue && !destroyed && !isAsset && (parent == null || parent.gameObject.activeInHierarchy);
 			}
 		}
 
@@ -96,6 +98,10 @@ namespace UnityEngine
 			Component component = (Component)Activator.CreateInstance(type, true);
 			component.Attach(this);
 			components.Add(component);
+			if (Placeholder.IsPlaceholder(this))
+			{
+				Placeholder.Wire(component);
+			}
 			(component as MonoBehaviour)?.Created();
 			return component;
 		}
@@ -233,9 +239,42 @@ namespace UnityEngine
 			return EngineLoop.AllGameObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
 		}
 
+		/// <summary>Copies this object and its children; references inside the copied tree point at the copies.</summary>
 		internal GameObject Clone(Transform parent)
 		{
+			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
+			GameObject copy = CloneInto(parent, map);
+			foreach (Object made in map.Values.ToArray())
+			{
+				if (!(made is Component) || made is Transform)
+				{
+					continue;
+				}
+				for (Type t = made.GetType(); t != null && t != typeof(Component); t = t.BaseType)
+				{
+					foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					{
+						Object value = field.GetValue(made) as Object;
+						Object mapped;
+						if ((object)value != null && map.TryGetValue(value, out mapped))
+						{
+							field.SetValue(made, mapped);
+						}
+					}
+				}
+			}
+			foreach (MonoBehaviour behaviour in map.Values.OfType<MonoBehaviour>().ToArray())
+			{
+				behaviour.Created();
+			}
+			return copy;
+		}
+
+		private GameObject CloneInto(Transform parent, Dictionary<Object, Object> map)
+		{
 			GameObject copy = new GameObject(name);
+			map[this] = copy;
+			map[transform] = copy.transform;
 			copy.layer = layer;
 			copy.tag = tag;
 			copy.activeSelfValue = activeSelfValue;
@@ -249,14 +288,11 @@ namespace UnityEngine
 			{
 				Component clone = component.CloneFor(copy);
 				copy.components.Add(clone);
+				map[component] = clone;
 			}
 			foreach (Transform child in transform.children.ToArray())
 			{
-				child.gameObject.Clone(copy.transform);
-			}
-			foreach (MonoBehaviour behaviour in copy.components.OfType<MonoBehaviour>().ToArray())
-			{
-				behaviour.Created();
+				child.gameObject.CloneInto(copy.transform, map);
 			}
 			return copy;
 		}

@@ -1,6 +1,8 @@
 // The stand-in engine's blank placeholder art: objects made from an asset that does not exist as a
 // file. A placeholder makes any child path looked up in it, and answers GetComponent for the
-// toolkit types registered here with a new blank component.
+// toolkit types registered here with a new blank component. The serialized references of a
+// component made on a placeholder (its public Component and GameObject fields) point at blank
+// children named after the fields, as the art would have wired them.
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -19,6 +21,33 @@ namespace UnityEngine
 			GameObject go = new GameObject(name);
 			Mark(go);
 			return go;
+		}
+
+		/// <summary>A placeholder loaded as an asset (a prefab): outside the scene until copied.</summary>
+		public static GameObject CreateAsset(string name)
+		{
+			GameObject go = Create(name);
+			go.isAsset = true;
+			return go;
+		}
+
+		internal static void Wire(Component component)
+		{
+			foreach (System.Reflection.FieldInfo field in component.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public))
+			{
+				if (field.GetValue(component) != null || field.IsInitOnly)
+				{
+					continue;
+				}
+				if (field.FieldType == typeof(GameObject))
+				{
+					field.SetValue(component, component.transform.Find(field.Name).gameObject);
+				}
+				else if (typeof(Component).IsAssignableFrom(field.FieldType) && field.FieldType != typeof(Transform))
+				{
+					field.SetValue(component, component.transform.Find(field.Name).gameObject.GetComponent(field.FieldType));
+				}
+			}
 		}
 
 		public static void Mark(GameObject go)
