@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// Sun Ce's skill: the rate follows the dungeon star as for plain damage.
+/// Sun Ce's skill (Zhou Yu's and Zhuge Liang's too): the rate follows the dungeon star as for plain damage.
 /// </summary>
 public class SunCeTactics : AISkillTactics {
     public int getRate(SgmrzCombatCharacter player, SgmrzCombatGeneral general, Rune[] runeList) {
