@@ -22,11 +22,6 @@ public abstract class U2DAction
         this.name = name;
     }
 
-    public string Name
-    {
-        get { return name; }
-    }
-
     public float duration
     {
         get { return _duration; }

@@ -12,11 +12,6 @@ public class U2DController
     /// </summary>
     public bool enabled = true;
 
-    public U2DBaseSprite Owner
-    {
-        get { return owner; }
-    }
-
     public virtual void SetOwner(U2DBaseSprite owner)
     {
         this.owner = owner;

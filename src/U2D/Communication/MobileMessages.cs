@@ -8,11 +8,6 @@ namespace U2D.Communication
 		/// <summary>通道断开：对方关闭或读写出错时由通道分发，回声超时时由 EchoMgr 分发。</summary>
 		kCloseChannel = 65535,
 		/// <summary>服务器弹出提示信息。</summary>
-		MODIFY_PROP = MessageCode.MSG_DIALOG_OK_CODE,
-		DT_RefreshAllTask = MessageCode.MSG_DAILY_TASK_REFRESH_ALL_CODE,
-		DT_ClearAllTask = MessageCode.MSG_DAILY_TASK_CLEAR_ALL_TASK_CODE,
-		DT_RefreshTask = MessageCode.MSG_DAILY_TASK_REFRESH_CODE,
-		DT_RefreshOther = MessageCode.MSG_DAILY_TASK_REFRESH_OTHER_CODE,
-		DT_OpenPanel = MessageCode.MSG_DAILY_TASK_OPEN_DLG_CODE
+		MODIFY_PROP = MessageCode.MSG_DIALOG_OK_CODE
 	}
 }

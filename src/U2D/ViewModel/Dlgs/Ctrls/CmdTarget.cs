@@ -713,12 +713,6 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 						collider.enabled = (bool)param;
 					}
 					return null;
-				case InternalCtlMsg.SLM_SET_VALUE:
-					if (IsInit)
-					{
-						GetComponent<UISlider>().sliderValue = Convert.ToSingle(param);
-					}
-					return null;
 			}
 			if (GetType() == typeof(CmdTarget) && null != parent)
 			{

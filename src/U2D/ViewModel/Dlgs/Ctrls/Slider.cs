@@ -77,8 +77,7 @@ namespace U2D.ViewModel.Dlgs.Ctrls
         {
             if (null != slider)
             {
-                // param must be a boxed float.
-                slider.sliderValue = (float)param;
+                slider.sliderValue = Convert.ToSingle(param);
             }
             return null;
         }
