@@ -124,7 +124,7 @@ public class ActivityMgr : BaseMgrSingleton<ActivityMgr>
 
         // The event is stored only after all rows parse; on a failed or empty read nothing is
         // stored and lookups fall back to defaults.
-        activeConfig[(int)Game.Activity.LINHUAILUSU] = config;
+        activeConfig[GlobalConst.ACTP_LHLS] = config;
         
     }
 
@@ -188,7 +188,7 @@ public class ActivityMgr : BaseMgrSingleton<ActivityMgr>
     {
         // Returns 0 when the activity config never loaded, the level is absent, or the key is
         // absent, so callers cannot tell a missing value from a configured zero.
-        Dictionary<int,Dictionary<string ,int>> config = this.GetActivityAttrib<Dictionary<int, Dictionary<string, int>>>((int)Game.Activity.LINHUAILUSU);
+        Dictionary<int,Dictionary<string ,int>> config = this.GetActivityAttrib<Dictionary<int, Dictionary<string, int>>>(GlobalConst.ACTP_LHLS);
         if (config == null)
         {
             return 0;

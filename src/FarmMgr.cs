@@ -989,7 +989,7 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 		foreach(int mVal in addList)
 		{
 			ItemData mItemData = Singleton<LoadObjectMgr>.Instance.GetObjectData<ItemData>(mVal);
-			if (mItemData.SubType != GlobalConst.ITEM_MANOR_TYPE)
+			if (mItemData.SubType != (int)ItemData.ItemSubType.Farm)
 			{
 				continue;
 			}

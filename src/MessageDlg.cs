@@ -6,8 +6,6 @@ using U2D.ViewModel.Dlgs.Ctrls;
 /// </summary>
 public class MessageDlg : EmbedDlg
 {
-    private List<MessageInfo> messageList = new List<MessageInfo>();
-
     public MessageDlg(string name, CmdTarget parent) : base(name, parent)
     {
     }
@@ -27,6 +25,5 @@ public class MessageDlg : EmbedDlg
     /// </summary>
     public void RefreshMessage(List<MessageInfo> list)
     {
-        messageList = list;
     }
 }

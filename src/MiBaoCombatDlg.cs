@@ -5,8 +5,6 @@ using U2D.ViewModel.Dlgs.Ctrls;
 /// </summary>
 public class MiBaoCombatDlg : EmbedDlg
 {
-    private int dlgState;
-
     public MiBaoCombatDlg(string name, CmdTarget parent) : base(name, parent)
     {
     }
@@ -23,6 +21,5 @@ public class MiBaoCombatDlg : EmbedDlg
 
     public void setDlgState(int state)
     {
-        dlgState = state;
     }
 }

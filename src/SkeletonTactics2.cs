@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-
 /// <summary>
 /// Skill that works with the skeletons on the board: never cast with six or fewer, the steeper base from fifteen, as PangTongTactics counts its polar.
 /// </summary>
@@ -20,26 +18,6 @@ public class SkeletonTactics2 : AISkillTactics {
     }
 
     public void UseSkill(SgmrzCombatCharacter player, SgmrzCombatGeneral general, Rune[] runeList) {
-        BaseCombatRoom room = player.Parent as BaseCombatRoom;
-        CombatActiveSkill skill = general.getAllSkill<CombatActiveSkill>()[0];
-        // A skill that takes runes gets that many distinct random selectable ones.
-        int[] skillArgs = null;
-        int need = skill.GetNeedRuneNum();
-        if (need > 0) {
-            List<int> canSelectPos = new List<int>(runeList.Length);
-            for (int i = 0; i < runeList.Length; i++) {
-                Rune rune = runeList[i];
-                if (rune == null || !skill.CanSelectRune(rune.classId))
-                    continue;
-                canSelectPos.Add(rune.pos);
-            }
-            skillArgs = new int[System.Math.Min(need, canSelectPos.Count)];
-            for (int i = 0; i < skillArgs.Length; i++) {
-                int k = room.GetFRandom().Random(canSelectPos.Count);
-                skillArgs[i] = canSelectPos[k];
-                canSelectPos.RemoveAt(k);
-            }
-        }
-        U2D.DesignPattern.Singleton<AiTacticMgr>.Instance.UseSkill(player, general.Id, 0, skillArgs);
+        U2D.DesignPattern.Singleton<AiTacticMgr>.Instance.UseSkill(player, general.Id, 0, null);
     }
 }
