@@ -121,15 +121,15 @@ public class CombatMgr : BaseMgrSingleton<CombatMgr>
         // others use the loader's default type.
         if (null == SoundMgr.Instance.FindAudioClip("move-bomb-rune"))
         {
-            AudioClipUtil.LoadAudioClip("move-bomb-rune", UnityEngine.AudioType.WAV);
+            AudioClipUtil.LoadAudioClip("move-bomb-rune");
         }
         if (null == SoundMgr.Instance.FindAudioClip("move-rune"))
         {
-            AudioClipUtil.LoadAudioClip("move-rune", UnityEngine.AudioType.WAV);
+            AudioClipUtil.LoadAudioClip("move-rune");
         }
         if (null == SoundMgr.Instance.FindAudioClip("bomb"))
         {
-            AudioClipUtil.LoadAudioClip("bomb", UnityEngine.AudioType.WAV);
+            AudioClipUtil.LoadAudioClip("bomb");
         }
         if (null == SoundMgr.Instance.FindAudioClip("fight-victory"))
         {

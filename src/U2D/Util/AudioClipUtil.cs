@@ -95,7 +95,7 @@ namespace U2D.Util
 			}
         }
 
-        public static void LoadAudioClip(string name, AudioType audioType)
+        public static void LoadAudioClip(string name, AudioType audioType = AudioType.WAV)
         {
             U2DHelper.Instance.StartCoroutine(AudioClipUtil.CoroutineLoadAudioClip(name, audioType));
         }
