@@ -8,7 +8,6 @@ public class UICamera : MonoBehaviour
 {
 	public class MouseOrTouch
 	{
-		public Vector2 delta;
 		public Vector2 totalDelta;
 		public GameObject current;
 		public GameObject pressed;
@@ -72,7 +71,6 @@ public class UICamera : MonoBehaviour
 	{
 		Begin(go);
 		Notify(go, "OnPress", true);
-		currentTouch.delta = delta;
 		currentTouch.totalDelta = delta;
 		Notify(go, "OnDrag", delta);
 		Notify(go, "OnDrop", go);

@@ -36,7 +36,6 @@ public class UIImageButton : MonoBehaviour
 			}
 			return mTarget;
 		}
-		set { mTarget = value; }
 	}
 
 	public BTN_STATE BtnState
@@ -112,11 +111,10 @@ public class UIButtonSound : MonoBehaviour
 {
 	public AudioClip audioClip;
 	public float volume = 1f;
-	public float pitch = 1f;
 
 	private void OnClick()
 	{
-		NGUITools.PlaySound(audioClip, volume, pitch);
+		NGUITools.PlaySound(audioClip, volume);
 	}
 }
 
@@ -200,7 +198,6 @@ public class UIInput : MonoBehaviour
 			}
 			return mLabel;
 		}
-		set { mLabel = value; }
 	}
 
 	public string text

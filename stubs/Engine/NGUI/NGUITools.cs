@@ -1,7 +1,6 @@
 // Stand-in for NGUI's helpers (NGUITools, BetterList), and the rule that lets a placeholder
 // object answer GetComponent for an NGUI type with a new blank component.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using UnityEngine;
@@ -46,7 +45,7 @@ public static class NGUITools
 		}
 	}
 
-	public static AudioSource PlaySound(AudioClip clip, float volume, float pitch)
+	public static AudioSource PlaySound(AudioClip clip, float volume)
 	{
 		if (clip == null || soundVolume * volume <= 0.01f)
 		{
@@ -58,7 +57,6 @@ public static class NGUITools
 			UnityEngine.Object.DontDestroyOnLoad(go);
 			audioSource = go.AddComponent<AudioSource>();
 		}
-		audioSource.pitch = pitch;
 		audioSource.PlayOneShot(clip, soundVolume * volume);
 		return audioSource;
 	}
@@ -83,17 +81,6 @@ public class BetterList<T>
 			Array.Resize(ref buffer, Math.Max(8, size * 2));
 		}
 		buffer[size++] = item;
-	}
-
-	public void Clear()
-	{
-		size = 0;
-	}
-
-	public void Release()
-	{
-		size = 0;
-		buffer = null;
 	}
 
 	public T[] ToArray()

@@ -7,11 +7,6 @@ public class IgnoreTimeScale : MonoBehaviour
 	private float mRealTime;
 	private float mRealDelta;
 
-	public float realTimeDelta
-	{
-		get { return mRealDelta; }
-	}
-
 	protected virtual void OnEnable()
 	{
 		mRealTime = Time.realtimeSinceStartup;
@@ -51,11 +46,6 @@ public abstract class UITweener : IgnoreTimeScale
 	private float mFactor;
 	private float mDirection = 1f;
 	private int mRun;
-
-	public float tweenFactor
-	{
-		get { return mFactor; }
-	}
 
 	protected override void OnEnable()
 	{

@@ -44,11 +44,6 @@ public class UIWidget : MonoBehaviour
 	{
 		get { return Vector2.one; }
 	}
-
-	/// <summary>Sets the scale to the widget's size in pixels.</summary>
-	public virtual void MakePixelPerfect()
-	{
-	}
 }
 
 public class UILabel : UIWidget
@@ -100,7 +95,6 @@ public interface IAtlas
 	{
 		public string name = string.Empty;
 		public Rect outer = new Rect(0, 0, 64, 64);
-		public Rect inner = new Rect(0, 0, 64, 64);
 		public float paddingLeft;
 		public float paddingRight;
 		public float paddingTop;
@@ -166,7 +160,7 @@ public class UISprite : UIWidget
 
 	public bool flipVertical { get; set; }
 
-	public override void MakePixelPerfect()
+	public void MakePixelPerfect()
 	{
 		IAtlas.Sprite sprite = atlas == null ? null : atlas.GetSprite(spriteName);
 		if (sprite != null)

@@ -2,7 +2,6 @@
 // starting at m_fSpeed and speeding up by m_fa each second, reports each new position through
 // m_onUpdatePos and calls m_onFinish once on arrival. A placeholder object answers
 // GetComponent<NcSimulate>() with a new one, as the effect prefab would carry it.
-using System;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 

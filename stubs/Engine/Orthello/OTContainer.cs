@@ -19,18 +19,6 @@ public class OTContainer : MonoBehaviour
 
 	protected bool dirtyContainer = true;
 
-	private Frame[] frames = new Frame[0];
-
-	public int frameCount
-	{
-		get { return frames.Length; }
-	}
-
-	public Frame GetFrame(int index)
-	{
-		return frames[index];
-	}
-
 	protected virtual Frame[] GetFrames()
 	{
 		return new Frame[0];
@@ -46,7 +34,7 @@ public class OTContainer : MonoBehaviour
 		if (dirtyContainer)
 		{
 			dirtyContainer = false;
-			frames = GetFrames() ?? new Frame[0];
+			GetFrames();
 		}
 	}
 
@@ -73,23 +61,4 @@ public class OTSpriteAtlas : OTContainer
 	protected bool atlasReady;
 
 	public OTAtlasData[] atlasData = new OTAtlasData[0];
-
-	protected override Frame[] GetFrames()
-	{
-		if (!atlasReady || atlasData == null)
-		{
-			return new Frame[0];
-		}
-		Frame[] result = new Frame[atlasData.Length];
-		for (int i = 0; i < atlasData.Length; ++i)
-		{
-			OTAtlasData d = atlasData[i];
-			if (d == null)
-			{
-				continue;
-			}
-			result[i] = new Frame { name = d.name, size = d.size, imageSize = d.frameSize, offset = d.offset, rotation = d.rotated ? 90 : 0, index = d.textureIndex };
-		}
-		return result;
-	}
 }

@@ -24,21 +24,12 @@ public static class OT
 [RequireComponent(typeof(MeshFilter))]
 public class OTObject : MonoBehaviour
 {
-	private Vector2 _size = Vector2.one;
 	private bool _visible = true;
 
 	/// <summary>Set when the mesh must be fetched again from GetMesh.</summary>
 	protected bool meshDirty = true;
 
-	public Vector2 size
-	{
-		get { return _size; }
-		set
-		{
-			_size = value;
-			transform.localScale = new Vector3(value.x, value.y, 1);
-		}
-	}
+	public Vector2 size { get; } = Vector2.one;
 
 	public bool visible
 	{

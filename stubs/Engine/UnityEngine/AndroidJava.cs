@@ -1,12 +1,11 @@
 // Stand-in for the Unity engine's Java bridge (AndroidJavaClass, AndroidJavaObject): calls go to the
 // stand-ins of the Java classes the game reaches (Store91.JavaSide); answers come back the way
 // UnitySendMessage sends them, by object and method name on the next frame.
-using System;
 using System.Linq;
 
 namespace UnityEngine
 {
-	public class AndroidJavaObject : IDisposable
+	public class AndroidJavaObject
 	{
 		/// <summary>The Java class (or object's class) this stands for.</summary>
 		public string className { get; private set; }
@@ -19,11 +18,6 @@ namespace UnityEngine
 		public void Call(string methodName, params object[] args)
 		{
 			Store91.JavaSide.Call(className, methodName, args);
-		}
-
-		public T Call<T>(string methodName, params object[] args)
-		{
-			return (T)Store91.JavaSide.Call(className, methodName, args);
 		}
 
 		public void CallStatic(string methodName, params object[] args)
@@ -39,10 +33,6 @@ namespace UnityEngine
 		public T GetStatic<T>(string fieldName)
 		{
 			return (T)Store91.JavaSide.GetStatic(className, fieldName);
-		}
-
-		public void Dispose()
-		{
 		}
 
 		/// <summary>

@@ -6,25 +6,19 @@ namespace UnityEngine
 {
 	public class AnimationClip : Object
 	{
-		public float length { get; set; } = 1f;
 	}
 
 	public class AnimationState
 	{
-		public string name;
-		public AnimationClip clip;
 		public float time;
 		public bool enabled;
-		public float speed = 1f;
 	}
 
 	public class Animation : Behaviour
 	{
 		private readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 
-		public AnimationClip clip { get; set; }
-
-		public bool isPlaying { get; private set; }
+		public AnimationClip clip { get; }
 
 		public AnimationState this[string name]
 		{
@@ -33,7 +27,7 @@ namespace UnityEngine
 				AnimationState state;
 				if (!states.TryGetValue(name, out state))
 				{
-					state = new AnimationState { name = name, clip = clip };
+					state = new AnimationState();
 					states[name] = state;
 				}
 				return state;
@@ -45,7 +39,6 @@ namespace UnityEngine
 			AnimationState state = this[animation];
 			state.enabled = true;
 			state.time = 0;
-			isPlaying = true;
 			return true;
 		}
 
@@ -56,7 +49,6 @@ namespace UnityEngine
 				state.enabled = false;
 				state.time = 0;
 			}
-			isPlaying = false;
 		}
 
 		public void Sample()

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's assets and their loading: Resources, AssetBundle, WWW, text,
-// textures, sounds and fonts. Text files are read from disk; every art asset (prefab, bundle,
-// texture, sound, font) that is not a file is answered with a blank placeholder.
+// textures and sounds. Text files are read from disk; every art asset (prefab, bundle, texture,
+// sound) that is not a file is answered with a blank placeholder.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -53,15 +53,6 @@ namespace UnityEngine
 		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
 		{
 		}
-
-		public bool LoadImage(byte[] data)
-		{
-			return data != null;
-		}
-
-		public void Apply()
-		{
-		}
 	}
 
 	public enum TextureFormat
@@ -107,34 +98,19 @@ namespace UnityEngine
 
 	public enum AudioType
 	{
-		UNKNOWN = 0,
-		ACC = 1,
-		AIFF = 2,
-		MOD = 12,
 		MPEG = 13,
 		OGGVORBIS = 14,
-		S3M = 17,
-		WAV = 20,
-		XM = 21,
-		XMA = 22
+		WAV = 20
 	}
 
 	/// <summary>A sound: a placeholder that plays silently for its length.</summary>
 	public class AudioClip : Object
 	{
-		public float length { get; set; } = 1f;
-
-		public bool isReadyToPlay
-		{
-			get { return true; }
-		}
+		public float length { get; } = 1f;
 	}
 
 	public class AudioListener : Behaviour
 	{
-		public static float volume { get; set; } = 1f;
-
-		public static bool pause { get; set; }
 	}
 
 	public class AudioSource : Behaviour
@@ -145,13 +121,7 @@ namespace UnityEngine
 
 		public float volume { get; set; } = 1f;
 
-		public float pitch { get; set; } = 1f;
-
 		public bool loop { get; set; }
-
-		public bool mute { get; set; }
-
-		public bool playOnAwake { get; set; } = true;
 
 		public bool isPlaying
 		{
@@ -168,15 +138,6 @@ namespace UnityEngine
 			startedAt = -1f;
 		}
 
-		public void Pause()
-		{
-			startedAt = -1f;
-		}
-
-		public void PlayOneShot(AudioClip oneShot)
-		{
-		}
-
 		public void PlayOneShot(AudioClip oneShot, float volumeScale)
 		{
 		}
@@ -185,23 +146,6 @@ namespace UnityEngine
 	public enum FontStyle
 	{
 		Normal,
-		Bold,
-		Italic,
-		BoldAndItalic
-	}
-
-	public class Font : Object
-	{
-		public Font()
-		{
-		}
-
-		public Font(string name)
-		{
-			this.name = name;
-		}
-
-		public Material material { get; set; }
 	}
 
 	public static class Resources
@@ -238,11 +182,6 @@ namespace UnityEngine
 			}
 			Object.DestroyImmediate(loaded);
 			return Assets.Blank(Path.GetFileName(path), type);
-		}
-
-		public static T Load<T>(string path) where T : Object
-		{
-			return (T)Load(path, typeof(T));
 		}
 
 		public static Object[] FindObjectsOfTypeAll(Type type)
@@ -308,21 +247,6 @@ namespace UnityEngine
 			return new AssetBundleCreateRequest { assetBundle = new AssetBundle { name = "memory" } };
 		}
 
-		public Object mainAsset
-		{
-			get { return Load(name); }
-		}
-
-		public bool Contains(string assetName)
-		{
-			return true;
-		}
-
-		public Object Load(string assetName)
-		{
-			return Load(assetName, typeof(GameObject));
-		}
-
 		public Object Load(string assetName, Type type)
 		{
 			Object asset;
@@ -333,16 +257,6 @@ namespace UnityEngine
 				loaded[key] = asset;
 			}
 			return asset;
-		}
-
-		public Object[] LoadAll()
-		{
-			return loaded.Values.ToArray();
-		}
-
-		public Object[] LoadAll(Type type)
-		{
-			return loaded.Values.Where(type.IsInstanceOfType).ToArray();
 		}
 
 		public void Unload(bool unloadAllLoadedObjects)
@@ -368,7 +282,7 @@ namespace UnityEngine
 	/// art file (bundle, image, sound) is a blank placeholder; a missing data file is an error. The
 	/// result is ready on the next frame.
 	/// </summary>
-	public class WWW : YieldInstruction, IDisposable
+	public class WWW : YieldInstruction
 	{
 		private static readonly string[] dataExtensions = { ".txt", ".xml", ".csv", ".json", ".bytes", ".properties", ".md5" };
 		private readonly int readyFrame;
@@ -398,10 +312,6 @@ namespace UnityEngine
 			}
 		}
 
-		public WWW(string url, byte[] postData) : this(url)
-		{
-		}
-
 		public string url { get; private set; }
 
 		public bool isDone
@@ -412,11 +322,6 @@ namespace UnityEngine
 		internal override bool KeepWaiting
 		{
 			get { return !isDone; }
-		}
-
-		public float progress
-		{
-			get { return isDone ? 1f : 0f; }
 		}
 
 		public string error
@@ -444,11 +349,6 @@ namespace UnityEngine
 			get { return new Texture2D(1, 1) { name = Path.GetFileNameWithoutExtension(url) }; }
 		}
 
-		public AudioClip audioClip
-		{
-			get { return GetAudioClip(false); }
-		}
-
 		public AudioClip GetAudioClip(bool threeD)
 		{
 			return new AudioClip { name = Path.GetFileNameWithoutExtension(url) };
@@ -457,19 +357,6 @@ namespace UnityEngine
 		public AudioClip GetAudioClip(bool threeD, bool stream, AudioType audioType)
 		{
 			return GetAudioClip(threeD);
-		}
-
-		public void LoadImageIntoTexture(Texture2D tex)
-		{
-		}
-
-		public static string EscapeURL(string s)
-		{
-			return Uri.EscapeDataString(s);
-		}
-
-		public void Dispose()
-		{
 		}
 	}
 }

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine's Component and Behaviour.
-using System;
 
 namespace UnityEngine
 {
@@ -33,12 +32,6 @@ namespace UnityEngine
 			}
 		}
 
-		public string tag
-		{
-			get { return owner.tag; }
-			set { owner.tag = value; }
-		}
-
 		internal void Attach(GameObject go)
 		{
 			owner = go;
@@ -56,19 +49,9 @@ namespace UnityEngine
 		{
 		}
 
-		public Component GetComponent(Type type)
-		{
-			return owner.GetComponent(type);
-		}
-
 		public T GetComponent<T>() where T : Component
 		{
 			return owner.GetComponent<T>();
-		}
-
-		public Component GetComponent(string type)
-		{
-			return owner.GetComponent(type);
 		}
 
 		public T[] GetComponents<T>() where T : Component
@@ -76,19 +59,9 @@ namespace UnityEngine
 			return owner.GetComponents<T>();
 		}
 
-		public Component[] GetComponents(Type type)
-		{
-			return owner.GetComponents(type);
-		}
-
 		public T GetComponentInChildren<T>() where T : Component
 		{
 			return owner.GetComponentInChildren<T>();
-		}
-
-		public Component GetComponentInChildren(Type type)
-		{
-			return owner.GetComponentInChildren(type);
 		}
 
 		public T[] GetComponentsInChildren<T>() where T : Component
@@ -96,24 +69,9 @@ namespace UnityEngine
 			return owner.GetComponentsInChildren<T>();
 		}
 
-		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component
-		{
-			return owner.GetComponentsInChildren<T>(includeInactive);
-		}
-
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			owner.SendMessage(methodName, value, options);
-		}
-
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			owner.SendMessage(methodName, null, options);
-		}
-
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			owner.BroadcastMessage(methodName, value, options);
 		}
 
 		internal override void OnDestroyObject()

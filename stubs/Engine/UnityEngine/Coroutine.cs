@@ -32,23 +32,17 @@ namespace UnityEngine
 	{
 	}
 
-	public sealed class WaitForFixedUpdate : YieldInstruction
-	{
-	}
-
 	public sealed class Coroutine : YieldInstruction
 	{
 		private readonly MonoBehaviour owner;
 		private readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		private object waitingOn;
 		private int resumeFrame;
-		internal readonly string methodName;
 		internal bool done;
 
-		internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			this.owner = owner;
-			this.methodName = methodName;
 			stack.Push(routine);
 		}
 
@@ -133,12 +127,7 @@ namespace UnityEngine
 
 	public class AsyncOperation : YieldInstruction
 	{
-		public bool isDone { get; internal set; } = true;
-
-		public float progress
-		{
-			get { return isDone ? 1f : 0f; }
-		}
+		public bool isDone { get; } = true;
 
 		internal override bool KeepWaiting
 		{

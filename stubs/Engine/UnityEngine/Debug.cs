@@ -23,17 +23,7 @@ namespace UnityEngine
 			Write(string.Empty, message);
 		}
 
-		public static void Log(object message, Object context)
-		{
-			Write(string.Empty, message);
-		}
-
 		public static void LogWarning(object message)
-		{
-			Write("Warning: ", message);
-		}
-
-		public static void LogWarning(object message, Object context)
 		{
 			Write("Warning: ", message);
 		}
@@ -43,29 +33,11 @@ namespace UnityEngine
 			Write("Error: ", message);
 		}
 
-		public static void LogError(object message, Object context)
-		{
-			Write("Error: ", message);
-		}
-
 		/// <summary>An uncaught exception also goes to standard error, as a player prints it.</summary>
 		public static void LogException(Exception exception)
 		{
 			Console.Error.WriteLine("Exception: " + exception);
 			Write("Exception: ", exception);
-		}
-
-		public static void DrawLine(Vector3 start, Vector3 end, Color color)
-		{
-		}
-
-		public static void Break()
-		{
-		}
-
-		public static bool isDebugBuild
-		{
-			get { return true; }
 		}
 	}
 }

@@ -58,11 +58,6 @@ namespace UnityEngine
 			invokes.RemoveAll(i => ReferenceEquals(i.owner, owner));
 		}
 
-		internal static bool HasInvokes(MonoBehaviour owner)
-		{
-			return invokes.Any(i => ReferenceEquals(i.owner, owner));
-		}
-
 		internal static void RequestLevel(string name)
 		{
 			pendingLevel = name;

@@ -4,29 +4,25 @@ namespace UnityEngine
 {
 	public enum EventType
 	{
-		MouseDown = 0,
-		MouseUp = 1,
 		KeyDown = 4,
 		KeyUp = 5,
-		Repaint = 7,
-		Layout = 8,
 		Used = 12
 	}
 
 	public class Event
 	{
 		/// <summary>The event being handled by OnGUI; none outside an OnGUI pass.</summary>
-		public static Event current { get; internal set; }
+		public static Event current { get; }
 
 		public EventType type { get; set; }
 
-		public KeyCode keyCode { get; set; }
+		public KeyCode keyCode { get; }
 
-		public bool alt { get; set; }
+		public bool alt { get; }
 
-		public bool control { get; set; }
+		public bool control { get; }
 
-		public bool shift { get; set; }
+		public bool shift { get; }
 
 		public bool isKey
 		{

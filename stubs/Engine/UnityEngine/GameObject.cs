@@ -28,14 +28,6 @@ namespace UnityEngine
 			EngineLoop.Register(this);
 		}
 
-		public GameObject(string name, params Type[] types) : this(name)
-		{
-			foreach (Type type in types)
-			{
-				AddComponent(type);
-			}
-		}
-
 		public Transform transform
 		{
 			get { return transformValue; }
@@ -64,12 +56,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool active
-		{
-			get { return activeInHierarchy; }
-			set { SetActive(value); }
-		}
-
 		public void SetActive(bool value)
 		{
 			if (activeSelfValue == value)
@@ -80,15 +66,6 @@ namespace UnityEngine
 			foreach (MonoBehaviour behaviour in GetComponentsInChildren<MonoBehaviour>(true))
 			{
 				behaviour.ActiveChanged();
-			}
-		}
-
-		public void SetActiveRecursively(bool state)
-		{
-			SetActive(state);
-			foreach (Transform child in transform)
-			{
-				child.gameObject.SetActiveRecursively(state);
 			}
 		}
 
@@ -146,11 +123,6 @@ namespace UnityEngine
 			return GetComponentsInChildren<T>(false).FirstOrDefault();
 		}
 
-		public Component GetComponentInChildren(Type type)
-		{
-			return GetComponentsInChildren(type, false).FirstOrDefault();
-		}
-
 		public T[] GetComponentsInChildren<T>() where T : Component
 		{
 			return GetComponentsInChildren<T>(false);
@@ -181,11 +153,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void SendMessage(string methodName)
-		{
-			SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
 		public void SendMessage(string methodName, object value)
 		{
 			SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
@@ -212,15 +179,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			foreach (Transform t in transform.children.ToArray())
-			{
-				t.gameObject.BroadcastMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-			}
-			SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-		}
-
 		public static GameObject Find(string name)
 		{
 			if (name.Contains("/"))
@@ -232,11 +190,6 @@ namespace UnityEngine
 				return t == null || !t.gameObject.activeInHierarchy ? null : t.gameObject;
 			}
 			return EngineLoop.AllGameObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			return EngineLoop.AllGameObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
 		}
 
 		/// <summary>Copies this object and its children; references inside the copied tree point at the copies.</summary>

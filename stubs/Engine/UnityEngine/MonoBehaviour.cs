@@ -13,8 +13,6 @@ namespace UnityEngine
 		private bool enabledNotified;
 		internal List<Coroutine> coroutines = new List<Coroutine>();
 
-		public bool useGUILayout { get; set; }
-
 		internal void Created()
 		{
 			EngineLoop.Register(this);
@@ -92,41 +90,10 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
-			Coroutine coroutine = new Coroutine(this, routine, null);
+			Coroutine coroutine = new Coroutine(this, routine);
 			coroutines.Add(coroutine);
 			coroutine.Step();
 			return coroutine;
-		}
-
-		public Coroutine StartCoroutine(string methodName)
-		{
-			return StartCoroutine(methodName, null);
-		}
-
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			MethodInfo method = FindMethod(GetType(), methodName, 1);
-			IEnumerator routine = (IEnumerator)method.Invoke(this, method.GetParameters().Length == 0 ? new object[0] : new object[] { value });
-			Coroutine coroutine = new Coroutine(this, routine, methodName);
-			coroutines.Add(coroutine);
-			coroutine.Step();
-			return coroutine;
-		}
-
-		public Coroutine StartCoroutine_Auto(IEnumerator routine)
-		{
-			return StartCoroutine(routine);
-		}
-
-		public void StopCoroutine(string methodName)
-		{
-			foreach (Coroutine c in coroutines.ToArray())
-			{
-				if (c.methodName == methodName)
-				{
-					c.Stop();
-				}
-			}
 		}
 
 		public void StopCoroutine(IEnumerator routine)
@@ -140,32 +107,12 @@ namespace UnityEngine
 			}
 		}
 
-		public void StopCoroutine(Coroutine routine)
-		{
-			routine?.Stop();
-		}
-
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine c in coroutines.ToArray())
 			{
 				c.Stop();
 			}
-		}
-
-		public void Invoke(string methodName, float time)
-		{
-			EngineLoop.After(time, this, () => SendByName(methodName, null));
-		}
-
-		public void CancelInvoke()
-		{
-			EngineLoop.CancelInvokes(this);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return EngineLoop.HasInvokes(this);
 		}
 
 		public static void print(object message)

@@ -91,11 +91,6 @@ namespace UnityEngine
 			return FindObjectsOfType(type).FirstOrDefault();
 		}
 
-		public static T FindObjectOfType<T>() where T : Object
-		{
-			return (T)FindObjectOfType(typeof(T));
-		}
-
 		public static Object[] FindObjectsOfType(Type type)
 		{
 			List<Object> found = new List<Object>();
@@ -134,28 +129,11 @@ namespace UnityEngine
 			}
 			return copy;
 		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			Object copy = Instantiate(original);
-			GameObject go = copy as GameObject ?? (copy as Component)?.gameObject;
-			if (go != null)
-			{
-				go.transform.position = position;
-				go.transform.rotation = rotation;
-			}
-			return copy;
-		}
 	}
 
 	public enum HideFlags
 	{
-		None = 0,
-		HideInHierarchy = 1,
-		HideInInspector = 2,
-		DontSave = 4,
-		NotEditable = 8,
-		HideAndDontSave = 13
+		DontSave = 4
 	}
 
 	public enum SendMessageOptions

@@ -23,15 +23,6 @@ namespace UnityEngine
 			get { return sharedMaterial; }
 			set { sharedMaterial = value; }
 		}
-
-		public Bounds bounds
-		{
-			get
-			{
-				MeshFilter filter = GetComponent<MeshFilter>();
-				return filter != null && filter.mesh != null ? filter.mesh.bounds : new Bounds(transform.position, Vector3.zero);
-			}
-		}
 	}
 
 	public class MeshRenderer : Renderer
@@ -48,12 +39,6 @@ namespace UnityEngine
 	public class MeshFilter : Component
 	{
 		public Mesh mesh { get; set; }
-
-		public Mesh sharedMesh
-		{
-			get { return mesh; }
-			set { mesh = value; }
-		}
 	}
 
 	public class Mesh : Object
@@ -119,7 +104,6 @@ namespace UnityEngine
 		public Vector3 extents
 		{
 			get { return size * 0.5f; }
-			set { size = value * 2f; }
 		}
 
 		public Vector3 min
@@ -130,11 +114,6 @@ namespace UnityEngine
 		public Vector3 max
 		{
 			get { return center + extents; }
-		}
-
-		public override string ToString()
-		{
-			return string.Format("Center: {0}, Extents: {1}", center, extents);
 		}
 	}
 }

@@ -15,12 +15,6 @@ namespace UnityEngine
 			m_Type0 = requiredComponent;
 		}
 
-		public RequireComponent(Type requiredComponent, Type requiredComponent2)
-		{
-			m_Type0 = requiredComponent;
-			m_Type1 = requiredComponent2;
-		}
-
 		internal static void AddRequired(GameObject go, Type type)
 		{
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))

@@ -31,11 +31,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void SetParent(Transform p)
-		{
-			parent = p;
-		}
-
 		public Transform root
 		{
 			get { return parentValue == null ? this : parentValue.root; }
@@ -60,12 +55,6 @@ namespace UnityEngine
 		public Vector3 lossyScale
 		{
 			get { return parentValue == null ? localScale : Vector3.Scale(parentValue.lossyScale, localScale); }
-		}
-
-		public Quaternion rotation
-		{
-			get { return localRotation; }
-			set { localRotation = value; }
 		}
 
 		public Vector3 localEulerAngles
@@ -122,31 +111,6 @@ namespace UnityEngine
 		public Transform FindChild(string path)
 		{
 			return Find(path);
-		}
-
-		public bool IsChildOf(Transform p)
-		{
-			for (Transform t = this; t != null; t = t.parentValue)
-			{
-				if (t == p)
-				{
-					return true;
-				}
-			}
-			return false;
-		}
-
-		public void Translate(Vector3 delta)
-		{
-			localPosition += delta;
-		}
-
-		public void DetachChildren()
-		{
-			foreach (Transform child in children.ToArray())
-			{
-				child.parent = null;
-			}
 		}
 
 		public IEnumerator GetEnumerator()

@@ -35,11 +35,6 @@ public abstract class tk2dBaseSprite : MonoBehaviour
 	public int spriteId
 	{
 		get { return _spriteId; }
-		set
-		{
-			_spriteId = value;
-			Build();
-		}
 	}
 
 	public tk2dSpriteDefinition CurrentSprite

@@ -1,7 +1,6 @@
 // Stand-in for the tk2d toolkit's place in placeholder art: a placeholder object answers
 // GetComponent for a tk2d sprite, animator, animation library or sprite collection with a new
 // blank component, as the toolkit's components would sit on the real prefab.
-using System;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 

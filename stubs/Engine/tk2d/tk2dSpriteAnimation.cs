@@ -20,11 +20,8 @@ public class tk2dSpriteAnimationClip
 	public enum WrapMode
 	{
 		Loop,
-		LoopSection,
 		Once,
 		PingPong,
-		RandomFrame,
-		RandomLoop,
 		Single,
 	}
 
@@ -117,11 +114,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
 	private bool playing;
 	private bool paused;
 
-	public tk2dSpriteAnimationClip CurrentClip
-	{
-		get { return currentClip; }
-	}
-
 	public tk2dSpriteAnimationClip DefaultClip
 	{
 		get
@@ -134,25 +126,10 @@ public class tk2dSpriteAnimator : MonoBehaviour
 		}
 	}
 
-	public bool Playing
-	{
-		get { return playing && !paused; }
-	}
-
-	public bool IsPlaying(string name)
-	{
-		return playing && currentClip != null && currentClip.name == name;
-	}
-
 	public bool Paused
 	{
 		get { return paused; }
 		set { paused = value; }
-	}
-
-	public int CurrentFrame
-	{
-		get { return (int)clipTime; }
 	}
 
 	public void Play()
@@ -191,11 +168,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
 		playing = true;
 		paused = false;
 		ShowFrame((int)clipTime);
-	}
-
-	public void Stop()
-	{
-		playing = false;
 	}
 
 	public void StopAndResetFrame()
