@@ -92,10 +92,10 @@ namespace Player
 		}
 
 		/// <summary>Makes a root object holding the named component, when that type is in the build.</summary>
-		private static GameObject Make(string objectName, string typeName, Action<Component> setup = null)
+		private static void Make(string objectName, string typeName, Action<Component> setup = null)
 		{
 			GameObject go = new GameObject(objectName);
-			Type type = typeName == null ? null : FindType(typeName);
+			Type type = FindType(typeName);
 			if (type != null)
 			{
 				go.SetActive(false);
@@ -103,7 +103,6 @@ namespace Player
 				setup?.Invoke(component);
 				go.SetActive(true);
 			}
-			return go;
 		}
 
 		private void BuildLevel(string level)

@@ -5,7 +5,6 @@ using UnityEngine;
 public class IgnoreTimeScale : MonoBehaviour
 {
 	private float mRealTime;
-	private float mRealDelta;
 
 	protected virtual void OnEnable()
 	{
@@ -16,9 +15,9 @@ public class IgnoreTimeScale : MonoBehaviour
 	protected float UpdateRealTimeDelta()
 	{
 		float now = Time.realtimeSinceStartup;
-		mRealDelta = Mathf.Max(0f, now - mRealTime);
+		float delta = Mathf.Max(0f, now - mRealTime);
 		mRealTime = now;
-		return mRealDelta;
+		return delta;
 	}
 }
 

@@ -150,8 +150,6 @@ public class UIAtlas : MonoBehaviour, IAtlas
 
 public class UISprite : UIWidget
 {
-	private Color normalColor = Color.white;
-
 	public IAtlas atlas { get; set; }
 
 	public string spriteName { get; set; } = string.Empty;
@@ -172,22 +170,24 @@ public class UISprite : UIWidget
 	/// <summary>Shows the sprite greyed out.</summary>
 	public void SetGray()
 	{
-		float a = alpha;
-		color = new Color(0.5f, 0.5f, 0.5f, a);
+		Tint(0.5f);
 	}
 
 	/// <summary>Shows the sprite in its own colours again.</summary>
 	public void SetNormal()
 	{
-		float a = alpha;
-		color = new Color(normalColor.r, normalColor.g, normalColor.b, a);
+		Tint(1f);
 	}
 
 	/// <summary>Shows the sprite brightened.</summary>
 	public void SetHighLight()
 	{
-		float a = alpha;
-		color = new Color(1f, 1f, 1f, a);
+		Tint(1f);
+	}
+
+	private void Tint(float v)
+	{
+		color = new Color(v, v, v, alpha);
 	}
 }
 

@@ -145,7 +145,7 @@ namespace UnityEngine
 
 	public enum FontStyle
 	{
-		Normal,
+		Normal
 	}
 
 	public static class Resources

@@ -128,10 +128,5 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; } = true;
-
-		internal override bool KeepWaiting
-		{
-			get { return !isDone; }
-		}
 	}
 }

@@ -115,7 +115,7 @@ namespace UnityEngine
 
 		public T[] GetComponents<T>() where T : Component
 		{
-			return components.OfType<T>().Where(c => !c.destroyed).ToArray();
+			return GetComponents(typeof(T)).Cast<T>().ToArray();
 		}
 
 		public T GetComponentInChildren<T>() where T : Component

@@ -8,7 +8,6 @@ namespace UnityEngine
 	public sealed class RequireComponent : Attribute
 	{
 		public Type m_Type0;
-		public Type m_Type1;
 
 		public RequireComponent(Type requiredComponent)
 		{
@@ -19,12 +18,9 @@ namespace UnityEngine
 		{
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				foreach (Type t in new[] { r.m_Type0, r.m_Type1 })
+				if (go.GetComponent(r.m_Type0) == null)
 				{
-					if (t != null && go.GetComponent(t) == null)
-					{
-						go.AddComponent(t);
-					}
+					go.AddComponent(r.m_Type0);
 				}
 			}
 		}

@@ -48,8 +48,8 @@ namespace UnityEngine
 
 		public Vector3 position
 		{
-			get { return parentValue == null ? localPosition : parentValue.position + Vector3.Scale(parentValue.lossyScale, localPosition); }
-			set { localPosition = parentValue == null ? value : Vector3.Scale(Inverse(parentValue.lossyScale), value - parentValue.position); }
+			get { return parentValue == null ? localPosition : parentValue.TransformPoint(localPosition); }
+			set { localPosition = parentValue == null ? value : parentValue.InverseTransformPoint(value); }
 		}
 
 		public Vector3 lossyScale
@@ -94,10 +94,8 @@ namespace UnityEngine
 				Transform next = current.children.FirstOrDefault(c => c.name == part && !c.destroyed);
 				if (next == null && Placeholder.IsPlaceholder(current.gameObject))
 				{
-					GameObject made = new GameObject(part);
-					Placeholder.Mark(made);
-					made.transform.parent = current;
-					next = made.transform;
+					next = Placeholder.Create(part).transform;
+					next.parent = current;
 				}
 				if (next == null)
 				{

@@ -96,9 +96,7 @@ public abstract class tk2dBaseSprite : MonoBehaviour
 
 	public void SetSprite(tk2dSpriteCollectionData newCollection, string spriteName)
 	{
-		collection = newCollection;
-		_spriteId = newCollection.GetSpriteIdByName(spriteName);
-		Build();
+		SetSprite(newCollection, newCollection.GetSpriteIdByName(spriteName));
 	}
 
 	public void SetSprite(tk2dSpriteCollectionData newCollection, int newSpriteId)
