@@ -5,12 +5,6 @@ using UnityEngine;
 public class IgnoreTimeScale : MonoBehaviour
 {
 	private float mRealTime;
-	private float mRealDelta;
-
-	public float realTimeDelta
-	{
-		get { return mRealDelta; }
-	}
 
 	protected virtual void OnEnable()
 	{
@@ -21,9 +15,9 @@ public class IgnoreTimeScale : MonoBehaviour
 	protected float UpdateRealTimeDelta()
 	{
 		float now = Time.realtimeSinceStartup;
-		mRealDelta = Mathf.Max(0f, now - mRealTime);
+		float delta = Mathf.Max(0f, now - mRealTime);
 		mRealTime = now;
-		return mRealDelta;
+		return delta;
 	}
 }
 
@@ -51,11 +45,6 @@ public abstract class UITweener : IgnoreTimeScale
 	private float mFactor;
 	private float mDirection = 1f;
 	private int mRun;
-
-	public float tweenFactor
-	{
-		get { return mFactor; }
-	}
 
 	protected override void OnEnable()
 	{

@@ -44,11 +44,6 @@ public class UIWidget : MonoBehaviour
 	{
 		get { return Vector2.one; }
 	}
-
-	/// <summary>Sets the scale to the widget's size in pixels.</summary>
-	public virtual void MakePixelPerfect()
-	{
-	}
 }
 
 public class UILabel : UIWidget
@@ -100,7 +95,6 @@ public interface IAtlas
 	{
 		public string name = string.Empty;
 		public Rect outer = new Rect(0, 0, 64, 64);
-		public Rect inner = new Rect(0, 0, 64, 64);
 		public float paddingLeft;
 		public float paddingRight;
 		public float paddingTop;
@@ -156,8 +150,6 @@ public class UIAtlas : MonoBehaviour, IAtlas
 
 public class UISprite : UIWidget
 {
-	private Color normalColor = Color.white;
-
 	public IAtlas atlas { get; set; }
 
 	public string spriteName { get; set; } = string.Empty;
@@ -166,7 +158,7 @@ public class UISprite : UIWidget
 
 	public bool flipVertical { get; set; }
 
-	public override void MakePixelPerfect()
+	public void MakePixelPerfect()
 	{
 		IAtlas.Sprite sprite = atlas == null ? null : atlas.GetSprite(spriteName);
 		if (sprite != null)
@@ -178,22 +170,24 @@ public class UISprite : UIWidget
 	/// <summary>Shows the sprite greyed out.</summary>
 	public void SetGray()
 	{
-		float a = alpha;
-		color = new Color(0.5f, 0.5f, 0.5f, a);
+		Tint(0.5f);
 	}
 
 	/// <summary>Shows the sprite in its own colours again.</summary>
 	public void SetNormal()
 	{
-		float a = alpha;
-		color = new Color(normalColor.r, normalColor.g, normalColor.b, a);
+		Tint(1f);
 	}
 
 	/// <summary>Shows the sprite brightened.</summary>
 	public void SetHighLight()
 	{
-		float a = alpha;
-		color = new Color(1f, 1f, 1f, a);
+		Tint(1f);
+	}
+
+	private void Tint(float v)
+	{
+		color = new Color(v, v, v, alpha);
 	}
 }
 

@@ -31,11 +31,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void SetParent(Transform p)
-		{
-			parent = p;
-		}
-
 		public Transform root
 		{
 			get { return parentValue == null ? this : parentValue.root; }
@@ -53,19 +48,13 @@ namespace UnityEngine
 
 		public Vector3 position
 		{
-			get { return parentValue == null ? localPosition : parentValue.position + Vector3.Scale(parentValue.lossyScale, localPosition); }
-			set { localPosition = parentValue == null ? value : Vector3.Scale(Inverse(parentValue.lossyScale), value - parentValue.position); }
+			get { return parentValue == null ? localPosition : parentValue.TransformPoint(localPosition); }
+			set { localPosition = parentValue == null ? value : parentValue.InverseTransformPoint(value); }
 		}
 
 		public Vector3 lossyScale
 		{
 			get { return parentValue == null ? localScale : Vector3.Scale(parentValue.lossyScale, localScale); }
-		}
-
-		public Quaternion rotation
-		{
-			get { return localRotation; }
-			set { localRotation = value; }
 		}
 
 		public Vector3 localEulerAngles
@@ -105,10 +94,8 @@ namespace UnityEngine
 				Transform next = current.children.FirstOrDefault(c => c.name == part && !c.destroyed);
 				if (next == null && Placeholder.IsPlaceholder(current.gameObject))
 				{
-					GameObject made = new GameObject(part);
-					Placeholder.Mark(made);
-					made.transform.parent = current;
-					next = made.transform;
+					next = Placeholder.Create(part).transform;
+					next.parent = current;
 				}
 				if (next == null)
 				{
@@ -122,31 +109,6 @@ namespace UnityEngine
 		public Transform FindChild(string path)
 		{
 			return Find(path);
-		}
-
-		public bool IsChildOf(Transform p)
-		{
-			for (Transform t = this; t != null; t = t.parentValue)
-			{
-				if (t == p)
-				{
-					return true;
-				}
-			}
-			return false;
-		}
-
-		public void Translate(Vector3 delta)
-		{
-			localPosition += delta;
-		}
-
-		public void DetachChildren()
-		{
-			foreach (Transform child in children.ToArray())
-			{
-				child.parent = null;
-			}
 		}
 
 		public IEnumerator GetEnumerator()
