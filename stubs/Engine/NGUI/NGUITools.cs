@@ -106,7 +106,9 @@ internal static class NguiPlaceholders
 	};
 
 	/// <summary>A placeholder answers GetComponent for NGUI's types and the types built on them.</summary>
+#pragma warning disable CA2255 // the engine registers its toolkits when it loads
 	[ModuleInitializer]
+#pragma warning restore CA2255
 	internal static void Register()
 	{
 		Placeholder.AutoComponentTypes.Add(t => widgetTypes.Any(w => w.IsAssignableFrom(t)));
