@@ -46,6 +46,14 @@ namespace Player
 			Store91.Settings.Session = options.Session;
 			Store91.Settings.Nickname = options.Nickname;
 			File.WriteAllText(Debug.logFile, string.Empty);
+			if (options.AaaIp != null)
+			{
+				U2D.Kernel.Global.Properties.SetProperty("aaa_ip", options.AaaIp);
+			}
+			if (options.AaaPort != null)
+			{
+				U2D.Kernel.Global.Properties.SetProperty("aaa_port", options.AaaPort);
+			}
 			U2D.DesignPattern.Singleton<U2D.Mgrs.Log.LogManager>.Instance.Append(new PlayerLogAppend(this));
 			// The project's own scripts sit on its prefabs; a blank prefab answers them blank too.
 			System.Reflection.Assembly client = typeof(U2D.Kernel.U2dStartup).Assembly;

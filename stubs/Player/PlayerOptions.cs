@@ -6,7 +6,7 @@ namespace Player
 {
 	public class PlayerOptions
 	{
-		public const string Usage = "usage: Player [--listener NAME] [--script FILE] [--data DIR] [--persistent DIR] [--account NAME] [--session TEXT] [--nickname NAME]";
+		public const string Usage = "usage: Player [--listener NAME] [--script FILE] [--data DIR] [--persistent DIR] [--account NAME] [--session TEXT] [--nickname NAME] [--aaa-ip IP] [--aaa-port N]";
 
 		/// <summary>The AppListener the first scene's U2dStartup makes.</summary>
 		public string Listener = "Entry";
@@ -24,6 +24,10 @@ namespace Player
 		public string Session = "session";
 		public string Nickname = "player";
 
+		/// <summary>Overrides global.properties' aaa_ip/aaa_port (where the account server is) when set.</summary>
+		public string AaaIp;
+		public string AaaPort;
+
 		public static PlayerOptions Parse(string[] args)
 		{
 			PlayerOptions o = new PlayerOptions();
@@ -39,6 +43,8 @@ namespace Player
 					case "--account": o.Account = value; i++; break;
 					case "--session": o.Session = value; i++; break;
 					case "--nickname": o.Nickname = value; i++; break;
+					case "--aaa-ip": o.AaaIp = value; i++; break;
+					case "--aaa-port": o.AaaPort = value; i++; break;
 					default: return null;
 				}
 			}

@@ -40,5 +40,13 @@ namespace U2D.Kernel
             values.TryGetValue(key, out value);
             return value;
         }
+
+        /// <summary>
+        /// 覆盖一个属性（只在内存中，不写回文件）。
+        /// </summary>
+        public void SetProperty(string key, string value)
+        {
+            values[key] = value;
+        }
     }
 }

@@ -1,0 +1,146 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using Player;
+using Server;
+using U2D.Communication;
+using U2D.DesignPattern;
+using U2D.Kernel;
+using UnityEngine;
+using Xunit;
+
+namespace Client.Tests
+{
+	/// <summary>
+	/// The server stand-in and the Player, in this process, on free ports of 127.0.0.1: a user's run
+	/// from the README's start, with typed commands and frames in real time.
+	/// </summary>
+	public class Play : IDisposable
+	{
+		public readonly GameServer Server;
+		public readonly StringWriter Log = new StringWriter();
+		public Host Host;
+		private readonly string persistent = Path.Combine(Path.GetTempPath(), "client-play-test");
+
+		/// <summary>Starts the server; a new server forgets every account.</summary>
+		public Play(string gmAccount = null)
+		{
+			Server = new GameServer(new ServerOptions
+			{
+				AaaPort = FreePort(), GamePort = FreePort(), GmAccount = gmAccount,
+				StateFile = Path.Combine(AppContext.BaseDirectory, "start.json"), DataDir = PlayerOptions.FindData()
+			});
+			Server.Log = line => Log.WriteLine("[server] " + line);
+			Server.Start();
+			if (Directory.Exists(persistent))
+			{
+				Directory.Delete(persistent, true);
+			}
+		}
+
+		private static int FreePort()
+		{
+			TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+			l.Start();
+			int port = ((IPEndPoint)l.LocalEndpoint).Port;
+			l.Stop();
+			return port;
+		}
+
+		/// <summary>Starts the Player as the store's account, up to the login dialog.</summary>
+		public void StartPlayer(string account)
+		{
+			MgrSchedule.Reset();
+			EngineLoop.Reset();
+			Forget();
+			Host = new Host(new PlayerOptions
+			{
+				DataDir = PlayerOptions.FindData(), PersistentDir = persistent, Account = account, Nickname = account,
+				AaaPort = Server.Options.AaaPort.ToString()
+			}) { Out = Log };
+			Host.Start();
+			Run(3);
+		}
+
+		/// <summary>Starts the Player and enters the game; a new account is named and takes the Wei portrait.</summary>
+		public void LogIn(string account, string name)
+		{
+			StartPlayer(account);
+			Do("click \"Normal UI Root (2D)/LoginDlg/ShowEnter/EnterBtn\"");
+			Run(2);
+			if (Host.Screen().Contains("SetNameDlg/Name"))
+			{
+				Do("type \"Normal UI Root (2D)/SetNameDlg/Name\" " + name);
+				Do("click \"Normal UI Root (2D)/SetNameDlg/WeiBtn\"");
+				Do("click \"Normal UI Root (2D)/SetNameDlg/EnterGame\"");
+			}
+			Run(4);
+		}
+
+		/// <summary>Runs frames in real time (the replies come over real sockets).</summary>
+		public void Run(float seconds)
+		{
+			float dt = 1f / Host.FrameRate;
+			for (float t = 0; t < seconds && !Host.Quit; t += dt)
+			{
+				Host.Frame(dt);
+				Thread.Sleep((int)(dt * 1000));
+			}
+		}
+
+		/// <summary>One typed command, then a frame.</summary>
+		public void Do(string command)
+		{
+			Host.Execute(command);
+			Run(0.1f);
+		}
+
+		public string Screen
+		{
+			get { return Host.Screen(); }
+		}
+
+		/// <summary>The shown line for a path ending, with what it shows, or null.</summary>
+		public string Shown(string pathEnd)
+		{
+			return Screen.Split('\n').Select(l => l.TrimEnd('\r')).FirstOrDefault(l => l.Split("  ")[0].EndsWith(pathEnd));
+		}
+
+		public Account Account(string name)
+		{
+			return Server.FindAccount(name);
+		}
+
+		/// <summary>Quits the Player as the engine does, stops the server and forgets the managers, so the next test starts anew.</summary>
+		public void Dispose()
+		{
+			if (Host != null && !Host.Quit)
+			{
+				Host.Execute("quit");
+				Host.Frame(0.1f);
+			}
+			Server.Stop();
+			Thread.Sleep(200);
+			MessageDispatcher.Update();
+			((System.Collections.IDictionary)typeof(U2D.Util.TimerUtil).GetField("timers", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+			EngineLoop.Reset();
+			MgrSchedule.Reset();
+			Forget();
+		}
+
+		/// <summary>Forgets every manager and singleton, as a new process would.</summary>
+		public static void Forget()
+		{
+			typeof(U2DHelper).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+			foreach (Type t in typeof(U2dStartup).Assembly.GetTypes().Where(t => !t.IsAbstract && !t.IsGenericTypeDefinition && t.GetConstructor(Type.EmptyTypes) != null))
+			{
+				FieldInfo f = typeof(Singleton<>).MakeGenericType(t).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic);
+				f.SetValue(null, null);
+			}
+		}
+	}
+}
