@@ -121,7 +121,7 @@ namespace Player
 					// Entry.Main (run in U2dStartup's Awake) looks the interpreter up, so it comes first.
 					Make("CSharpInterpreter", "CSharpInterpreter");
 					Make("U2dStartup", "U2D.Kernel.U2dStartup", c => ((U2D.Kernel.U2dStartup)c).listener = options.Listener);
-					Make("tk2dxInstance", "tk2dxNS.tk2dxInstance");
+					Make("tk2dxInstance", "tk2dxInstance");
 					Make("PreLoader", "PreLoader");
 					Make("Normal UI Root (2D)", "UIRoot");
 					break;
@@ -134,8 +134,10 @@ namespace Player
 					Make("Fight UI Root (2D)", "UIRoot");
 					Make("UI Root (3D)", "UIRoot");
 					Make("Back UI Root (2D)", "UIRoot");
-					Make("tk2dCamera", "tk2dCamera");
+					Make("tk2dCamera", "UnityEngine.Camera");
 					Make("Background", "tk2dSprite");
+					// tk2dxInstance is scene-level (its pools and prototypes are not kept across levels).
+					Make("tk2dxInstance", "tk2dxInstance");
 					Make("GameLoader", "GameLoader");
 					break;
 			}

@@ -24,7 +24,7 @@ namespace Client.Tests
 		public readonly GameServer Server;
 		public readonly StringWriter Log = new StringWriter();
 		public Host Host;
-		private readonly string persistent = Path.Combine(Path.GetTempPath(), "client-play-test");
+		private readonly string persistent = Path.Combine(Path.GetTempPath(), "client-play-test-" + Environment.ProcessId);
 
 		/// <summary>Starts the server; a new server forgets every account.</summary>
 		public Play(string gmAccount = null)
@@ -78,7 +78,17 @@ namespace Client.Tests
 				Do("click \"Normal UI Root (2D)/SetNameDlg/WeiBtn\"");
 				Do("click \"Normal UI Root (2D)/SetNameDlg/EnterGame\"");
 			}
-			Run(4);
+			RunUntil(() => Shown("MainDlg") != null && Shown("MainLoginDlg/Name") != null, 20);
+		}
+
+		/// <summary>Runs frames until the condition holds or the time is up; true when it holds.</summary>
+		public bool RunUntil(Func<bool> done, float seconds)
+		{
+			for (float t = 0; t < seconds && !done(); t += 0.25f)
+			{
+				Run(0.25f);
+			}
+			return done();
 		}
 
 		/// <summary>Runs frames in real time (the replies come over real sockets).</summary>
