@@ -38,9 +38,8 @@ public class SystemMessageDlg : Dialog
         // its collider.
         covCtrl.Size = new Vector2(960f,1240f);
         AddBoxCollider("CoverImg/CoverPrefab");
-        // Message id 12 from the cover child is routed to OnClickBackground, which dismisses the
-        // tip.
-        GetCmdTarget("CoverImg").AddMsg(12, "CoverPrefab", OnClickBackground);
+        // A click on the cover child is routed to OnClickBackground, which dismisses the tip.
+        GetCmdTarget("CoverImg").AddMsg(UICtlMsg.BN_CLICKED, "CoverPrefab", OnClickBackground);
 
         GetCmdTarget("Content").AddComponent<TypewriterEffect>();
 

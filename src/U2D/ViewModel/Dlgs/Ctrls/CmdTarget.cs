@@ -501,6 +501,8 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 			copy.transform.parent = parent.transform;
 			foreach (CmdTargetEventReceiver r in copy.GetComponentsInChildren<CmdTargetEventReceiver>(true))
 			{
+				// 复制来的接收器仍指向模板的控件：先断开，销毁时才不会清理模板
+				r.target = null;
 				UnityEngine.Object.DestroyImmediate(r);
 			}
 			Type type = null != templateTarget ? templateTarget.GetType() : TypeByName(newName);
