@@ -18,12 +18,12 @@ namespace Client.Tests
 			{
 				play.Server.Options.StateFile = Newbie;
 				play.LogIn("alice", "刘备");
-				Assert.True(play.RunUntil(() => play.Shown("SystemMessageDlg/Content") != null, 10));
-				Assert.Contains("欢迎", play.Shown("SystemMessageDlg/Content"));
+				Assert.True(play.RunUntil(() => play.Shown("SystemMessageDlg/Content")?.Contains("欢迎") == true, 10));
 				play.Do("click \"Normal UI Root (2D)/SystemMessageDlg/CoverImg/CoverPrefab\"");
 				Assert.True(play.RunUntil(() => play.Shown("GuideClickDlg/JiaoChengBtn") != null, 10));
 				Assert.Equal(1, play.Account("alice").Guides["enterWorldTips"]);
 
+				play.Do("quit");
 				play.LogIn("alice", "刘备");
 				Assert.True(play.RunUntil(() => play.Shown("GuideClickDlg/JiaoChengBtn") != null, 10));
 				Assert.Null(play.Shown("SystemMessageDlg/Content"));
