@@ -162,10 +162,10 @@ public class AndroidSDK : MonoBehaviour
         }
 
 
-        // All four fields must be non-empty, or login stops with a prompt.
+        // All four fields must be non-empty, or login stops and the login dialog comes back with a prompt.
         if (string.IsNullOrEmpty(nickname) || string.IsNullOrEmpty(uin) || string.IsNullOrEmpty(session) || string.IsNullOrEmpty(token))
         {
-            GlobalFunction.Prompt("信息有误，登录失败。", 2);
+            U2D.DesignPattern.Singleton<LoginMgr>.Instance.BackToLoginScene("信息有误，登录失败。", 2);
             return;
         }
         

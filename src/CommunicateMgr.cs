@@ -56,15 +56,11 @@ public class CommunicateMgr : BaseMgrSingleton<CommunicateMgr>
         LoadMessageSerializer.Startup();
         com.jaldelio.U2D.share.comm.message.LoadMessageSerializer.Startup();
         MessageDispatcher.RegisterCallback((int)MobileMessages.kCloseChannel, MsgSocketDisconnect);
-
-        //服务器弹出提示信息
-        MessageDispatcher.RegisterCallback((int)U2D.Communication.MobileMessages.MODIFY_PROP, MsgDialogOk);
     }
 
     public override void Dispose()
     {
         MessageDispatcher.UnregisterCallback((int)MobileMessages.kCloseChannel, MsgSocketDisconnect);
-        MessageDispatcher.UnregisterCallback((int)U2D.Communication.MobileMessages.MODIFY_PROP, MsgDialogOk);
         base.Dispose();
     }
 

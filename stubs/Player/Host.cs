@@ -67,6 +67,7 @@ namespace Player
 		public void Frame(float dt)
 		{
 			EngineLoop.Frame(dt);
+			Input.keysDown.Clear();
 			if (waitLeft > 0)
 			{
 				waitLeft -= dt;
@@ -128,6 +129,7 @@ namespace Player
 				case "Login":
 					Make("Normal UI Root (2D)", "UIRoot");
 					Make("LoginLoader", "LoginLoader");
+					Make("HotKey", "HotKey");
 					break;
 				case "Game":
 					Make("Normal UI Root (2D)", "UIRoot");
@@ -139,6 +141,7 @@ namespace Player
 					// tk2dxInstance is scene-level (its pools and prototypes are not kept across levels).
 					Make("tk2dxInstance", "tk2dxInstance");
 					Make("GameLoader", "GameLoader");
+					Make("HotKey", "HotKey");
 					break;
 			}
 		}
@@ -182,6 +185,9 @@ namespace Player
 						string[] d = args.Split(' ');
 						UICamera.Drag(go, new Vector2(float.Parse(d[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(d[1], System.Globalization.CultureInfo.InvariantCulture)));
 					});
+					break;
+				case "key":
+					Input.keysDown.Add((KeyCode)Enum.Parse(typeof(KeyCode), rest));
 					break;
 				case "quit":
 					Application.Quit();

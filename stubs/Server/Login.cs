@@ -204,12 +204,33 @@ namespace Server
 			}
 		}
 
+		/// <summary>A prompt the player confirms (message 14).</summary>
+		[Command("dialog")]
+		private void Dialog(string[] words)
+		{
+			foreach (Session s in Players())
+			{
+				Send(s, MessageCode.MSG_DIALOG_OK_CODE, string.Join(" ", words));
+			}
+		}
+
 		[Command("notice")]
 		private void Notice(string[] words)
 		{
 			foreach (Session s in Players())
 			{
 				Send(s, MessageCode.MSG_LOGIN_NOTIFY_TIP_CODE, string.Join(" ", words), 0);
+			}
+		}
+
+		/// <summary>Stores a name for an account's player, as an operator would: "name ACCOUNT NAME".</summary>
+		[Command("name")]
+		private void Name(string[] words)
+		{
+			Account a = FindAccount(words.FirstOrDefault());
+			if (a != null && a.Player != null && words.Length > 1)
+			{
+				a.Player.name = words[1];
 			}
 		}
 

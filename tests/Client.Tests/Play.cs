@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -120,6 +121,12 @@ namespace Client.Tests
 			return Screen.Split('\n').Select(l => l.TrimEnd('\r')).FirstOrDefault(l => l.Split("  ")[0].EndsWith(pathEnd));
 		}
 
+		/// <summary>Runs frames until the small tip shows the text, for at most 5 s.</summary>
+		public bool Prompted(string text)
+		{
+			return RunUntil(() => Shown("SmallTipsDlg/Content")?.Contains(text) == true, 5);
+		}
+
 		public Account Account(string name)
 		{
 			return Server.FindAccount(name);
@@ -136,16 +143,55 @@ namespace Client.Tests
 			Server.Stop();
 			Thread.Sleep(200);
 			MessageDispatcher.Update();
-			((System.Collections.IDictionary)typeof(U2D.Util.TimerUtil).GetField("timers", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
 			EngineLoop.Reset();
 			MgrSchedule.Reset();
 			Forget();
 		}
 
-		/// <summary>Forgets every manager and singleton, as a new process would.</summary>
+		/// <summary>The game code's static fields as they were when this assembly loaded (the message tables aside).</summary>
+		private static readonly List<(FieldInfo Field, object Value, bool Empty)> statics = new List<(FieldInfo, object, bool)>();
+
+		[System.Runtime.CompilerServices.ModuleInitializer]
+		internal static void SaveStatics()
+		{
+			foreach (Type t in typeof(U2dStartup).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition && !(t.Namespace ?? string.Empty).StartsWith("U2D.Communication")))
+			{
+				try
+				{
+					System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+				}
+				catch (Exception)
+				{
+					continue;
+				}
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(f => !f.IsLiteral))
+				{
+					object v = f.GetValue(null);
+					bool empty = v is System.Collections.IEnumerable && !(v is string) && !((System.Collections.IEnumerable)v).GetEnumerator().MoveNext() && v.GetType().GetMethod("Clear", Type.EmptyTypes) != null;
+					if (!f.IsInitOnly || empty)
+					{
+						statics.Add((f, v, empty));
+					}
+				}
+			}
+		}
+
+		/// <summary>Forgets every manager, singleton and static state of the game code, as a new process would.</summary>
 		public static void Forget()
 		{
+			foreach ((FieldInfo f, object v, bool empty) in statics)
+			{
+				if (!f.IsInitOnly)
+				{
+					f.SetValue(null, v);
+				}
+				if (empty)
+				{
+					v.GetType().GetMethod("Clear", Type.EmptyTypes).Invoke(v, null);
+				}
+			}
 			typeof(U2DHelper).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+			((System.Collections.IDictionary)typeof(U2D.Util.TimerUtil).GetField("timers", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
 			foreach (Type t in typeof(U2dStartup).Assembly.GetTypes().Where(t => !t.IsAbstract && !t.IsGenericTypeDefinition && t.GetConstructor(Type.EmptyTypes) != null))
 			{
 				FieldInfo f = typeof(Singleton<>).MakeGenericType(t).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic);

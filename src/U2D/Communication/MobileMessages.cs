@@ -6,8 +6,6 @@ namespace U2D.Communication
 	public enum MobileMessages
 	{
 		/// <summary>通道断开：对方关闭或读写出错时由通道分发，回声超时时由 EchoMgr 分发。</summary>
-		kCloseChannel = 65535,
-		/// <summary>服务器弹出提示信息。</summary>
-		MODIFY_PROP = MessageCode.MSG_DIALOG_OK_CODE
+		kCloseChannel = 65535
 	}
 }

@@ -1,4 +1,7 @@
-// Stand-in for the Unity engine's keyboard input: the Player has no keyboard, so no key is ever down.
+// Stand-in for the Unity engine's keyboard input: the Player has no keyboard; its `key NAME` command
+// holds a key down for one frame.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
 	public enum KeyCode
@@ -9,9 +12,12 @@ namespace UnityEngine
 
 	public static class Input
 	{
+		/// <summary>The keys that went down this frame; the Player clears them after the frame.</summary>
+		public static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
+
 		public static bool GetKeyDown(KeyCode key)
 		{
-			return false;
+			return keysDown.Contains(key);
 		}
 	}
 }

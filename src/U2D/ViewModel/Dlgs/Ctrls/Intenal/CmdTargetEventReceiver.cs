@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 namespace U2D.ViewModel.Dlgs.Ctrls.Intenal
@@ -8,6 +11,28 @@ namespace U2D.ViewModel.Dlgs.Ctrls.Intenal
 	public class CmdTargetEventReceiver : MonoBehaviour
 	{
 		internal CmdTarget target;
+
+		/// <summary>各控件类型声明的 public void Update()（没有为 null）</summary>
+		private static readonly Dictionary<Type, MethodInfo> updates = new Dictionary<Type, MethodInfo>();
+
+		/// <summary>每帧把 Unity 的 Update 交给声明了 public void Update() 的控件（如 SmallTipsDlg 的显示计时）</summary>
+		private void Update()
+		{
+			if (null == target)
+			{
+				return;
+			}
+			MethodInfo update;
+			if (!updates.TryGetValue(target.GetType(), out update))
+			{
+				update = target.GetType().GetMethod("Update", Type.EmptyTypes);
+				updates[target.GetType()] = update;
+			}
+			if (null != update)
+			{
+				update.Invoke(target, null);
+			}
+		}
 
 		private void OnClick()
 		{
