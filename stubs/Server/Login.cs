@@ -164,6 +164,15 @@ namespace Server
 			}
 		}
 
+		/// <summary>Sends one message to every player in the game.</summary>
+		private void SendAll(int msgNo, params object[] args)
+		{
+			foreach (Session s in Players())
+			{
+				Send(s, msgNo, args);
+			}
+		}
+
 		[Command("drop")]
 		private void Drop(string[] words)
 		{
@@ -180,47 +189,32 @@ namespace Server
 		[Command("kick")]
 		private void Kick(string[] words)
 		{
-			foreach (Session s in Players())
-			{
-				Send(s, 25, string.Join(" ", words));
-			}
+			SendAll(25, string.Join(" ", words));
 		}
 
 		[Command("broadcast")]
 		private void Broadcast(string[] words)
 		{
-			foreach (Session s in Players())
-			{
-				Send(s, MessageCode.MSG_BROADCAST_CODE, 0, string.Join(" ", words));
-			}
+			SendAll(MessageCode.MSG_BROADCAST_CODE, 0, string.Join(" ", words));
 		}
 
 		[Command("prompt")]
 		private void Prompt(string[] words)
 		{
-			foreach (Session s in Players())
-			{
-				Send(s, MessageCode.MSG_SEND_PROMT_CODE, string.Join(" ", words), 0);
-			}
+			SendAll(MessageCode.MSG_SEND_PROMT_CODE, string.Join(" ", words), 0);
 		}
 
 		/// <summary>A prompt the player confirms (message 14).</summary>
 		[Command("dialog")]
 		private void Dialog(string[] words)
 		{
-			foreach (Session s in Players())
-			{
-				Send(s, MessageCode.MSG_DIALOG_OK_CODE, string.Join(" ", words));
-			}
+			SendAll(MessageCode.MSG_DIALOG_OK_CODE, string.Join(" ", words));
 		}
 
 		[Command("notice")]
 		private void Notice(string[] words)
 		{
-			foreach (Session s in Players())
-			{
-				Send(s, MessageCode.MSG_LOGIN_NOTIFY_TIP_CODE, string.Join(" ", words), 0);
-			}
+			SendAll(MessageCode.MSG_LOGIN_NOTIFY_TIP_CODE, string.Join(" ", words), 0);
 		}
 
 		/// <summary>Stores a name for an account's player, as an operator would: "name ACCOUNT NAME".</summary>
