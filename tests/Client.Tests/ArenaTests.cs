@@ -59,14 +59,15 @@ namespace Client.Tests
 				play.Account("alice").ShadowWins.Add("bob-gid");
 				play.Account("alice").ChallengePoint = 0;
 				Open(play, "MainDlg/Panel/Grid/LeiTaiBtn", "ShadowCombatDlg/Panel/0/Enemy1/Name1");
-				Open(play, "ShadowCombatDlg/Panel/0/Enemy1", "SmallTipsDlg/Content", "孙权是你的手下败将");
-				Assert.True(play.RunUntil(() => play.Shown("SmallTipsDlg") == null, 10));
+				play.Do("click " + Root + "ShadowCombatDlg/Panel/0/Enemy1\"");
+				Assert.True(play.Prompted("孙权是你的手下败将"));
 
 				Open(play, "ShadowCombatDlg/RefreshBtn", "ConfirmDlg/CfmBtn");
 				play.Do("click " + Root + "ConfirmDlg/CfmBtn\"");
 				Assert.True(play.RunUntil(() => play.Shown("ShadowCombatDlg/Panel/1/Enemy1/Name1") != null, 10));
 				play.Run(1);
-				Open(play, "ShadowCombatDlg/Panel/1/Enemy1", "SmallTipsDlg/Content", "挑战点不足，无法挑战！");
+				play.Do("click " + Root + "ShadowCombatDlg/Panel/1/Enemy1\"");
+				Assert.True(play.Prompted("挑战点不足，无法挑战！"));
 
 				Open(play, "ShadowCombatDlg/ChanllengePointBtn", "ConfirmDlg/CfmBtn");
 				play.Do("click " + Root + "ConfirmDlg/CfmBtn\"");
