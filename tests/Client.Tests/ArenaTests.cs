@@ -1,3 +1,4 @@
+using System.Linq;
 using Server;
 using Xunit;
 
@@ -73,6 +74,28 @@ namespace Client.Tests
 				play.Do("click " + Root + "ConfirmDlg/CfmBtn\"");
 				Assert.True(play.RunUntil(() => play.Shown("ShadowCombatDlg/ChanllengePoint").Contains("text=4/4"), 10));
 				Assert.Equal(9, play.Account("alice").Player.goldCoin);
+			}
+		}
+
+		[Fact]
+		public void TheBoxOpensAfterFourWinsAndARevengeRowIsDeleted()
+		{
+			using (Play play = Arena())
+			{
+				play.Account("alice").ShadowEnemies.Add("bob");
+				play.Account("alice").ShadowWins.AddRange(new[] { "bob-gid", "b", "c", "d" });
+				play.Account("alice").Revenges["bob"] = false;
+				Open(play, "MainDlg/Panel/Grid/LeiTaiBtn", "ShadowCombatDlg/FightNum", "text=4/4");
+				play.Do("click " + Root + "ShadowCombatDlg/BoxBtn\"");
+				Assert.True(play.RunUntil(() => play.Account("alice").ShadowBoxOpened, 10));
+				Assert.Equal(4, play.Account("alice").Items.Single(i => i.classId == 5009).amount);
+				play.Do("click " + Root + "ShadowCombatDlg/BoxBtn\"");
+				Assert.True(play.Prompted("你已经开启过宝箱。"));
+
+				Open(play, "ShadowCombatDlg/FuChouBtn", "FuChouDlg/Panel/0/bob-gid/Name", "text=孙权");
+				Open(play, "FuChouDlg/Panel/0/bob-gid/ShanChuBtn", "ConfirmDlg/CfmBtn");
+				play.Do("click " + Root + "ConfirmDlg/CfmBtn\"");
+				Assert.True(play.RunUntil(() => play.Account("alice").Revenges.Count == 0, 10));
 			}
 		}
 	}
