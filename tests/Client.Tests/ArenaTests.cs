@@ -1,5 +1,7 @@
 using System.Linq;
 using Server;
+using U2D.Communication;
+using U2D.DesignPattern;
 using Xunit;
 
 namespace Client.Tests
@@ -96,6 +98,40 @@ namespace Client.Tests
 				Open(play, "FuChouDlg/Panel/0/bob-gid/ShanChuBtn", "ConfirmDlg/CfmBtn");
 				play.Do("click " + Root + "ConfirmDlg/CfmBtn\"");
 				Assert.True(play.RunUntil(() => play.Account("alice").Revenges.Count == 0, 10));
+			}
+		}
+
+		/// <summary>Friend spar is reached only from the closed FriendDlg: its manager's rules, with the server's pushes.</summary>
+		[Fact]
+		public void SparRefreshNeedsDungeon12AndAChallengeNeeds200CashAndAnUnbeatenOpponent()
+		{
+			using (Play play = Arena())
+			{
+				Session alice = play.Server.Online(play.Account("alice"));
+				int refreshes = 0;
+				MessageDispatcher.MessageExecutor counter = (c, n, a) => refreshes++;
+				MessageDispatcher.RegisterCallback(MessageCode.CMD_REFRESH_FIGHTSCORE_ENEMY_CODE, counter);
+				FightScoreCombatMgr spar = Singleton<FightScoreCombatMgr>.Instance;
+				spar.RefreshEnemy();
+				play.Server.Send(alice, MessageCode.MSG_UPDATE_PLAYER_INFO_CODE, new PlayerImpl { id = play.Account("alice").Player.id, dungeonId = 12 });
+				play.Run(1);
+				spar.RefreshEnemy();
+				play.Run(1);
+				MessageDispatcher.UnregisterCallback(MessageCode.CMD_REFRESH_FIGHTSCORE_ENEMY_CODE, counter);
+				Assert.Equal(1, refreshes);
+
+				play.Server.Send(alice, MessageCode.MSG_SEND_FIGHTSCORE_ENEMY_INFO_CODE, 0, new[]
+				{
+					new FightScoreEnemyInfoImpl { gid = "g1", name = "孙权", winFlag = true }, new FightScoreEnemyInfoImpl { gid = "g2", name = "曹操", winFlag = false }
+				});
+				play.Run(1);
+				Assert.False(spar.CanEnterFightScoreCombat("g1"));
+				Assert.True(play.Prompted("孙权是你的手下败将"));
+				Assert.True(spar.CanEnterFightScoreCombat("g2"));
+				play.Server.Send(alice, MessageCode.MSG_UPDATE_PLAYER_INFO_CODE, new PlayerImpl { id = play.Account("alice").Player.id, cash = 199 });
+				play.Run(1);
+				Assert.False(spar.CanEnterFightScoreCombat("g2"));
+				Assert.True(play.Prompted("你的粮草不足"));
 			}
 		}
 	}
