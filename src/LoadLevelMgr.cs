@@ -83,7 +83,8 @@ public sealed class LoadLevelMgr : BaseMgrSingleton<LoadLevelMgr>
 
     public bool IsLevelLoaded(string levelName)
     {
-        // True only when this was the last level requested and no load is in progress.
-        return lastLoadLevel == levelName && !IsLoading;
+        // True only when this was the last level requested, no load is in progress and it is the
+        // level loaded (a request still queued is not loaded).
+        return lastLoadLevel == levelName && !IsLoading && UnityEngine.Application.loadedLevelName == levelName;
     }
 }

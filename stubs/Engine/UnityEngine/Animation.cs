@@ -18,7 +18,8 @@ namespace UnityEngine
 	{
 		private readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 
-		public AnimationClip clip { get; }
+		/// <summary>The art's clip: a blank one named "default".</summary>
+		public AnimationClip clip { get; } = new AnimationClip { name = "default" };
 
 		public AnimationState this[string name]
 		{

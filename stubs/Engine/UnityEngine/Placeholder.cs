@@ -13,8 +13,8 @@ namespace UnityEngine
 	{
 		private static readonly ConditionalWeakTable<GameObject, object> marked = new ConditionalWeakTable<GameObject, object>();
 
-		/// <summary>Tells which component types a placeholder makes on demand (NGUI widgets, tk2d types).</summary>
-		public static readonly List<Func<Type, bool>> AutoComponentTypes = new List<Func<Type, bool>>();
+		/// <summary>Tells which component types a placeholder makes on demand (legacy Animation, NGUI widgets, tk2d types).</summary>
+		public static readonly List<Func<Type, bool>> AutoComponentTypes = new List<Func<Type, bool>> { t => t == typeof(Animation) };
 
 		public static GameObject Create(string name)
 		{
