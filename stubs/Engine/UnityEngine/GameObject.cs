@@ -137,7 +137,9 @@ namespace UnityEngine
 		{
 			List<Component> found = new List<Component>();
 			Collect(type, includeInactive, found);
-			return found.ToArray();
+			// Placeholder art holds whatever toolkit component is asked for: at least one, on itself.
+			Component blank = found.Count == 0 && Placeholder.IsPlaceholder(this) ? GetComponent(type) : null;
+			return blank != null ? new[] { blank } : found.ToArray();
 		}
 
 		private void Collect(Type type, bool includeInactive, List<Component> found)

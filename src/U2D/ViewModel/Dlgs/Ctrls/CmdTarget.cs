@@ -776,7 +776,8 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 
 		/// <summary>
 		/// 把本控件的通知交给上层：从父控件开始逐级查找登记了该控件路径和消息号的处理函数，
-		/// 处理函数的 param 为 ctlName。
+		/// 处理函数的 param 为 ctlName；该级没有时，由该级不限控件（ctlName 为空）登记的处理函数处理，
+		/// param 为控件相对该级的路径。
 		/// </summary>
 		protected CtlMsgObject NotifyParent(int id, string ctlName, object paramEx = null)
 		{
@@ -787,6 +788,11 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 				if (null != func)
 				{
 					return func(ctlName, paramEx) ?? CtlMsgObject.Null;
+				}
+				func = p.FindHandler(id, string.Empty);
+				if (null != func)
+				{
+					return func(path, paramEx) ?? CtlMsgObject.Null;
 				}
 				path = p.name + "/" + path;
 			}
