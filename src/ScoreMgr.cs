@@ -158,9 +158,8 @@ public class ScoreMgr : BaseMgrSingleton<ScoreMgr>
         myRank = (int)args[0];
         rankArr = (RankInfoImpl[])args[1];
 
-        // && binds tighter than ||, so this reads (myRank == 0 && rankArr[0] == null) ||
-        // rankArr[0].para == 0. A null rankArr[0] with a nonzero rank throws.
-        if (myRank == 0 && rankArr[0] == null || rankArr[0].para == 0)
+        // No rows (an empty list) or a first row without a score: nobody is ranked.
+        if (rankArr.Length == 0 || rankArr[0].para == 0)
         {
             GlobalFunction.Prompt("当前没有排名信息。", 2);
             return;

@@ -142,16 +142,17 @@ public class tk2dxInstance : MonoBehaviour
             o.SetActive(true);
         }
 
-        o.transform.parent = tk2dProtoOb;
-        // Prototypes stay inactive so their scripts do not run; Unity clones of an inactive object
-        // also start inactive.
-        o.gameObject.SetActive(false);
-
-        // A loaded prefab may lack T, but pooling and Assign rely on every prototype carrying it.
+        // A loaded prefab may lack T, but pooling and Assign rely on every prototype carrying it;
+        // it is added while the prototype is still active, so its Awake finds its sprite.
         if (null == o.GetComponent<T>())
         {
             o.gameObject.AddComponent<T>();
         }
+
+        o.transform.parent = tk2dProtoOb;
+        // Prototypes stay inactive so their scripts do not run; Unity clones of an inactive object
+        // also start inactive.
+        o.gameObject.SetActive(false);
         
         protoDict[type] = o;
 

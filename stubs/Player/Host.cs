@@ -136,6 +136,13 @@ namespace Player
 					Make("Back UI Root (2D)", "UIRoot");
 					Make("tk2dCamera", "UnityEngine.Camera");
 					Make("Background", "tk2dSprite");
+					// The battle's scene objects: the sprites (hero, monster), the runes, the board's
+					// statuses and the turn notices hang under them (FightDlg, ShowRuneMgr, SingleSprite).
+					foreach (string holder in new[] { "-FightObjects", "-Runes", "-ChessBoardStatus", "-Particles" })
+					{
+						new GameObject(holder);
+					}
+					Make("-SingleSprite", "SingleSprite");
 					// tk2dxInstance is scene-level (its pools and prototypes are not kept across levels).
 					Make("tk2dxInstance", "tk2dxInstance");
 					Make("GameLoader", "GameLoader");
@@ -272,6 +279,10 @@ namespace Player
 				if (c is Behaviour b && !b.enabled)
 				{
 					continue;
+				}
+				if (c is tk2dBaseSprite sprite && sprite.CurrentSprite != null)
+				{
+					shown.Add("sprite=" + sprite.CurrentSprite.name);
 				}
 				foreach ((string member, string label) in new[] { ("text", "text"), ("spriteName", "sprite"), ("isChecked", "checked"), ("value", "value") })
 				{
