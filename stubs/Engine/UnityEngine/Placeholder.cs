@@ -16,6 +16,9 @@ namespace UnityEngine
 		/// <summary>Tells which component types a placeholder makes on demand (legacy Animation, NGUI widgets, tk2d types).</summary>
 		public static readonly List<Func<Type, bool>> AutoComponentTypes = new List<Func<Type, bool>> { t => t == typeof(Animation) };
 
+		/// <summary>Sets up a component a placeholder made on demand, as the art would have set it (the host's part).</summary>
+		public static Action<Component> Made;
+
 		public static GameObject Create(string name)
 		{
 			GameObject go = new GameObject(name);
@@ -70,7 +73,9 @@ namespace UnityEngine
 			{
 				if (rule(type))
 				{
-					return go.AddComponent(type);
+					Component component = go.AddComponent(type);
+					Made?.Invoke(component);
+					return component;
 				}
 			}
 			return null;

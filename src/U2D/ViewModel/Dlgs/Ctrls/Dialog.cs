@@ -29,9 +29,13 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 			}
 			GameObject go = (GameObject)Object.Instantiate(template);
 			go.name = name;
-			if (UIRoot.list.Count > 0)
+			// 放到资源上 UIDlgProperty 指定的 UI 根节点下；该节点不在或不显示时，放到第一个显示中的根节点下
+			UIDlgProperty property = template.GetComponent<UIDlgProperty>();
+			GameObject parent = null == property ? null : GameObject.Find(property.ParentName);
+			UIRoot root = UIRoot.list.Find(r => r.gameObject.activeInHierarchy) ?? (UIRoot.list.Count > 0 ? UIRoot.list[0] : null);
+			if (null != parent || null != root)
 			{
-				go.transform.parent = UIRoot.list[0].transform;
+				go.transform.parent = null != parent ? parent.transform : root.transform;
 			}
 			go.SetActive(true);
 			return go;
