@@ -521,10 +521,7 @@ public class BonusImpl : BonusInf {
 			serializeFieldss[i] = serializeFields[i];
 		}
 		int fieldCount = serializeFieldss.Length;
-		if (fieldCount < 1) 
-		{
-			return;
-		}
+		// A bonus with no field set is a count of 0, as Deserialize reads it.
 		packStream.WriteUint8((uint)fieldCount);
 		for (int i = 0; i < fieldCount; i++) 
 		{
