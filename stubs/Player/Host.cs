@@ -58,6 +58,14 @@ namespace Player
 			// The project's own scripts sit on its prefabs; a blank prefab answers them blank too.
 			System.Reflection.Assembly client = typeof(U2D.Kernel.U2dStartup).Assembly;
 			Placeholder.AutoComponentTypes.Add(t => t.Assembly == client && typeof(MonoBehaviour).IsAssignableFrom(t));
+			// The battle's own dialogs sit under the fight UI root (their prefabs' UIDlgProperty).
+			Placeholder.Made = c =>
+			{
+				if (c is U2D.ViewModel.Dlgs.Ctrls.UIDlgProperty p && (c.gameObject.name == "FightDlg" || c.gameObject.name == "CombatPlayerInfoDlg"))
+				{
+					p.ParentName = "Fight UI Root (2D)";
+				}
+			};
 			EngineLoop.Levels.Clear();
 			EngineLoop.Levels.AddRange(new[] { "InitGame", "Login", "Game" });
 			EngineLoop.LevelBuilder = BuildLevel;
@@ -138,6 +146,13 @@ namespace Player
 					Make("Back UI Root (2D)", "UIRoot");
 					Make("tk2dCamera", "UnityEngine.Camera");
 					Make("Background", "tk2dSprite");
+					// The battle's scene objects: the sprites (hero, monster), the runes, the board's
+					// statuses and the turn notices hang under them (FightDlg, ShowRuneMgr, SingleSprite).
+					foreach (string holder in new[] { "-FightObjects", "-Runes", "-ChessBoardStatus", "-Particles" })
+					{
+						new GameObject(holder);
+					}
+					Make("-SingleSprite", "SingleSprite");
 					// tk2dxInstance is scene-level (its pools and prototypes are not kept across levels).
 					Make("tk2dxInstance", "tk2dxInstance");
 					Make("GameLoader", "GameLoader");
@@ -278,6 +293,10 @@ namespace Player
 				if (c is Behaviour b && !b.enabled)
 				{
 					continue;
+				}
+				if (c is tk2dBaseSprite sprite && sprite.CurrentSprite != null)
+				{
+					shown.Add("sprite=" + sprite.CurrentSprite.name);
 				}
 				foreach ((string member, string label) in new[] { ("text", "text"), ("spriteName", "sprite"), ("isChecked", "checked"), ("value", "value") })
 				{

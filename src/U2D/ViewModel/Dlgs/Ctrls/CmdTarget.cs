@@ -778,7 +778,8 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 
 		/// <summary>
 		/// 把本控件的通知交给上层：从父控件开始逐级查找登记了该控件路径和消息号的处理函数，
-		/// 处理函数的 param 为登记时的控件路径（如 "3/ShowInfo/ItemBtn"）。
+		/// 处理函数的 param 为登记时的控件路径（如 "3/ShowInfo/ItemBtn"）；该级没有时，由该级不限控件（ctlName 为空）登记的处理函数处理，
+		/// param 为控件相对该级的路径。
 		/// </summary>
 		protected CtlMsgObject NotifyParent(int id, string ctlName, object paramEx = null)
 		{
@@ -786,6 +787,11 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 			for (CmdTarget p = parent; null != p; p = p.parent)
 			{
 				UIMsgTransDelegate.MsgFunc func = p.FindHandler(id, path);
+				if (null != func)
+				{
+					return func(path, paramEx) ?? CtlMsgObject.Null;
+				}
+				func = p.FindHandler(id, string.Empty);
 				if (null != func)
 				{
 					return func(path, paramEx) ?? CtlMsgObject.Null;
