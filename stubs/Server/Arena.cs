@@ -19,6 +19,10 @@ namespace Server
 
 		/// <summary>The players who challenged this one (account names), with whether this one has beaten them since.</summary>
 		public Dictionary<string, bool> Revenges = new Dictionary<string, bool>();
+
+		/// <summary>The shadow combat under way: the opponent (account name) and whether it is a revenge.</summary>
+		public string ShadowFoe;
+		public bool ShadowRevenge;
 	}
 
 	public partial class GameServer
@@ -157,6 +161,67 @@ namespace Server
 				"按战功排名，前100名上榜。", "每小时更新一次。", "第1名", "军令10个",
 				string.Join("\n", rank.Select((p, i) => (i + 1).ToString())), string.Join("\n", rank.Select(p => p.name)), string.Join("\n", rank.Select(p => p.zhanGong.ToString())),
 				(long)args[0] != updateTime);
+		}
+
+		/// <summary>
+		/// 10025 of type 8 (the opponent's gid; sub type 1 a revenge, zhuiSha a pursuit for a gold coin): a challenge
+		/// point, then 10178 against the opponent's combat generals; 10332 when refused.
+		/// </summary>
+		private void StartShadowCombat(Session s, CombatParaImpl para)
+		{
+			Account a = s.Account;
+			Account foe = Accounts.Values.FirstOrDefault(o => o.Gid == para.gid && o.Player != null);
+			if (foe == null || a.ChallengePoint < 1 || (para.zhuiSha && a.Player.goldCoin < 1))
+			{
+				Send(s, MessageCode.MSG_STARTCOMBAT_FAIL_CODE);
+				return;
+			}
+			a.ChallengePoint--;
+			a.Player.goldCoin -= para.zhuiSha ? 1 : 0;
+			a.ShadowFoe = foe.Name;
+			a.ShadowRevenge = para.subCombatType == 1;
+			Send(s, MessageCode.MSG_SHADOW_COMBAT_INFO_CODE, new ShadowCombatInfoImpl { challengePoint = a.ChallengePoint });
+			Send(s, MessageCode.MSG_UPDATE_PLAYER_INFO_CODE, new PlayerImpl { id = a.Player.id, goldCoin = a.Player.goldCoin });
+			CombatImpl c = NewCombat(a, GlobalConst.COMBAT_TYPE_YZZ, 1);
+			c.monster = new CombatMonsterImpl
+			{
+				combatId = a.NewId(), classId = 1001, name = foe.Player.name, icon = foe.Player.icon, level = foe.Player.level,
+				combatGeneralList = foe.Generals.Where(g => g.isCombat).Select(g => (CombatGeneralInf)new CombatGeneralImpl
+				{
+					id = a.NewId(), classId = g.classId, level = g.level, star = g.star, skillLevel = 1, combatPos = g.combatPos
+				}).ToArray()
+			};
+			Send(s, MessageCode.MSG_START_COMBAT_CODE, c);
+		}
+
+		/// <summary>
+		/// A shadow combat's merit: a win gives 10 zhanGong and 100 cash a level of the opponent and counts the win (a
+		/// revenge marks the row beaten, 10292); a loss takes up to 5 zhanGong. The opponent gets a revenge row.
+		/// </summary>
+		private BonusImpl ShadowBonus(Session s, int result)
+		{
+			Account a = s.Account;
+			Account foe = FindAccount(a.ShadowFoe);
+			PlayerImpl p = a.Player;
+			BonusImpl b = new BonusImpl { zhanGong = result == 1 ? 10 : -Math.Min(5, p.zhanGong), cash = result == 1 ? 100 * foe.Player.level : 0 };
+			p.zhanGong += b.zhanGong;
+			p.cash += b.cash;
+			if (result == 1 && a.ShadowRevenge)
+			{
+				a.Revenges[foe.Name] = true;
+				Send(s, MessageCode.MSG_UPDATE_REVENGE_CODE, foe.Gid, ShadowInfo(foe.Name, true));
+			}
+			else if (result == 1 && !a.ShadowWins.Contains(foe.Gid))
+			{
+				a.ShadowWins.Add(foe.Gid);
+			}
+			if (!foe.Revenges.ContainsKey(a.Name))
+			{
+				foe.Revenges[a.Name] = false;
+			}
+			Send(s, MessageCode.MSG_UPDATE_PLAYER_INFO_CODE, new PlayerImpl { id = p.id, zhanGong = p.zhanGong, cash = p.cash });
+			Send(s, MessageCode.MSG_SHADOW_COMBAT_INFO_CODE, new ShadowCombatInfoImpl { winList = a.ShadowWins.ToArray() });
+			return b;
 		}
 	}
 }

@@ -30,6 +30,11 @@ namespace Server
 		private void StartCombat(Session s, object[] args)
 		{
 			CombatParaImpl para = (CombatParaImpl)args[0];
+			if (para.combatType == GlobalConst.COMBAT_TYPE_YZZ)
+			{
+				StartShadowCombat(s, para);
+				return;
+			}
 			Send(s, MessageCode.MSG_START_COMBAT_CODE, NewCombat(s.Account, para.combatType, para.dungeonId));
 		}
 
@@ -93,6 +98,10 @@ namespace Server
 			{
 				case GlobalConst.COMBAT_TYPE_DJWS:
 					return DjwsBonus(s, c.dungeonId, result, log);
+				case GlobalConst.COMBAT_TYPE_YZZ:
+					return ShadowBonus(s, result);
+				case GlobalConst.COMBAT_TYPE_LHLS:
+					return ActivityBonus(s, c.dungeonId, result);
 				default:
 					return new BonusImpl();
 			}

@@ -101,6 +101,27 @@ namespace Client.Tests
 			}
 		}
 
+		[Fact]
+		public void AWonChallengeGivesMeritAndCountsTheWinAndTheLoserCanTakeRevenge()
+		{
+			using (Play play = Arena())
+			{
+				Open(play, "MainDlg/Panel/Grid/LeiTaiBtn", "ShadowCombatDlg/Panel/0/Enemy1/Name1");
+				Open(play, "ShadowCombatDlg/Panel/0/Enemy1", "ConfirmDlg/CfmBtn");
+				Assert.Contains("你确定要挑战该玩家?", play.Shown("ConfirmDlg/Content"));
+				play.Do("click " + Root + "ConfirmDlg/CfmBtn\"");
+				Assert.True(play.RunUntil(() => play.Shown("FightDlg/monsterLifePro/monsterLife") != null, 15));
+				Assert.Equal(3, play.Account("alice").ChallengePoint);
+				YzzDungeon room = (YzzDungeon)Singleton<CombatRoomMgr>.Instance.GetRoom();
+				play.Run(2);
+				room.EndGame(room.GetCombatPlayer().Id);
+				Assert.True(play.RunUntil(() => play.Shown("CombatBonusDlg/TextPanel/GetZhanGong/GetZhanGongLabel")?.Contains("text=10") == true, 15));
+				Assert.Equal(new[] { "bob-gid" }, play.Account("alice").ShadowWins);
+				Assert.Equal(10, play.Account("alice").Player.zhanGong);
+				Assert.False(play.Account("bob").Revenges["alice"]);
+			}
+		}
+
 		/// <summary>Friend spar is reached only from the closed FriendDlg: its manager's rules, with the server's pushes.</summary>
 		[Fact]
 		public void SparRefreshNeedsDungeon12AndAChallengeNeeds200CashAndAnUnbeatenOpponent()
