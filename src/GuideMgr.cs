@@ -1219,7 +1219,7 @@ public class GuideMgr : BaseMgrSingleton<GuideMgr>
 	//创建一个临时的引导符文
 	private void CreateTempShowRune( ShowRune rune, string polar)
 	{
-        Camera uiCamera = ProjectObjectMgr.Instance.Take("UI Root (2D)/Camera").camera;
+        Camera uiCamera = ProjectObjectMgr.Instance.Take("Fight UI Root (2D)/Camera").camera;
         Camera sceneCamera = ProjectObjectMgr.Instance.Take("tk2dCamera").camera;
         Vector3 temp = sceneCamera.WorldToScreenPoint(rune.transform.position);
         Vector3 newPos = uiCamera.camera.ScreenToWorldPoint(temp);

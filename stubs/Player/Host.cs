@@ -65,6 +65,11 @@ namespace Player
 				{
 					p.ParentName = "Fight UI Root (2D)";
 				}
+				// A sprite in the art is drawn from an atlas (the guide's temp runes read its size there).
+				if (c is UISprite sprite && sprite.atlas == null)
+				{
+					sprite.atlas = new GameObject("Atlas").AddComponent<UIAtlas>();
+				}
 			};
 			EngineLoop.Levels.Clear();
 			EngineLoop.Levels.AddRange(new[] { "InitGame", "Login", "Game" });
@@ -119,6 +124,11 @@ namespace Player
 				Component component = go.AddComponent(type);
 				setup?.Invoke(component);
 				go.SetActive(true);
+			}
+			if (typeName == "UIRoot")
+			{
+				// A UI root holds the camera that draws it; code converts positions through "<root>/Camera".
+				new GameObject("Camera").AddComponent<Camera>().transform.parent = go.transform;
 			}
 		}
 

@@ -454,6 +454,8 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 			{
 				typed.AddCmdTarget(grandChild);
 			}
+			// 调用者可能还持有换类型前的控件：它的组件仍是同一 GameObject 的
+			child.mGameObject = go;
 			return typed;
 		}
 
