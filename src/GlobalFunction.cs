@@ -511,7 +511,9 @@ public class GlobalFunction
     }
     public static void ShowChongZhiCfmDlg(string dlgName)
     {
-        Prompt("主公，您目前的军令不足", 2);
+        Hashtable table = new Hashtable();
+        table["dlgName"] = dlgName;
+        ShowCfmDlg("主公，您目前的军令不足，是否前往充值？", CfmChongZhi, table);
     }
 
     public static void CfmChongZhi(Hashtable table)

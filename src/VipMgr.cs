@@ -290,5 +290,6 @@ public class VipMgr : U2D.Mgrs.BaseMgrSingleton<VipMgr>
     /// <param name="num"></param>
     public void DoCharge(int num)
     {
+        SdkHelper.DoCharege(num);
     }
 }

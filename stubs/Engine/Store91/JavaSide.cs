@@ -12,6 +12,9 @@ namespace Store91
 		public static string Account = "player";
 		public static string Session = "session";
 		public static string Nickname = "player";
+
+		/// <summary>Whether the store takes payment on a charge: never, unless a test sets it.</summary>
+		public static bool Paid;
 	}
 
 	internal static class JavaSide
@@ -39,9 +42,9 @@ namespace Store91
 					AndroidJavaObject.UnitySendMessage(SdkObject, "OnLoginResult", string.Format("status=1&uin={0}&session={1}&nick={2}&token={1}", Settings.Account, Settings.Session, Settings.Nickname));
 					return null;
 				case "charge":
-					// args[0] is "orderId&num"; the stand-in never takes payment.
+					// args[0] is "orderId&num"; the stand-in takes no payment unless a test sets Paid.
 					string orderId = ((string)args[0]).Split('&')[0];
-					AndroidJavaObject.UnitySendMessage(SdkObject, "OnChargeResult", "status=0&orderId=" + orderId);
+					AndroidJavaObject.UnitySendMessage(SdkObject, "OnChargeResult", (Settings.Paid ? "status=1" : "status=0") + "&orderId=" + orderId);
 					return null;
 				case "ExitSDK":
 					AndroidJavaObject.UnitySendMessage(SdkObject, "OnExitSDK", string.Empty);

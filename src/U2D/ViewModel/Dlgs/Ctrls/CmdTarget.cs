@@ -30,6 +30,8 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 		private GameObject mGameObject;
 		private GameObject pendingGameObject;
 		private CmdTargetEventReceiver receiver;
+		/// <summary>CreateCmdTarget 复制出的 GameObject 归本控件所有，清理时一并销毁</summary>
+		private bool ownsCopy;
 
 		public CmdTarget(string name, CmdTarget parent)
 		{
@@ -257,6 +259,11 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 			mGameObject = null;
 			IsInit = false;
 			UnbindGameObject(go, ctx);
+			if (ownsCopy)
+			{
+				ownsCopy = false;
+				UnityEngine.Object.Destroy(go);
+			}
 		}
 
 		public virtual void Dispose()
@@ -440,9 +447,12 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 			GameObject go = child.gameObject;
 			Dictionary<string, CmdTarget> grandChildren = new Dictionary<string, CmdTarget>(child.children);
 			child.children.Clear();
+			bool owns = child.ownsCopy;
+			child.ownsCopy = false;
 			child.Cleanup();
 			children.Remove(child.name);
 			CmdTarget typed = NewChild(child.name, type, go);
+			typed.ownsCopy = owns;
 			foreach (KeyValuePair<string, Dictionary<int, UIMsgTransDelegate.MsgFunc>> kv in child.msgMap)
 			{
 				foreach (KeyValuePair<int, UIMsgTransDelegate.MsgFunc> msg in kv.Value)
@@ -508,7 +518,9 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 			{
 				parent.children[newName].Cleanup();
 			}
-			return parent.NewChild(newName, type, copy);
+			CmdTarget made = parent.NewChild(newName, type, copy);
+			made.ownsCopy = true;
+			return made;
 		}
 
 		/// <summary>已创建的子控件，不创建新的</summary>
