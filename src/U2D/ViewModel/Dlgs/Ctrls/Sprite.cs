@@ -266,5 +266,11 @@ namespace U2D.ViewModel.Dlgs.Ctrls
             // Sends both press and release, with isPressed telling which.
             NotifyParent(UICtlMsg.STN_PRESS, name, isPressed);
         }
+
+        public override void Dragging(object param, object paramEx)
+        {
+            // Drags reach the parent as IBN_DRAG, as an ImageButton's do (VipDescDlg swipes on its BackImg sprite).
+            NotifyParent(UICtlMsg.IBN_DRAG, name, paramEx);
+        }
     }
 }
