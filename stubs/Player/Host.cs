@@ -164,6 +164,7 @@ namespace Player
 					Touch(rest, 0, (go, args) => UICamera.Tap(go));
 					break;
 				case "type":
+					MakeField(rest);
 					Touch(rest, -1, (go, args) =>
 					{
 						UIInput input = go.GetComponent<UIInput>();
@@ -242,6 +243,19 @@ namespace Player
 		}
 
 		/// <summary>The shown object at a scene path ("Root/Child/..."), without making placeholder children.</summary>
+		/// <summary>
+		/// A quoted path to a text field that a blank prefab lacks, under a shown placeholder, is made there
+		/// (as the placeholder makes any child the code looks up): the field the real dialog shows before
+		/// its code first reads it.
+		/// </summary>
+		private static void MakeField(string rest)
+		{
+			int end = rest.StartsWith("\"") ? rest.IndexOf('"', 1) : -1;
+			int slash = end > 0 ? rest.LastIndexOf('/', end) : -1;
+			GameObject parent = slash > 0 && FindShown(rest.Substring(1, end - 1)) == null ? FindShown(rest.Substring(1, slash - 1)) : null;
+			parent?.transform.Find(rest.Substring(slash + 1, end - slash - 1));
+		}
+
 		public static GameObject FindShown(string path)
 		{
 			string[] names = path.Trim('/').Split('/');

@@ -57,7 +57,7 @@ namespace Server
 					Send(s, MessageCode.MSG_GM_REPLY_CODE, cmd + ": 未知命令。");
 					return;
 			}
-			Send(s, MessageCode.MSG_GM_REPLY_CODE, cmd + " " + para.ToJsonString() + " 成功。");
+			Send(s, MessageCode.MSG_GM_REPLY_CODE, cmd + " " + (string)args[1] + " 成功。");
 			if (new[] { "junling", "cash", "spLevel", "spExp", "dungeon", "spCombatNum", "spVip" }.Contains(cmd))
 			{
 				Send(s, MessageCode.MSG_UPDATE_PLAYER_INFO_CODE, changed);
