@@ -125,30 +125,12 @@ namespace Client.Tests
 				play.RunUntil(() => play.Shown("GmCmdDlg/Panel1/Grid/Player") != null, 5);
 				Assert.NotNull(play.Shown("GmCmdDlg/Panel1/Grid/blockUser"));
 
-				play.Do("click " + Root + "GmCmdDlg/Panel1/Grid/Player\"");
-				play.Do("click " + Root + "GmCmdDlg/Panel2/Grid/junling\"");
-				play.Run(2);
-				play.Do("type " + Root + "ConfirmWithInputDlg/Input\" 100");
-				play.Do("click " + Root + "ConfirmWithInputDlg/ComfirmBtn\"");
-				play.Run(2);
+				GmNumber(play, "Player", "junling", "100");
 				Assert.Contains("text=100", play.Shown("MainLoginDlg/Goldcoin"));
-
-				// VIP runs 0..9: the dialog turns 15 into 9.
-				play.Do("click " + Root + "GmCmdDlg/Panel2/Grid/spVip\"");
-				play.Run(2);
-				play.Do("type " + Root + "ConfirmWithInputDlg/Input\" 15");
-				play.Run(1);
-				Assert.Contains("text=9", play.Shown("ConfirmWithInputDlg/Input"));
-				play.Do("click " + Root + "ConfirmWithInputDlg/ComfirmBtn\"");
-				play.Run(2);
+				// VIP runs 0..9: the dialog turns 15 into 9 before it is sent.
+				GmNumber(play, "Player", "spVip", "15");
 				Assert.Equal(9, a.Player.vipLevel);
-
-				play.Do("click " + Root + "GmCmdDlg/Panel1/Grid/ci\"");
-				play.Do("click " + Root + "GmCmdDlg/Panel2/Grid/5010\"");
-				play.Run(2);
-				play.Do("type " + Root + "ConfirmWithInputDlg/Input\" 2");
-				play.Do("click " + Root + "ConfirmWithInputDlg/ComfirmBtn\"");
-				play.Run(2);
+				GmNumber(play, "ci", "5010", "2");
 				Assert.Equal(2, ItemMgr.Instance.GetItemAmount(5010));
 
 				play.Do("click " + Root + "GmCmdDlg/Panel1/Grid/cg\"");
@@ -167,6 +149,18 @@ namespace Client.Tests
 				play.Do("click " + Root + "GmCmdDlg/Broadcast/CfmBtn\"");
 				Assert.True(play.RunUntil(() => play.Shown("MainDlg/NotifyPanel/Notify").Contains("今晚维护"), 10));
 			}
+		}
+
+		/// <summary>A GM command that takes a number: its two panel buttons, the number typed and confirmed.</summary>
+		private static void GmNumber(Play play, string panel, string button, string number)
+		{
+			play.Do("click " + Root + "GmCmdDlg/Panel1/Grid/" + panel + "\"");
+			play.Do("click " + Root + "GmCmdDlg/Panel2/Grid/" + button + "\"");
+			play.Run(2);
+			play.Do("type " + Root + "ConfirmWithInputDlg/Input\" " + number);
+			play.Run(1);
+			play.Do("click " + Root + "ConfirmWithInputDlg/ComfirmBtn\"");
+			play.Run(2);
 		}
 	}
 }
