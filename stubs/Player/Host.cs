@@ -242,7 +242,6 @@ namespace Player
 			}
 		}
 
-		/// <summary>The shown object at a scene path ("Root/Child/..."), without making placeholder children.</summary>
 		/// <summary>
 		/// A quoted path to a text field that a blank prefab lacks, under a shown placeholder, is made there
 		/// (as the placeholder makes any child the code looks up): the field the real dialog shows before
@@ -256,6 +255,7 @@ namespace Player
 			parent?.transform.Find(rest.Substring(slash + 1, end - slash - 1));
 		}
 
+		/// <summary>The shown object at a scene path ("Root/Child/..."), without making placeholder children.</summary>
 		public static GameObject FindShown(string path)
 		{
 			string[] names = path.Trim('/').Split('/');
