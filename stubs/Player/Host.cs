@@ -262,7 +262,8 @@ namespace Player
 			GameObject found = EngineLoop.AllGameObjects().FirstOrDefault(g => g.transform.parent == null && g.activeSelf && g.name == names[0]);
 			for (int i = 1; i < names.Length && found != null; i++)
 			{
-				found = found.transform.Cast<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.activeSelf && g.name == names[i]);
+				// Of shown siblings with one name the last, drawn on top, takes the tap (a dialog's copy made over a blank one).
+				found = found.transform.Cast<Transform>().Select(t => t.gameObject).LastOrDefault(g => g.activeSelf && g.name == names[i]);
 			}
 			return found;
 		}
