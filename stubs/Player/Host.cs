@@ -192,6 +192,7 @@ namespace Player
 					Touch(rest, 0, (go, args) => UICamera.Tap(go));
 					break;
 				case "type":
+					MakeField(rest);
 					Touch(rest, -1, (go, args) =>
 					{
 						UIInput input = go.GetComponent<UIInput>();
@@ -272,6 +273,19 @@ namespace Player
 			}
 		}
 
+		/// <summary>
+		/// A quoted path to a text field that a blank prefab lacks, under a shown placeholder, is made there
+		/// (as the placeholder makes any child the code looks up): the field the real dialog shows before
+		/// its code first reads it.
+		/// </summary>
+		private static void MakeField(string rest)
+		{
+			int end = rest.StartsWith("\"") ? rest.IndexOf('"', 1) : -1;
+			int slash = end > 0 ? rest.LastIndexOf('/', end) : -1;
+			GameObject parent = slash > 0 && FindShown(rest.Substring(1, end - 1)) == null ? FindShown(rest.Substring(1, slash - 1)) : null;
+			parent?.transform.Find(rest.Substring(slash + 1, end - slash - 1));
+		}
+
 		/// <summary>The shown object at a scene path ("Root/Child/..."), without making placeholder children.</summary>
 		public static GameObject FindShown(string path)
 		{
@@ -279,7 +293,8 @@ namespace Player
 			GameObject found = EngineLoop.AllGameObjects().FirstOrDefault(g => g.transform.parent == null && g.activeSelf && g.name == names[0]);
 			for (int i = 1; i < names.Length && found != null; i++)
 			{
-				found = found.transform.Cast<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.activeSelf && g.name == names[i]);
+				// Of shown siblings with one name the last, drawn on top, takes the tap (a dialog's copy made over a blank one).
+				found = found.transform.Cast<Transform>().Select(t => t.gameObject).LastOrDefault(g => g.activeSelf && g.name == names[i]);
 			}
 			return found;
 		}
