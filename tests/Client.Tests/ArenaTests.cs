@@ -122,6 +122,24 @@ namespace Client.Tests
 			}
 		}
 
+		/// <summary>The activity dungeon's battle (combat type 12) as ActivityDlg's confirm starts it: a won level 10 gives its cash.</summary>
+		[Fact]
+		public void AWonActivityBattleGivesTheLevelsCash()
+		{
+			using (Play play = Arena())
+			{
+				Singleton<CombatRoomMgr>.Instance.SetDlgNameBeforeCombat("ActivityDlg");
+				Singleton<CombatRoomMgr>.Instance.TryToStartCombat(new CombatParaImpl { combatType = GlobalConst.COMBAT_TYPE_LHLS, dungeonId = 10 });
+				Assert.True(play.RunUntil(() => Singleton<CombatRoomMgr>.Instance.GetRoom() is LinHuaiLuSu, 15));
+				BaseCombatRoom room = Singleton<CombatRoomMgr>.Instance.GetRoom();
+				play.Run(2);
+				room.EndGame(room.GetCombatPlayer().Id);
+				Assert.True(play.RunUntil(() => play.Shown("CombatBonusDlg/TextPanel/Cash/CashLabel")?.Contains("text=2000") == true, 15));
+				Assert.Equal(7000, play.Account("alice").Player.cash);
+				Assert.Equal(46, play.Account("alice").Player.con);
+			}
+		}
+
 		/// <summary>Friend spar is reached only from the closed FriendDlg: its manager's rules, with the server's pushes.</summary>
 		[Fact]
 		public void SparRefreshNeedsDungeon12AndAChallengeNeeds200CashAndAnUnbeatenOpponent()
