@@ -2,7 +2,8 @@
 // file. A placeholder makes any child path looked up in it, and answers GetComponent for the
 // toolkit types registered here with a new blank component. The serialized references of a
 // component made on a placeholder (its public Component and GameObject fields) point at blank
-// children named after the fields, as the art would have wired them.
+// children named after the fields, as the art would have wired them; a GameObject[] at the two
+// children "0" and "1".
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -46,6 +47,11 @@ namespace UnityEngine
 				else if (typeof(Component).IsAssignableFrom(field.FieldType) && field.FieldType != typeof(Transform))
 				{
 					field.SetValue(component, component.transform.Find(field.Name).gameObject.GetComponent(field.FieldType));
+				}
+				else if (field.FieldType == typeof(GameObject[]))
+				{
+					// ListView's pages: the two panels the dialogs address as "<list>/0" and "<list>/1".
+					field.SetValue(component, new[] { component.transform.Find("0").gameObject, component.transform.Find("1").gameObject });
 				}
 			}
 		}
