@@ -1,6 +1,7 @@
 // Stand-in for NGUI's helpers (NGUITools, BetterList), and the rule that lets a placeholder
-// object answer GetComponent for an NGUI type with a new blank component.
+// object answer GetComponent for an NGUI type with a new blank component, and the art's tab radios.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using UnityEngine;
@@ -105,6 +106,17 @@ internal static class NguiPlaceholders
 		typeof(UIDragPanelContents), typeof(TypewriterEffect)
 	};
 
+	/// <summary>The art's tab radios ("dialog/button" → group and place): the places are the tab values the dialogs read.</summary>
+	private static readonly Dictionary<string, KeyValuePair<string, int>> radios = new Dictionary<string, KeyValuePair<string, int>>
+	{
+		{ "GeneralListDlg/GeneralBtn", new KeyValuePair<string, int>("groupBox", 1) },
+		{ "GeneralListDlg/MaterialBtn", new KeyValuePair<string, int>("groupBox", 2) },
+		{ "GeneralListDlg/ItemBtn", new KeyValuePair<string, int>("groupBox", 3) },
+		{ "GeneralStrengthDlg/GeneralBtn", new KeyValuePair<string, int>("groupBox", 1) },
+		{ "GeneralStrengthDlg/MaterialBtn", new KeyValuePair<string, int>("groupBox", 2) },
+		{ "GeneralStrengthDlg/ItemBtn", new KeyValuePair<string, int>("groupBox", 3) },
+	};
+
 	/// <summary>A placeholder answers GetComponent for NGUI's types and the types built on them.</summary>
 #pragma warning disable CA2255 // the engine registers its toolkits when it loads
 	[ModuleInitializer]
@@ -112,5 +124,15 @@ internal static class NguiPlaceholders
 	internal static void Register()
 	{
 		Placeholder.AutoComponentTypes.Add(t => widgetTypes.Any(w => w.IsAssignableFrom(t)));
+		Placeholder.Dressers.Add(go =>
+		{
+			KeyValuePair<string, int> link;
+			if (go.transform.parent != null && radios.TryGetValue(go.transform.parent.name.Replace("(Clone)", string.Empty) + "/" + go.name, out link))
+			{
+				UIRadioInternal radio = go.AddComponent<UIRadioInternal>();
+				radio.link_group_name = link.Key;
+				radio.link_index = link.Value;
+			}
+		});
 	}
 }

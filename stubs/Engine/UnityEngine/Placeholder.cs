@@ -17,6 +17,9 @@ namespace UnityEngine
 		/// <summary>Tells which component types a placeholder makes on demand (NGUI widgets, tk2d types).</summary>
 		public static readonly List<Func<Type, bool>> AutoComponentTypes = new List<Func<Type, bool>>();
 
+		/// <summary>What the art sets on a placeholder child when it is made (a toolkit's links the code cannot tell).</summary>
+		public static readonly List<Action<GameObject>> Dressers = new List<Action<GameObject>>();
+
 		public static GameObject Create(string name)
 		{
 			GameObject go = new GameObject(name);

@@ -96,6 +96,7 @@ namespace UnityEngine
 				{
 					next = Placeholder.Create(part).transform;
 					next.parent = current;
+					Placeholder.Dressers.ForEach(d => d(next.gameObject));
 				}
 				if (next == null)
 				{

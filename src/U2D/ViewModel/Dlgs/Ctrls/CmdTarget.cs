@@ -395,6 +395,7 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 			if (go.GetComponents<UIListBox>().Length > 0) return typeof(ListBox);
 			if (go.GetComponents<UISlider>().Length > 0) return typeof(Slider);
 			if (go.GetComponents<UIScrollBar>().Length > 0) return typeof(ScrollBar);
+			if (go.GetComponents<UIRadioInternal>().Length > 0) return typeof(Radio);
 			if (go.GetComponents<UIImageButton>().Length > 0) return typeof(ImageButton);
 			return null;
 		}
