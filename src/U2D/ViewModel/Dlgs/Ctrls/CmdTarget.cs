@@ -30,6 +30,8 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 		private GameObject mGameObject;
 		private GameObject pendingGameObject;
 		private CmdTargetEventReceiver receiver;
+		/// <summary>由 CreateCmdTarget 从模板复制而来</summary>
+		private bool copied;
 
 		public CmdTarget(string name, CmdTarget parent)
 		{
@@ -47,7 +49,26 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 		}
 
 		#region 属性
-		public string name { get; set; }
+		/// <summary>改名时 GameObject 随之改名，上层按新名称找到它</summary>
+		public string name
+		{
+			get { return mName; }
+			set
+			{
+				CmdTarget self;
+				if (null != parent && null != mName && parent.children.TryGetValue(mName, out self) && self == this)
+				{
+					parent.children.Remove(mName);
+					parent.children[value] = this;
+				}
+				if (null != mGameObject)
+				{
+					mGameObject.name = value;
+				}
+				mName = value;
+			}
+		}
+		private string mName;
 
 		/// <summary>创建时的名称</summary>
 		public string cmdName { get; protected set; }
@@ -261,9 +282,20 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 
 		public virtual void Dispose()
 		{
+			GameObject go = mGameObject;
 			if (IsInit)
 			{
 				Cleanup(new CtlContext(new CtlCleanupContext { CleanupImmediately = true }));
+			}
+			// 由模板复制出的控件：销毁复制品，并从上层除名
+			if (copied)
+			{
+				copied = false;
+				if (null != parent)
+				{
+					parent.RemoveCmdTarget(this);
+				}
+				UnityEngine.Object.Destroy(go);
 			}
 		}
 
@@ -509,7 +541,9 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 			{
 				parent.children[newName].Cleanup();
 			}
-			return parent.NewChild(newName, type, copy);
+			CmdTarget created = parent.NewChild(newName, type, copy);
+			created.copied = true;
+			return created;
 		}
 
 		/// <summary>已创建的子控件，不创建新的</summary>
