@@ -30,8 +30,8 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 		private GameObject mGameObject;
 		private GameObject pendingGameObject;
 		private CmdTargetEventReceiver receiver;
-		/// <summary>由 CreateCmdTarget 从模板复制而来</summary>
-		private bool copied;
+		/// <summary>CreateCmdTarget 复制出的 GameObject 归本控件所有，清理时一并销毁</summary>
+		private bool ownsCopy;
 
 		public CmdTarget(string name, CmdTarget parent)
 		{
@@ -278,24 +278,18 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 			mGameObject = null;
 			IsInit = false;
 			UnbindGameObject(go, ctx);
+			if (ownsCopy)
+			{
+				ownsCopy = false;
+				UnityEngine.Object.Destroy(go);
+			}
 		}
 
 		public virtual void Dispose()
 		{
-			GameObject go = mGameObject;
 			if (IsInit)
 			{
 				Cleanup(new CtlContext(new CtlCleanupContext { CleanupImmediately = true }));
-			}
-			// 由模板复制出的控件：销毁复制品，并从上层除名
-			if (copied)
-			{
-				copied = false;
-				if (null != parent)
-				{
-					parent.RemoveCmdTarget(this);
-				}
-				UnityEngine.Object.Destroy(go);
 			}
 		}
 
@@ -473,9 +467,12 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 			GameObject go = child.gameObject;
 			Dictionary<string, CmdTarget> grandChildren = new Dictionary<string, CmdTarget>(child.children);
 			child.children.Clear();
+			bool owns = child.ownsCopy;
+			child.ownsCopy = false;
 			child.Cleanup();
 			children.Remove(child.name);
 			CmdTarget typed = NewChild(child.name, type, go);
+			typed.ownsCopy = owns;
 			foreach (KeyValuePair<string, Dictionary<int, UIMsgTransDelegate.MsgFunc>> kv in child.msgMap)
 			{
 				foreach (KeyValuePair<int, UIMsgTransDelegate.MsgFunc> msg in kv.Value)
@@ -541,9 +538,9 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 			{
 				parent.children[newName].Cleanup();
 			}
-			CmdTarget created = parent.NewChild(newName, type, copy);
-			created.copied = true;
-			return created;
+			CmdTarget made = parent.NewChild(newName, type, copy);
+			made.ownsCopy = true;
+			return made;
 		}
 
 		/// <summary>已创建的子控件，不创建新的</summary>
