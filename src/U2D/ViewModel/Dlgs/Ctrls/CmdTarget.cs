@@ -815,7 +815,8 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 			string path = ctlName;
 			for (CmdTarget p = parent; null != p; p = p.parent)
 			{
-				UIMsgTransDelegate.MsgFunc func = p.FindHandler(id, path);
+				// 登记时控件为 null 的处理函数收下层所有控件的这个通知
+				UIMsgTransDelegate.MsgFunc func = p.FindHandler(id, path) ?? p.FindHandler(id, string.Empty);
 				if (null != func)
 				{
 					return func(ctlName, paramEx) ?? CtlMsgObject.Null;
@@ -840,10 +841,20 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 		internal void RaiseDrag(Vector2 delta) { CmdTarget t = Settled(); t.Dragging(t.name, delta); }
 		internal void RaiseDrop(GameObject go) { CmdTarget t = Settled(); t.DropTo(t.name, go); }
 
-		/// <summary>点击：通知上层 BN_CLICKED</summary>
+		/// <summary>点击：通知上层 BN_CLICKED；上层没有其处理函数时（列表格子等）通知 DLGS_ONCLICK (3202)</summary>
 		protected virtual void OnClick()
 		{
-			NotifyParent(InternalCtlMsg.BN_CLICKED, name);
+			string path = name;
+			for (CmdTarget p = parent; null != p; p = p.parent)
+			{
+				if (null != p.FindHandler(InternalCtlMsg.BN_CLICKED, path) || null != p.FindHandler(InternalCtlMsg.BN_CLICKED, string.Empty))
+				{
+					NotifyParent(InternalCtlMsg.BN_CLICKED, name);
+					return;
+				}
+				path = p.name + "/" + path;
+			}
+			NotifyParent(3202, name);
 		}
 
 		protected virtual void OnDoubleClick()
