@@ -291,6 +291,11 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 			{
 				Cleanup(new CtlContext(new CtlCleanupContext { CleanupImmediately = true }));
 			}
+			// 销毁的控件不再留在上层，再次查找时重新创建
+			if (null != parent)
+			{
+				parent.RemoveCmdTarget(this);
+			}
 		}
 
 		/// <summary>取得要绑定的 GameObject：默认为上层 GameObject 下的同名子节点</summary>
