@@ -70,5 +70,44 @@ namespace Client.Tests
 				Assert.Null(play.Shown("GeneralListDlg/Panel/0/" + ids[0]));
 			}
 		}
+
+		[Fact]
+		public void ExpandTheBookBagForOneGoldCoin()
+		{
+			using (Play play = Camp())
+			{
+				play.Do("click \"" + List + "MaterialBtn\"");
+				play.Run(1);
+				play.Do("click \"" + List + "Panel/0/KuoBao\"");
+				Assert.True(play.RunUntil(() => play.Shown("ConfirmDlg/CfmBtn") != null, 3));
+				play.Do("click \"Normal UI Root (2D)/ConfirmDlg/CfmBtn\"");
+				Assert.True(play.RunUntil(() => play.Shown("GeneralListDlg/Num")?.Contains("text=1/25") == true, 5));
+				Assert.Equal(9, play.Account("alice").Player.goldCoin);
+			}
+		}
+
+		[Fact]
+		public void ViewAGeneralAndPutItIntoBattle()
+		{
+			using (Play play = Camp())
+			{
+				Account a = play.Account("alice");
+				GeneralImpl g = a.Generals[1];
+				play.Run(1);
+				play.Do("click \"" + List + "Panel/0/" + g.id + "\"");
+				Assert.True(play.RunUntil(() => play.Shown("GeneralInfoDlg/Level") != null, 10));
+				Assert.Contains("关羽·士", play.Shown("GeneralInfoDlg/Name"));
+				Assert.Contains("text=1/40", play.Shown("GeneralInfoDlg/Level"));
+				Assert.Contains("text=0/44", play.Shown("GeneralInfoDlg/Exp"));
+				play.Do("click \"Normal UI Root (2D)/GeneralInfoDlg/CombatBtn\"");
+				Assert.True(play.RunUntil(() => play.Shown("CombatGeneralSettingDlg/General1Btn") != null, 5));
+				play.Do("click \"Normal UI Root (2D)/CombatGeneralSettingDlg/General1Btn\"");
+				Assert.True(play.RunUntil(() => play.Shown("ConfirmDlg/Content")?.Contains("你确定要替换此出战武将吗？") == true && play.Shown("ConfirmDlg/CfmBtn") != null, 3));
+				play.Do("click \"Normal UI Root (2D)/ConfirmDlg/CfmBtn\"");
+				Assert.True(play.RunUntil(() => g.isCombat, 5));
+				Assert.Equal(1, g.combatPos);
+				Assert.False(a.Generals[0].isCombat);
+			}
+		}
 	}
 }
