@@ -109,5 +109,51 @@ namespace Client.Tests
 				Assert.False(a.Generals[0].isCombat);
 			}
 		}
+
+		/// <summary>Opens GeneralStrengthDlg for the general at index in the server's list.</summary>
+		private static GeneralImpl Strength(Play play, int index)
+		{
+			GeneralImpl g = play.Account("alice").Generals[index];
+			play.Run(1);
+			play.Do("click \"" + List + "Panel/0/" + g.id + "\"");
+			Assert.True(play.RunUntil(() => play.Shown("GeneralInfoDlg/StrengthBtn") != null, 10));
+			play.Do("click \"Normal UI Root (2D)/GeneralInfoDlg/StrengthBtn\"");
+			Assert.True(play.RunUntil(() => play.Shown("GeneralStrengthDlg/TotalExp") != null, 10));
+			return g;
+		}
+
+		[Fact]
+		public void StrengthenWithABookAddsItsExpAndSpendsCash()
+		{
+			using (Play play = Camp())
+			{
+				Account a = play.Account("alice");
+				GeneralImpl g = Strength(play, 1);
+				BookImpl book = a.Books[0];
+				play.Do("click \"Normal UI Root (2D)/GeneralStrengthDlg/Panel/0/" + book.id + "/" + book.id + "\"");
+				Assert.Contains("text=200", play.Shown("GeneralStrengthDlg/TotalExp"));
+				play.Do("click \"Normal UI Root (2D)/GeneralStrengthDlg/PlayerInfo/TuJianInfo\"");
+				Assert.True(play.RunUntil(() => play.Shown("GeneralStrengthDlg/Level")?.Contains("text=3/40") == true, 5));
+				Assert.Contains("text=60/156", play.Shown("GeneralStrengthDlg/Exp"));
+				Assert.Equal(3, g.level);
+				Assert.Equal(4920, a.Player.cash);
+				Assert.Empty(a.Books);
+			}
+		}
+
+		[Fact]
+		public void StrengthenWithTooLittleCashOffersProvisions()
+		{
+			using (Play play = Camp())
+			{
+				Account a = play.Account("alice");
+				a.Player.cash = 10;
+				play.Server.Send(play.Server.Online(a), MessageCode.MSG_UPDATE_PLAYER_INFO_CODE, new PlayerImpl { id = a.Player.id, cash = 10 });
+				Strength(play, 1);
+				play.Do("click \"Normal UI Root (2D)/GeneralStrengthDlg/Panel/0/" + a.Books[0].id + "/" + a.Books[0].id + "\"");
+				Assert.True(play.RunUntil(() => play.Shown("ConfirmDlg/Content")?.Contains("粮草不足，是否补充粮草？") == true, 3));
+				Assert.Contains("text=0", play.Shown("GeneralStrengthDlg/TotalExp"));
+			}
+		}
 	}
 }
