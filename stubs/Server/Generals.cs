@@ -326,13 +326,14 @@ namespace Server
 			SendCash(s);
 		}
 
-		/// <summary>10223: item class, count, source (2: evolution materials). ItemData.JunLing gold coin a piece: 10294, 10172, 10166.</summary>
+		/// <summary>10223: item class, count, source (2: evolution materials). ItemData.JunLing gold coin a pack of BuyNum: 10294, 10172, 10166.</summary>
 		[Request(MessageCode.CMD_BUY_ITEM_CODE)]
 		private void BuyItem(Session s, object[] args)
 		{
 			int classId = (int)args[0];
 			int num = (int)args[1];
-			int cost = Tables.Int("ItemData", classId, "JunLing") * num;
+			int pack = Math.Max(1, Tables.Int("ItemData", classId, "BuyNum"));
+			int cost = Tables.Int("ItemData", classId, "JunLing") * ((num + pack - 1) / pack);
 			if (num <= 0 || Tables.Cell("ItemData", classId, "Name") == null || cost > s.Account.Player.goldCoin)
 			{
 				return;

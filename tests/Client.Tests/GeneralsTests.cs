@@ -155,5 +155,39 @@ namespace Client.Tests
 				Assert.Contains("text=0", play.Shown("GeneralStrengthDlg/TotalExp"));
 			}
 		}
+
+		[Fact]
+		public void EvolveAfterBuyingTheMissingStone()
+		{
+			using (Play play = new Play())
+			{
+				play.LogIn("alice", "刘备");
+				Account a = play.Account("alice");
+				GeneralImpl g = a.Generals[0];
+				g.level = 10;
+				g.exp = 800;
+				a.Player.cash = 20000;
+				play.Host.Execute("quit");
+				play.LogIn("alice", "刘备");
+				play.Do("click \"Normal UI Root (2D)/MainDlg/Panel/Grid/JunYingBtn\"");
+				Assert.True(play.RunUntil(() => play.Shown("GeneralListDlg/Num") != null, 10));
+				play.Run(1);
+				play.Do("click \"" + List + "Panel/0/" + g.id + "\"");
+				Assert.True(play.RunUntil(() => play.Shown("GeneralInfoDlg/EvolutionBtn") != null, 10));
+				play.Do("click \"Normal UI Root (2D)/GeneralInfoDlg/EvolutionBtn\"");
+				Assert.True(play.RunUntil(() => play.Shown("GeneralEvolutionDlg/materail1/1/BuyBtn") != null, 10));
+				play.Do("click \"Normal UI Root (2D)/GeneralEvolutionDlg/materail1/1/BuyBtn\"");
+				Assert.True(play.RunUntil(() => play.Shown("ConfirmDlg/CfmBtn") != null, 3));
+				play.Do("click \"Normal UI Root (2D)/ConfirmDlg/CfmBtn\"");
+				Assert.True(play.RunUntil(() => a.Items.Any(i => i.classId == 5101), 5));
+				Assert.Equal(8, a.Player.goldCoin);
+				play.Run(1);
+				play.Do("click \"Normal UI Root (2D)/GeneralEvolutionDlg/PlayerInfo/TuJianInfo\"");
+				Assert.True(play.RunUntil(() => g.star == 2, 5));
+				Assert.True(play.RunUntil(() => play.Shown("SmallTipsDlg/Content")?.Contains("进化成功") == true, 5));
+				Assert.Equal(11, g.level);
+				Assert.Equal(10000, a.Player.cash);
+			}
+		}
 	}
 }

@@ -17,6 +17,9 @@ namespace UnityEngine
 		/// <summary>Tells which component types a placeholder makes on demand (NGUI widgets, tk2d types).</summary>
 		public static readonly List<Func<Type, bool>> AutoComponentTypes = new List<Func<Type, bool>>();
 
+		/// <summary>Children ("parent/child") the art does not hold: the code copies them from a template when a lookup finds none.</summary>
+		public static readonly HashSet<string> NotInArt = new HashSet<string> { "PlayerInfo/TuJianInfo", "0/KuoBao", "1/KuoBao" };
+
 		/// <summary>What the art sets on a placeholder child when it is made (a toolkit's links the code cannot tell).</summary>
 		public static readonly List<Action<GameObject>> Dressers = new List<Action<GameObject>>();
 

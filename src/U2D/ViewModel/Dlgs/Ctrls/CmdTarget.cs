@@ -813,7 +813,7 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 
 		/// <summary>
 		/// 把本控件的通知交给上层：从父控件开始逐级查找登记了该控件路径和消息号的处理函数，
-		/// 处理函数的 param 为 ctlName。
+		/// 处理函数的 param 为登记时的控件路径（如 "3/ShowInfo/ItemBtn"）。
 		/// </summary>
 		protected CtlMsgObject NotifyParent(int id, string ctlName, object paramEx = null)
 		{
@@ -824,7 +824,7 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 				UIMsgTransDelegate.MsgFunc func = p.FindHandler(id, path) ?? p.FindHandler(id, string.Empty);
 				if (null != func)
 				{
-					return func(ctlName, paramEx) ?? CtlMsgObject.Null;
+					return func(path, paramEx) ?? CtlMsgObject.Null;
 				}
 				path = p.name + "/" + path;
 			}
