@@ -189,5 +189,34 @@ namespace Client.Tests
 				Assert.Equal(10000, a.Player.cash);
 			}
 		}
+
+		[Fact]
+		public void CardBookLightsTheOwnedClasses()
+		{
+			using (Play play = new Play())
+			{
+				play.LogIn("alice", "刘备");
+				play.Account("alice").Player.dungeonId = 7;
+				play.Host.Execute("quit");
+				play.LogIn("alice", "刘备");
+				play.Do("click \"Normal UI Root (2D)/MainDlg/Panel/Grid/ChouJiangBtn\"");
+				Assert.True(play.RunUntil(() => play.Shown("LotteryDlg/TjBtn") != null, 10));
+				play.Do("click \"Normal UI Root (2D)/LotteryDlg/TjBtn\"");
+				Assert.True(play.RunUntil(() => play.Shown("TuJianDlg/Panel/0/9/Name") != null, 10));
+				Assert.Contains("text=关羽·将", play.Shown("TuJianDlg/Panel/0/2/Name"));
+				Assert.Null(play.Shown("TuJianDlg/Panel/0/2/Gray ( Sprite )"));
+				Assert.NotNull(play.Shown("TuJianDlg/Panel/0/3/Gray ( Sprite )"));
+				Assert.NotNull(play.Shown("TuJianDlg/Panel/0/5/Gray ( Sprite )"));
+				play.Do("click \"Normal UI Root (2D)/TuJianDlg/Panel/0/5\"");
+				Assert.True(play.RunUntil(() => play.Shown("GeneralInfoDlg/Name")?.Contains("赵云") == true, 10));
+				play.Do("click \"Normal UI Root (2D)/GeneralInfoDlg/CombatBtn\"");
+				play.Run(1);
+				Assert.Null(play.Shown("CombatGeneralSettingDlg"));
+				play.Do("click \"Normal UI Root (2D)/GeneralInfoDlg/ReturnBtn\"");
+				Assert.True(play.RunUntil(() => play.Shown("TuJianDlg/ReturnBtn") != null, 10));
+				play.Do("click \"Normal UI Root (2D)/TuJianDlg/ReturnBtn\"");
+				Assert.True(play.RunUntil(() => play.Shown("LotteryDlg/TjBtn") != null, 10));
+			}
+		}
 	}
 }

@@ -17,8 +17,20 @@ namespace UnityEngine
 		/// <summary>Tells which component types a placeholder makes on demand (NGUI widgets, tk2d types).</summary>
 		public static readonly List<Func<Type, bool>> AutoComponentTypes = new List<Func<Type, bool>>();
 
-		/// <summary>Children ("parent/child") the art does not hold: the code copies them from a template when a lookup finds none.</summary>
-		public static readonly HashSet<string> NotInArt = new HashSet<string> { "PlayerInfo/TuJianInfo", "0/KuoBao", "1/KuoBao" };
+		/// <summary>
+		/// Children ("parent/child", "*/child" under any parent but the shared templates' GongXiangDlg) the art does
+		/// not hold: the code copies them from a template when a lookup finds none.
+		/// </summary>
+		private static readonly HashSet<string> notInArt = new HashSet<string>
+		{
+			"PlayerInfo/TuJianInfo", "0/KuoBao", "1/KuoBao", "*/Gray ( Sprite )", "*/CombatFlag ( Sprite )",
+			"*/LockFlag ( Sprite )", "*/ChooseFlag ( Sprite )", "*/PressFlag ( Sprite )"
+		};
+
+		public static bool NotInArt(Transform parent, string child)
+		{
+			return notInArt.Contains(parent.name + "/" + child) || (!parent.name.StartsWith("GongXiangDlg") && notInArt.Contains("*/" + child));
+		}
 
 		/// <summary>What the art sets on a placeholder child when it is made (a toolkit's links the code cannot tell).</summary>
 		public static readonly List<Action<GameObject>> Dressers = new List<Action<GameObject>>();

@@ -849,17 +849,22 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 		/// <summary>点击：通知上层 BN_CLICKED；上层没有其处理函数时（列表格子等）通知 DLGS_ONCLICK (3202)</summary>
 		protected virtual void OnClick()
 		{
+			NotifyParent(HandledAbove(InternalCtlMsg.BN_CLICKED) ? InternalCtlMsg.BN_CLICKED : 3202, name);
+		}
+
+		/// <summary>上层是否有本控件通知 id 的处理函数</summary>
+		private bool HandledAbove(int id)
+		{
 			string path = name;
 			for (CmdTarget p = parent; null != p; p = p.parent)
 			{
-				if (null != p.FindHandler(InternalCtlMsg.BN_CLICKED, path) || null != p.FindHandler(InternalCtlMsg.BN_CLICKED, string.Empty))
+				if (null != p.FindHandler(id, path) || null != p.FindHandler(id, string.Empty))
 				{
-					NotifyParent(InternalCtlMsg.BN_CLICKED, name);
-					return;
+					return true;
 				}
 				path = p.name + "/" + path;
 			}
-			NotifyParent(3202, name);
+			return false;
 		}
 
 		protected virtual void OnDoubleClick()
@@ -870,8 +875,13 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 		{
 		}
 
+		/// <summary>按下、抬起：上层登记了 STN_PRESS 时通知（图鉴格子等）</summary>
 		protected virtual void OnPress(bool isPressed)
 		{
+			if (HandledAbove(UICtlMsg.STN_PRESS))
+			{
+				NotifyParent(UICtlMsg.STN_PRESS, name, isPressed);
+			}
 		}
 
 		protected virtual void OnSelect(bool isSelected)
