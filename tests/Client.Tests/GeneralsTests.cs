@@ -218,5 +218,38 @@ namespace Client.Tests
 				Assert.True(play.RunUntil(() => play.Shown("LotteryDlg/TjBtn") != null, 10));
 			}
 		}
+
+		[Fact]
+		public void SellABookAndTwoOfAnItem()
+		{
+			using (Play play = Camp())
+			{
+				Account a = play.Account("alice");
+				ItemImpl item = a.Items[0];
+				play.Do("click \"" + List + "SellBtn\"");
+				play.Do("click \"" + List + "MaterialBtn\"");
+				play.Run(1);
+				play.Do("click \"" + List + "Panel/0/" + a.Books[0].id + "\"");
+				Assert.Contains("text=50", play.Shown("GeneralListDlg/Num"));
+				play.Do("click \"" + List + "DoSellBtn\"");
+				Assert.True(play.RunUntil(() => play.Shown("ConfirmDlg/CfmBtn") != null, 3));
+				play.Do("click \"Normal UI Root (2D)/ConfirmDlg/CfmBtn\"");
+				Assert.True(play.RunUntil(() => a.Books.Count == 0, 5));
+				play.Do("click \"" + List + "ItemBtn\"");
+				play.Run(1);
+				play.Do("click \"" + List + "Panel/0/" + item.id + "\"");
+				Assert.True(play.RunUntil(() => play.Shown("ConfirmWithInputDlg/ComfirmBtn") != null, 3));
+				play.Do("type \"Normal UI Root (2D)/ConfirmWithInputDlg/Input\" 2");
+				play.Do("click \"Normal UI Root (2D)/ConfirmWithInputDlg/ComfirmBtn\"");
+				Assert.Contains("text=24", play.Shown("GeneralListDlg/Num"));
+				play.Do("click \"" + List + "DoSellBtn\"");
+				Assert.True(play.RunUntil(() => play.Shown("ConfirmDlg/CfmBtn") != null, 3));
+				play.Do("click \"Normal UI Root (2D)/ConfirmDlg/CfmBtn\"");
+				Assert.True(play.RunUntil(() => item.amount == 1, 5));
+				Assert.Equal(5074, a.Player.cash);
+				play.Run(1);
+				Assert.Contains("text=1", play.Shown("/ItemNum"));
+			}
+		}
 	}
 }
