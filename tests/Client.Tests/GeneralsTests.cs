@@ -251,5 +251,51 @@ namespace Client.Tests
 				Assert.Contains("text=1", play.Shown("/ItemNum"));
 			}
 		}
+
+		[Fact]
+		public void MoveThroughTheListOnTheInfoDialogAndRestTheCombatGeneral()
+		{
+			using (Play play = Camp())
+			{
+				GeneralImpl g = play.Account("alice").Generals[0];
+				play.Run(1);
+				play.Do("click \"" + List + "Panel/0/" + g.id + "\"");
+				Assert.True(play.RunUntil(() => play.Shown("GeneralInfoDlg/Name")?.Contains("关羽[-]") == true, 10));
+				play.Do("click \"Normal UI Root (2D)/GeneralInfoDlg/NextBtn\"");
+				Assert.Contains("关羽·将", play.Shown("GeneralInfoDlg/Name"));
+				play.Do("drag \"Normal UI Root (2D)/GeneralInfoDlg/BackImg ( Sprite )\" -150 0");
+				Assert.Contains("关羽·士", play.Shown("GeneralInfoDlg/Name"));
+				play.Do("click \"Normal UI Root (2D)/GeneralInfoDlg/LastBtn\"");
+				play.Do("click \"Normal UI Root (2D)/GeneralInfoDlg/LastBtn\"");
+				Assert.Contains("关羽[-]", play.Shown("GeneralInfoDlg/Name"));
+				play.Do("click \"Normal UI Root (2D)/GeneralInfoDlg/XiuZhanBtn\"");
+				Assert.True(play.RunUntil(() => !g.isCombat, 5));
+				play.Do("click \"Normal UI Root (2D)/GeneralInfoDlg/ReturnBtn\"");
+				Assert.True(play.RunUntil(() => play.Shown("GeneralListDlg/Num") != null, 10));
+			}
+		}
+
+		[Fact]
+		public void ACombatGeneralIsNotSoldAndNoGoldCoinNoBiggerBag()
+		{
+			using (Play play = Camp())
+			{
+				Account a = play.Account("alice");
+				GeneralImpl g = a.Generals[0];
+				a.Player.goldCoin = 0;
+				play.Server.Send(play.Server.Online(a), MessageCode.MSG_UPDATE_PLAYER_INFO_CODE, new PlayerImpl { id = a.Player.id, goldCoin = 0 });
+				Assert.True(play.RunUntil(() => MeMgr.Instance.GetMe().GetFEconomy().GoldCoin == 0, 3));
+				U2D.DesignPattern.Singleton<VipMgr>.Instance.TryAddMaterialCapacity();
+				Assert.True(play.RunUntil(() => play.Shown("SmallTipsDlg/Content")?.Contains("主公，您目前的军令不足") == true, 8));
+				Assert.Equal(20, a.Player.materialCapacity);
+				play.Do("click \"" + List + "SellBtn\"");
+				U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GeneralListDlg", null, 26, "OnChooseSellGeneral", ShowGeneralMgr.Instance.GetShowGeneralById(g.id));
+				play.Do("click \"Normal UI Root (2D)/SmallTipsDlg/BackImg ( Sprite )\"");
+				Assert.True(play.RunUntil(() => play.Shown("SmallTipsDlg/Content")?.Contains("参战或被锁定的武将不能贩卖！") == true, 3));
+				U2D.DesignPattern.Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_SELL_GENERALS_CODE, new[] { g.id });
+				play.Run(1);
+				Assert.Contains(g, a.Generals);
+			}
+		}
 	}
 }

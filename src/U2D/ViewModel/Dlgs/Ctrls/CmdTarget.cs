@@ -892,9 +892,13 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 		{
 		}
 
-		/// <summary>拖动中：param 为控件名，paramEx 为这次移动的距离</summary>
+		/// <summary>拖动中：param 为控件名，paramEx 为这次移动的距离；上层登记了 DLGS_ONDRAG (3200) 时通知</summary>
 		public virtual void Dragging(object param, object paramEx)
 		{
+			if (HandledAbove(3200))
+			{
+				NotifyParent(3200, name, paramEx);
+			}
 		}
 
 		/// <summary>拖放到此：param 为控件名，paramEx 为拖来的 GameObject</summary>
