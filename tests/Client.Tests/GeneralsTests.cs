@@ -297,5 +297,34 @@ namespace Client.Tests
 				Assert.Contains(g, a.Generals);
 			}
 		}
+
+		/// <summary>Recruit, persuade and the shop are closed by the code itself; their managers' rules still hold.</summary>
+		[Fact]
+		public void RecruitPersuadeAndShopRulesThroughTheirManagers()
+		{
+			using (Play play = new Play())
+			{
+				play.LogIn("alice", "刘备");
+				Account a = play.Account("alice");
+				Assert.False(RecruitMgr.Instance.CanRecruitByType(GlobalConst.GOLDCOIN_RECRUIT, 2));
+				Assert.True(RecruitMgr.Instance.CanRecruitByType(GlobalConst.GOLDCOIN_RECRUIT, 1));
+				Assert.False(RecruitMgr.Instance.CanRecruitByType(GlobalConst.FIGHTSCORE_RECRUIT, 98));
+				RecruitMgr.Instance.tryToRecruit(GlobalConst.GOLDCOIN_RECRUIT, 2);
+				System.Text.StringBuilder why = new System.Text.StringBuilder();
+				Assert.False(GeneralMgr.Instance.CanQuanGeneral(1, why));
+				Assert.NotEqual(0, why.Length);
+				GeneralMgr.Instance.DoQuanGeneral(4001, 1);
+				U2D.ViewModel.Dlgs.Ctrls.CmdTarget.StartCoroutine(LoadUtil.OpenDlg("ShopDlg"));
+				Assert.True(play.RunUntil(() => play.Shown("ShopDlg") != null, 5));
+				ShopDlg shop = (ShopDlg)U2D.ViewModel.ViewMgrs.DlgMgr.GetCmdTarget("ShopDlg");
+				shop.SetBuyItemNum(new System.Collections.Hashtable { { "num", 11 } });
+				play.Run(1);
+				Assert.Equal(10, a.Player.goldCoin);
+				shop.SetBuyItemNum(new System.Collections.Hashtable { { "num", 2 } });
+				Assert.True(play.RunUntil(() => a.Player.goldCoin == 8, 5));
+				Assert.DoesNotContain("<- " + MessageCode.CMD_RECRUIT_GENERAL_CODE, play.Log.ToString());
+				Assert.DoesNotContain("<- " + MessageCode.CMD_QUAN_GENERAL_CODE, play.Log.ToString());
+			}
+		}
 	}
 }
