@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Server;
 using Xunit;
@@ -9,10 +10,24 @@ namespace Client.Tests
 	{
 		private const string List = "Normal UI Root (2D)/GeneralListDlg/";
 
-		private static Play Camp()
+		/// <summary>Logs alice in; with a setup, changes her state on the server and logs in again.</summary>
+		private static Play LogIn(Action<Account, GameServer> setup = null)
 		{
 			Play play = new Play();
 			play.LogIn("alice", "刘备");
+			if (setup != null)
+			{
+				setup(play.Account("alice"), play.Server);
+				play.Host.Execute("quit");
+				play.LogIn("alice", "刘备");
+			}
+			return play;
+		}
+
+		/// <summary>Logs in and opens the camp (GeneralListDlg).</summary>
+		private static Play Camp(Action<Account, GameServer> setup = null)
+		{
+			Play play = LogIn(setup);
 			play.Do("click \"Normal UI Root (2D)/MainDlg/Panel/Grid/JunYingBtn\"");
 			Assert.True(play.RunUntil(() => play.Shown("GeneralListDlg/Num") != null, 10));
 			return play;
@@ -21,18 +36,15 @@ namespace Client.Tests
 		[Fact]
 		public void ListPagesThroughGeneralsBooksAndItemsInBothModes()
 		{
-			using (Play play = new Play())
+			using (Play play = Camp((x, server) =>
 			{
-				play.LogIn("alice", "刘备");
-				Account a = play.Account("alice");
 				for (int i = 0; i < 9; i++)
 				{
-					a.AddGeneral(new GeneralImpl { classId = 4006, level = 1, star = 1 }, play.Server.Tables);
+					x.AddGeneral(new GeneralImpl { classId = 4006, level = 1, star = 1 }, server.Tables);
 				}
-				play.Host.Execute("quit");
-				play.LogIn("alice", "刘备");
-				play.Do("click \"Normal UI Root (2D)/MainDlg/Panel/Grid/JunYingBtn\"");
-				Assert.True(play.RunUntil(() => play.Shown("GeneralListDlg/Num") != null, 10));
+			}))
+			{
+				Account a = play.Account("alice");
 				Assert.Contains("text=12", play.Shown("GeneralListDlg/Num"));
 				Assert.Equal(10, play.Screen.Split('\n').Count(l => l.Contains("GeneralListDlg/Panel/0/") && l.Contains("/Level  text=")));
 				play.Do("drag \"" + List + "Panel/0/" + a.Generals[0].id + "\" 0 300");
@@ -159,18 +171,15 @@ namespace Client.Tests
 		[Fact]
 		public void EvolveAfterBuyingTheMissingStone()
 		{
-			using (Play play = new Play())
+			using (Play play = Camp((x, server) =>
 			{
-				play.LogIn("alice", "刘备");
+				x.Generals[0].level = 10;
+				x.Generals[0].exp = 800;
+				x.Player.cash = 20000;
+			}))
+			{
 				Account a = play.Account("alice");
 				GeneralImpl g = a.Generals[0];
-				g.level = 10;
-				g.exp = 800;
-				a.Player.cash = 20000;
-				play.Host.Execute("quit");
-				play.LogIn("alice", "刘备");
-				play.Do("click \"Normal UI Root (2D)/MainDlg/Panel/Grid/JunYingBtn\"");
-				Assert.True(play.RunUntil(() => play.Shown("GeneralListDlg/Num") != null, 10));
 				play.Run(1);
 				play.Do("click \"" + List + "Panel/0/" + g.id + "\"");
 				Assert.True(play.RunUntil(() => play.Shown("GeneralInfoDlg/EvolutionBtn") != null, 10));
@@ -193,12 +202,8 @@ namespace Client.Tests
 		[Fact]
 		public void CardBookLightsTheOwnedClasses()
 		{
-			using (Play play = new Play())
+			using (Play play = LogIn((x, server) => x.Player.dungeonId = 7))
 			{
-				play.LogIn("alice", "刘备");
-				play.Account("alice").Player.dungeonId = 7;
-				play.Host.Execute("quit");
-				play.LogIn("alice", "刘备");
 				play.Do("click \"Normal UI Root (2D)/MainDlg/Panel/Grid/ChouJiangBtn\"");
 				Assert.True(play.RunUntil(() => play.Shown("LotteryDlg/TjBtn") != null, 10));
 				play.Do("click \"Normal UI Root (2D)/LotteryDlg/TjBtn\"");
@@ -302,9 +307,8 @@ namespace Client.Tests
 		[Fact]
 		public void RecruitPersuadeAndShopRulesThroughTheirManagers()
 		{
-			using (Play play = new Play())
+			using (Play play = LogIn())
 			{
-				play.LogIn("alice", "刘备");
 				Account a = play.Account("alice");
 				Assert.False(RecruitMgr.Instance.CanRecruitByType(GlobalConst.GOLDCOIN_RECRUIT, 2));
 				Assert.True(RecruitMgr.Instance.CanRecruitByType(GlobalConst.GOLDCOIN_RECRUIT, 1));
