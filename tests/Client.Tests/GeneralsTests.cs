@@ -135,7 +135,7 @@ namespace Client.Tests
 		}
 
 		[Fact]
-		public void StrengthenWithABookAddsItsExpAndSpendsCash()
+		public void StrengthenWithABookThenAViceGeneral()
 		{
 			using (Play play = Camp())
 			{
@@ -150,6 +150,14 @@ namespace Client.Tests
 				Assert.Equal(3, g.level);
 				Assert.Equal(4920, a.Player.cash);
 				Assert.Empty(a.Books);
+				GeneralImpl vice = a.Generals[2];
+				play.Do("click \"Normal UI Root (2D)/GeneralStrengthDlg/GeneralBtn\"");
+				play.Run(1);
+				play.Do("click \"Normal UI Root (2D)/GeneralStrengthDlg/Panel/0/" + vice.id + "/" + vice.id + "\"");
+				Assert.Contains("text=46", play.Shown("GeneralStrengthDlg/TotalExp"));
+				play.Do("click \"Normal UI Root (2D)/GeneralStrengthDlg/PlayerInfo/TuJianInfo\"");
+				Assert.True(play.RunUntil(() => g.exp == 106, 5));
+				Assert.DoesNotContain(vice, a.Generals);
 			}
 		}
 

@@ -126,12 +126,22 @@ internal static class NguiPlaceholders
 		Placeholder.AutoComponentTypes.Add(t => widgetTypes.Any(w => w.IsAssignableFrom(t)));
 		Placeholder.Dressers.Add(go =>
 		{
+			if (go.transform.parent == null)
+			{
+				return;
+			}
+			string dialog = go.transform.parent.name.Replace("(Clone)", string.Empty) + "/";
 			KeyValuePair<string, int> link;
-			if (go.transform.parent != null && radios.TryGetValue(go.transform.parent.name.Replace("(Clone)", string.Empty) + "/" + go.name, out link))
+			if (radios.TryGetValue(dialog + go.name, out link))
 			{
 				UIRadioInternal radio = go.AddComponent<UIRadioInternal>();
 				radio.link_group_name = link.Key;
 				radio.link_index = link.Value;
+			}
+			// The group's radios are in the art beside it.
+			foreach (string tab in radios.Where(r => r.Value.Key == go.name && r.Key.StartsWith(dialog)).Select(r => r.Key.Substring(dialog.Length)))
+			{
+				go.transform.parent.Find(tab);
 			}
 		});
 	}

@@ -427,6 +427,8 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 			if (go.GetComponents<UISlider>().Length > 0) return typeof(Slider);
 			if (go.GetComponents<UIScrollBar>().Length > 0) return typeof(ScrollBar);
 			if (go.GetComponents<UIRadioInternal>().Length > 0) return typeof(Radio);
+			// 有 Radio 链接到它的控件是 GroupBox
+			if (null != go.transform.parent && Array.Exists(go.transform.parent.gameObject.GetComponentsInChildren<UIRadioInternal>(true), r => r.link_group_name == go.name)) return typeof(GroupBox);
 			if (go.GetComponents<UIImageButton>().Length > 0) return typeof(ImageButton);
 			return null;
 		}
