@@ -2,7 +2,8 @@
 // file. A placeholder makes any child path looked up in it, and answers GetComponent for the
 // toolkit types registered here with a new blank component. The serialized references of a
 // component made on a placeholder (its public Component and GameObject fields) point at blank
-// children named after the fields, as the art would have wired them.
+// children named after the fields, as the art would have wired them; a GameObject[] at the two
+// children "0" and "1".
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -18,6 +19,24 @@ namespace UnityEngine
 
 		/// <summary>Sets up a component a placeholder made on demand, as the art would have set it (the host's part).</summary>
 		public static Action<Component> Made;
+
+		/// <summary>
+		/// Children ("parent/child", "*/child" under any parent but the shared templates' GongXiangDlg) the art does
+		/// not hold: the code copies them from a template when a lookup finds none.
+		/// </summary>
+		private static readonly HashSet<string> notInArt = new HashSet<string>
+		{
+			"PlayerInfo/TuJianInfo", "0/KuoBao", "1/KuoBao", "*/Gray ( Sprite )", "*/CombatFlag ( Sprite )",
+			"*/LockFlag ( Sprite )", "*/ChooseFlag ( Sprite )", "*/PressFlag ( Sprite )"
+		};
+
+		public static bool NotInArt(Transform parent, string child)
+		{
+			return notInArt.Contains(parent.name + "/" + child) || (!parent.name.StartsWith("GongXiangDlg") && notInArt.Contains("*/" + child));
+		}
+
+		/// <summary>What the art sets on a placeholder child when it is made (a toolkit's links the code cannot tell).</summary>
+		public static readonly List<Action<GameObject>> Dressers = new List<Action<GameObject>>();
 
 		public static GameObject Create(string name)
 		{
@@ -49,6 +68,11 @@ namespace UnityEngine
 				else if (typeof(Component).IsAssignableFrom(field.FieldType) && field.FieldType != typeof(Transform))
 				{
 					field.SetValue(component, component.transform.Find(field.Name).gameObject.GetComponent(field.FieldType));
+				}
+				else if (field.FieldType == typeof(GameObject[]))
+				{
+					// ListView's pages: the two panels the dialogs address as "<list>/0" and "<list>/1".
+					field.SetValue(component, new[] { component.transform.Find("0").gameObject, component.transform.Find("1").gameObject });
 				}
 			}
 		}

@@ -269,7 +269,9 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 
         public override void Dragging(object param, object paramEx)
         {
-            // Drags reach the parent as IBN_DRAG, as an ImageButton's do (VipDescDlg swipes on its BackImg sprite).
+            // Drags reach the parent as DLGS_ONDRAG where it is handled (GeneralInfoDlg), and as IBN_DRAG, as an
+            // ImageButton's do (VipDescDlg swipes on its BackImg sprite).
+            base.Dragging(param, paramEx);
             NotifyParent(UICtlMsg.IBN_DRAG, name, paramEx);
         }
     }
