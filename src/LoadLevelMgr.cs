@@ -83,7 +83,7 @@ public sealed class LoadLevelMgr : BaseMgrSingleton<LoadLevelMgr>
 
     public bool IsLevelLoaded(string levelName)
     {
-        // True only when this was the last level requested and no load is in progress.
-        return lastLoadLevel == levelName && !IsLoading;
+        // True only when this was the last level requested and no load is in progress or queued.
+        return lastLoadLevel == levelName && !IsLoading && loadLevelQueue.Count == 0;
     }
 }
