@@ -33,7 +33,7 @@ namespace Server
 		}
 
 		/// <summary>10247 {paid}: a free spin spends a free time, a paid one 6 gold coin; the won slot's general is
-		/// added (10168), the player updated (10166), then 10308 {slot, general id}. Without the means: 10338.</summary>
+		/// added (10168), the player updated (10166), then 10308 {slot, general id}; a spin counts for daily tasks. Without the means: 10338.</summary>
 		[Request(MessageCode.CMD_DO_LOTTERY_CODE)]
 		private void DoLottery(Session s, object[] args)
 		{
@@ -59,6 +59,7 @@ namespace Server
 			Send(s, MessageCode.MSG_UPDATE_GENERAL_INFO_CODE, g);
 			Send(s, MessageCode.MSG_UPDATE_PLAYER_INFO_CODE, update);
 			Send(s, MessageCode.MSG_DO_LOTTERY_CODE, slot, g.id);
+			TaskProgress(s, "lottery");
 		}
 
 		/// <summary>10245: new slots for 3000 cash. 10166 and 10306 {0, slots}; too little cash: 10338.</summary>
