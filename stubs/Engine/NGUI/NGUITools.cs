@@ -115,6 +115,9 @@ internal static class NguiPlaceholders
 		{ "GeneralStrengthDlg/GeneralBtn", new KeyValuePair<string, int>("groupBox", 1) },
 		{ "GeneralStrengthDlg/MaterialBtn", new KeyValuePair<string, int>("groupBox", 2) },
 		{ "GeneralStrengthDlg/ItemBtn", new KeyValuePair<string, int>("groupBox", 3) },
+		{ "DailyTaskDlg/TaskName0", new KeyValuePair<string, int>("groupBox", 0) },
+		{ "DailyTaskDlg/TaskName1", new KeyValuePair<string, int>("groupBox", 1) },
+		{ "DailyTaskDlg/TaskName2", new KeyValuePair<string, int>("groupBox", 2) },
 	};
 
 	/// <summary>A placeholder answers GetComponent for NGUI's types and the types built on them.</summary>
