@@ -30,6 +30,8 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 		private GameObject mGameObject;
 		private GameObject pendingGameObject;
 		private CmdTargetEventReceiver receiver;
+		/// <summary>CreateCmdTarget 复制出的 GameObject 归本控件所有，清理时一并销毁</summary>
+		private bool ownsCopy;
 
 		public CmdTarget(string name, CmdTarget parent)
 		{
@@ -47,7 +49,26 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 		}
 
 		#region 属性
-		public string name { get; set; }
+		/// <summary>改名时 GameObject 随之改名，上层按新名称找到它</summary>
+		public string name
+		{
+			get { return mName; }
+			set
+			{
+				CmdTarget self;
+				if (null != parent && null != mName && parent.children.TryGetValue(mName, out self) && self == this)
+				{
+					parent.children.Remove(mName);
+					parent.children[value] = this;
+				}
+				if (null != mGameObject)
+				{
+					mGameObject.name = value;
+				}
+				mName = value;
+			}
+		}
+		private string mName;
 
 		/// <summary>创建时的名称</summary>
 		public string cmdName { get; protected set; }
@@ -257,6 +278,11 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 			mGameObject = null;
 			IsInit = false;
 			UnbindGameObject(go, ctx);
+			if (ownsCopy)
+			{
+				ownsCopy = false;
+				UnityEngine.Object.Destroy(go);
+			}
 		}
 
 		public virtual void Dispose()
@@ -441,9 +467,12 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 			GameObject go = child.gameObject;
 			Dictionary<string, CmdTarget> grandChildren = new Dictionary<string, CmdTarget>(child.children);
 			child.children.Clear();
+			bool owns = child.ownsCopy;
+			child.ownsCopy = false;
 			child.Cleanup();
 			children.Remove(child.name);
 			CmdTarget typed = NewChild(child.name, type, go);
+			typed.ownsCopy = owns;
 			foreach (KeyValuePair<string, Dictionary<int, UIMsgTransDelegate.MsgFunc>> kv in child.msgMap)
 			{
 				foreach (KeyValuePair<int, UIMsgTransDelegate.MsgFunc> msg in kv.Value)
@@ -509,7 +538,9 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 			{
 				parent.children[newName].Cleanup();
 			}
-			return parent.NewChild(newName, type, copy);
+			CmdTarget made = parent.NewChild(newName, type, copy);
+			made.ownsCopy = true;
+			return made;
 		}
 
 		/// <summary>已创建的子控件，不创建新的</summary>
