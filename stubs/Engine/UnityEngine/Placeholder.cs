@@ -20,6 +20,9 @@ namespace UnityEngine
 		/// <summary>What the art sets on a placeholder child when it is made (a toolkit's links the code cannot tell).</summary>
 		public static readonly List<Action<GameObject>> Dressers = new List<Action<GameObject>>();
 
+		/// <summary>Children the art does not hold because the code makes them itself, copying a template (BenefitDlg's rows).</summary>
+		public static readonly HashSet<string> Copies = new HashSet<string> { "BonusItem_0", "BonusItem_1", "BonusItem_2" };
+
 		public static GameObject Create(string name)
 		{
 			GameObject go = new GameObject(name);

@@ -92,7 +92,7 @@ namespace UnityEngine
 					continue;
 				}
 				Transform next = current.children.FirstOrDefault(c => c.name == part && !c.destroyed);
-				if (next == null && Placeholder.IsPlaceholder(current.gameObject))
+				if (next == null && Placeholder.IsPlaceholder(current.gameObject) && !Placeholder.Copies.Contains(part))
 				{
 					next = Placeholder.Create(part).transform;
 					next.parent = current;

@@ -818,7 +818,7 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 				UIMsgTransDelegate.MsgFunc func = p.FindHandler(id, path);
 				if (null != func)
 				{
-					return func(ctlName, paramEx) ?? CtlMsgObject.Null;
+					return func(path, paramEx) ?? CtlMsgObject.Null;
 				}
 				path = p.name + "/" + path;
 			}
