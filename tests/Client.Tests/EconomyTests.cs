@@ -114,8 +114,7 @@ namespace Client.Tests
 				{
 					play.Server.TaskProgress(play.Server.Online(a), "win");
 				}
-				play.Run(0.5f);
-				Assert.NotNull(play.Shown(string.Format("DailyTaskDlg/Flag{0} ( Sprite )", win.taskIndex)));
+				Assert.True(play.RunUntil(() => play.Shown(string.Format("DailyTaskDlg/Flag{0} ( Sprite )", win.taskIndex)) != null, 5));
 				Assert.Contains("text=2/15", play.Shown("DailyTaskDlg/FinishNum"));
 			}
 		}
