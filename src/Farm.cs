@@ -121,6 +121,10 @@ public class Farm
             farmUpdateNotifyInfo[FarmPropertyValue.UPDATE_FIRST_EXCEPT_LOG] = Definer.IS_NOTIFY;
             Level = impl.level;
         }
+        if (impl.hasOwnerGid())
+        {
+            ownerGid = impl.ownerGid;
+        }
         if (impl.hasOwnerName())
         {
             farmUpdateNotifyInfo[FarmPropertyValue.UPDATE_FIRST_EXCEPT_LOG] = Definer.IS_NOTIFY;

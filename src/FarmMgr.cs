@@ -705,11 +705,10 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 			return;
 		}
 
-		// A crop is refused only when the farm level is too low and the crop also has a VIP
-		// requirement above the player's VIP level. A crop with VipLevel 0 is not stopped here by
-		// farm level.
-		if (crop.FarmLevel > myFarm.Level && crop.VipLevel > 0
-		    && crop.VipLevel > Singleton<MeMgr>.Instance.GetMe().VipLevel)
+		// A crop is refused when the farm level is too low, unless the crop has a VIP requirement
+		// the player's VIP level meets (as FarmDlg marks it); VipLevel 0 means VIP never unlocks it.
+		if (crop.FarmLevel > myFarm.Level && (crop.VipLevel == 0
+		    || crop.VipLevel > Singleton<MeMgr>.Instance.GetMe().VipLevel))
 		{
 			GlobalFunction.Prompt("庄园等级不够，无法种植该作物");
 			return;

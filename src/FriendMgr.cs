@@ -21,8 +21,7 @@ public class FriendMgr : BaseMgrSingleton <FriendMgr>
 	private Dictionary<string, FriendInfo> friendMap;		//我的的好友列表
 	private List<string> waitReplyList;			//等待回复列表
 	/// <summary>
-	/// Friend count used for the 100 cap; only the full list and update messages change it, not
-	/// add-confirm or remove.
+	/// Friend count used for the 100 cap.
 	/// </summary>
 	private int friendNum;	
 
@@ -218,8 +217,10 @@ public class FriendMgr : BaseMgrSingleton <FriendMgr>
 		FriendInfoImpl impl = (FriendInfoImpl)args[1];
 		FriendInfo info = new FriendInfo();
 		info.InitByImpl(impl);	
-		// Add throws if the iid is already a key; friendNum is not raised here.
-		friendMap.Add(iid.ToUpper(), info);
+		if (!friendMap.ContainsKey(iid.ToUpper())) {
+			friendNum++;
+		}
+		friendMap[iid.ToUpper()] = info;
 	}
 
 	public void OnReplyAddFriend(Channel channel, int msgNo, params object[] args) {
@@ -242,8 +243,10 @@ public class FriendMgr : BaseMgrSingleton <FriendMgr>
 	public void OnConfirmRemoveFriend(Channel channel, int msgNo, params object[] args) {
 		string iid = (string)args[0];
 		iid = iid.ToUpper();
-		// Remove ignores unknown iids; friendNum stays unchanged.
-		friendMap.Remove(iid);
+		// Remove ignores unknown iids.
+		if (friendMap.Remove(iid)) {
+			friendNum--;
+		}
 	}
 	/// <summary>
 	/// 发送聊天信息（只发送给好友）

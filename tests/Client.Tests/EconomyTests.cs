@@ -1,4 +1,8 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using Server;
 using U2D.Communication;
 using Xunit;
@@ -10,13 +14,23 @@ namespace Client.Tests
 	{
 		private const string Root = "click \"Normal UI Root (2D)/";
 
-		/// <summary>Logs in again with the dungeon reached that opens the lottery (and the player's other changes), and opens it.</summary>
-		private static void OpenLottery(Play play, System.Action<PlayerImpl> change = null)
+		/// <summary>Logs in a new player whose starting values (JSON members, e.g. "\"dungeonId\": 7") replace start.json's.</summary>
+		internal static void LogInWith(Play play, string player)
 		{
+			JsonNode state = JsonNode.Parse(File.ReadAllText(play.Server.Options.StateFile));
+			foreach (KeyValuePair<string, JsonNode> kv in JsonNode.Parse("{" + player + "}").AsObject().ToList())
+			{
+				state["player"][kv.Key] = kv.Value.DeepClone();
+			}
+			play.Server.Options.StateFile = Path.Combine(Path.GetTempPath(), "client-start-" + Environment.ProcessId + ".json");
+			File.WriteAllText(play.Server.Options.StateFile, state.ToJsonString());
 			play.LogIn("alice", "刘备");
-			play.Account("alice").Player.dungeonId = 7;
-			change?.Invoke(play.Account("alice").Player);
-			play.LogIn("alice", "刘备");
+		}
+
+		/// <summary>A player who has reached the dungeon that opens the lottery opens it.</summary>
+		private static void OpenLottery(Play play, string player = "")
+		{
+			LogInWith(play, "\"dungeonId\": 7" + player);
 			play.Do(Root + "MainDlg/Panel/Grid/ChouJiangBtn\"");
 			// The wheel turns once the dialog has opened and its portraits have loaded.
 			Assert.True(play.RunUntil(() => play.Shown("LotteryDlg/Panel/GeneralImg0 ( Sprite )")?.Contains("sprite=") == true, 10));
@@ -49,7 +63,7 @@ namespace Client.Tests
 		{
 			using (Play play = new Play())
 			{
-				OpenLottery(play, p => { p.LotteryFreeTimes = 0; p.goldCoin = 5; });
+				OpenLottery(play, ", \"lotteryFreeTimes\": 0, \"goldCoin\": 5");
 				play.Do(Root + "LotteryDlg/JunLingBtn\"");
 				Confirm(play);
 				Assert.True(play.RunUntil(() => play.Screen.Contains("主公，您目前的军令不足"), 5));
@@ -115,7 +129,7 @@ namespace Client.Tests
 					play.Server.TaskProgress(play.Server.Online(a), "win");
 				}
 				Assert.True(play.RunUntil(() => play.Shown(string.Format("DailyTaskDlg/Flag{0} ( Sprite )", win.taskIndex)) != null, 5));
-				Assert.Contains("text=2/15", play.Shown("DailyTaskDlg/FinishNum"));
+				Assert.Contains("text=" + a.TaskFinishTimes + "/15", play.Shown("DailyTaskDlg/FinishNum"));
 			}
 		}
 
