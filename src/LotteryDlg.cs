@@ -482,8 +482,7 @@ public class LotteryDlg : EmbedDlg {
         }
 
         // A full spin is seven laps of seven slots plus the distance to the target. Example:
-        // curIndex 2, selectIndex 5 gives leftUnit 3 and times 52, split 7 fast, 7 steady and 38
-        // slowing steps.
+        // curIndex 2, selectIndex 5 gives leftUnit 3 and times 52.
         int times = 49 + leftUnit;
         int stage1Times = 7;
         int stage2Times = 7;
@@ -491,9 +490,8 @@ public class LotteryDlg : EmbedDlg {
 
         curStageState = StageState.Stage1;
         lastStageState = StageState.Stage0;
-        // The last two arguments are passed as stage2Times=stage3Times and
-        // stage3Times=stage2Times. With the values used here the first two stages still run 7
-        // steps each and the remainder goes to the last stage.
+        // The last two arguments go in as stage2Times=stage3Times and stage3Times=stage2Times,
+        // so the spin runs 7 fast, then the remainder (38 of 52) steady, then 7 slowing steps.
         StartDoLotteryAni(0.25F, 0, stage1Times, stage3Times, stage2Times);
     }
 
