@@ -22,12 +22,12 @@ namespace UnityEngine
 
 		/// <summary>
 		/// Children ("parent/child", "*/child" under any parent but the shared templates' GongXiangDlg) the art does
-		/// not hold: the code copies them from a template when a lookup finds none.
+		/// not hold: the code copies them from a template when a lookup finds none (BenefitDlg's rows too).
 		/// </summary>
 		private static readonly HashSet<string> notInArt = new HashSet<string>
 		{
 			"PlayerInfo/TuJianInfo", "0/KuoBao", "1/KuoBao", "*/Gray ( Sprite )", "*/CombatFlag ( Sprite )",
-			"*/LockFlag ( Sprite )", "*/ChooseFlag ( Sprite )", "*/PressFlag ( Sprite )"
+			"*/LockFlag ( Sprite )", "*/ChooseFlag ( Sprite )", "*/PressFlag ( Sprite )", "*/BonusItem_0", "*/BonusItem_1", "*/BonusItem_2"
 		};
 
 		public static bool NotInArt(Transform parent, string child)
