@@ -20,6 +20,24 @@ namespace UnityEngine
 		/// <summary>Sets up a component a placeholder made on demand, as the art would have set it (the host's part).</summary>
 		public static Action<Component> Made;
 
+		/// <summary>
+		/// Children ("parent/child", "*/child" under any parent but the shared templates' GongXiangDlg) the art does
+		/// not hold: the code copies them from a template when a lookup finds none (BenefitDlg's rows too).
+		/// </summary>
+		private static readonly HashSet<string> notInArt = new HashSet<string>
+		{
+			"PlayerInfo/TuJianInfo", "0/KuoBao", "1/KuoBao", "*/Gray ( Sprite )", "*/CombatFlag ( Sprite )",
+			"*/LockFlag ( Sprite )", "*/ChooseFlag ( Sprite )", "*/PressFlag ( Sprite )", "*/BonusItem_0", "*/BonusItem_1", "*/BonusItem_2"
+		};
+
+		public static bool NotInArt(Transform parent, string child)
+		{
+			return notInArt.Contains(parent.name + "/" + child) || (!parent.name.StartsWith("GongXiangDlg") && notInArt.Contains("*/" + child));
+		}
+
+		/// <summary>What the art sets on a placeholder child when it is made (a toolkit's links the code cannot tell).</summary>
+		public static readonly List<Action<GameObject>> Dressers = new List<Action<GameObject>>();
+
 		public static GameObject Create(string name)
 		{
 			GameObject go = new GameObject(name);

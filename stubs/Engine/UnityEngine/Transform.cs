@@ -92,10 +92,11 @@ namespace UnityEngine
 					continue;
 				}
 				Transform next = current.children.FirstOrDefault(c => c.name == part && !c.destroyed);
-				if (next == null && Placeholder.IsPlaceholder(current.gameObject))
+				if (next == null && Placeholder.IsPlaceholder(current.gameObject) && !Placeholder.NotInArt(current, part))
 				{
 					next = Placeholder.Create(part).transform;
 					next.parent = current;
+					Placeholder.Dressers.ForEach(d => d(next.gameObject));
 				}
 				if (next == null)
 				{

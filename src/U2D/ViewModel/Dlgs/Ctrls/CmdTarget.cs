@@ -49,7 +49,26 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 		}
 
 		#region 属性
-		public string name { get; set; }
+		/// <summary>改名时 GameObject 随之改名，上层按新名称找到它</summary>
+		public string name
+		{
+			get { return mName; }
+			set
+			{
+				CmdTarget self;
+				if (null != parent && null != mName && parent.children.TryGetValue(mName, out self) && self == this)
+				{
+					parent.children.Remove(mName);
+					parent.children[value] = this;
+				}
+				if (null != mGameObject)
+				{
+					mGameObject.name = value;
+				}
+				mName = value;
+			}
+		}
+		private string mName;
 
 		/// <summary>创建时的名称</summary>
 		public string cmdName { get; protected set; }
@@ -272,6 +291,11 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 			{
 				Cleanup(new CtlContext(new CtlCleanupContext { CleanupImmediately = true }));
 			}
+			// 销毁的控件不再留在上层，再次查找时重新创建
+			if (null != parent)
+			{
+				parent.RemoveCmdTarget(this);
+			}
 		}
 
 		/// <summary>取得要绑定的 GameObject：默认为上层 GameObject 下的同名子节点</summary>
@@ -402,6 +426,9 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 			if (go.GetComponents<UIListBox>().Length > 0) return typeof(ListBox);
 			if (go.GetComponents<UISlider>().Length > 0) return typeof(Slider);
 			if (go.GetComponents<UIScrollBar>().Length > 0) return typeof(ScrollBar);
+			if (go.GetComponents<UIRadioInternal>().Length > 0) return typeof(Radio);
+			// 有 Radio 链接到它的控件是 GroupBox
+			if (null != go.transform.parent && Array.Exists(go.transform.parent.gameObject.GetComponentsInChildren<UIRadioInternal>(true), r => r.link_group_name == go.name)) return typeof(GroupBox);
 			if (go.GetComponents<UIImageButton>().Length > 0) return typeof(ImageButton);
 			return null;
 		}
@@ -800,12 +827,8 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 			string path = ctlName;
 			for (CmdTarget p = parent; null != p; p = p.parent)
 			{
-				UIMsgTransDelegate.MsgFunc func = p.FindHandler(id, path);
-				if (null != func)
-				{
-					return func(path, paramEx) ?? CtlMsgObject.Null;
-				}
-				func = p.FindHandler(id, string.Empty);
+				// 登记时控件为 null 的处理函数收下层所有控件的这个通知
+				UIMsgTransDelegate.MsgFunc func = p.FindHandler(id, path) ?? p.FindHandler(id, string.Empty);
 				if (null != func)
 				{
 					return func(path, paramEx) ?? CtlMsgObject.Null;
@@ -830,10 +853,25 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 		internal void RaiseDrag(Vector2 delta) { CmdTarget t = Settled(); t.Dragging(t.name, delta); }
 		internal void RaiseDrop(GameObject go) { CmdTarget t = Settled(); t.DropTo(t.name, go); }
 
-		/// <summary>点击：通知上层 BN_CLICKED</summary>
+		/// <summary>点击：通知上层 BN_CLICKED；上层没有其处理函数时（列表格子等）通知 DLGS_ONCLICK (3202)</summary>
 		protected virtual void OnClick()
 		{
-			NotifyParent(InternalCtlMsg.BN_CLICKED, name);
+			NotifyParent(HandledAbove(InternalCtlMsg.BN_CLICKED) ? InternalCtlMsg.BN_CLICKED : 3202, name);
+		}
+
+		/// <summary>上层是否有本控件通知 id 的处理函数</summary>
+		private bool HandledAbove(int id)
+		{
+			string path = name;
+			for (CmdTarget p = parent; null != p; p = p.parent)
+			{
+				if (null != p.FindHandler(id, path) || null != p.FindHandler(id, string.Empty))
+				{
+					return true;
+				}
+				path = p.name + "/" + path;
+			}
+			return false;
 		}
 
 		protected virtual void OnDoubleClick()
@@ -844,8 +882,13 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 		{
 		}
 
+		/// <summary>按下、抬起：上层登记了 STN_PRESS 时通知（图鉴格子等）</summary>
 		protected virtual void OnPress(bool isPressed)
 		{
+			if (HandledAbove(UICtlMsg.STN_PRESS))
+			{
+				NotifyParent(UICtlMsg.STN_PRESS, name, isPressed);
+			}
 		}
 
 		protected virtual void OnSelect(bool isSelected)
@@ -856,9 +899,13 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 		{
 		}
 
-		/// <summary>拖动中：param 为控件名，paramEx 为这次移动的距离</summary>
+		/// <summary>拖动中：param 为控件名，paramEx 为这次移动的距离；上层登记了 DLGS_ONDRAG (3200) 时通知</summary>
 		public virtual void Dragging(object param, object paramEx)
 		{
+			if (HandledAbove(3200))
+			{
+				NotifyParent(3200, name, paramEx);
+			}
 		}
 
 		/// <summary>拖放到此：param 为控件名，paramEx 为拖来的 GameObject</summary>
