@@ -22,12 +22,13 @@ namespace UnityEngine
 
 		/// <summary>
 		/// Children ("parent/child", "*/child" under any parent but the shared templates' GongXiangDlg) the art does
-		/// not hold: the code copies them from a template when a lookup finds none (BenefitDlg's rows too).
+		/// not hold: the code copies them from a template when a lookup finds none (BenefitDlg's rows, ActivityDlg's pages too).
 		/// </summary>
 		private static readonly HashSet<string> notInArt = new HashSet<string>
 		{
 			"PlayerInfo/TuJianInfo", "0/KuoBao", "1/KuoBao", "*/Gray ( Sprite )", "*/CombatFlag ( Sprite )",
-			"*/LockFlag ( Sprite )", "*/ChooseFlag ( Sprite )", "*/PressFlag ( Sprite )", "*/BonusItem_0", "*/BonusItem_1", "*/BonusItem_2"
+			"*/LockFlag ( Sprite )", "*/ChooseFlag ( Sprite )", "*/PressFlag ( Sprite )", "*/BonusItem_0", "*/BonusItem_1", "*/BonusItem_2",
+			"0/0", "1/1"
 		};
 
 		public static bool NotInArt(Transform parent, string child)
