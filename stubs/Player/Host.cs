@@ -65,8 +65,8 @@ namespace Player
 				{
 					p.ParentName = "Fight UI Root (2D)";
 				}
-				// A sprite in the art is drawn from an atlas (the guide's temp runes read its size there).
-				if (c is UISprite sprite && sprite.atlas == null)
+				// The guide's temp rune copies (TempRunePrefab) are drawn from an atlas, where their size is read.
+				if (c is UISprite sprite && sprite.atlas == null && c.transform.parent != null && c.transform.parent.name == "GuideClickDlg")
 				{
 					sprite.atlas = new GameObject("Atlas").AddComponent<UIAtlas>();
 				}
