@@ -17,6 +17,8 @@ namespace Server
 				Console.Error.WriteLine(ServerOptions.Usage);
 				return 2;
 			}
+			// A request that throws is logged by the dispatcher through LogManager: print it.
+			U2D.Mgrs.Log.LogManager.Instance.Append(new U2D.Mgrs.Log.CommandLineAppend());
 			GameServer server = new GameServer(options);
 			server.Start();
 			Console.WriteLine("account server on 127.0.0.1:" + options.AaaPort + ", game server on 127.0.0.1:" + options.GamePort);
