@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using UnityEngine;
@@ -427,8 +428,8 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 			if (go.GetComponents<UISlider>().Length > 0) return typeof(Slider);
 			if (go.GetComponents<UIScrollBar>().Length > 0) return typeof(ScrollBar);
 			if (go.GetComponents<UIRadioInternal>().Length > 0) return typeof(Radio);
-			// 有 Radio 链接到它的控件是 GroupBox
-			if (null != go.transform.parent && Array.Exists(go.transform.parent.gameObject.GetComponentsInChildren<UIRadioInternal>(true), r => r.link_group_name == go.name)) return typeof(GroupBox);
+			// 有同级 Radio 链接到它的控件是 GroupBox（只看已有的 Radio：查上层子孙会在占位节点上造出 Radio）
+			if (null != go.transform.parent && go.transform.parent.Cast<Transform>().Any(t => Array.Exists(t.gameObject.GetComponents<UIRadioInternal>(), r => r.link_group_name == go.name))) return typeof(GroupBox);
 			if (go.GetComponents<UIImageButton>().Length > 0) return typeof(ImageButton);
 			return null;
 		}
