@@ -299,11 +299,11 @@ namespace Client.Tests
 				play.Server.Send(play.Server.Online(a), MessageCode.MSG_UPDATE_PLAYER_INFO_CODE, new PlayerImpl { id = a.Player.id, goldCoin = 0 });
 				Assert.True(play.RunUntil(() => MeMgr.Instance.GetMe().GetFEconomy().GoldCoin == 0, 3));
 				U2D.DesignPattern.Singleton<VipMgr>.Instance.TryAddMaterialCapacity();
-				Assert.True(play.RunUntil(() => play.Shown("SmallTipsDlg/Content")?.Contains("主公，您目前的军令不足") == true, 8));
+				Assert.True(play.RunUntil(() => play.Shown("ConfirmDlg/Content")?.Contains("主公，您目前的军令不足") == true, 8));
 				Assert.Equal(20, a.Player.materialCapacity);
+				play.Do("click \"Normal UI Root (2D)/ConfirmDlg/CancelBtn\"");
 				play.Do("click \"" + List + "SellBtn\"");
 				U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GeneralListDlg", null, 26, "OnChooseSellGeneral", ShowGeneralMgr.Instance.GetShowGeneralById(g.id));
-				play.Do("click \"Normal UI Root (2D)/SmallTipsDlg/BackImg ( Sprite )\"");
 				Assert.True(play.RunUntil(() => play.Shown("SmallTipsDlg/Content")?.Contains("参战或被锁定的武将不能贩卖！") == true, 3));
 				U2D.DesignPattern.Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_SELL_GENERALS_CODE, new[] { g.id });
 				play.Run(1);
