@@ -140,6 +140,8 @@ namespace Player
 				case "Game":
 					Make("Normal UI Root (2D)", "UIRoot");
 					Make("Fight UI Root (2D)", "UIRoot");
+					// The battle's effects map the board to the screen through the fight root's camera.
+					new GameObject("Camera").AddComponent<Camera>().transform.parent = GameObject.Find("Fight UI Root (2D)").transform;
 					Make("UI Root (3D)", "UIRoot");
 					Make("Back UI Root (2D)", "UIRoot");
 					Make("tk2dCamera", "UnityEngine.Camera");

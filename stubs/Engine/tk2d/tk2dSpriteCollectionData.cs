@@ -112,7 +112,9 @@ public class tk2dSpriteCollectionData : MonoBehaviour
 					return def;
 				}
 			}
-			return AnswersAnyName ? spriteDefinitions[AddBlank("default")] : null;
+			// AddBlank grows the array, so the index is taken before the array is read.
+			int blank = AnswersAnyName ? AddBlank("default") : -1;
+			return blank < 0 ? null : spriteDefinitions[blank];
 		}
 	}
 

@@ -46,8 +46,9 @@ namespace U2D.Model.Feature
             T component = GetComponent<T>();
             if (component != null)
             {
-                components.Remove(component);
+                // Dispose 时组件仍可被找到（FCombatCharacterStatus 清理时还要读自己）
                 component.Dispose();
+                components.Remove(component);
             }
         }
 
