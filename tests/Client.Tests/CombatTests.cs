@@ -76,6 +76,83 @@ namespace Client.Tests
 			}
 		}
 
+		/// <summary>
+		/// The board without a line: class 1 + (x + 2y) % 5 at (x, y), then the given cells changed; the
+		/// display gets it and the room lists its swaps, as on a new board; the refills come from seed 1.
+		/// </summary>
+		private static Rune[] SetBoard(BaseCombatRoom room, params int[] cellClass)
+		{
+			Rune[] board = room.GetRuneList();
+			for (int i = 0; i < 64; i++)
+			{
+				int changed = Enumerable.Range(0, cellClass.Length / 2).FirstOrDefault(k => cellClass[2 * k] == i, -1);
+				Rune r = U2D.Mgrs.LoadObjectMgr.Instance.CloneObject<Rune>(changed >= 0 ? cellClass[2 * changed + 1] : 1 + (i % 8 + 2 * (i / 8)) % 5);
+				r.id = room.GetFRuneIdGenMgr().allocateId(r);
+				r.pos = i;
+				board[i] = r;
+			}
+			Singleton<RuneMgr>.Instance.SendRuneList(room);
+			Singleton<RuneMgr>.Instance.IsHasCollisionWhenSwitch(false, room);
+			room.GetFRandom().Seed = 1;
+			return board;
+		}
+
+		/// <summary>Runs frames until it is the hero's turn, waiting for input, with nothing left to show.</summary>
+		private static BaseCombatRoom MyTurn(Play play)
+		{
+			Assert.True(play.RunUntil(() => Singleton<CombatRoomMgr>.Instance.IsMyAttack && Singleton<CombatRoomMgr>.Instance.GetRoom().IsInState(CombatStateType.WaitOperate) && Singleton<SeqMgr>.Instance.IsEmpty(), 30));
+			return Singleton<CombatRoomMgr>.Instance.GetRoom();
+		}
+
+		[Fact]
+		public void TheBoardClearsLinesRefillsAndGivesTurns()
+		{
+			using (Play play = new Play())
+			{
+				EnterLevelOne(play, "alice");
+				play.Do("click " + Dlg + "EnterCombatDlg/FightBtn\"");
+				BaseCombatRoom room = MyTurn(play);
+				int hero = room.GetCurId();
+
+				// An invalid swap (neighbours that make no line) bounces and gives the turn back.
+				SetBoard(room);
+				int cell = Enumerable.Range(0, 63).First(i => i % 8 != 7 && !room.AllCollisionInfo.ContainsKey(i + "," + (i + 1)));
+				room.SwitchRune(hero, cell, cell + 1);
+				Assert.Equal(hero, room.GetCurId());
+
+				// A line of 4 (row 0, cells 0-3, by swapping 2 and 10) gives another move.
+				room = MyTurn(play);
+				Rune[] board = SetBoard(room, 0, 1, 1, 1, 3, 1, 10, 1);
+				int[] line = { board[0].id, board[1].id, board[10].id, board[3].id };
+				room.SwitchRune(hero, 2, 10);
+				Assert.Equal(hero, room.GetCurId());
+				Assert.DoesNotContain(room.GetRuneList(), r => line.Contains(r.id));
+				Assert.Equal(64, room.GetRuneList().Count(r => r != null));
+
+				// A line of 5 makes a universal rune.
+				room = MyTurn(play);
+				SetBoard(room, 0, 1, 1, 1, 3, 1, 4, 1, 10, 1);
+				room.SwitchRune(hero, 2, 10);
+				Assert.Contains(room.GetRuneList(), r => r.classId == 8);
+
+				// A cascade: clearing row 2 (cells 16-18) lets 8 fall onto 24 and 32, a line that clears too.
+				room = MyTurn(play);
+				board = SetBoard(room, 8, 4, 9, 4, 24, 4, 17, 5, 26, 5);
+				int fallen = board[24].id;
+				room.SwitchRune(hero, 18, 26);
+				Assert.DoesNotContain(room.GetRuneList(), r => r.id == fallen);
+
+				// A line of 3 clears, the board refills, and the turn passes.
+				room = MyTurn(play);
+				board = SetBoard(room, 0, 1, 1, 1, 10, 1);
+				line = new[] { board[0].id, board[1].id, board[10].id };
+				room.SwitchRune(hero, 2, 10);
+				Assert.DoesNotContain(room.GetRuneList(), r => line.Contains(r.id));
+				Assert.Equal(64, room.GetRuneList().Count(r => r != null));
+				Assert.NotEqual(hero, room.GetCurId());
+			}
+		}
+
 		[Fact]
 		public void RankShowsTheScoresOrSaysThereAreNone()
 		{
