@@ -154,6 +154,50 @@ namespace Client.Tests
 		}
 
 		[Fact]
+		public void FleeingOnTheOwnTurnIsALoss()
+		{
+			using (Play play = new Play())
+			{
+				EnterLevelOne(play, "alice");
+				play.Do("click " + Dlg + "EnterCombatDlg/FightBtn\"");
+				MyTurn(play);
+				play.Do("click \"Fight UI Root (2D)/CombatPlayerInfoDlg/HeroShow ( Sprite )\"");
+				Assert.True(play.RunUntil(() => play.Shown("CombatPlayerInfoDlg/MoveGroup/Flee") != null, 5));
+				play.Do("click \"Fight UI Root (2D)/CombatPlayerInfoDlg/MoveGroup/Flee\"");
+				Assert.True(play.RunUntil(() => play.Shown("ConfirmDlg/CfmBtn") != null, 5));
+				play.Do("click \"Fight UI Root (2D)/ConfirmDlg/CfmBtn\"");
+				Assert.True(play.RunUntil(() => play.Shown("CombatBonusDlg/Fail") != null, 15));
+				Assert.Contains("-> 10118 -1 BonusImpl", play.Log.ToString());
+				Assert.Equal(0, play.Account("alice").Player.dungeonId);
+				play.Do("click \"Fight UI Root (2D)/CombatBonusDlg/CloseBtn\"");
+				Assert.True(play.RunUntil(() => play.Shown("CheckpointDlg/0/00/Btn0_00") != null, 15));
+			}
+		}
+
+		[Fact]
+		public void AutoFightSpendsOneOfTheDaysFightsOrOffersMore()
+		{
+			using (Play play = new Play())
+			{
+				play.LogIn("alice", "alice");
+				play.Account("alice").Player.dungeonId = 1;
+				play.Account("alice").AutoFightsUsed = 9;
+				play.Do("quit");
+				EnterLevelOne(play, "alice");
+				play.Do("click " + Dlg + "EnterCombatDlg/AutoFightBtn\"");
+				Assert.True(play.RunUntil(() => play.Shown("CombatBonusDlg/TextPanel/Cash/CashLabel")?.Contains("text=1200") == true, 15));
+				Assert.Equal(10, play.Account("alice").AutoFightsUsed);
+				play.Do("click \"Normal UI Root (2D)/CombatBonusDlg/CloseBtn\"");
+				play.RunUntil(() => play.Shown("CombatBonusDlg/CloseBtn") == null, 10);
+				play.Do("click " + Dlg + "EnterCombatDlg/AutoFightBtn\"");
+				Assert.True(play.RunUntil(() => play.Shown("ConfirmDlg/CfmBtn") != null, 5));
+				play.Do("click " + Dlg + "ConfirmDlg/CfmBtn\"");
+				Assert.True(play.RunUntil(() => play.Account("alice").AutoFightsUsed == 5, 5));
+				Assert.Equal(9, play.Account("alice").Player.goldCoin);
+			}
+		}
+
+		[Fact]
 		public void RankShowsTheScoresOrSaysThereAreNone()
 		{
 			using (Play play = new Play())
