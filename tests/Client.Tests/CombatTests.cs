@@ -154,6 +154,29 @@ namespace Client.Tests
 		}
 
 		[Fact]
+		public void AGeneralsSkillIsCastWhenItsElementsAreCollected()
+		{
+			using (Play play = new Play())
+			{
+				EnterLevelOne(play, "alice");
+				play.Do("click " + Dlg + "EnterCombatDlg/FightBtn\"");
+				BaseCombatRoom room = MyTurn(play);
+				play.Do("click \"Fight UI Root (2D)/FightDlg/heroSkill1/0/heroSkill1\"");
+				Assert.True(play.RunUntil(() => play.Shown("CombatGeneralInfoDlg/Cast") != null, 5));
+				play.Do("click \"Fight UI Root (2D)/CombatGeneralInfoDlg/Cast\"");
+				Assert.True(play.RunUntil(() => play.Shown("SmallTipsDlg/Content")?.Contains("该武将还差") == true, 5));
+
+				// Guan Yu's 武圣 needs 4 metal and 2 fire; with them it deals its damage.
+				room.AddPlayerPolar(new System.Collections.Generic.Dictionary<string, int> { { "Metal", 4 }, { "Fire", 2 } }, room.GetCurId());
+				MyTurn(play);
+				int life = room.GetCombatMonster().Life;
+				play.Do("click \"Fight UI Root (2D)/CombatGeneralInfoDlg/Cast\"");
+				Assert.True(play.RunUntil(() => room.GetCombatMonster().Life < life, 5));
+				Assert.Equal(0, room.GetCombatPlayer().GetFPolar().GetPolar("Metal"));
+			}
+		}
+
+		[Fact]
 		public void FleeingOnTheOwnTurnIsALoss()
 		{
 			using (Play play = new Play())
