@@ -97,6 +97,14 @@ namespace Client.Tests
 			return board;
 		}
 
+		/// <summary>Logs in, starts level 1's battle and waits for the hero's first turn.</summary>
+		private static BaseCombatRoom StartFight(Play play)
+		{
+			EnterLevelOne(play, "alice");
+			play.Do("click " + Dlg + "EnterCombatDlg/FightBtn\"");
+			return MyTurn(play);
+		}
+
 		/// <summary>Runs frames until it is the hero's turn, waiting for input, with nothing left to show.</summary>
 		private static BaseCombatRoom MyTurn(Play play)
 		{
@@ -109,9 +117,7 @@ namespace Client.Tests
 		{
 			using (Play play = new Play())
 			{
-				EnterLevelOne(play, "alice");
-				play.Do("click " + Dlg + "EnterCombatDlg/FightBtn\"");
-				BaseCombatRoom room = MyTurn(play);
+				BaseCombatRoom room = StartFight(play);
 				int hero = room.GetCurId();
 
 				// An invalid swap (neighbours that make no line) bounces and gives the turn back.
@@ -158,9 +164,7 @@ namespace Client.Tests
 		{
 			using (Play play = new Play())
 			{
-				EnterLevelOne(play, "alice");
-				play.Do("click " + Dlg + "EnterCombatDlg/FightBtn\"");
-				BaseCombatRoom room = MyTurn(play);
+				BaseCombatRoom room = StartFight(play);
 				play.Do("click \"Fight UI Root (2D)/FightDlg/heroSkill1/0/heroSkill1\"");
 				Assert.True(play.RunUntil(() => play.Shown("CombatGeneralInfoDlg/Cast") != null, 5));
 				play.Do("click \"Fight UI Root (2D)/CombatGeneralInfoDlg/Cast\"");
@@ -181,9 +185,7 @@ namespace Client.Tests
 		{
 			using (Play play = new Play())
 			{
-				EnterLevelOne(play, "alice");
-				play.Do("click " + Dlg + "EnterCombatDlg/FightBtn\"");
-				MyTurn(play);
+				StartFight(play);
 				play.Do("click \"Fight UI Root (2D)/CombatPlayerInfoDlg/HeroShow ( Sprite )\"");
 				Assert.True(play.RunUntil(() => play.Shown("CombatPlayerInfoDlg/MoveGroup/Flee") != null, 5));
 				play.Do("click \"Fight UI Root (2D)/CombatPlayerInfoDlg/MoveGroup/Flee\"");
