@@ -1790,8 +1790,9 @@ public class RuneMgr : BaseMgrSingleton<RuneMgr>
     #endregion
     #region deprecated
     /// <summary>
-    /// Tries moving one cell down first. The diagonal moves are checked only when the chain test
-    /// passes. The array and rune.pos change in place, and newIndex holds the target cell.
+    /// Tries moving one cell down first, then down-left, then down-right into an empty cell that a
+    /// chained rune above keeps from filling. The array and rune.pos change in place, and newIndex
+    /// holds the target cell.
     /// </summary>
     public int CheckRuneMove(BaseCombatRoom cob, Rune rune, int[] newIndex)
     {
@@ -1810,7 +1811,7 @@ public class RuneMgr : BaseMgrSingleton<RuneMgr>
         if (newIndex[0] != -1 && CheckHaveChainOrMoveRune(cob, newIndex[0]))
         {
             newIndex[0] = GetIndexByDir(index, 6);
-            if (newIndex[0] != -1 && runeList[newIndex[0]] != null)
+            if (newIndex[0] != -1 && runeList[newIndex[0]] == null)
             {
                 rune.pos = newIndex[0];
                 runeList[newIndex[0]] = rune;
@@ -1820,10 +1821,10 @@ public class RuneMgr : BaseMgrSingleton<RuneMgr>
         }
 
         newIndex[0] = GetIndexByDir(index, 7);
-        if (newIndex[0] != -1 && CheckHaveChainOrMoveRune(cob, 7))
+        if (newIndex[0] != -1 && CheckHaveChainOrMoveRune(cob, newIndex[0]))
         {
             newIndex[0] = GetIndexByDir(index, 7);
-            if (newIndex[0] == -1 && runeList[newIndex[0]] != null)
+            if (newIndex[0] != -1 && runeList[newIndex[0]] == null)
             {
                 rune.pos = newIndex[0];
                 runeList[newIndex[0]] = rune;

@@ -160,6 +160,31 @@ namespace Client.Tests
 		}
 
 		[Fact]
+		public void ARuneSlidesDiagonallyUnderAChainedRune()
+		{
+			using (Play play = new Play())
+			{
+				BaseCombatRoom room = StartFight(play);
+				int hero = room.GetCurId();
+
+				// Row 3 cells 24-26 clear; 24 lies under the chained rune at 16, so 17 slides down-left into it.
+				Rune[] board = SetBoard(room, 25, 2, 34, 2);
+				board[16].SetStatus(64);
+				room.SwitchRune(hero, 26, 34);
+				Assert.Equal(64, room.GetRuneList().Count(r => r != null));
+				Assert.Equal(16, board[16].pos);
+
+				// Row 3 cells 29-31 clear; 31 lies under the chained rune at 23, so 22 slides down-right into it.
+				room = MyTurn(play);
+				board = SetBoard(room, 29, 3, 39, 3);
+				board[23].SetStatus(64);
+				room.SwitchRune(room.GetCurId(), 31, 39);
+				Assert.Equal(64, room.GetRuneList().Count(r => r != null));
+				Assert.Equal(23, board[23].pos);
+			}
+		}
+
+		[Fact]
 		public void AGeneralsSkillIsCastWhenItsElementsAreCollected()
 		{
 			using (Play play = new Play())
