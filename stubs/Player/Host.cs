@@ -58,12 +58,17 @@ namespace Player
 			// The project's own scripts sit on its prefabs; a blank prefab answers them blank too.
 			System.Reflection.Assembly client = typeof(U2D.Kernel.U2dStartup).Assembly;
 			Placeholder.AutoComponentTypes.Add(t => t.Assembly == client && typeof(MonoBehaviour).IsAssignableFrom(t));
-			// The battle's own dialogs sit under the fight UI root (their prefabs' UIDlgProperty).
+			// The battle's own dialogs sit under the fight UI root (their prefabs' UIDlgProperty); the
+			// level-up animation plays once.
 			Placeholder.Made = c =>
 			{
 				if (c is U2D.ViewModel.Dlgs.Ctrls.UIDlgProperty p && (c.gameObject.name == "FightDlg" || c.gameObject.name == "CombatPlayerInfoDlg"))
 				{
 					p.ParentName = "Fight UI Root (2D)";
+				}
+				if (c is UISpriteAnimation a && c.gameObject.name == "LevelUpSprite")
+				{
+					a.loop = false;
 				}
 			};
 			EngineLoop.Levels.Clear();

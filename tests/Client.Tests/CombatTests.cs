@@ -61,14 +61,18 @@ namespace Client.Tests
 				EnterLevelOne(play, "alice");
 				play.Do("click " + Dlg + "EnterCombatDlg/FightBtn\"");
 				Assert.True(play.RunUntil(() => play.Shown("CombatPlayerInfoDlg/HeroShow ( Sprite )") != null, 15));
-				// A short battle: the monster is left one life point, so the first skeleton line wins.
+				// A short battle: the monster is left one life point, so the first skeleton line wins;
+				// the win's exp (25) takes the player past level 1 (110).
 				Singleton<CombatRoomMgr>.Instance.GetRoom().GetCombatMonster().Life = 1;
+				play.Account("alice").Player.exp = 100;
 				Assert.True(play.RunUntil(() => { PlayOneMove(play); return play.Shown("CombatBonusDlg/CloseBtn") != null; }, 60));
 				Assert.True(play.RunUntil(() => play.Shown("CombatBonusDlg/Win") != null, 10));
 				Assert.True(play.RunUntil(() => play.Shown("CombatBonusDlg/TextPanel/Cash/CashLabel")?.Contains("text=1200") == true, 10));
 				Assert.Equal(1, play.Account("alice").Player.dungeonId);
 				Assert.Equal(46, play.Account("alice").Player.con);
 				play.Do("click \"Fight UI Root (2D)/CombatBonusDlg/CloseBtn\"");
+				Assert.True(play.RunUntil(() => play.Shown("PlayerlevelUpDlg") != null, 10));
+				Assert.Equal(2, play.Account("alice").Player.level);
 				Assert.True(play.RunUntil(() => play.Shown("ShowScoreDlg/CloseBtn") != null, 10));
 				play.Do("click \"Fight UI Root (2D)/ShowScoreDlg/CloseBtn\"");
 				// The map again: level 1 with the stars of its stored score.
