@@ -1,4 +1,6 @@
 using System.Linq;
+using U2D.DesignPattern;
+using UnityEngine;
 using Xunit;
 
 namespace Client.Tests
@@ -30,6 +32,222 @@ namespace Client.Tests
 				Assert.True(play.RunUntil(() => play.Screen.Split('\n').Count(l => l.StartsWith("-Runes/Rune-") && l.Contains("sprite=") && !l.Contains("/BombMagic")) == 64, 15));
 				Assert.Contains("-> 10178 CombatImpl", play.Log.ToString());
 				Assert.NotNull(play.Account("alice").Combat);
+			}
+		}
+
+		/// <summary>On the player's turn, swaps the first valid pair by two clicks on the runes' objects.</summary>
+		private static void PlayOneMove(Play play)
+		{
+			BaseCombatRoom room = Singleton<CombatRoomMgr>.Instance.GetRoom();
+			if (room == null || !Singleton<CombatRoomMgr>.Instance.IsMyAttack || !room.IsInState(CombatStateType.WaitOperate) || !Singleton<SeqMgr>.Instance.IsEmpty())
+			{
+				return;
+			}
+			// A swap that clears a skeleton line (damage) when there is one.
+			string move = room.AllCollisionInfo.Where(kv => kv.Value.Any(c => c.polar == "attack")).Select(kv => kv.Key).FirstOrDefault()
+				?? Singleton<RuneMgr>.Instance.GetCanMoveResult(room);
+			foreach (string cell in move.Split(','))
+			{
+				ShowRune rune = Object.FindObjectsOfType(typeof(ShowRune)).Cast<ShowRune>().First(r => r.logicalPos == int.Parse(cell) && r.transform.parent != null && r.transform.parent.name == "-Runes");
+				play.Do("click \"-Runes/" + rune.name + "\"");
+			}
+		}
+
+		[Fact]
+		public void ABattlePlayedToAWinGivesTheBonusAndOpensTheNextLevel()
+		{
+			using (Play play = new Play())
+			{
+				EnterLevelOne(play, "alice");
+				play.Do("click " + Dlg + "EnterCombatDlg/FightBtn\"");
+				Assert.True(play.RunUntil(() => play.Shown("CombatPlayerInfoDlg/HeroShow ( Sprite )") != null, 15));
+				// A short battle: the monster is left one life point, so the first skeleton line wins;
+				// the win's exp (25) takes the player past level 1 (110).
+				Singleton<CombatRoomMgr>.Instance.GetRoom().GetCombatMonster().Life = 1;
+				play.Account("alice").Player.exp = 100;
+				Assert.True(play.RunUntil(() => { PlayOneMove(play); return play.Shown("CombatBonusDlg/CloseBtn") != null; }, 60));
+				Assert.True(play.RunUntil(() => play.Shown("CombatBonusDlg/Win") != null, 10));
+				Assert.True(play.RunUntil(() => play.Shown("CombatBonusDlg/TextPanel/Cash/CashLabel")?.Contains("text=1200") == true, 10));
+				Assert.Equal(1, play.Account("alice").Player.dungeonId);
+				Assert.Equal(46, play.Account("alice").Player.con);
+				play.Do("click \"Fight UI Root (2D)/CombatBonusDlg/CloseBtn\"");
+				Assert.True(play.RunUntil(() => play.Shown("PlayerlevelUpDlg") != null, 10));
+				Assert.Equal(2, play.Account("alice").Player.level);
+				Assert.True(play.RunUntil(() => play.Shown("ShowScoreDlg/CloseBtn") != null, 10));
+				play.Do("click \"Fight UI Root (2D)/ShowScoreDlg/CloseBtn\"");
+				// The map again: level 1 with the stars of its stored score.
+				Assert.True(play.RunUntil(() => play.Shown("CheckpointDlg/0/00/Star3 ( Sprite )") != null, 20));
+			}
+		}
+
+		/// <summary>
+		/// The board without a line: class 1 + (x + 2y) % 5 at (x, y), then the given cells changed; the
+		/// display gets it and the room lists its swaps, as on a new board; the refills come from seed 1.
+		/// </summary>
+		private static Rune[] SetBoard(BaseCombatRoom room, params int[] cellClass)
+		{
+			Rune[] board = room.GetRuneList();
+			for (int i = 0; i < 64; i++)
+			{
+				int changed = Enumerable.Range(0, cellClass.Length / 2).FirstOrDefault(k => cellClass[2 * k] == i, -1);
+				Rune r = U2D.Mgrs.LoadObjectMgr.Instance.CloneObject<Rune>(changed >= 0 ? cellClass[2 * changed + 1] : 1 + (i % 8 + 2 * (i / 8)) % 5);
+				r.id = room.GetFRuneIdGenMgr().allocateId(r);
+				r.pos = i;
+				board[i] = r;
+			}
+			Singleton<RuneMgr>.Instance.SendRuneList(room);
+			Singleton<RuneMgr>.Instance.IsHasCollisionWhenSwitch(false, room);
+			room.GetFRandom().Seed = 1;
+			return board;
+		}
+
+		/// <summary>Logs in, starts level 1's battle and waits for the hero's first turn.</summary>
+		private static BaseCombatRoom StartFight(Play play)
+		{
+			EnterLevelOne(play, "alice");
+			play.Do("click " + Dlg + "EnterCombatDlg/FightBtn\"");
+			return MyTurn(play);
+		}
+
+		/// <summary>Runs frames until it is the hero's turn, waiting for input, with nothing left to show.</summary>
+		private static BaseCombatRoom MyTurn(Play play)
+		{
+			Assert.True(play.RunUntil(() => Singleton<CombatRoomMgr>.Instance.IsMyAttack && Singleton<CombatRoomMgr>.Instance.GetRoom().IsInState(CombatStateType.WaitOperate) && Singleton<SeqMgr>.Instance.IsEmpty(), 30));
+			return Singleton<CombatRoomMgr>.Instance.GetRoom();
+		}
+
+		[Fact]
+		public void TheBoardClearsLinesRefillsAndGivesTurns()
+		{
+			using (Play play = new Play())
+			{
+				BaseCombatRoom room = StartFight(play);
+				int hero = room.GetCurId();
+
+				// An invalid swap (neighbours that make no line) bounces and gives the turn back.
+				SetBoard(room);
+				int cell = Enumerable.Range(0, 63).First(i => i % 8 != 7 && !room.AllCollisionInfo.ContainsKey(i + "," + (i + 1)));
+				room.SwitchRune(hero, cell, cell + 1);
+				Assert.Equal(hero, room.GetCurId());
+
+				// A line of 4 (row 0, cells 0-3, by swapping 2 and 10) gives another move.
+				room = MyTurn(play);
+				Rune[] board = SetBoard(room, 0, 1, 1, 1, 3, 1, 10, 1);
+				int[] line = { board[0].id, board[1].id, board[10].id, board[3].id };
+				room.SwitchRune(hero, 2, 10);
+				Assert.Equal(hero, room.GetCurId());
+				Assert.DoesNotContain(room.GetRuneList(), r => line.Contains(r.id));
+				Assert.Equal(64, room.GetRuneList().Count(r => r != null));
+
+				// A line of 5 makes a universal rune.
+				room = MyTurn(play);
+				SetBoard(room, 0, 1, 1, 1, 3, 1, 4, 1, 10, 1);
+				room.SwitchRune(hero, 2, 10);
+				Assert.Contains(room.GetRuneList(), r => r.classId == 8);
+
+				// A cascade: clearing row 2 (cells 16-18) lets 8 fall onto 24 and 32, a line that clears too.
+				room = MyTurn(play);
+				board = SetBoard(room, 8, 4, 9, 4, 24, 4, 17, 5, 26, 5);
+				int fallen = board[24].id;
+				room.SwitchRune(hero, 18, 26);
+				Assert.DoesNotContain(room.GetRuneList(), r => r.id == fallen);
+
+				// A line of 3 clears, the board refills, and the turn passes.
+				room = MyTurn(play);
+				board = SetBoard(room, 0, 1, 1, 1, 10, 1);
+				line = new[] { board[0].id, board[1].id, board[10].id };
+				room.SwitchRune(hero, 2, 10);
+				Assert.DoesNotContain(room.GetRuneList(), r => line.Contains(r.id));
+				Assert.Equal(64, room.GetRuneList().Count(r => r != null));
+				Assert.NotEqual(hero, room.GetCurId());
+			}
+		}
+
+		[Fact]
+		public void ARuneSlidesDiagonallyUnderAChainedRune()
+		{
+			using (Play play = new Play())
+			{
+				BaseCombatRoom room = StartFight(play);
+				int hero = room.GetCurId();
+
+				// Row 3 cells 24-26 clear; 24 lies under the chained rune at 16, so 17 slides down-left into it.
+				Rune[] board = SetBoard(room, 25, 2, 34, 2);
+				board[16].SetStatus(64);
+				room.SwitchRune(hero, 26, 34);
+				Assert.Equal(64, room.GetRuneList().Count(r => r != null));
+				Assert.Equal(16, board[16].pos);
+
+				// Row 3 cells 29-31 clear; 31 lies under the chained rune at 23, so 22 slides down-right into it.
+				room = MyTurn(play);
+				board = SetBoard(room, 29, 3, 39, 3);
+				board[23].SetStatus(64);
+				room.SwitchRune(room.GetCurId(), 31, 39);
+				Assert.Equal(64, room.GetRuneList().Count(r => r != null));
+				Assert.Equal(23, board[23].pos);
+			}
+		}
+
+		[Fact]
+		public void AGeneralsSkillIsCastWhenItsElementsAreCollected()
+		{
+			using (Play play = new Play())
+			{
+				BaseCombatRoom room = StartFight(play);
+				play.Do("click \"Fight UI Root (2D)/FightDlg/heroSkill1/0/heroSkill1\"");
+				Assert.True(play.RunUntil(() => play.Shown("CombatGeneralInfoDlg/Cast") != null, 5));
+				play.Do("click \"Fight UI Root (2D)/CombatGeneralInfoDlg/Cast\"");
+				Assert.True(play.RunUntil(() => play.Shown("SmallTipsDlg/Content")?.Contains("该武将还差") == true, 5));
+
+				// Guan Yu's 武圣 needs 4 metal and 2 fire; with them it deals its damage.
+				room.AddPlayerPolar(new System.Collections.Generic.Dictionary<string, int> { { "Metal", 4 }, { "Fire", 2 } }, room.GetCurId());
+				MyTurn(play);
+				int life = room.GetCombatMonster().Life;
+				play.Do("click \"Fight UI Root (2D)/CombatGeneralInfoDlg/Cast\"");
+				Assert.True(play.RunUntil(() => room.GetCombatMonster().Life < life, 5));
+				Assert.Equal(0, room.GetCombatPlayer().GetFPolar().GetPolar("Metal"));
+			}
+		}
+
+		[Fact]
+		public void FleeingOnTheOwnTurnIsALoss()
+		{
+			using (Play play = new Play())
+			{
+				StartFight(play);
+				play.Do("click \"Fight UI Root (2D)/CombatPlayerInfoDlg/HeroShow ( Sprite )\"");
+				Assert.True(play.RunUntil(() => play.Shown("CombatPlayerInfoDlg/MoveGroup/Flee") != null, 5));
+				play.Do("click \"Fight UI Root (2D)/CombatPlayerInfoDlg/MoveGroup/Flee\"");
+				Assert.True(play.RunUntil(() => play.Shown("ConfirmDlg/CfmBtn") != null, 5));
+				play.Do("click \"Fight UI Root (2D)/ConfirmDlg/CfmBtn\"");
+				Assert.True(play.RunUntil(() => play.Shown("CombatBonusDlg/Fail") != null, 15));
+				Assert.Contains("-> 10118 -1 BonusImpl", play.Log.ToString());
+				Assert.Equal(0, play.Account("alice").Player.dungeonId);
+				play.Do("click \"Fight UI Root (2D)/CombatBonusDlg/CloseBtn\"");
+				Assert.True(play.RunUntil(() => play.Shown("CheckpointDlg/0/00/Btn0_00") != null, 15));
+			}
+		}
+
+		[Fact]
+		public void AutoFightSpendsOneOfTheDaysFightsOrOffersMore()
+		{
+			using (Play play = new Play())
+			{
+				play.LogIn("alice", "alice");
+				play.Account("alice").Player.dungeonId = 1;
+				play.Account("alice").AutoFightsUsed = 9;
+				play.Do("quit");
+				EnterLevelOne(play, "alice");
+				play.Do("click " + Dlg + "EnterCombatDlg/AutoFightBtn\"");
+				Assert.True(play.RunUntil(() => play.Shown("CombatBonusDlg/TextPanel/Cash/CashLabel")?.Contains("text=1200") == true, 15));
+				Assert.Equal(10, play.Account("alice").AutoFightsUsed);
+				play.Do("click \"Normal UI Root (2D)/CombatBonusDlg/CloseBtn\"");
+				play.RunUntil(() => play.Shown("CombatBonusDlg/CloseBtn") == null, 10);
+				play.Do("click " + Dlg + "EnterCombatDlg/AutoFightBtn\"");
+				Assert.True(play.RunUntil(() => play.Shown("ConfirmDlg/CfmBtn") != null, 5));
+				play.Do("click " + Dlg + "ConfirmDlg/CfmBtn\"");
+				Assert.True(play.RunUntil(() => play.Account("alice").AutoFightsUsed == 5, 5));
+				Assert.Equal(9, play.Account("alice").Player.goldCoin);
 			}
 		}
 
