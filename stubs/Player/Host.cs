@@ -58,7 +58,8 @@ namespace Player
 			// The project's own scripts sit on its prefabs; a blank prefab answers them blank too.
 			System.Reflection.Assembly client = typeof(U2D.Kernel.U2dStartup).Assembly;
 			Placeholder.AutoComponentTypes.Add(t => t.Assembly == client && typeof(MonoBehaviour).IsAssignableFrom(t));
-			// The battle's own dialogs sit under the fight UI root (their prefabs' UIDlgProperty).
+			// The battle's own dialogs sit under the fight UI root (their prefabs' UIDlgProperty); the
+			// level-up animation plays once.
 			Placeholder.Made = c =>
 			{
 				if (c is U2D.ViewModel.Dlgs.Ctrls.UIDlgProperty p && (c.gameObject.name == "FightDlg" || c.gameObject.name == "CombatPlayerInfoDlg"))
@@ -69,6 +70,10 @@ namespace Player
 				if (c is UISprite sprite && sprite.atlas == null && c.transform.parent != null && c.transform.parent.name == "GuideClickDlg")
 				{
 					sprite.atlas = new GameObject("Atlas").AddComponent<UIAtlas>();
+				}
+				if (c is UISpriteAnimation a && c.gameObject.name == "LevelUpSprite")
+				{
+					a.loop = false;
 				}
 			};
 			EngineLoop.Levels.Clear();
@@ -152,6 +157,8 @@ namespace Player
 				case "Game":
 					Make("Normal UI Root (2D)", "UIRoot");
 					Make("Fight UI Root (2D)", "UIRoot");
+					// The battle's effects map the board to the screen through the fight root's camera.
+					new GameObject("Camera").AddComponent<Camera>().transform.parent = GameObject.Find("Fight UI Root (2D)").transform;
 					Make("UI Root (3D)", "UIRoot");
 					Make("Back UI Root (2D)", "UIRoot");
 					Make("tk2dCamera", "UnityEngine.Camera");

@@ -112,7 +112,7 @@ public class tk2dSpriteCollectionData : MonoBehaviour
 					return def;
 				}
 			}
-			// AddBlank replaces the array, so it runs before the array is read.
+			// AddBlank grows the array, so the index is taken before the array is read.
 			int blank = AnswersAnyName ? AddBlank("default") : -1;
 			return blank < 0 ? null : spriteDefinitions[blank];
 		}
