@@ -130,11 +130,6 @@ namespace Player
 				setup?.Invoke(component);
 				go.SetActive(true);
 			}
-			if (typeName == "UIRoot")
-			{
-				// A UI root holds the camera that draws it; code converts positions through "<root>/Camera".
-				new GameObject("Camera").AddComponent<Camera>().transform.parent = go.transform;
-			}
 		}
 
 		private void BuildLevel(string level)
