@@ -84,6 +84,10 @@ namespace Server
 			s.Account.Combat = null;
 			int result = para.result == 1 ? 1 : -1;
 			Send(s, MessageCode.MSG_END_GAME_CODE, result, Bonus(s, c, result, (string[])args[1]), string.Empty);
+			if (result == 1)
+			{
+				TaskProgress(s, "win");
+			}
 		}
 
 		/// <summary>The bonus of a combat's result (1 win, -1 loss) by its combat type; a type without one gives an empty bonus.</summary>
