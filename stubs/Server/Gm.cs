@@ -35,7 +35,7 @@ namespace Server
 				case "spCombatNum": p.combatGeneralNum = changed.combatGeneralNum = num; break;
 				case "spVip": p.vipLevel = changed.vipLevel = num; break;
 				case "cg": GmCloneGeneral(s, (int)para["classId"], (int?)para["level"] ?? 1, (int?)para["star"] ?? 1); break;
-				case "ci": GmCloneItem(s, (int)para["classId"], num); break;
+				case "ci": GiveItem(s, (int)para["classId"], num); break;
 				case "sysBroadcast":
 					if ((int?)para["type"] != 2)
 					{
@@ -75,19 +75,6 @@ namespace Server
 					Send(s, MessageCode.MSG_UPDATE_GENERAL_INFO_CODE, g);
 				}
 			}
-		}
-
-		/// <summary>ci: that many of an item class, added to the stack the player holds; 10172.</summary>
-		private void GmCloneItem(Session s, int classId, int num)
-		{
-			ItemImpl item = s.Account.Items.FirstOrDefault(i => i.classId == classId);
-			if (item == null)
-			{
-				item = new ItemImpl { id = s.Account.NewId(), classId = classId, amount = 0 };
-				s.Account.Items.Add(item);
-			}
-			item.amount += num;
-			Send(s, MessageCode.MSG_UPDATE_ITEM_INFO_CODE, item);
 		}
 	}
 }
