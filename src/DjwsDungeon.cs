@@ -69,8 +69,8 @@ public class DjwsDungeon : BaseDungeon {
     public override void StartCombat() {
         base.StartCombat();
 
-        // MHSK modes start their own flow, so the shared start is skipped for them.
-        if (combatType == GlobalConst.COMBAT_TYPE_LHLS || combatType == GlobalConst.COMBAT_TYPE_G1)
+        // Guide combats start their own flow, so the shared start is skipped for them.
+        if (combatType == GlobalConst.COMBAT_TYPE_G1)
             return ;
 
         firstId = CombatCharacterIdList[0] ;
@@ -86,8 +86,7 @@ public class DjwsDungeon : BaseDungeon {
 
     public override void StartNewRound() {
         base.StartNewRound() ;
-        if (combatType == GlobalConst.COMBAT_TYPE_LHLS || 
-                combatType == GlobalConst.COMBAT_TYPE_G1 || 
+        if (combatType == GlobalConst.COMBAT_TYPE_G1 || 
                 combatType == GlobalConst.COMBAT_TYPE_G2)
             return ;
 

@@ -131,6 +131,7 @@ namespace Client.Tests
 				Singleton<CombatRoomMgr>.Instance.SetDlgNameBeforeCombat("ActivityDlg");
 				Singleton<CombatRoomMgr>.Instance.TryToStartCombat(new CombatParaImpl { combatType = GlobalConst.COMBAT_TYPE_LHLS, dungeonId = 10 });
 				Assert.True(play.RunUntil(() => Singleton<CombatRoomMgr>.Instance.GetRoom() is LinHuaiLuSu, 15));
+				Assert.True(play.RunUntil(() => play.Screen.Split('\n').Count(l => l.StartsWith("-Runes/Rune-") && l.Contains("sprite=")) >= 64, 15));
 				BaseCombatRoom room = Singleton<CombatRoomMgr>.Instance.GetRoom();
 				play.Run(2);
 				room.EndGame(room.GetCombatPlayer().Id);
