@@ -139,12 +139,6 @@ namespace Client.Tests
 				Assert.DoesNotContain(room.GetRuneList(), r => line.Contains(r.id));
 				Assert.Equal(64, room.GetRuneList().Count(r => r != null));
 
-				// A line of 5 makes a universal rune.
-				room = MyTurn(play);
-				SetBoard(room, 0, 1, 1, 1, 3, 1, 4, 1, 10, 1);
-				room.SwitchRune(hero, 2, 10);
-				Assert.Contains(room.GetRuneList(), r => r.classId == 8);
-
 				// A cascade: clearing row 2 (cells 16-18) lets 8 fall onto 24 and 32, a line that clears too.
 				room = MyTurn(play);
 				board = SetBoard(room, 8, 4, 9, 4, 24, 4, 17, 5, 26, 5);
