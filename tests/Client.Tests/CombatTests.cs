@@ -35,7 +35,7 @@ namespace Client.Tests
 			}
 		}
 
-		/// <summary>On the player's turn, swaps the first valid pair by two clicks on the runes' objects.</summary>
+		/// <summary>On the player's turn, swaps the first valid pair by dragging the first rune onto the second.</summary>
 		private static void PlayOneMove(Play play)
 		{
 			BaseCombatRoom room = Singleton<CombatRoomMgr>.Instance.GetRoom();
@@ -46,11 +46,9 @@ namespace Client.Tests
 			// A swap that clears a skeleton line (damage) when there is one.
 			string move = room.AllCollisionInfo.Where(kv => kv.Value.Any(c => c.polar == "attack")).Select(kv => kv.Key).FirstOrDefault()
 				?? Singleton<RuneMgr>.Instance.GetCanMoveResult(room);
-			foreach (string cell in move.Split(','))
-			{
-				ShowRune rune = Object.FindObjectsOfType(typeof(ShowRune)).Cast<ShowRune>().First(r => r.logicalPos == int.Parse(cell) && r.transform.parent != null && r.transform.parent.name == "-Runes");
-				play.Do("click \"-Runes/" + rune.name + "\"");
-			}
+			int[] cells = move.Split(',').Select(int.Parse).OrderBy(c => c).ToArray();
+			ShowRune rune = Object.FindObjectsOfType(typeof(ShowRune)).Cast<ShowRune>().First(r => r.logicalPos == cells[0] && r.transform.parent != null && r.transform.parent.name == "-Runes");
+			play.Do("drag \"-Runes/" + rune.name + "\" " + (cells[1] == cells[0] + 1 ? "76 0" : "0 -76"));
 		}
 
 		[Fact]
@@ -61,11 +59,9 @@ namespace Client.Tests
 				EnterLevelOne(play, "alice");
 				play.Do("click " + Dlg + "EnterCombatDlg/FightBtn\"");
 				Assert.True(play.RunUntil(() => play.Shown("CombatPlayerInfoDlg/HeroShow ( Sprite )") != null, 15));
-				// A short battle: the monster is left one life point, so the first skeleton line wins;
-				// the win's exp (25) takes the player past level 1 (110).
-				Singleton<CombatRoomMgr>.Instance.GetRoom().GetCombatMonster().Life = 1;
+				// The whole battle, skeleton lines first; the win's exp (25) takes the player past level 1 (110).
 				play.Account("alice").Player.exp = 100;
-				Assert.True(play.RunUntil(() => { PlayOneMove(play); return play.Shown("CombatBonusDlg/CloseBtn") != null; }, 60));
+				Assert.True(play.RunUntil(() => { PlayOneMove(play); return play.Shown("CombatBonusDlg/CloseBtn") != null; }, 300));
 				Assert.True(play.RunUntil(() => play.Shown("CombatBonusDlg/Win") != null, 10));
 				Assert.True(play.RunUntil(() => play.Shown("CombatBonusDlg/TextPanel/Cash/CashLabel")?.Contains("text=1200") == true, 10));
 				Assert.Equal(1, play.Account("alice").Player.dungeonId);
@@ -82,7 +78,8 @@ namespace Client.Tests
 
 		/// <summary>
 		/// The board without a line: class 1 + (x + 2y) % 5 at (x, y), then the given cells changed; the
-		/// display gets it and the room lists its swaps, as on a new board; the refills come from seed 1.
+		/// display gets it and the room lists its swaps, as on a new board; the refills come from seed 1 with
+		/// the five base runes at equal odds (a battle's own odds follow the server's seed).
 		/// </summary>
 		private static Rune[] SetBoard(BaseCombatRoom room, params int[] cellClass)
 		{
@@ -98,6 +95,7 @@ namespace Client.Tests
 			Singleton<RuneMgr>.Instance.SendRuneList(room);
 			Singleton<RuneMgr>.Instance.IsHasCollisionWhenSwitch(false, room);
 			room.GetFRandom().Seed = 1;
+			room.SetRuneWeights(new[] { 1, 2, 3, 4, 5 }, new[] { 1, 1, 1, 1, 1 });
 			return board;
 		}
 
@@ -138,6 +136,12 @@ namespace Client.Tests
 				Assert.Equal(hero, room.GetCurId());
 				Assert.DoesNotContain(room.GetRuneList(), r => line.Contains(r.id));
 				Assert.Equal(64, room.GetRuneList().Count(r => r != null));
+
+				// A line of 5 (row 7, cells 56-60, by swapping 58 and 50) makes a universal rune in its middle.
+				room = MyTurn(play);
+				SetBoard(room, 56, 1, 57, 1, 59, 1, 60, 1, 50, 1);
+				room.SwitchRune(hero, 58, 50);
+				Assert.Equal(8, room.GetRuneList()[58].classId);
 
 				// A cascade: clearing row 2 (cells 16-18) lets 8 fall onto 24 and 32, a line that clears too.
 				room = MyTurn(play);

@@ -66,12 +66,25 @@ public class UICamera : MonoBehaviour
 		End();
 	}
 
-	/// <summary>A drag by (dx, dy): press, drag, drop on the same object, release.</summary>
+	/// <summary>
+	/// A drag by (dx, dy): press, drag, drop on the same object, release. While it drags, the touch is
+	/// over the shown sibling (or the object itself) whose position lies nearest the end point.
+	/// </summary>
 	public static void Drag(GameObject go, Vector2 delta)
 	{
 		Begin(go);
 		Notify(go, "OnPress", true);
 		currentTouch.totalDelta = delta;
+		Transform parent = go.transform.parent;
+		Vector3 end = go.transform.localPosition + new Vector3(delta.x, delta.y, 0);
+		for (int i = 0; parent != null && i < parent.childCount; i++)
+		{
+			GameObject sibling = parent.GetChild(i).gameObject;
+			if (sibling.activeInHierarchy && (sibling.transform.localPosition - end).sqrMagnitude < (currentTouch.current.transform.localPosition - end).sqrMagnitude)
+			{
+				currentTouch.current = sibling;
+			}
+		}
 		Notify(go, "OnDrag", delta);
 		Notify(go, "OnDrop", go);
 		Notify(go, "OnPress", false);
