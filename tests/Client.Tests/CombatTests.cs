@@ -208,6 +208,36 @@ namespace Client.Tests
 		}
 
 		[Fact]
+		public void ARuneTargetSkillRefusesTheUniversalRuneAndClearsTheChosenColumn()
+		{
+			using (Play play = new Play())
+			{
+				EnterLevelOne(play, "alice");
+				play.Account("alice").Generals.First(g => g.isCombat).classId = 4046;
+				play.Do("click " + Dlg + "EnterCombatDlg/FightBtn\"");
+				BaseCombatRoom room = MyTurn(play);
+				// 过河拆桥 needs 4 wood and 2 water, then one rune: a universal one (cell 0) is refused.
+				Rune[] board = SetBoard(room, 0, 8);
+				int universal = board[0].id, bottom = board[60].id;
+				room.AddPlayerPolar(new System.Collections.Generic.Dictionary<string, int> { { "Wood", 4 }, { "Water", 2 } }, room.GetCurId());
+				MyTurn(play);
+				play.Do("click \"Fight UI Root (2D)/FightDlg/heroSkill1/0/heroSkill1\"");
+				Assert.True(play.RunUntil(() => play.Shown("CombatGeneralInfoDlg/Cast") != null, 5));
+				play.Do("click \"Fight UI Root (2D)/CombatGeneralInfoDlg/Cast\"");
+				Assert.True(play.RunUntil(() => play.Shown("CastSkillTipDlg") != null, 5));
+				foreach (int cell in new[] { 0, 20 })
+				{
+					ShowRune rune = Object.FindObjectsOfType(typeof(ShowRune)).Cast<ShowRune>().First(r => r.logicalPos == cell && r.transform.parent != null && r.transform.parent.name == "-Runes");
+					play.Do("click \"-Runes/" + rune.name + "\"");
+					Assert.True(cell != 0 || play.RunUntil(() => play.Shown("SmallTipsDlg/Content")?.Contains("不能选择万能棋子。") == true, 5));
+				}
+				// Column 4 (cells 4, 12, ..., 60) is cleared; column 0 with the universal rune stays.
+				Assert.True(play.RunUntil(() => !room.GetRuneList().Any(r => r != null && r.id == bottom), 5));
+				Assert.Contains(room.GetRuneList(), r => r != null && r.id == universal);
+			}
+		}
+
+		[Fact]
 		public void FleeingOnTheOwnTurnIsALoss()
 		{
 			using (Play play = new Play())
