@@ -165,6 +165,7 @@ public class DjwsDungeon : BaseDungeon {
         if (combatType == GlobalConst.COMBAT_TYPE_MIBAO || 
                 combatType == GlobalConst.COMBAT_TYPE_ZJQC || 
                 combatType == GlobalConst.COMBAT_TYPE_JDZH ||
+                combatType == GlobalConst.COMBAT_TYPE_LHLS ||
                 combatType == GlobalConst.COMBAT_TYPE_G3)
             return ;
 

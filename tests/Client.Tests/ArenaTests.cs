@@ -138,6 +138,7 @@ namespace Client.Tests
 				Assert.True(play.RunUntil(() => play.Shown("CombatBonusDlg/TextPanel/Cash/CashLabel")?.Contains("text=2000") == true, 15));
 				Assert.Equal(7000, play.Account("alice").Player.cash);
 				Assert.Equal(46, play.Account("alice").Player.con);
+				Assert.Single(play.Log.ToString().Split('\n'), l => l.Contains("<- 10181"));
 			}
 		}
 
