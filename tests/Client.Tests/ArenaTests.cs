@@ -10,7 +10,10 @@ namespace Client.Tests
 	{
 		private const string Root = "\"Normal UI Root (2D)/";
 
-		/// <summary>Alice (dungeon 11, so the arena button shows) on the main screen, with bob (孙权) held by the server as her opponent to be.</summary>
+		/// <summary>
+		/// Alice (dungeon 11, so the arena button shows; level 20 with her three generals in battle, so her battles are
+		/// won) on the main screen, with bob (孙权) held by the server as her opponent to be.
+		/// </summary>
 		private static Play Arena()
 		{
 			Play play = new Play();
@@ -21,6 +24,8 @@ namespace Client.Tests
 				play.Server.Accounts[a[0]] = account;
 			}
 			play.Account("alice").Player.dungeonId = 11;
+			play.Account("alice").Player.level = 20;
+			play.Account("alice").Generals.ForEach(g => { g.isCombat = true; g.combatPos = g.index + 1; });
 			play.LogIn("alice", "刘备");
 			return play;
 		}
@@ -112,9 +117,8 @@ namespace Client.Tests
 				play.Do("click " + Root + "ConfirmDlg/CfmBtn\"");
 				Assert.True(play.RunUntil(() => play.Shown("FightDlg/monsterLifePro/monsterLife") != null, 15));
 				Assert.Equal(3, play.Account("alice").ChallengePoint);
-				YzzDungeon room = (YzzDungeon)Singleton<CombatRoomMgr>.Instance.GetRoom();
-				play.Run(2);
-				room.EndGame(room.GetCombatPlayer().Id);
+				Assert.IsType<YzzDungeon>(Singleton<CombatRoomMgr>.Instance.GetRoom());
+				Assert.True(play.RunUntil(() => { CombatTests.PlayOneMove(play); return play.Shown("CombatBonusDlg/CloseBtn") != null; }, 300));
 				Assert.True(play.RunUntil(() => play.Shown("CombatBonusDlg/TextPanel/GetZhanGong/GetZhanGongLabel")?.Contains("text=10") == true, 15));
 				Assert.Equal(new[] { "bob-gid" }, play.Account("alice").ShadowWins);
 				Assert.Equal(10, play.Account("alice").Player.zhanGong);
@@ -132,9 +136,7 @@ namespace Client.Tests
 				Singleton<CombatRoomMgr>.Instance.TryToStartCombat(new CombatParaImpl { combatType = GlobalConst.COMBAT_TYPE_LHLS, dungeonId = 10 });
 				Assert.True(play.RunUntil(() => Singleton<CombatRoomMgr>.Instance.GetRoom() is LinHuaiLuSu, 15));
 				Assert.True(play.RunUntil(() => play.Screen.Split('\n').Count(l => l.StartsWith("-Runes/Rune-") && l.Contains("sprite=")) >= 64, 15));
-				BaseCombatRoom room = Singleton<CombatRoomMgr>.Instance.GetRoom();
-				play.Run(2);
-				room.EndGame(room.GetCombatPlayer().Id);
+				Assert.True(play.RunUntil(() => { CombatTests.PlayOneMove(play); return play.Shown("CombatBonusDlg/CloseBtn") != null; }, 300));
 				Assert.True(play.RunUntil(() => play.Shown("CombatBonusDlg/TextPanel/Cash/CashLabel")?.Contains("text=2000") == true, 15));
 				Assert.Equal(7000, play.Account("alice").Player.cash);
 				Assert.Equal(46, play.Account("alice").Player.con);
