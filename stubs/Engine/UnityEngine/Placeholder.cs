@@ -23,6 +23,7 @@ namespace UnityEngine
 		/// <summary>
 		/// Children ("parent/child", "*/child" under any parent but the shared templates' GongXiangDlg) the art does
 		/// not hold: the code copies them from a template when a lookup finds none (BenefitDlg's rows, ActivityDlg's pages too).
+		/// A list cell named by a game id holds no child of its own name (the guide then points at the cell).
 		/// </summary>
 		private static readonly HashSet<string> notInArt = new HashSet<string>
 		{
@@ -33,7 +34,8 @@ namespace UnityEngine
 
 		public static bool NotInArt(Transform parent, string child)
 		{
-			return notInArt.Contains(parent.name + "/" + child) || (!parent.name.StartsWith("GongXiangDlg") && notInArt.Contains("*/" + child));
+			return notInArt.Contains(parent.name + "/" + child) || (!parent.name.StartsWith("GongXiangDlg") && notInArt.Contains("*/" + child))
+				|| (child == parent.name && child.Length > 1 && char.IsDigit(child[0]));
 		}
 
 		/// <summary>What the art sets on a placeholder child when it is made (a toolkit's links the code cannot tell).</summary>

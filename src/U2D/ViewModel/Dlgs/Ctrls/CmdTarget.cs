@@ -771,7 +771,7 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 			return null;
 		}
 
-		/// <summary>调用本对象名为 methodName 的方法：有一个参数的方法传入 param，否则不传参数</summary>
+		/// <summary>调用本对象名为 methodName 的方法：有一个参数的方法传入 param（同名的几个取参数类型合 param 的），否则不传参数</summary>
 		private CtlMsgObject CallMethod(string methodName, object param)
 		{
 			MethodInfo oneArg = null;
@@ -785,7 +785,7 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 						continue;
 					}
 					int count = m.GetParameters().Length;
-					if (count == 1 && null == oneArg)
+					if (count == 1 && (null == oneArg || (null != param && !oneArg.GetParameters()[0].ParameterType.IsInstanceOfType(param))))
 					{
 						oneArg = m;
 					}
