@@ -1,5 +1,7 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using Xunit;
 
 namespace Client.Tests
@@ -64,6 +66,135 @@ namespace Client.Tests
 				Assert.NotNull(play.Shown("CombatBonusDlg/Win"));
 				Assert.Equal(1, play.Account("alice").Guides["guideCombat1"]);
 				Assert.Contains("switchRune:,52,53", play.Log.ToString());
+			}
+		}
+
+		/// <summary>A new player's starting state with only these guides ahead (the others finished), changed as given.</summary>
+		private static string Ahead(Action<JsonNode> change, params string[] guides)
+		{
+			JsonNode state = JsonNode.Parse(File.ReadAllText(Newbie));
+			state["guides"] = new JsonArray(guides.Select(g => (JsonNode)g).ToArray());
+			change?.Invoke(state);
+			string file = Path.Combine(Path.GetTempPath(), "guides-" + Environment.ProcessId + "-" + guides[0] + ".json");
+			File.WriteAllText(file, state.ToJsonString());
+			return file;
+		}
+
+		/// <summary>Waits for the guide's pointer on the control (its copy in GuideClickDlg) and clicks the control.</summary>
+		private static void Follow(Play play, string pointed, string path)
+		{
+			Assert.True(play.RunUntil(() => play.Shown("GuideClickDlg/" + pointed) != null, 10), pointed);
+			play.Do("click \"Normal UI Root (2D)/" + path + "\"");
+		}
+
+		/// <summary>Waits for the guide's tip text and closes the tip.</summary>
+		private static void CloseTip(Play play)
+		{
+			Assert.True(play.RunUntil(() => play.Shown("SystemMessageDlg/Content")?.Contains("text=") == true, 10));
+			play.Do("click \"Normal UI Root (2D)/SystemMessageDlg/CoverImg/CoverPrefab\"");
+		}
+
+		/// <summary>The name of the control GuideClickDlg points at (a list cell is named by its game id).</summary>
+		private static string Pointed(Play play)
+		{
+			string name = null;
+			Assert.True(play.RunUntil(() => (name = play.Screen.Split('\n').Select(l => l.Split("  ")[0].Trim()).Where(l => l.StartsWith("Normal UI Root (2D)/GuideClickDlg/"))
+				.Select(l => l.Split('/')[2]).FirstOrDefault(n => !n.EndsWith("Sprite") && n != "eventReceiver")) != null, 10));
+			return name;
+		}
+
+		[Fact]
+		public void AGeneralIsPutIntoBattleAndStrengthenedByFollowingTheGuides()
+		{
+			using (Play play = new Play())
+			{
+				play.Server.Options.StateFile = Ahead(s => s["books"] = JsonNode.Parse("[{\"classId\": 6001, \"level\": 1}, {\"classId\": 6001, \"level\": 1}, {\"classId\": 6001, \"level\": 1}]"),
+					"setGeneralCombat2", "strengthGeneral", "guideEnterCombat3");
+				play.LogIn("alice", "刘备");
+				Follow(play, "JunYingBtn", "MainDlg/Panel/Grid/JunYingBtn");
+				string general = Pointed(play);
+				Follow(play, general, "GeneralListDlg/Panel/0/" + general);
+				Follow(play, "CombatBtn", "GeneralInfoDlg/CombatBtn");
+				Follow(play, "General1Btn", "CombatGeneralSettingDlg/General1Btn");
+				Assert.True(play.RunUntil(() => play.Shown("ConfirmDlg/CfmBtn") != null, 10));
+				play.Do("click \"Normal UI Root (2D)/ConfirmDlg/CfmBtn\"");
+				CloseTip(play);
+				Follow(play, "CloseBtn", "CombatGeneralSettingDlg/CloseBtn");
+				Assert.True(play.RunUntil(() => play.Account("alice").Guides["setGeneralCombat2"] == 1, 10));
+				Assert.True(play.Account("alice").Generals.Single(g => g.id.ToString() == general).isCombat);
+
+				play.Do("click \"Normal UI Root (2D)/GeneralInfoDlg/ReturnBtn\"");
+				play.Do("click \"Normal UI Root (2D)/MainDlg/Panel/Grid/ShouYeBtn\"");
+				Follow(play, "JunYingBtn", "MainDlg/Panel/Grid/JunYingBtn");
+				general = Pointed(play);
+				Follow(play, general, "GeneralListDlg/Panel/0/" + general);
+				Follow(play, "StrengthBtn", "GeneralInfoDlg/StrengthBtn");
+				CloseTip(play);
+				for (int i = 0; i < 2; i++)
+				{
+					string book = Pointed(play);
+					Follow(play, book, "GeneralStrengthDlg/Panel/0/" + book + "/" + book);
+				}
+				CloseTip(play);
+				Follow(play, "SelectBtn", "GeneralStrengthDlg/SelectBtn");
+				Follow(play, "PlayerInfo", "GeneralStrengthDlg/PlayerInfo/TuJianInfo");
+				CloseTip(play);
+				Assert.True(play.RunUntil(() => play.Account("alice").Guides["strengthGeneral"] == 1, 10));
+				Assert.True(play.Account("alice").Generals.Single(g => g.id.ToString() == general).level > 1);
+				Assert.True(play.RunUntil(() => play.Shown("GuideClickDlg/JiaoChengBtn") != null, 10));
+			}
+		}
+
+		[Fact]
+		public void TheFreeSpinIsMadeByFollowingTheLotteryGuide()
+		{
+			using (Play play = new Play())
+			{
+				play.Server.Options.StateFile = Ahead(s => s["player"]["dungeonId"] = 7, "dolottery");
+				play.LogIn("alice", "刘备");
+				Follow(play, "ChouJiangBtn", "MainDlg/Panel/Grid/ChouJiangBtn");
+				CloseTip(play);
+				Follow(play, "YaoJiangBtn", "LotteryDlg/YaoJiangBtn");
+				Assert.True(play.RunUntil(() => play.Account("alice").Guides["dolottery"] == 1, 10));
+				Assert.True(play.RunUntil(() => play.Shown("LotteryDlg/FreeTime")?.Contains("text=0") == true, 10));
+			}
+		}
+
+		[Fact]
+		public void AfterTheTrainingTheCampaignGuideLeadsIntoTheFirstLevel()
+		{
+			using (Play play = new Play())
+			{
+				play.Server.Options.StateFile = Ahead(null, "enterCombat");
+				play.LogIn("alice", "刘备");
+				Follow(play, "ZhanYiBtn", "MainDlg/Panel/Grid/ZhanYiBtn");
+				CloseTip(play);
+				Follow(play, "Btn0_00", "CheckpointDlg/0/00/Btn0_00");
+				Follow(play, "FightBtn", "EnterCombatDlg/FightBtn");
+				Assert.True(play.RunUntil(() => play.Account("alice").Guides["enterCombat"] == 1, 10));
+				Assert.True(play.RunUntil(() => play.Shown("FightDlg") != null, 10));
+			}
+		}
+
+		[Fact]
+		public void ShortOfProvisionsTheGuideLeadsToTheActivityLevels()
+		{
+			using (Play play = new Play())
+			{
+				play.Server.Options.StateFile = Ahead(s => { s["player"]["dungeonId"] = 7; s["player"]["cash"] = 1000; }, "guideLHLS");
+				play.LogIn("alice", "刘备");
+				play.Do("click \"Normal UI Root (2D)/MainDlg/Panel/Grid/ChouJiangBtn\"");
+				Assert.True(play.RunUntil(() => play.Shown("LotteryDlg/RefreshBtn") != null, 10));
+				play.Do("click \"Normal UI Root (2D)/LotteryDlg/RefreshBtn\"");
+				Assert.True(play.RunUntil(() => play.Shown("ConfirmDlg/CfmBtn") != null, 10));
+				play.Do("click \"Normal UI Root (2D)/ConfirmDlg/CfmBtn\"");
+				Assert.True(play.RunUntil(() => play.Shown("SystemMessageDlg/Content")?.Contains("粮草不足") == true, 10));
+				CloseTip(play);
+				Follow(play, "ShouYeBtn", "MainDlg/Panel/Grid/ShouYeBtn");
+				Follow(play, "HuoDongBtn", "MainLoginDlg/HuoDongBtn");
+				Follow(play, "LhlsBtn", "ActivityTipsDlg/LhlsBtn");
+				Follow(play, "CombatBtn1", "ActivityDlg/Panel/0/0/CombatBtn1");
+				Assert.True(play.RunUntil(() => play.Account("alice").Guides["guideLHLS"] == 1, 10));
 			}
 		}
 	}

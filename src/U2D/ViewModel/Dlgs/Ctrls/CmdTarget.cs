@@ -785,7 +785,7 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 						continue;
 					}
 					int count = m.GetParameters().Length;
-					if (count == 1 && (null == oneArg || (null != param && !oneArg.GetParameters()[0].ParameterType.IsInstanceOfType(param))))
+					if (count == 1 && (null == oneArg || (null != param && !oneArg.GetParameters()[0].ParameterType.IsInstanceOfType(param) && m.GetParameters()[0].ParameterType.IsInstanceOfType(param))))
 					{
 						oneArg = m;
 					}
