@@ -87,7 +87,8 @@ public class DjwsDungeon : BaseDungeon {
     public override void StartNewRound() {
         base.StartNewRound() ;
         if (combatType == GlobalConst.COMBAT_TYPE_G1 || 
-                combatType == GlobalConst.COMBAT_TYPE_G2)
+                combatType == GlobalConst.COMBAT_TYPE_G2 ||
+                combatType == GlobalConst.COMBAT_TYPE_G3)
             return ;
 
         GetFCombatOperatorLog().RecordAllWhenStartNewRound(this) ;
@@ -164,8 +165,7 @@ public class DjwsDungeon : BaseDungeon {
 
         if (combatType == GlobalConst.COMBAT_TYPE_MIBAO || 
                 combatType == GlobalConst.COMBAT_TYPE_ZJQC || 
-                combatType == GlobalConst.COMBAT_TYPE_JDZH ||
-                combatType == GlobalConst.COMBAT_TYPE_G3)
+                combatType == GlobalConst.COMBAT_TYPE_JDZH)
             return ;
 
         GetFCombatOperatorLog().RecordGameOver(GetWinerId()) ;

@@ -662,7 +662,7 @@ public class ShowRuneMgr : U2D.Mgrs.BaseMgrSingleton<ShowRuneMgr>
     private bool NeedGuideTotalPolar()
     {
         BaseCombatRoom room = U2D.DesignPattern.Singleton<CombatRoomMgr>.Instance.GetRoom();
-        if (room.GetCombatType() == GlobalConst.COMBAT_TYPE_DJWS)
+        if (room.GetCombatType() == GlobalConst.COMBAT_TYPE_G2)
         {
             return true;
         }

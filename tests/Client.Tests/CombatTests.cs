@@ -36,7 +36,7 @@ namespace Client.Tests
 		}
 
 		/// <summary>On the player's turn, swaps the first valid pair by two clicks on the runes' objects.</summary>
-		private static void PlayOneMove(Play play)
+		internal static void PlayOneMove(Play play)
 		{
 			BaseCombatRoom room = Singleton<CombatRoomMgr>.Instance.GetRoom();
 			if (room == null || !Singleton<CombatRoomMgr>.Instance.IsMyAttack || !room.IsInState(CombatStateType.WaitOperate) || !Singleton<SeqMgr>.Instance.IsEmpty())

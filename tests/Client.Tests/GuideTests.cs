@@ -1,5 +1,7 @@
 using System.IO;
 using System.Linq;
+using U2D.DesignPattern;
+using UnityEngine;
 using Xunit;
 
 namespace Client.Tests
@@ -10,6 +12,55 @@ namespace Client.Tests
 		public static string Newbie
 		{
 			get { return Path.Combine(Player.PlayerOptions.FindData(), "..", "..", "stubs", "Server", "newbie.json"); }
+		}
+
+		/// <summary>
+		/// Logs in a new player who has done the guides given, starts tutorial combat n from the tutorial
+		/// button and follows its guide: closes each tip, makes each guided swap, clicks the guided skill
+		/// slot and Cast button; while input is free, makes a plain move on the player's turn.
+		/// </summary>
+		private static void PlayTutorialCombat(Play play, int n, params string[] done)
+		{
+			play.Server.Options.StateFile = Newbie;
+			play.LogIn("alice", "刘备");
+			foreach (string guide in done)
+			{
+				play.Account("alice").Guides[guide] = 1;
+			}
+			play.Do("quit");
+			play.LogIn("alice", "刘备");
+			play.Do("click \"Normal UI Root (2D)/MainDlg/Panel/Grid/JiaoChengBtn\"");
+			Assert.True(play.RunUntil(() => play.Shown("GuideCheckpointDlg/GCBtn" + n) != null, 10));
+			play.Do("click \"Normal UI Root (2D)/GuideCheckpointDlg/GCBtn" + n + "\"");
+			for (int step = 0; step < 100 && play.Shown("CombatBonusDlg/Win") == null; step++)
+			{
+				string[] lines = play.Screen.Split('\n');
+				string[] runes = lines.Where(l => l.Contains("GuideClickDlg/Rune-") && l.Contains("sprite=")).Select(l => l.Split("/").Last().Split(' ')[0]).ToArray();
+				string[] guided = lines.Select(l => l.Split("  ")[0].Split("/")).Where(p => p.Length == 3 && p[1] == "GuideClickDlg").Select(p => p[2]).ToArray();
+				if (play.Shown("SystemMessageDlg/Content")?.Contains("text=") == true)
+				{
+					play.Do("click \"Fight UI Root (2D)/SystemMessageDlg/CoverImg/CoverPrefab\"");
+				}
+				else if (runes.Length == 2)
+				{
+					play.Do("click \"-Runes/" + runes[0] + "\"");
+					play.Do("click \"-Runes/" + runes[1] + "\"");
+				}
+				else if (guided.Contains("heroSkill1"))
+				{
+					play.Do("click \"Fight UI Root (2D)/FightDlg/heroSkill1/0/heroSkill1\"");
+				}
+				else if (guided.Contains("Cast"))
+				{
+					play.Do("click \"Fight UI Root (2D)/CombatGeneralInfoDlg/Cast\"");
+				}
+				else if (UICamera.acceptInputs == null || UICamera.acceptInputs.Count == 0)
+				{
+					CombatTests.PlayOneMove(play);
+				}
+				play.Run(1);
+			}
+			Assert.NotNull(play.Shown("CombatBonusDlg/Win"));
 		}
 
 		[Fact]
@@ -38,32 +89,33 @@ namespace Client.Tests
 		{
 			using (Play play = new Play())
 			{
-				play.Server.Options.StateFile = Newbie;
-				play.LogIn("alice", "刘备");
-				play.Account("alice").Guides["enterWorldTips"] = 1;
-				play.Account("alice").Guides["guideEnterCombat1"] = 1;
-				play.Do("quit");
-				play.LogIn("alice", "刘备");
-				play.Do("click \"Normal UI Root (2D)/MainDlg/Panel/Grid/JiaoChengBtn\"");
-				Assert.True(play.RunUntil(() => play.Shown("GuideCheckpointDlg/GCBtn1") != null, 10));
-				play.Do("click \"Normal UI Root (2D)/GuideCheckpointDlg/GCBtn1\"");
-				for (int step = 0; step < 40 && play.Shown("CombatBonusDlg/Win") == null; step++)
-				{
-					string[] runes = play.Screen.Split('\n').Where(l => l.Contains("GuideClickDlg/Rune-") && l.Contains("sprite=")).Select(l => l.Split("/").Last().Split(' ')[0]).ToArray();
-					if (play.Shown("SystemMessageDlg/Content") != null)
-					{
-						play.Do("click \"Fight UI Root (2D)/SystemMessageDlg/CoverImg/CoverPrefab\"");
-					}
-					else if (runes.Length == 2)
-					{
-						play.Do("click \"-Runes/" + runes[0] + "\"");
-						play.Do("click \"-Runes/" + runes[1] + "\"");
-					}
-					play.Run(1);
-				}
-				Assert.NotNull(play.Shown("CombatBonusDlg/Win"));
+				PlayTutorialCombat(play, 1, "enterWorldTips", "guideEnterCombat1");
 				Assert.Equal(1, play.Account("alice").Guides["guideCombat1"]);
 				Assert.Contains("switchRune:,52,53", play.Log.ToString());
+			}
+		}
+
+		[Fact]
+		public void TheSecondTutorialCombatIsPlayedToItsEndByFollowingItsGuide()
+		{
+			using (Play play = new Play())
+			{
+				// Its guide: collect polar (16,17), a line of four (44,52), then the general's skill cast twice.
+				PlayTutorialCombat(play, 2, "enterWorldTips", "guideEnterCombat1", "guideCombat1", "setGeneralCombat1", "setGeneralCombat2", "setGeneralCombat3", "guideEnterCombat2");
+				Assert.Equal(1, play.Account("alice").Guides["guideCombat2"]);
+				Assert.Contains("switchRune:,16,17,switchRune:,44,52,useSkill:", play.Log.ToString());
+			}
+		}
+
+		[Fact]
+		public void TheThirdTutorialCombatIsPlayedToItsEndByFollowingItsGuide()
+		{
+			using (Play play = new Play())
+			{
+				// Its guide: the general's skill, once ready, kills the enemy at one cast.
+				PlayTutorialCombat(play, 3, "enterWorldTips", "guideEnterCombat1", "guideCombat1", "setGeneralCombat1", "setGeneralCombat2", "setGeneralCombat3", "guideEnterCombat2", "guideCombat2", "guideEnterCombat3");
+				Assert.Equal(1, play.Account("alice").Guides["guideComabt3"]);
+				Assert.Matches("useSkill:,0,0,0\\]", play.Log.ToString());
 			}
 		}
 	}
