@@ -70,7 +70,7 @@ public class DjwsDungeon : BaseDungeon {
         base.StartCombat();
 
         // Guide combats start their own flow, so the shared start is skipped for them.
-        if (combatType == GlobalConst.COMBAT_TYPE_G1)
+        if (combatType == GlobalConst.COMBAT_TYPE_G1 || combatType == GlobalConst.COMBAT_TYPE_G2)
             return ;
 
         firstId = CombatCharacterIdList[0] ;

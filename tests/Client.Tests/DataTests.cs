@@ -36,7 +36,7 @@ namespace Client.Tests
 
 			Assert.Equal("吕布", data.Name);
 			Assert.Equal(8021, skill.ClassId);
-			Assert.Equal(4, skill.GetDataObject<SkillData>().Fire);
+			Assert.Equal(5, skill.GetDataObject<SkillData>().Water);
 			Assert.Equal(12, LoadObjectMgr.Instance.GetObjectDataByType((int)DataType.RUNE).Count);
 			MgrSchedule.Reset();
 		}
