@@ -70,7 +70,7 @@ public class DjwsDungeon : BaseDungeon {
         base.StartCombat();
 
         // Guide combats start their own flow, so the shared start is skipped for them.
-        if (combatType == GlobalConst.COMBAT_TYPE_G1)
+        if (combatType == GlobalConst.COMBAT_TYPE_G1 || combatType == GlobalConst.COMBAT_TYPE_G2)
             return ;
 
         firstId = CombatCharacterIdList[0] ;
@@ -87,7 +87,8 @@ public class DjwsDungeon : BaseDungeon {
     public override void StartNewRound() {
         base.StartNewRound() ;
         if (combatType == GlobalConst.COMBAT_TYPE_G1 || 
-                combatType == GlobalConst.COMBAT_TYPE_G2)
+                combatType == GlobalConst.COMBAT_TYPE_G2 ||
+                combatType == GlobalConst.COMBAT_TYPE_G3)
             return ;
 
         GetFCombatOperatorLog().RecordAllWhenStartNewRound(this) ;
@@ -165,8 +166,7 @@ public class DjwsDungeon : BaseDungeon {
         if (combatType == GlobalConst.COMBAT_TYPE_MIBAO || 
                 combatType == GlobalConst.COMBAT_TYPE_ZJQC || 
                 combatType == GlobalConst.COMBAT_TYPE_JDZH ||
-                combatType == GlobalConst.COMBAT_TYPE_LHLS ||
-                combatType == GlobalConst.COMBAT_TYPE_G3)
+                combatType == GlobalConst.COMBAT_TYPE_LHLS)
             return ;
 
         GetFCombatOperatorLog().RecordGameOver(GetWinerId()) ;
