@@ -53,7 +53,7 @@ namespace Server
 		/// <summary>Draws up to four other players as the opponents and clears the wins and the box.</summary>
 		private void DrawShadowEnemies(Account a)
 		{
-			a.ShadowEnemies = Accounts.Values.Where(o => o != a && o.Player != null).OrderBy(o => random.Next()).Take(4).Select(o => o.Name).ToList();
+			a.ShadowEnemies = Accounts.Values.Where(o => o != a && o.Player != null).OrderBy(o => Random.Next()).Take(4).Select(o => o.Name).ToList();
 			a.ShadowWins.Clear();
 			a.ShadowBoxOpened = false;
 		}

@@ -46,7 +46,7 @@ namespace Server
 			int monsterLevel = table == null ? 1 : Tables.Int(table, dungeonId, "monsterLevel");
 			CombatImpl c = new CombatImpl
 			{
-				combatId = a.NewId(), seed = random.Next(), dungeonId = dungeonId, combatMode = combatType,
+				combatId = a.NewId(), seed = Random.Next(), dungeonId = dungeonId, combatMode = combatType,
 				player = new CombatPlayerImpl
 				{
 					combatId = a.NewId(),

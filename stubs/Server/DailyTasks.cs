@@ -35,7 +35,7 @@ namespace Server
 		{
 			a.Tasks.Clear();
 			a.TaskKinds.Clear();
-			foreach (object[] t in TaskPool.OrderBy(t => random.Next()).Take(3))
+			foreach (object[] t in TaskPool.OrderBy(t => Random.Next()).Take(3))
 			{
 				int index = a.Tasks.Count;
 				a.Tasks.Add(new FullDailyTaskImpl { taskIndex = index, taskName = (string)t[0], taskDesc = (string)t[1], taskBonus = (string)t[2],

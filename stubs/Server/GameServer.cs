@@ -67,7 +67,8 @@ namespace Server
 		private readonly Dictionary<string, MethodInfo> commands = new Dictionary<string, MethodInfo>();
 		private readonly List<MethodInfo> enters = new List<MethodInfo>();
 		private readonly List<TcpListener> listeners = new List<TcpListener>();
-		private readonly Random random = new Random();
+		/// <summary>Draws the seeds, opponents, tasks and lottery slots; a test may seed it.</summary>
+		public Random Random = new Random();
 
 		public GameServer(ServerOptions options)
 		{

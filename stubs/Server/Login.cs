@@ -57,7 +57,7 @@ namespace Server
 				Send(s, 13, -1, 0, string.Empty, 0, 0, "登录信息有误。");
 				return;
 			}
-			Send(s, 13, 0, IsGm(s.Account) ? 1 : 0, "127.0.0.1", Options.GamePort, random.Next(), string.Empty);
+			Send(s, 13, 0, IsGm(s.Account) ? 1 : 0, "127.0.0.1", Options.GamePort, Random.Next(), string.Empty);
 			s.Account = null;
 		}
 

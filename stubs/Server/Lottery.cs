@@ -18,7 +18,7 @@ namespace Server
 		private List<LotteryInfoImpl> NewLottery()
 		{
 			List<int> classes = Tables["GeneralData"].Keys.Cast<string>().Select(int.Parse).Where(c => c != 4500).ToList();
-			return Enumerable.Range(0, 7).Select(i => new LotteryInfoImpl { classId = classes[random.Next(classes.Count)], canSelect = true }).ToList();
+			return Enumerable.Range(0, 7).Select(i => new LotteryInfoImpl { classId = classes[Random.Next(classes.Count)], canSelect = true }).ToList();
 		}
 
 		/// <summary>10251: the slots, made on first opening. 10312 {0, slots, open}.</summary>
@@ -54,7 +54,7 @@ namespace Server
 			{
 				update.LotteryFreeTimes = --p.LotteryFreeTimes;
 			}
-			int slot = slots[random.Next(slots.Count)];
+			int slot = slots[Random.Next(slots.Count)];
 			GeneralImpl g = s.Account.AddGeneral(new GeneralImpl { classId = s.Account.Lottery[slot].classId, level = 1, star = Tables.Int("GeneralData", s.Account.Lottery[slot].classId, "Star") }, Tables);
 			Send(s, MessageCode.MSG_UPDATE_GENERAL_INFO_CODE, g);
 			Send(s, MessageCode.MSG_UPDATE_PLAYER_INFO_CODE, update);

@@ -36,6 +36,8 @@ namespace Client.Tests
 				StateFile = Path.Combine(AppContext.BaseDirectory, "start.json"), DataDir = PlayerOptions.FindData()
 			});
 			Server.Log = line => Log.WriteLine("[server] " + line);
+			// Fixed draws: a played battle's seed, and so its end, are the same each run.
+			Server.Random = new Random(1);
 			Server.Start();
 			if (Directory.Exists(persistent))
 			{
