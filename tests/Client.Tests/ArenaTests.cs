@@ -118,7 +118,7 @@ namespace Client.Tests
 				Assert.True(play.RunUntil(() => play.Shown("FightDlg/monsterLifePro/monsterLife") != null, 15));
 				Assert.Equal(3, play.Account("alice").ChallengePoint);
 				Assert.IsType<YzzDungeon>(Singleton<CombatRoomMgr>.Instance.GetRoom());
-				Assert.True(play.RunUntil(() => { CombatTests.PlayOneMove(play); return play.Shown("CombatBonusDlg/CloseBtn") != null; }, 300));
+				Assert.True(CombatTests.PlayToTheBonus(play));
 				Assert.True(play.RunUntil(() => play.Shown("CombatBonusDlg/TextPanel/GetZhanGong/GetZhanGongLabel")?.Contains("text=10") == true, 15));
 				Assert.Equal(new[] { "bob-gid" }, play.Account("alice").ShadowWins);
 				Assert.Equal(10, play.Account("alice").Player.zhanGong);
@@ -136,7 +136,7 @@ namespace Client.Tests
 				Singleton<CombatRoomMgr>.Instance.TryToStartCombat(new CombatParaImpl { combatType = GlobalConst.COMBAT_TYPE_LHLS, dungeonId = 10 });
 				Assert.True(play.RunUntil(() => Singleton<CombatRoomMgr>.Instance.GetRoom() is LinHuaiLuSu, 15));
 				Assert.True(play.RunUntil(() => play.Screen.Split('\n').Count(l => l.StartsWith("-Runes/Rune-") && l.Contains("sprite=")) >= 64, 15));
-				Assert.True(play.RunUntil(() => { CombatTests.PlayOneMove(play); return play.Shown("CombatBonusDlg/CloseBtn") != null; }, 300));
+				Assert.True(CombatTests.PlayToTheBonus(play));
 				Assert.True(play.RunUntil(() => play.Shown("CombatBonusDlg/TextPanel/Cash/CashLabel")?.Contains("text=2000") == true, 15));
 				Assert.Equal(7000, play.Account("alice").Player.cash);
 				Assert.Equal(46, play.Account("alice").Player.con);

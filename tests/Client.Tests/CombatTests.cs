@@ -51,6 +51,12 @@ namespace Client.Tests
 			play.Do("drag \"-Runes/" + rune.name + "\" " + (cells[1] == cells[0] + 1 ? "76 0" : "0 -76"));
 		}
 
+		/// <summary>Plays the battle by drag until CombatBonusDlg shows (at most five minutes).</summary>
+		internal static bool PlayToTheBonus(Play play)
+		{
+			return play.RunUntil(() => { PlayOneMove(play); return play.Shown("CombatBonusDlg/CloseBtn") != null; }, 300);
+		}
+
 		[Fact]
 		public void ABattlePlayedToAWinGivesTheBonusAndOpensTheNextLevel()
 		{
@@ -61,7 +67,7 @@ namespace Client.Tests
 				Assert.True(play.RunUntil(() => play.Shown("CombatPlayerInfoDlg/HeroShow ( Sprite )") != null, 15));
 				// The whole battle, skeleton lines first; the win's exp (25) takes the player past level 1 (110).
 				play.Account("alice").Player.exp = 100;
-				Assert.True(play.RunUntil(() => { PlayOneMove(play); return play.Shown("CombatBonusDlg/CloseBtn") != null; }, 300));
+				Assert.True(PlayToTheBonus(play));
 				Assert.True(play.RunUntil(() => play.Shown("CombatBonusDlg/Win") != null, 10));
 				Assert.True(play.RunUntil(() => play.Shown("CombatBonusDlg/TextPanel/Cash/CashLabel")?.Contains("text=1200") == true, 10));
 				Assert.Equal(1, play.Account("alice").Player.dungeonId);
