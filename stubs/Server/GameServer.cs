@@ -104,8 +104,8 @@ namespace Server
 			}
 			MessageDispatcher.RegisterCallback(com.jaldelio.communicate.aio.MessageCode.ECHO_CODE, OnEcho);
 			MessageDispatcher.RegisterCallback((int)MobileMessages.kCloseChannel, OnClose);
-			Listen(Options.AaaPort);
-			Listen(Options.GamePort);
+			Options.AaaPort = Listen(Options.AaaPort);
+			Options.GamePort = Listen(Options.GamePort);
 		}
 
 		/// <summary>Stops listening, closes every connection and takes the callbacks back.</summary>
@@ -128,7 +128,8 @@ namespace Server
 			MessageDispatcher.UnregisterCallback((int)MobileMessages.kCloseChannel, OnClose);
 		}
 
-		private void Listen(int port)
+		/// <summary>Listens on the port (0: a free one) and gives the port it took.</summary>
+		private int Listen(int port)
 		{
 			TcpListener listener = new TcpListener(IPAddress.Loopback, port);
 			listener.Start();
@@ -156,6 +157,7 @@ namespace Server
 			});
 			thread.IsBackground = true;
 			thread.Start();
+			return ((IPEndPoint)listener.LocalEndpoint).Port;
 		}
 
 		private Session Find(Channel channel)

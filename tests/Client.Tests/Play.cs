@@ -2,8 +2,6 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using Player;
@@ -32,7 +30,7 @@ namespace Client.Tests
 		{
 			Server = new GameServer(new ServerOptions
 			{
-				AaaPort = FreePort(), GamePort = FreePort(), GmAccount = gmAccount,
+				AaaPort = 0, GamePort = 0, GmAccount = gmAccount,
 				StateFile = Path.Combine(AppContext.BaseDirectory, "start.json"), DataDir = PlayerOptions.FindData()
 			});
 			Server.Log = line => Log.WriteLine("[server] " + line);
@@ -43,15 +41,6 @@ namespace Client.Tests
 			{
 				Directory.Delete(persistent, true);
 			}
-		}
-
-		private static int FreePort()
-		{
-			TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-			l.Start();
-			int port = ((IPEndPoint)l.LocalEndpoint).Port;
-			l.Stop();
-			return port;
 		}
 
 		/// <summary>Starts the Player as the store's account, up to the login dialog.</summary>
