@@ -111,6 +111,7 @@ public class ShowRuneMgr : U2D.Mgrs.BaseMgrSingleton<ShowRuneMgr>
             curSelectRuneSprite = null;
         }
 
+        runeContainer2Res.Clear();
         base.Dispose();
     }
 

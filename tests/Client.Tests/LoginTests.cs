@@ -117,7 +117,7 @@ namespace Client.Tests
 		}
 
 		[Fact]
-		public void AKickGoesBackToTheLoginDialogWithTheCause()
+		public void AKickGoesBackToTheLoginDialogWithTheCauseAndTheGameCanBeEnteredAgain()
 		{
 			using (Play play = new Play())
 			{
@@ -125,6 +125,16 @@ namespace Client.Tests
 				play.Server.Execute("kick 账号在别处登录");
 				Assert.True(play.RunUntil(() => play.Shown("LoginDlg/ShowEnter/EnterBtn") != null, 10));
 				Assert.True(play.Prompted("账号在别处登录"));
+
+				play.Do("click \"Normal UI Root (2D)/LoginDlg/ShowEnter/EnterBtn\"");
+				Assert.True(play.RunUntil(() => play.Shown("MainLoginDlg/Name")?.Contains("text=刘备") == true, 20));
+				Assert.Contains("text=5000", play.Shown("MainLoginDlg/Cash"));
+				play.Do("click \"Normal UI Root (2D)/MainDlg/Panel/Grid/ZhanYiBtn\"");
+				Assert.True(play.RunUntil(() => play.Shown("CheckpointDlg/0/00/Btn0_00") != null, 10));
+				play.Do("click \"Normal UI Root (2D)/CheckpointDlg/0/00/Btn0_00\"");
+				Assert.True(play.RunUntil(() => play.Shown("EnterCombatDlg/FightBtn") != null, 10));
+				play.Do("click \"Normal UI Root (2D)/EnterCombatDlg/FightBtn\"");
+				Assert.True(play.RunUntil(() => play.Screen.Contains("\n-Runes/Rune-"), 15));
 			}
 		}
 
