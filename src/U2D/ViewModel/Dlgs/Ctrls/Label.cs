@@ -27,6 +27,7 @@ namespace U2D.ViewModel.Dlgs.Ctrls {
             AddMsg(UICtlMsg.LBM_DEL_COLLIDER, null, OnDelCollider);               //删除添加的BoxCollider
             AddMsg(UICtlMsg.CM_SET_ALPHA, null, OnSetAlpha);                     //设置Label透明度
             AddMsg(UICtlMsg.CM_GET_ALPHA, null, OnGetAlpha);                     //获取透明度
+            AddMsg(UICtlMsg.BTM_SET_TEXTCOLOR, null, OnSetTextColor);            //设置文字颜色
         }
         /// <summary>
         /// 创建
@@ -208,6 +209,16 @@ namespace U2D.ViewModel.Dlgs.Ctrls {
                 fAlpha = textLb.alpha;
             }
             return CtlMsgObject.Create(fAlpha);
+        }
+        /// <summary>
+        /// 设置Label文字颜色
+        /// </summary>
+        /// <param name="param">Color</param>
+        /// <param name="paramEx">object</param>
+        /// <returns></returns>
+        public CtlMsgObject OnSetTextColor(object param, object paramEx) {
+            this.Color = (Color)param;
+            return null;
         }
         /// <summary>
         /// Label文字改变时触发，想父窗口发送文字改变消息
