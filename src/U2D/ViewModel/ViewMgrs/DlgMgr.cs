@@ -56,7 +56,7 @@ namespace U2D.ViewModel.ViewMgrs
 
 		public static T GetCmdTarget<T>(string path) where T : CmdTarget
 		{
-			return root.GetCmdTarget(path) as T;
+			return root.GetCmdTarget<T>(path);
 		}
 
 		public static CmdTarget GetCmdTarget(string dlgName, string ctlPath)
