@@ -75,7 +75,21 @@ namespace Player
 				{
 					a.loop = false;
 				}
+				// The flying rune's trail (tk2dRuneMove) is drawn with the prefab's material.
+				if (c is TrailRenderer trail)
+				{
+					trail.material = new Material(Shader.Find("Unlit/Transparent Colored"));
+				}
 			};
+			// FightDlg's readouts that the cleared runes fly to (the element sprites, the life bars) sit on
+			// their side of the board, as the art lays them out: the hero's left, the monster's right.
+			Placeholder.Dressers.Add(go =>
+			{
+				if (go.transform.parent.name == "FightDlg" && (go.name.StartsWith("Hero") || go.name.StartsWith("monster")))
+				{
+					go.transform.localPosition = new Vector3(go.name.StartsWith("Hero") ? -400 : 400, 250, 0);
+				}
+			});
 			EngineLoop.Levels.Clear();
 			EngineLoop.Levels.AddRange(new[] { "InitGame", "Login", "Game" });
 			EngineLoop.LevelBuilder = BuildLevel;

@@ -65,6 +65,12 @@ namespace Client.Tests
 				EnterLevelOne(play, "alice");
 				play.Do("click " + Dlg + "EnterCombatDlg/FightBtn\"");
 				Assert.True(play.RunUntil(() => play.Shown("CombatPlayerInfoDlg/HeroShow ( Sprite )") != null, 15));
+				// The first line that hurts the monster lowers its life on screen too.
+				BaseCombatRoom room = Singleton<CombatRoomMgr>.Instance.GetRoom();
+				int life = room.GetCombatMonster().Life;
+				Assert.True(play.RunUntil(() => { PlayOneMove(play); return room.GetCombatMonster().Life < life; }, 60));
+				int hit = room.GetCombatMonster().Life;
+				Assert.True(play.RunUntil(() => play.Shown("monsterLifePro/monsterLife")?.Contains("text=" + hit + "/" + life) == true, 10));
 				// The whole battle, skeleton lines first; the win's exp (25) takes the player past level 1 (110).
 				play.Account("alice").Player.exp = 100;
 				Assert.True(PlayToTheBonus(play));

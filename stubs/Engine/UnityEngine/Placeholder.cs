@@ -14,8 +14,8 @@ namespace UnityEngine
 	{
 		private static readonly ConditionalWeakTable<GameObject, object> marked = new ConditionalWeakTable<GameObject, object>();
 
-		/// <summary>Tells which component types a placeholder makes on demand (legacy Animation, NGUI widgets, tk2d types).</summary>
-		public static readonly List<Func<Type, bool>> AutoComponentTypes = new List<Func<Type, bool>> { t => t == typeof(Animation) };
+		/// <summary>Tells which component types a placeholder makes on demand (legacy Animation, trails, NGUI widgets, tk2d types).</summary>
+		public static readonly List<Func<Type, bool>> AutoComponentTypes = new List<Func<Type, bool>> { t => t == typeof(Animation) || t == typeof(TrailRenderer) };
 
 		/// <summary>Sets up a component a placeholder made on demand, as the art would have set it (the host's part).</summary>
 		public static Action<Component> Made;
