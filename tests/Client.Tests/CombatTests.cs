@@ -250,6 +250,24 @@ namespace Client.Tests
 		}
 
 		[Fact]
+		public void AMonsterWithARuneTargetSkillReadyCastsItOnItsTurn()
+		{
+			using (Play play = new Play())
+			{
+				// Level 1's monster fields 谋士 (4046): 过河拆桥 needs 4 wood, 2 water and one rune.
+				((System.Collections.Hashtable)play.Server.Tables["DungeonDjws"]["1"])["monster"] = "4046";
+				BaseCombatRoom room = StartFight(play);
+				SgmrzCombatCharacter monster = room.GetCombatMonster();
+				room.AddPlayerPolar(new System.Collections.Generic.Dictionary<string, int> { { "Wood", 4 }, { "Water", 2 } }, monster.Id);
+				// The hero's life is within the skill's reach, so the AI casts it first; a line of 3 passes the turn.
+				room.GetCombatPlayer().Life = 1;
+				SetBoard(room, 0, 1, 1, 1, 10, 1);
+				room.SwitchRune(room.GetCurId(), 2, 10);
+				Assert.True(play.RunUntil(() => monster.GetFPolar().GetPolar("Wood") == 0, 15));
+			}
+		}
+
+		[Fact]
 		public void FleeingOnTheOwnTurnIsALoss()
 		{
 			using (Play play = new Play())
