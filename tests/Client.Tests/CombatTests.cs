@@ -65,6 +65,12 @@ namespace Client.Tests
 				EnterLevelOne(play, "alice");
 				play.Do("click " + Dlg + "EnterCombatDlg/FightBtn\"");
 				Assert.True(play.RunUntil(() => play.Shown("CombatPlayerInfoDlg/HeroShow ( Sprite )") != null, 15));
+				// The first line that hurts the monster lowers its life on screen too.
+				BaseCombatRoom room = Singleton<CombatRoomMgr>.Instance.GetRoom();
+				int life = room.GetCombatMonster().Life;
+				Assert.True(play.RunUntil(() => { PlayOneMove(play); return room.GetCombatMonster().Life < life; }, 60));
+				int hit = room.GetCombatMonster().Life;
+				Assert.True(play.RunUntil(() => play.Shown("monsterLifePro/monsterLife")?.Contains("text=" + hit + "/" + life) == true, 10));
 				// The whole battle, skeleton lines first; the win's exp (25) takes the player past level 1 (110).
 				play.Account("alice").Player.exp = 100;
 				Assert.True(PlayToTheBonus(play));
@@ -240,6 +246,24 @@ namespace Client.Tests
 				// Column 4 (cells 4, 12, ..., 60) is cleared; column 0 with the universal rune stays.
 				Assert.True(play.RunUntil(() => !room.GetRuneList().Any(r => r != null && r.id == bottom), 5));
 				Assert.Contains(room.GetRuneList(), r => r != null && r.id == universal);
+			}
+		}
+
+		[Fact]
+		public void AMonsterWithARuneTargetSkillReadyCastsItOnItsTurn()
+		{
+			using (Play play = new Play())
+			{
+				// Level 1's monster fields 谋士 (4046): 过河拆桥 needs 4 wood, 2 water and one rune.
+				((System.Collections.Hashtable)play.Server.Tables["DungeonDjws"]["1"])["monster"] = "4046";
+				BaseCombatRoom room = StartFight(play);
+				SgmrzCombatCharacter monster = room.GetCombatMonster();
+				room.AddPlayerPolar(new System.Collections.Generic.Dictionary<string, int> { { "Wood", 4 }, { "Water", 2 } }, monster.Id);
+				// The hero's life is within the skill's reach, so the AI casts it first; a line of 3 passes the turn.
+				room.GetCombatPlayer().Life = 1;
+				SetBoard(room, 0, 1, 1, 1, 10, 1);
+				room.SwitchRune(room.GetCurId(), 2, 10);
+				Assert.True(play.RunUntil(() => monster.GetFPolar().GetPolar("Wood") == 0, 15));
 			}
 		}
 
