@@ -67,8 +67,7 @@ namespace Server
 		{
 			g.id = NewId();
 			g.index = Generals.Count;
-			g.maxLife = tables.Int("GeneralData", g.classId, "BasicLifeEffect") * g.level;
-			g.attack = tables.Int("GeneralData", g.classId, "BasicAttackEffect") * g.level;
+			Rate(g, tables);
 			int skill = tables.Int("GeneralData", g.classId, "Skill");
 			g.skillList = skill == 0 ? new SkillInf[0] : new SkillInf[]
 			{
@@ -77,6 +76,13 @@ namespace Server
 			};
 			Generals.Add(g);
 			return g;
+		}
+
+		/// <summary>A general's life and attack at its level, by the game's own rule (UtilFormula) from its class's GeneralData effects.</summary>
+		public static void Rate(GeneralImpl g, Tables tables)
+		{
+			g.maxLife = UtilFormula.calcGeneralLife(g.level, g.star, tables.Int("GeneralData", g.classId, "BasicLifeEffect"));
+			g.attack = UtilFormula.calcGeneralAttack(g.level, tables.Int("GeneralData", g.classId, "BasicAttackEffect"));
 		}
 	}
 }

@@ -253,8 +253,7 @@ namespace Server
 			{
 				main.exp = Math.Min(main.exp, NeedExp(max));
 			}
-			main.maxLife = Tables.Int("GeneralData", main.classId, "BasicLifeEffect") * main.level;
-			main.attack = Tables.Int("GeneralData", main.classId, "BasicAttackEffect") * main.level;
+			Account.Rate(main, Tables);
 			a.Player.cash -= cash;
 			Send(s, MessageCode.MSG_STRENGTH_GENERAL_CODE, 0);
 			RemoveGenerals(s, vices);
@@ -319,8 +318,7 @@ namespace Server
 			}
 			main.level = Math.Min(main.level + 1, 150);
 			main.exp = 0;
-			main.maxLife = Tables.Int("GeneralData", main.classId, "BasicLifeEffect") * main.level;
-			main.attack = Tables.Int("GeneralData", main.classId, "BasicAttackEffect") * main.level;
+			Account.Rate(main, Tables);
 			a.Player.cash -= needCash;
 			Send(s, MessageCode.MSG_UPDATE_GENERAL_INFO_CODE, main);
 			SendCash(s);

@@ -147,6 +147,8 @@ namespace Client.Tests
 				play.Do("click \"Normal UI Root (2D)/GeneralStrengthDlg/PlayerInfo/TuJianInfo\"");
 				Assert.True(play.RunUntil(() => play.Shown("GeneralStrengthDlg/Level")?.Contains("text=3/40") == true, 5));
 				Assert.Contains("text=60/156", play.Shown("GeneralStrengthDlg/Exp"));
+				string life = "text=" + UtilFormula.calcGeneralLife(3, g.star, play.Server.Tables.Int("GeneralData", g.classId, "BasicLifeEffect"));
+				Assert.True(play.RunUntil(() => play.Shown("GeneralStrengthDlg/Life")?.EndsWith(life) == true, 3));
 				Assert.Equal(3, g.level);
 				Assert.Equal(4920, a.Player.cash);
 				Assert.Empty(a.Books);
