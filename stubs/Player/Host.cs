@@ -150,12 +150,14 @@ namespace Player
 					Make("HotKey", "HotKey");
 					break;
 				case "Game":
-					Make("Normal UI Root (2D)", "UIRoot");
-					Make("Fight UI Root (2D)", "UIRoot");
-					// The battle's effects map the board to the screen through the fight root's camera.
-					new GameObject("Camera").AddComponent<Camera>().transform.parent = GameObject.Find("Fight UI Root (2D)").transform;
+					// The battle's effects map the board to the screen through the fight root's camera; the
+					// flights to MainDlg's buttons go through the back, normal and common roots' cameras.
+					foreach (string root in new[] { "Normal UI Root (2D)", "Fight UI Root (2D)", "Back UI Root (2D)", "Common UI Root (2D)" })
+					{
+						Make(root, "UIRoot");
+						new GameObject("Camera").AddComponent<Camera>().transform.parent = GameObject.Find(root).transform;
+					}
 					Make("UI Root (3D)", "UIRoot");
-					Make("Back UI Root (2D)", "UIRoot");
 					Make("tk2dCamera", "UnityEngine.Camera");
 					Make("Background", "tk2dSprite");
 					// The battle's scene objects: the sprites (hero, monster), the runes, the board's
