@@ -117,6 +117,11 @@ namespace Client.Tests
 				PlayTutorialCombat(play, 3, "enterWorldTips", "guideEnterCombat1", "guideCombat1", "setGeneralCombat1", "setGeneralCombat2", "setGeneralCombat3", "guideEnterCombat2", "guideCombat2", "guideEnterCombat3");
 				Assert.Equal(1, play.Account("alice").Guides["guideComabt3"]);
 				Assert.Matches("useSkill:,0,0,0\\]", play.Log.ToString());
+				// Back on the tutorial map, the button-unlock dialog flies the campaign button to MainDlg and closes.
+				play.Do("click \"Fight UI Root (2D)/CombatBonusDlg/CloseBtn\"");
+				Assert.True(play.RunUntil(() => play.Shown("MDShowBtnDlg/BtnMagic/BtnSprite") != null, 15));
+				Assert.True(play.RunUntil(() => play.Shown("MDShowBtnDlg") == null, 10));
+				Assert.NotNull(play.Shown("MainDlg/Panel/Grid/ZhanYiBtn"));
 			}
 		}
 

@@ -33,6 +33,11 @@ public class UIImageButton : MonoBehaviour
 			if (mTarget == null)
 			{
 				mTarget = GetComponent<UISprite>() ?? gameObject.GetComponentInChildren<UISprite>();
+				// The art draws the button's sprite from an atlas that holds the sprites it names.
+				if (mTarget != null && mTarget.atlas == null)
+				{
+					mTarget.atlas = gameObject.AddComponent<UIAtlas>();
+				}
 			}
 			return mTarget;
 		}
