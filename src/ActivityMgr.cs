@@ -165,9 +165,14 @@ public class ActivityMgr : BaseMgrSingleton<ActivityMgr>
 
     public string GetActivityDesc(int type)
     {
-        // Indexes directly, so any type throws KeyNotFoundException, since this dictionary is
+        // Returns an empty string for any type without a description, since this dictionary is
         // created empty and never filled.
-        return activeDesc[type];
+        string desc;
+        if (activeDesc.TryGetValue(type, out desc))
+        {
+            return desc;
+        }
+        return string.Empty;
     }
 
     public T GetActivityAttrib<T>(int type)
