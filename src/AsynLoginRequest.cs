@@ -595,6 +595,11 @@ public class AsynLoginRequest
 	//For HeartBeat
 	public void OnChannelDisconnect()
 	{
+		if (GetLoginResult() != PROCESSING)
+		{
+			return;
+		}
+
 		// && binds tighter than ||, so this fails the request if either channel that is still held
 		// is dead.
 		if (AAAChannel != null && !AAAChannel.IsAlive() || GSChannel != null && !GSChannel.IsAlive())
