@@ -262,8 +262,17 @@ public class AsynReloginRequest
 
 	private void ReplyGsConnect(bool connected, System.Object state, Channel channel)
 	{
-		// Unlike the other handlers, this does not check the result, so a connect reply after a
-		// cancel still goes on unless the state has moved.
+		// Like the other handlers, this returns once the request is no longer processing, and
+		// closes a channel that connects after that.
+		if (GetReloginResult() != PROCESSING)
+		{
+			if (connected && channel != null)
+			{
+				channel.Close();
+			}
+			return;
+		}
+
 		if (curState != WAIT_CONNECT_GS)
 		{
 			return;
