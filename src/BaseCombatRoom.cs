@@ -649,6 +649,7 @@ public abstract class BaseCombatRoom : Basic
         if (IsInState(CombatStateType.Operating))
         {
             forceEndGameFlag = true;
+            winerId = id;
             return;
         }
         EndGame(id);
