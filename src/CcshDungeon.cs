@@ -30,8 +30,9 @@ public class CcshDungeon : BaseDungeon {
 
     public override void Dispose() {
         base.Dispose() ;
-        // attackTimer is created only in StartCombat, so Dispose expects StartCombat to have run.
-        attackTimer.Dispose() ;
+        // attackTimer is created only in StartCombat, so it may still be null here.
+        if (attackTimer != null)
+            attackTimer.Dispose() ;
     }
 
     public override void StartCombat() {
