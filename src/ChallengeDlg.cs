@@ -102,7 +102,7 @@ public class ChallengeDlg : Dialog
     /// </summary>
     private CtlMsgObject OnClose(object param, object paramEx)
     {
-        MainDlg.OpenDlg("MainLoginDlg");
+        this.Cleanup();
         return null;
     }
 
