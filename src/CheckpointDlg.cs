@@ -17,10 +17,10 @@ public class CheckpointDlg : EmbedDlg {
 	const int LEVEL_COUNT = 5;
 	const int SHOW_PAGE_COUNT = 4;
 	/// <summary>
-	/// Integer division happens before CeilToInt, so the rounding has no effect; for example 42 / 5
-	/// gives 8, not 9.
+	/// The division is done in floating point before CeilToInt, so a partial last page counts; for
+	/// example 42 / 5 gives 9.
 	/// </summary>
-	private int MAX_PAGE = Mathf.CeilToInt(GlobalFunction.DUNGEON_MAX / LEVEL_COUNT);
+	private int MAX_PAGE = Mathf.CeilToInt(GlobalFunction.DUNGEON_MAX / (float)LEVEL_COUNT);
 	private int curMaxDungeonId = 1;
 	//上一次进入关卡一览打开时最大可挑战的关卡ID，用来显示表现优化
 	private int maxCanEnterDungeon {
@@ -158,11 +158,17 @@ public class CheckpointDlg : EmbedDlg {
 	}
 
 	CtlMsgObject OnLastPageBtn(object param, object paramEx) {
+		if(isMoving) {
+			return null;
+		}
 		MovePage(false);
 		return null;
 	}
 
 	CtlMsgObject OnNextPageBtn(object param, object paramEx) {
+		if(isMoving) {
+			return null;
+		}
 		MovePage(true);
 		return null;
 	}
