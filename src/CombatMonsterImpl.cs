@@ -151,8 +151,7 @@ public class CombatMonsterImpl : CombatMonsterInf
 
 	/// <summary>
 	/// Writes a count byte, then for each field id its id byte and its value. A null object writes
-	/// a single 0 count. An empty fields array writes nothing at all, so the reader would take the
-	/// next byte as the count.
+	/// a single 0 count. An empty fields array also writes a single 0 count.
 	/// </summary>
 	public static void Serialize(PackOutstream packStream, CombatMonsterInf packOb, int[] fields)
 	{
@@ -165,6 +164,7 @@ public class CombatMonsterImpl : CombatMonsterInf
 		int len = fields.Length;
 		if (len < 1)
 		{
+			packStream.WriteUint8(0);
 			return;
 		}
 		packStream.WriteUint8((uint)len);
