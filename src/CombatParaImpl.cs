@@ -172,8 +172,8 @@ public class CombatParaImpl : CombatParaInf
 	}
 
 	/// <summary>
-	/// A null object writes a single 0. An object with no fields set writes nothing, so the reader
-	/// then consumes the following byte as its count.
+	/// A null object writes a single 0. An object with no fields set also writes a single 0, so the
+	/// reader sees a count of zero.
 	/// </summary>
 	public static void Serialize(PackOutstream packStream, CombatParaImpl packOb)
 	{
@@ -224,6 +224,7 @@ public class CombatParaImpl : CombatParaInf
 		int len = fields.Length;
 		if (len < 1)
 		{
+			packStream.WriteUint8(0);
 			return;
 		}
 		packStream.WriteUint8((uint)len);
