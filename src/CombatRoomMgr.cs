@@ -666,7 +666,7 @@ public class CombatRoomMgr : BaseMgrSingleton<CombatRoomMgr>
         {
             return;
         }
-        this.room.UseSkill(this.GetMyCombatPlayerId(), generalId, 0, runeIndexs);
+        this.room.UseSkill(this.GetMyCombatPlayerId(), generalId, skillPos, runeIndexs);
     }
 
 	public void DoFlee()
