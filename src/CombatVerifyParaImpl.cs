@@ -149,8 +149,7 @@ public class CombatVerifyParaImpl : CombatVerifyParaInf
 	}
 
 	/// <summary>
-	/// Null writes a single 0 count. With nothing set, nothing is written at all, which leaves the
-	/// reader out of step.
+	/// Null writes a single 0 count. With nothing set, a single 0 count is written as well.
 	/// </summary>
 	public static void Serialize(PackOutstream packStream, CombatVerifyParaImpl packOb)
 	{
@@ -197,6 +196,7 @@ public class CombatVerifyParaImpl : CombatVerifyParaInf
 		int len = fields.Length;
 		if (len < 1)
 		{
+			packStream.WriteUint8(0);
 			return;
 		}
 		packStream.WriteUint8((uint)len);
