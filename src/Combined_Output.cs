@@ -140,10 +140,11 @@ public class BenefitImpl : BenefitInf {
 			serializeFieldss[i] = serializeFields[i];
 		}
 		int fieldCount = serializeFieldss.Length;
-		// When no field has been set, nothing at all is written, not even a zero count. The null
-		// case above does write a single zero byte, so the two cases produce different bytes.
+		// When no field has been set, a lone zero count is written, the same bytes as the null
+		// case above.
 		if (fieldCount < 1) 
 		{
+			packStream.WriteUint8(0);
 			return;
 		}
 		packStream.WriteUint8((uint)fieldCount);
@@ -852,11 +853,11 @@ public class BookImpl : BookInf {
 			return;
 		}
 
-		// A null fields array throws here. An empty one writes nothing, not even a zero count, and
-		// Deserialize reads the next byte as the count.
+		// A null fields array throws here. An empty one writes a zero count, as for a null book.
 		int fieldCount = fields.Length;
 		if (fieldCount < 1) 
 		{
+			packStream.WriteUint8(0);
 			return;
 		}
 		packStream.WriteUint8((uint)fieldCount);
