@@ -58,7 +58,7 @@ public class CopyGeneralImpl : CopyGeneralInf
 	}
 
 	/// <summary>
-	/// A null object writes a single 0 count. An empty fields array writes nothing.
+	/// A null object or an empty fields array writes a single 0 count.
 	/// </summary>
 	public static void Serialize(PackOutstream packStream, CopyGeneralInf packOb, int[] fields)
 	{
@@ -71,6 +71,7 @@ public class CopyGeneralImpl : CopyGeneralInf
 		int len = fields.Length;
 		if (len < 1)
 		{
+			packStream.WriteUint8(0);
 			return;
 		}
 		packStream.WriteUint8((uint)len);
