@@ -100,9 +100,9 @@ public class CxbzDungeon : BaseDungeon {
 
         Hashtable msgInfo = new Hashtable() ;
         msgInfo["type"] = GameMessageType.SetCombatRound ;
-        // Both values are sent as they are: the remaining rounds as leftRound - round, and the
+        // Both values are sent as they are: the remaining rounds as leftRound, and the
         // maximum as leftRound.
-        msgInfo["round"] = leftRound - round ;
+        msgInfo["round"] = leftRound ;
         msgInfo["maxRound"] = leftRound ;
         Singleton<CombatMgr>.Instance.SetGameMessage(msgInfo);
 
@@ -145,7 +145,7 @@ public class CxbzDungeon : BaseDungeon {
             }
 
             if (tempPolar == "Water") {
-                // Water raises the monster's Life, since the negative damage is added below.
+                // Water raises the monster's Life, since the negative damage is subtracted below.
                 damageToMonster -= runeAttack * tempcount ;
             }
         }
@@ -157,7 +157,7 @@ public class CxbzDungeon : BaseDungeon {
         if (character.Life > playerLife)
             character.Life = playerLife ;
 
-        monster.Life += damageToMonster ;
+        monster.Life -= damageToMonster ;
         if (monster.Life < 0)
             monster.Life = 0 ;
         if (monster.Life > monsterLife)
