@@ -319,6 +319,7 @@ public class DjwsDungeon : BaseDungeon {
                 for (j = 0; j < count; j++) {
                     rune = GetRuneList()[i];
                     if (rune == null) {
+                        i = Singleton<RuneMgr>.Instance.GetIndexByDir(i, dir);
                         continue ;
                     }
                     hashTemp.Remove(i);
