@@ -58,8 +58,8 @@ public class DjwsScoreInfoImpl : DjwsScoreInfoInf
 	}
 
 	/// <summary>
-	/// A score beyond the 16-bit range loses its high bits when written. A null object writes a
-	/// single 0 count, and an empty fields array writes nothing.
+	/// A score beyond the 16-bit range loses its high bits when written. A null object or an
+	/// empty fields array writes a single 0 count.
 	/// </summary>
 	public static void Serialize(PackOutstream packStream, DjwsScoreInfoInf packOb, int[] fields)
 	{
@@ -72,6 +72,7 @@ public class DjwsScoreInfoImpl : DjwsScoreInfoInf
 		int len = fields.Length;
 		if (len < 1)
 		{
+			packStream.WriteUint8(0);
 			return;
 		}
 		packStream.WriteUint8((uint)len);
