@@ -639,7 +639,7 @@ public class EnterCombatDlg : EmbedDlg
         ob.Pos = new Vector2(0, 200 - 55 * index);
         CmdTarget selectBtn = ob.GetCmdTarget("NormalImg ( Sprite )");
         selectBtn.AddComponent<ListViewContent>().listView = listView;
-        // The press message carries the row name, which OnSelectRankItem uses to find it.
+        // The press message carries the row's path, which OnSelectRankItem uses to find it.
         p.AddMsg(UICtlMsg.BN_PRESS_DOWN, "" + index + "/NormalImg ( Sprite )", OnSelectRankItem);
         return ob;
     }
@@ -821,8 +821,13 @@ public class EnterCombatDlg : EmbedDlg
         // The old highlight is removed first so only one row is marked at a time.
         if (selectOb != null)
             selectOb.SendMsg("SelectImg ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false, 0);
-        string name = param.ToString();
-        string path = string.Format("Panel/Grid/{0}", name);
+        // The press names the row's control path, "<row>/NormalImg ( Sprite )"; rows sit under
+        // the container of their page, four to a page, as OnShowRank places them.
+        string name = param.ToString().Split('/')[0];
+        int row;
+        if (!int.TryParse(name, out row))
+            return null;
+        string path = string.Format("Panel/{0}/{1}", row / 4 % 2, name);
         CmdTarget ob = GetCmdTarget(path);
         // An unknown row keeps the earlier selection cleared and nothing selected.
         if (ob == null)
