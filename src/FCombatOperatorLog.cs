@@ -344,10 +344,10 @@ public class FCombatOperatorLog : FComponent
             return;
         }
        
-        // OpenOrCreate does not truncate, so a shorter log leaves bytes of an older, longer file
-        // at the end. Lines are written as raw UTF-8, with no length prefix, each followed by a
+        // Create truncates any older file for the same room and player before writing.
+        // Lines are written as raw UTF-8, with no length prefix, each followed by a
         // newline.
-        FileStream fileStream = new FileStream(fileName, FileMode.OpenOrCreate);
+        FileStream fileStream = new FileStream(fileName, FileMode.Create);
         BinaryWriter writer = new BinaryWriter(fileStream);
         for (int i = 0; i < logContent.Count; i++)
         {
