@@ -128,9 +128,8 @@ public class FPlayerOperatorLog : FComponent
 		{
 			return;
 		}
-		// OpenOrCreate does not truncate, so a shorter log leaves the tail of an earlier, longer
-		// file in place.
-		FileStream output = new FileStream(path, FileMode.OpenOrCreate);
+		// Create truncates any earlier file, so only the current log remains.
+		FileStream output = new FileStream(path, FileMode.Create);
 		BinaryWriter binaryWriter = new BinaryWriter(output);
 		// Header order: dungeon level, player level, then one line listing every combat general,
 		// then one line per action.
