@@ -230,10 +230,11 @@ public class FarmImpl : FarmInf {
 			packArrLess[i] = packArr[i];
 		}
 		int i_packArrLength = packArrLess.Length;
-		// When nothing was set, no bytes at all are written, not even a zero count, so the reader
-		// must not expect this record.
-		if ( i_packArrLength < 1 )
+		// When nothing was set, a single zero count byte is written, the same as for a null farm.
+		if ( i_packArrLength < 1 ) {
+			packStream.WriteUint8(0);
 			return;
+		}
 		
 		packStream.WriteUint8((uint) i_packArrLength);
 		for (int i=0; i<i_packArrLength; i++)
