@@ -348,6 +348,11 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 		else
 		{
 			Farm farm = GetFarmByGid(gid);
+			if (farm == null)
+			{
+				sentry.Dispose();
+				return;
+			}
 			if (farm.sentry != null)
 			{
 				farm.sentry.Dispose();
@@ -646,6 +651,10 @@ public class FarmMgr : U2D.Mgrs.BaseMgrSingleton<FarmMgr> {
 
 		// The condition table holds the keys NeedLevel and NeedCash for each ground index.
 		Dictionary<string, int> addGroundConDic = GetAddGroundCondition(index); // 扩建土地的条件
+		if (addGroundConDic == null)
+		{
+			return;
+		}
 
 		if (myFarm.Level < addGroundConDic["NeedLevel"])
 		{
