@@ -131,10 +131,12 @@ public class FarmOperLogImpl : FarmOperLogInf {
 			return;
 		}
 		// Every id in fields is written, whether or not it was set, and an empty fields array
-		// writes nothing at all.
+		// writes a zero count.
 		int i_packArrLength = fields.Length;
-		if ( i_packArrLength < 1 )
+		if ( i_packArrLength < 1 ) {
+			packStream.WriteUint8(0);
 			return;
+		}
 		
 		packStream.WriteUint8((uint) i_packArrLength);
 		for (int i=0; i<i_packArrLength; i++)
