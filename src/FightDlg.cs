@@ -478,6 +478,7 @@ public class FightDlg : Dialog
     {
         //没有连击的，需要立即显示的。
         int id = (int)para["id"];
+        bool started = false;
         Dictionary<int, int> info = para["info"] as Dictionary<int, int>;
         int damage = 0;
         foreach (int reId in info.Keys)
@@ -497,14 +498,20 @@ public class FightDlg : Dialog
             {
                 monster.GetActionController().Run("MonsterHit");
                 this.ShowMonsterCorverSprite(null);
+                started = true;
                 StartCoroutine(CoroutineChangeData(monster, "MonsterHit", t));
             }
             else if (id == monsterId && monsterId != reId)
             {
                 hero.GetActionController().Run("HeroHit");
                 ShowHeroCoverSprite(null);
+                started = true;
                 StartCoroutine(CoroutineChangeData(hero , "HeroHit",t));
             }
+        }
+        if (!started)
+        {
+            delayAttackList.Remove((int)para["comboIndex"]);
         }
     }
 
