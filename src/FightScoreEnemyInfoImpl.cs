@@ -205,10 +205,11 @@ public class FightScoreEnemyInfoImpl : FightScoreEnemyInfoInf {
 			packArrLess[i] = packArr[i];
 		}
 		int i_packArrLength = packArrLess.Length;
-		// With no fields set, nothing is written, not even a count, so the reader would read the
-		// next record's bytes as this count.
-		if ( i_packArrLength < 1 )
+		// With no fields set, only a zero count byte is written.
+		if ( i_packArrLength < 1 ) {
+			packStream.WriteUint8(0);
 			return;
+		}
 		
 		packStream.WriteUint8((uint) i_packArrLength);
 		for (int i=0; i<i_packArrLength; i++)
