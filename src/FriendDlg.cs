@@ -18,6 +18,7 @@ public class FriendDlg : EmbedDlg
     /// </summary>
     private int dlgState = FindFriendState;
     private CmdTarget[] preobList;
+    private int showVersion = 0;
     private GameObject imgs;
     /// <summary>
     /// Guards the message dialog from being opened again while a previous open is still in
@@ -107,11 +108,12 @@ public class FriendDlg : EmbedDlg
             && preobList.Length > 0)
         {
             // Each row is disposed and the array is dropped, so a hook firing later sees null;
-            // HookRefreshQieCuoBtns does not check for that.
+            // HookRefreshQieCuoBtns checks for that.
             for (int i = 0; i < preobList.Length; i++)
             {
                 var cmd = preobList[i];
-                cmd.Dispose();
+                if (null != cmd)
+                    cmd.Dispose();
             }
             preobList = null;
         }
@@ -130,7 +132,10 @@ public class FriendDlg : EmbedDlg
     {
         // Waiting until the end of the frame lets the Dispose and Reposition calls made by
         // CleanFriends in ChangeState take effect before new rows are built.
+        int version = ++showVersion;
         yield return new WaitForEndOfFrame();
+        if (version != showVersion)
+            yield break;
         var Grid = GetCmdTarget("Panel/Grid");
         var Panel = GetCmdTarget("Panel");
         int i = 0;
@@ -503,11 +508,15 @@ public class FriendDlg : EmbedDlg
         {
             var fightScoreFriend = Singleton<FightScoreCombatMgr>.Instance.getFightScoreFriendList();
 
-            // preobList is read here without a null check, so this relies on ShowFriends having
-            // already filled the list.
+            // preobList is null until ShowFriends fills it, and an interrupted fill leaves null
+            // slots.
+            if (null == preobList)
+                return;
             for (int i = 0; i < preobList.Length; i++)
             {
                 var _preobList = preobList[i];
+                if (null == _preobList)
+                    continue;
                 var iid = _preobList.name;
                 var _friendInfo = Singleton<FriendMgr>.Instance.GetFriendInfoByIid(iid);
                 if (null == _friendInfo)
