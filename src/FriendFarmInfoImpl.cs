@@ -133,10 +133,11 @@ public class FriendFarmInfoImpl : FriendFarmInfoInf {
 		// The caller picks which fields go out; set flags are ignored here, so unset fields are
 		// sent with their default values.
 		int i_packArrLength = fields.Length;
-		// An empty fields array writes nothing, which the reader cannot tell apart from what
-		// follows.
-		if ( i_packArrLength < 1 )
+		// An empty fields array is written as one zero count byte.
+		if ( i_packArrLength < 1 ) {
+			packStream.WriteUint8(0);
 			return;
+		}
 		
 		packStream.WriteUint8((uint) i_packArrLength);
 		for (int i=0; i<i_packArrLength; i++)
