@@ -54,7 +54,7 @@ public class FriendInfo
 		icon = impl.icon;
 		gid = impl.gid;
 
-		if (impl.hasCombatGenerals())
+		if (impl.hasCombatGenerals() && impl.combatGenerals != null)
 		{
 			FriendGeneralImpl[] gens = (FriendGeneralImpl[])impl.combatGenerals;
 			combatGeneral = new FriendGeneralInfo[gens.Length];
