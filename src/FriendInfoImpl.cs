@@ -293,6 +293,7 @@ public class FriendInfoImpl : FriendInfoInf
 
         if (fieldsLength < 1)
         {
+            packStream.WriteUint8(0);
             return;
         }
 
