@@ -211,8 +211,8 @@ public class FriendTalkDlg : ModalDlg
 
     CtlMsgObject OnFriendTalk(object param, object paramEx)
     {
-        // Sends whatever is in the label. If the placeholder was never cleared, that text is sent
-        // as the message.
+        // Sends whatever is in the label. Nothing is sent while the placeholder is still shown.
+        if (!startWrite) return null;
         string content = GetCmdTarget<Label>("Content/label").Text;
         if(content.Length == 0) return null;
         Singleton<FriendMgr>.Instance.SendMessage(reciverIid, content);
