@@ -322,7 +322,10 @@ public class GameMgr : BaseMgrSingleton<GameMgr>
         if (null != audioClip)
         {
             yield return new WaitForSeconds(audioClip.length);
-            U2DHelper.Instance.StartCoroutine(this.CoroutinePlayBgSound(loopSoundName, true));
+            if (curPlaySoundName == onceSoundName)
+            {
+                U2DHelper.Instance.StartCoroutine(this.CoroutinePlayBgSound(loopSoundName, true));
+            }
         }
     }
 
