@@ -372,6 +372,7 @@ public class GeneralEvolutionDlg : EmbedDlg {
 			return;
 		}
 		ctlToClassId.Clear();
+		viceGeneralIds.Clear();
 		int i1 = 1;
 		i1 = SetItemMaterial(i1);
 		Dictionary<int, List<int>> needViceGenerals = DesignPattern.Singleton<GeneralEvolutionMgr>.Instance.getGeneralByStarAndQuality(general.star, general.quality);
@@ -624,6 +625,7 @@ public class GeneralEvolutionDlg : EmbedDlg {
 		// Only a star change counts as a finished evolution. Other general updates while the
 		// screen is visible do not trigger the result animation.
 		if(general.star != _star) {
+			_star = general.star;
 			PlaySound();
 			GlobalFunction.Prompt("进化成功");
 			string type = evolutionType;
@@ -737,13 +739,17 @@ public class GeneralEvolutionDlg : EmbedDlg {
 				tn.onFinished = delegate(UITweener tween) {
 					UITweenUtil.TweenUIAlpha(life, new TweenParam<float>(0f, 1f, 0.2f, 0f,(U2D.ViewModel.Dlgs.Ctrls.CmdTarget sender)=>{
 						life.Text=newLife.ToString();
-						// _star is updated only after the life tween ends, and the screen is
-						// rebuilt from here. If life did not increase, this rebuild does not run.
+						// The screen is rebuilt from here once the life tween ends. If life did
+						// not increase, RebuildLater rebuilds it after the same time.
 						_star = general.star;
 						SetGeneralInfo(general.gameId);
 					}));
 				};
+			} else {
+				CmdTarget.StartCoroutine(RebuildLater(general.gameId));
 			}
+		} else {
+			CmdTarget.StartCoroutine(RebuildLater(general.gameId));
 		}
 		double sx = newSkillX - oldSkillX;
 		double sy = newSkillY - oldSkillY;
@@ -789,6 +795,17 @@ public class GeneralEvolutionDlg : EmbedDlg {
 				// Once the count-up ends, the cost part shows 0 next to the new cash total.
 				Cash.Text= "0/" + DesignPattern.Singleton<MeMgr>.Instance.GetMe().GetFEconomy().Cash;
 			};
+		}
+	}
+
+	/// <summary>
+	/// Rebuilds the screen once the attribute tweens (1.2 s count and 0.2 s fade) are over, as the
+	/// life tween does, so the rebuild does not cut them short.
+	/// </summary>
+	private IEnumerator RebuildLater(int id) {
+		yield return new WaitForSeconds(1.4f);
+		if(Visibled && this.mainGeneralId == id) {
+			SetGeneralInfo(id);
 		}
 	}
 
