@@ -444,6 +444,7 @@ public class GeneralImpl : GeneralInf
 
         if (fieldsLength < 1)
         {
+            packStream.WriteUint8(0);
             return;
         }
 
