@@ -622,9 +622,9 @@ public class GeneralStrengthDlg : EmbedDlg
 	private void SetGeneralPreobInfo(CmdTarget ob, ShowGeneral general)
 	{
 		Sprite cmdTarget = ob.GetCmdTarget<Sprite>("BookImg ( Sprite )");
-		cmdTarget.OnSetUIAtlas(itemImgs.GetComponent<UIAtlas>());
+		cmdTarget.OnSetUIAtlas(imgs.GetComponent<UIAtlas>());
 		cmdTarget.OnSetSprite(general.portrait);
-		IAtlas.Sprite sprite = itemImgs.GetComponent<UIAtlas>().GetSprite(general.portrait);
+		IAtlas.Sprite sprite = imgs.GetComponent<UIAtlas>().GetSprite(general.portrait);
 		cmdTarget.OnSetScale(sprite.outer.width * 0.6f, sprite.outer.height * 0.6f);
 		ob.GetCmdTarget<Label>("BookLevel").Text = general.level.ToString();
 		ob.GetCmdTarget<Label>("BookExp").Text = general.exp.ToString();
