@@ -25,6 +25,7 @@ public class GlobalFunction
     #region Cache Field
     private static Dictionary<string, int> changeDic = new Dictionary<string, int>();
     private static readonly string[] qualityColors = new string[] { "e6e6e6", "edbb10", "10a1ed", "ed1010", "d410ed" };
+    private static readonly Random sharedRandom = new Random((int)DateTime.Now.Ticks);
     #endregion
 
     private static bool isOpenLoadingDlg = false;
@@ -286,9 +287,9 @@ public class GlobalFunction
     /// </summary>
     public static int RandomNum(int count)
     {
-        // A new generator is seeded from the clock on every call, so calls within the same tick
-        // return the same number. count must be positive.
-        Random rd = new Random((int)DateTime.Now.Ticks);
+        // One shared generator, seeded once from the clock, serves every call. count must be
+        // positive.
+        Random rd = sharedRandom;
         int num = rd.Next(0, count);
         return num;
     }
