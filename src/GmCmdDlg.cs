@@ -1525,8 +1525,12 @@ public class GmCmdDlg : Dialog
         {
             int id = int.Parse(item.name);
             // The id comes from the button name set in OnSetGeneralInfo. A hero removed since then
-            // gives null here, and general is not null-checked.
+            // gives null here, and its label is left as it is.
             ShowGeneral general = Singleton<ShowGeneralMgr>.Instance.GetShowGeneralById(id);
+            if (general == null)
+            {
+                continue;
+            }
             item.GetCmdTarget<Label>("Label").Text = string.Format("{0}级{1}星{2}", general.level, general.star, general.name);
         }
     }
