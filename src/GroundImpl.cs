@@ -287,9 +287,12 @@ public class GroundImpl : GroundInf
             field_arr[szArr] = tmp_field_arr[szArr];
 
         int fieldLen = field_arr.Length;
-        // An object with nothing set writes no bytes at all, not even a zero count.
+        // An object with nothing set writes only a lone zero count byte.
         if (fieldLen < 1)
+        {
+            packStream.WriteUint8(0);
             return;
+        }
         packStream.WriteUint8((uint)fieldLen);
         for (int x = 0; x < fieldLen; ++x)
         {
