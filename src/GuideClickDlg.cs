@@ -202,8 +202,11 @@ public class GuideClickDlg : Dialog
 
     public void SetRelativeCmdTarget(string ctlName) {
         this.relativeCmdTargetName = ctlName;
-        // A timer is started on every call without stopping the previous one, and only the last id
-        // is kept.
+        // Any check timer still running is stopped before a new one is started.
+        if (timerId != -1) {
+            TimerUtil.DeleteTimer(timerId);
+            timerId = -1;
+        }
         timerId = TimerUtil.SetTimer(0, 1000, CheckRelativeCmdTarget, null);
     }
 
