@@ -2827,6 +2827,7 @@ public class GuideMgr : BaseMgrSingleton<GuideMgr>
 			CmdTarget btn = DlgMgr.GetCmdTarget("MainDlg/Panel/Grid/ShouYeBtn");
 			if( null == btn )
 			{
+				ClearAcceptInput();
 				return;
 			}
 			curGuideType = "benefit";
