@@ -660,9 +660,10 @@ public class GuideStrengthGeneralMgr : U2D.Mgrs.BaseMgrSingleton<GuideStrengthGe
         U2D.ViewModel.Dlgs.Ctrls.CmdTarget selectBtn = U2D.ViewModel.ViewMgrs.DlgMgr.GetCmdTarget("GeneralStrengthDlg", "SelectBtn");
         if (selectBtn == null)
         {
-            // Unlike the earlier steps, this branch does not clear accept input, so the limit set
-            // by CanGuide stays in place.
+            // As in the earlier steps, this branch clears accept input, so the limit set by
+            // CanGuide is released.
             this.HideGuideClickDlg();
+            this.ClearAcceptInput();
             yield break;
         }
 
@@ -719,6 +720,7 @@ public class GuideStrengthGeneralMgr : U2D.Mgrs.BaseMgrSingleton<GuideStrengthGe
         if (strengthBtn == null)
         {
             this.HideGuideClickDlg();
+            this.ClearAcceptInput();
             yield break;
         }
 
