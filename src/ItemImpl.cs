@@ -73,7 +73,7 @@ public class ItemImpl : ItemInf
     /// <summary>
     /// Writes a one-byte count, then a key byte and value for each set field in tag order. Example:
     /// with id and amount set, it writes 2, 1, the int32 id, 3, the int32 amount, which is eleven
-    /// bytes. A null item writes a single zero byte. An item with nothing set writes nothing.
+    /// bytes. A null item writes a single zero byte. An item with nothing set also writes a single zero byte.
     /// </summary>
     public static void Serialize(U2D.Communication.PackOutstream packStream, ItemImpl packOb)
     {
@@ -105,7 +105,10 @@ public class ItemImpl : ItemInf
 
         int fieldLen = field_arr.Length;
         if (fieldLen < 1)
+        {
+            packStream.WriteUint8(0);
             return;
+        }
         packStream.WriteUint8((uint)fieldLen);
         for (int x = 0; x < fieldLen; ++x)
         {
