@@ -122,6 +122,8 @@ public class LevelLoader : MonoBehaviour
 	private void HandleBatchContextOnLoadFailed(ILoadContext ctx)
 	{
 		Singleton<LogManager>.Instance.LogError(ctx.ErrorCode);
+		// A failed batch ends the application, because the level cannot be built without it.
+		Application.Quit();
 	}
 	/// <summary>
 	/// 处理整个下载成功
