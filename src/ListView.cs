@@ -116,6 +116,17 @@ public class ListView : IgnoreTimeScale
     void Awake()
     {
         mPanel = GetComponent<UIPanel>();
+        // Taken here and not in Start, because dialogs page the list in Create, before Start,
+        // and ShowPage then puts the shown panel there.
+        if (maps == null || maps.Length < 1)
+        {
+            showPos = Vector3.zero;
+        }
+        else
+        {
+            // The first panel's start position is where StopMoveAni and ShowPage put panels back.
+            showPos = maps[0].GetComponent<Transform>().localPosition;
+        }
     }
 
     void Start()
@@ -128,16 +139,6 @@ public class ListView : IgnoreTimeScale
             // For WhenPress, isHide with mhideTime still 0 lets the first Update hide the bars at
             // once. Always never schedules a hide.
             isHide = (showScrolls != ShowCondition.Always);
-        }
-        
-        if (maps == null || maps.Length < 1)
-        {
-            showPos = Vector3.zero;
-        }
-        else
-        {
-            // The first panel's start position is where StopMoveAni snaps panels back to.
-            showPos = maps[0].GetComponent<Transform>().localPosition;
         }
     }
 
@@ -467,7 +468,10 @@ public class ListView : IgnoreTimeScale
             if (i != showIndex)
                 maps[i].SetActive(false);
             else
+            {
+                maps[i].GetComponent<Transform>().localPosition = showPos;
                 maps[i].SetActive(true);
+            }
         }
     }
 
