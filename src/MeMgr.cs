@@ -49,6 +49,7 @@ public class MeMgr : BaseMgrSingleton<MeMgr>
         if (me != null)
         {
             me.Dispose();
+            me = null;
         }
         base.Dispose();
     }
