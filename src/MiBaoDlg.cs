@@ -285,6 +285,9 @@ public class MiBaoDlg : EmbedDlg
 				TimerUtil.DeleteTimer(updateLeftComposeTimer);
 				updateLeftComposeTimer = -1;
 			}
+			// Piece rows only exist in the treasure view; MiBaoItemList keeps them for replay.
+			CleanAllMiBaoItem();
+			ItemClassIdToPath.Clear();
 		}
 		
 		// Rows are rebuilt on the next coroutine pass for the new state.
@@ -374,7 +377,10 @@ public class MiBaoDlg : EmbedDlg
         {
             // Reopens each previously expanded piece row by simulating its button name, for
             // example type 3 gives "3,ShowItemBtn".
-            OnShowItem(type + ",ShowItemBtn", null);
+            if (dlgState == MIBAOSTATE)
+            {
+                OnShowItem(type + ",ShowItemBtn", null);
+            }
         }
         
         SendMsg("Scroll Bar", (int)UICtlMsg.SBM_SET_VALUE, scrollValue, 0);
