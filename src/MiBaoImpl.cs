@@ -193,6 +193,7 @@ public class MiBaoImpl: MiBaoInf
 		int size = data.Length;
 		if (size < 1)
 		{
+			packStream.WriteUint8(0);
 			return;
 		}
 		packStream.WriteUint8((uint)size);
