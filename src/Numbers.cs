@@ -77,7 +77,7 @@ public class Numbers : OTObject
         {
             this.text += text;
         }
-        UpdateMesh(text);
+        UpdateMesh(this.text);
     }
 
     public void ClearText()
@@ -109,6 +109,7 @@ public class Numbers : OTObject
             visible = false;
             return;
         }
+        visible = true;
 
         // InitMesh zeroes width and height, so the layout below always starts from the top-left
         // cell.
@@ -210,6 +211,8 @@ public class Numbers : OTObject
         numMesh.vertices = verts.ToArray();
         numMesh.uv = uvs.ToArray();
         numMesh.triangles = trianges.ToArray();
+        if (verts.size > 0)
+            HandleColor();
         // A new material is made on every rebuild and destroyed in OnDestroy. Only texture 0 is
         // bound, so every glyph sprite has to come from that texture.
         otRenderer.material = new Material(OT.materialTransparent);
