@@ -265,6 +265,7 @@ public class PartialDailyTaskImpl: PartialDailyTaskInf
 		int size = data.Length;
 		if (size < 1)
 		{
+			packStream.WriteUint8(0);
 			return;
 		}
 		packStream.WriteUint8((uint)size);
