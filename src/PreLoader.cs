@@ -134,6 +134,7 @@ public partial class PreLoader : LevelLoader
 	{
 		BinaryFileLoadContext tempCtx = ctx as BinaryFileLoadContext;
 		Singleton<LogManager>.Instance.Log(tempCtx.FileName + "下载失败！");
+		Application.Quit();
 	}
 
 	private void HandleCtxOnLoadComplete(ILoadContext ctx)
