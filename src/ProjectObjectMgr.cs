@@ -48,9 +48,9 @@ public class ProjectObjectMgr : BaseMgrSingleton<ProjectObjectMgr>
             return null;
         }
         
-        // A stale entry whose object was destroyed still holds the key, so Add throws here when
-        // the name is found again.
-        atlasDict.Add(name, go);
+        // A stale entry whose object was destroyed still holds the key, so it is overwritten here
+        // when the name is found again.
+        atlasDict[name] = go;
 
         return go;
     }
