@@ -21,6 +21,8 @@ public class QtdlDungeon : BaseDungeon
     private int needEnergy = 3000;//所需的分数
     private int monsterAddEnergy = 100;//增加的分数;
     private int addEnergy = 30;    //消除得分
+    private readonly object endLock = new object();
+    private bool gameEnded;
     public QtdlDungeon(int classId)
         : base(classId)
     {
@@ -87,6 +89,23 @@ public class QtdlDungeon : BaseDungeon
         if ((winnerId = CheckEndGame()) != 0 && !IsInState(CombatStateType.Operating))
         {
             EndGame(winnerId);
+        }
+    }
+
+    /// <summary>
+    /// The timer thread and the main thread (base.EndRound and EndRound) may both end the game;
+    /// only the first call ends it.
+    /// </summary>
+    public override void EndGame(int id)
+    {
+        lock (endLock)
+        {
+            if (gameEnded)
+            {
+                return;
+            }
+            gameEnded = true;
+            base.EndGame(id);
         }
     }
 
