@@ -26,10 +26,10 @@ public class InternalSgmrzDlgCreateStrategy : InternalDefaultCreateStrategy
             yield break;
 
         // A second request for a name that is still loading waits one frame at a time until the
-        // first load has created the dialog object.
+        // first load has created the dialog object or has finished.
         if (loadingList.Contains(name))
         {
-            while(null == DlgMgr.Instance.GetDlgGameObject(name))
+            while(null == DlgMgr.Instance.GetDlgGameObject(name) && loadingList.Contains(name))
                 yield return 0;
             yield break;
         }    
