@@ -106,9 +106,12 @@ public class ShadowInfoImpl:ShadowInfoInf{
 		for(int i=0;i<len;i++)
 			fields[i]=me[i];
 		len=fields.Length;
-		// Nothing set means nothing written, with no zero count byte for the reader.
+		// Nothing set means only a zero count byte is written for the reader.
 		if(len<1)
+		{
+			packStream.WriteUint8(0);
 			return;
+		}
 		packStream.WriteUint8((uint)len);
 		for(int i=0;i<len;i++)
 		{
