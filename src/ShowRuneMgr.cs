@@ -672,6 +672,10 @@ public class ShowRuneMgr : U2D.Mgrs.BaseMgrSingleton<ShowRuneMgr>
 
     private string GetDestroyRunePolar(List<AddPolarInfo> addPolorList, int runeId)
     {
+        if (null == addPolorList)
+        {
+            return string.Empty;
+        }
         foreach (AddPolarInfo addP in addPolorList)
         {
             if (addP.runeList.Contains(runeId))
@@ -1582,7 +1586,7 @@ public class ShowRuneMgr : U2D.Mgrs.BaseMgrSingleton<ShowRuneMgr>
         int id = (int)table["id"];
         ShowRune rune = this.GetRune(id);
         // Old overlays are removed first, so the tile shows exactly the bits in the new status;
-        // status 0 leaves it bare, and its stored specialStatus is not reset.
+        // status 0 leaves it bare, and DestroySpecialSprite resets its stored specialStatus to 0.
         rune.DestroySpecialSprite();
         int specialStatus = (int)table["specialStatus"];
         List<string> containNames = this.GetContainerName(specialStatus);
@@ -1612,7 +1616,7 @@ public class ShowRuneMgr : U2D.Mgrs.BaseMgrSingleton<ShowRuneMgr>
         int specialStatus = (int)table["specialStatus"];
         int position = (int)table["position"];
         // A status of 0 removes the board-cell overlay. Any other value reuses the existing sprite
-        // with the first container name that matches, and hides it.
+        // with the first container name that matches, and shows it.
         if (this.statusInChessboard.ContainsKey(position))
         {
             Hashtable infoInch = new Hashtable();
@@ -1631,7 +1635,7 @@ public class ShowRuneMgr : U2D.Mgrs.BaseMgrSingleton<ShowRuneMgr>
 				tk2dx.SetSpritePosition(sprite, tk2dx.GetSpritePosition(rune));
 				tk2dx.SetSpriteSize(sprite, tk2dx.GetSpriteSize(rune));
 				tk2dx.SetSpriteDepth(sprite, -1);
-                tk2dx.SetSpriteVisible(sprite, false);
+                tk2dx.SetSpriteVisible(sprite, true);
                 Hashtable newInfoInch = new Hashtable();
                 newInfoInch["sprite"] = sprite;
                 newInfoInch["specialStatus"] = specialStatus;
