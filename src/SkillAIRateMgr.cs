@@ -516,9 +516,9 @@ public class LuSuTactics : AISkillTactics {
     public void UseSkill(SgmrzCombatCharacter player, SgmrzCombatGeneral general, Rune[] runeList) {
         BaseCombatRoom room = player.Parent as BaseCombatRoom;
 
-        // Starts at 0, not -1. Outside levels 41-45 the skill targets position 0 without running
-        // the default AI, which only runs when useSkill41_45 returns -1.
-        int idx = 0;
+        // Starts at -1. Outside levels 41-45, or when useSkill41_45 returns -1, the default AI
+        // picks the target.
+        int idx = -1;
         int corpsId = room.GetDungeonLevel();
         if (room.GetCombatType() == GlobalConst.COMBAT_TYPE_DJWS) {
             if (corpsId >= 41 && corpsId <= 45) {
