@@ -279,14 +279,18 @@ public class SkillAction : ExecuteNode
     }
 
     /// <summary>
-    /// Effects cast by anyone other than the local player are mirrored; this needs "attackId" to be
-    /// present.
+    /// Effects cast by anyone other than the local player are mirrored; a missing "attackId" is
+    /// taken as -1.
     /// </summary>
     bool flip
     {
         get
         {
-            int id = (int)magicMap["attackId"];
+            int id = -1;
+            if (magicMap.ContainsKey("attackId"))
+            {
+                id = (int)magicMap["attackId"];
+            }
             return !(id == GetPlayerId(true));
         }
     }
