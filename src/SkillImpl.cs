@@ -117,9 +117,12 @@ public class SkillImpl:SkillInf{
 		for(int i=0;i<len;i++)
 			fields[i]=me[i];
 		len=fields.Length;
-		// A skill with no fields set writes nothing at all.
+		// A skill with no fields set writes only a zero count.
 		if(len<1)
+		{
+			packStream.WriteUint8(0);
 			return;
+		}
 		packStream.WriteUint8((uint)len);
 		for(int i=0;i<len;i++)
 		{
