@@ -123,7 +123,7 @@ public class SpecialEffectMgr : BaseMgrSingleton<SpecialEffectMgr>
 			if(tlist != null && tlist.Count != 0) {
 				System.Collections.Hashtable newTable = new System.Collections.Hashtable();
 				newTable["num"] = tlist[0];
-				CreateSpecialRune (cob, 64, true, newTable);
+				CreateSpecialRune (cob, 32, true, newTable);
 			}
 
 			//创建锁链高度升级 16
@@ -131,7 +131,7 @@ public class SpecialEffectMgr : BaseMgrSingleton<SpecialEffectMgr>
 			if(tlist != null && tlist.Count != 0) {
 				System.Collections.Hashtable newTable = new System.Collections.Hashtable();
 				newTable["num"] = tlist[0];
-				CreateSpecialRune (cob, 64, true, newTable);
+				CreateSpecialRune (cob, 16, true, newTable);
 			}
 		}
 	}
@@ -231,7 +231,7 @@ public class SpecialEffectMgr : BaseMgrSingleton<SpecialEffectMgr>
 				// ice.
 				if(cob.GetFRandom().Random(100) < num){
 					Hashtable newTable = new Hashtable();
-					newTable["createList"] = createList;
+					newTable["createList"] = new List<Rune>(createList);
 					newTable["fourRuneList"] = fourRuneList;
 					newTable["fiveRuneList"] = fiveRuneList;
 					newTable["level"] = tlist[1];
@@ -803,6 +803,7 @@ public class SpecialEffectMgr : BaseMgrSingleton<SpecialEffectMgr>
 			for (int j = 0; j < count; j++) {
 
 				if (runeList[index] == null) {
+					index = RuneMgr.Instance.GetIndexByDir(index, dir);
 					continue;
 				}
 				rune = runeList[index];
@@ -1128,13 +1129,13 @@ public class SpecialEffectMgr : BaseMgrSingleton<SpecialEffectMgr>
 			while(isError){
 				isError = false;
 				randRow = cob.GetFRandom().Random(row);
-				randColumn = cob.GetFRandom().Random(column);
+				randColumn = cob.GetFRandom().Random(column - actColumn + 1);
 				// Cells are numbered row-major. For example, on a 6-wide board, row 2, column 3
 				// gives index 15.
 				int actIndex = randRow * column + randColumn;
 				for(int i = 0 ; i < actColumn ; i++){
 					int actStatus = statusInChessboard[actIndex + i];
-					if(actStatus > 0 && !CanSetStatusInChessboard(actIndex, 256, cob)){
+					if(actStatus > 0 && !CanSetStatusInChessboard(actIndex + i, 256, cob)){
 						isError = true;
 						break;
 					}
@@ -1193,11 +1194,11 @@ public class SpecialEffectMgr : BaseMgrSingleton<SpecialEffectMgr>
 			while(isError){
 				isError = false;
 				randRow = cob.GetFRandom().Random(row);
-				randColumn = cob.GetFRandom().Random(column);
+				randColumn = cob.GetFRandom().Random(column - actColumn + 1);
 				int actIndex = randRow * column + randColumn;
 				for(int i = 0 ; i < actColumn ; i++){
 					int actStatus = statusInChessboard[actIndex + i];
-					if(actStatus > 0 && !CanSetStatusInChessboard(actIndex, 512, cob)){
+					if(actStatus > 0 && !CanSetStatusInChessboard(actIndex + i, 512, cob)){
 						isError = true;
 						break;
 					}
@@ -1299,6 +1300,7 @@ public class SpecialEffectMgr : BaseMgrSingleton<SpecialEffectMgr>
 			for (int j = 0; j < count; j++) {
 				
 				if (runeList[index] == null) {
+					index = RuneMgr.Instance.GetIndexByDir(index, dir);
 					continue;
 				}
 				rune = runeList[index];
@@ -1358,10 +1360,9 @@ public class SpecialEffectMgr : BaseMgrSingleton<SpecialEffectMgr>
 				}
 				RuneMgr.Instance.AddRuneToDestroyList(cob, radiRune, destroyRuneByIndex);
 			}
-			List<string> remainingRune = new List<string>(5);
-			// Only the same-colour branch runs the destroy step here. The clear-all branch fills
-			// destroyRuneByIndex but does nothing further with it in this method.
-			RuneMgr.Instance.DestroyRuneBySkill (cob, destroyRuneByIndex, 0, true, false, remainingRune);	//主动消除
 		}
+		List<string> remainingRune = new List<string>(5);
+		// Both branches run the destroy step on the runes queued in destroyRuneByIndex.
+		RuneMgr.Instance.DestroyRuneBySkill (cob, destroyRuneByIndex, 0, true, false, remainingRune);	//主动消除
 	}
 }
