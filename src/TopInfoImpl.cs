@@ -46,10 +46,12 @@ public class TopInfoImpl:TopInfoInf{
 			return ;
 		}
 		int len = fields.Length;
-		// An empty field list writes no bytes, so the reader then takes the next byte as this
-		// message's count.
+		// An empty field list becomes a single zero count byte.
 		if(len<1)
+		{
+			packStream.WriteUint8(0);
 			return;
+		}
 		packStream.WriteUint8((uint)len);
 		for(int i=0;i<len;i++)
 		{
