@@ -19,9 +19,9 @@ public class OTEaseBounceOutEx : OTEase {
 				_distance = changeValue;
 			}
 							
-			// c/changeValue is the sign of c, so the tile moves toward the target either way; c ==
-			// 0 divides by zero.
-			return b + (c/changeValue)*_distance;
+			// Mathf.Sign(c) is the sign of c, so the tile moves toward the target either way; when c ==
+			// 0 the distance is clamped to 0.
+			return b + Mathf.Sign(c)*_distance;
 		}
 		else if(t <= (_time+0.05f))
 		{
@@ -51,7 +51,7 @@ public class OTEaseDown : OTEase
 				_distance = changeValue;
 			}
 			
-			return b + (c/changeValue)*_distance;
+			return b + Mathf.Sign(c)*_distance;
 		}
 
 		return b + c;
