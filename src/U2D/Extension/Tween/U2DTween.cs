@@ -69,6 +69,7 @@ namespace U2D.Extension.Tween
             this.fromValue = fromValue;
             this.toValue = toValue;
             this.duration = duration;
+            this.ease = ease;
             this.onUpdate = onUpdate;
 
             this.enabled = false;
