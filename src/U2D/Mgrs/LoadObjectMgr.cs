@@ -304,7 +304,7 @@ namespace U2D.Mgrs
         {
             // Unlike the other setters, this one uses double.Parse directly, which throws on text
             // it cannot parse.
-            fieldInfo.SetValue(ob, (double)double.Parse(fieldValue));
+            fieldInfo.SetValue(ob, (double)double.Parse(fieldValue, System.Globalization.CultureInfo.InvariantCulture));
         }
         private void SetInt(FieldInfo fieldInfo, DataObject ob, string fieldValue)
         {
