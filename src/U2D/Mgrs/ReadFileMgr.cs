@@ -27,7 +27,7 @@ namespace U2D.Mgrs
             Hashtable content = null;
             try
             {
-                fs = new FileStream(fileName, FileMode.Open);
+                fs = new FileStream(fileName, FileMode.Open, FileAccess.Read);
                 if (fs == null)
                 {
                     return null;
@@ -128,7 +128,7 @@ namespace U2D.Mgrs
             string content = null;
             try
             {
-                fs = new FileStream(fileName, FileMode.Open);
+                fs = new FileStream(fileName, FileMode.Open, FileAccess.Read);
                 if (fs == null)
                 {
                     return null;
