@@ -219,6 +219,10 @@ namespace U2D.Mgrs
 			// duplicate key.
 			if (audioClips.TryGetValue(name, out tmp))
 			{
+				if (tmp == audioClip)
+				{
+					return;
+				}
 				UnregisterAudioClip(name);
 			}
 
