@@ -95,19 +95,20 @@ namespace U2D.Util
             if(enterList[index] != null)
                 enterList[index]();
 
-            // Exit is only checked after a wait returns, so a thread blocked on an empty queue
-            // keeps waiting until something is dispatched to it.
+            // Exit is only checked after a wait returns; setting Exit releases the semaphores so
+            // a thread blocked on an empty queue wakes up and leaves.
             while (!isExit)
             {
                 //等待允许读操作
                 if (curSema.WaitOne())
                 {
                     MSG curMsg = null;
-                    // Every Enqueue is followed by exactly one Release, so a successful wait means
-                    // an item is present.
+                    // Every Enqueue is followed by exactly one Release; the extra releases made on
+                    // exit may find the queue empty.
                     lock (curQueue)
                     {
-                        curMsg = (MSG)curQueue.Dequeue();
+                        if (curQueue.Count > 0)
+                            curMsg = (MSG)curQueue.Dequeue();
                     }
                     if (null != curMsg)
                     {
@@ -190,6 +191,17 @@ namespace U2D.Util
         }
 
         public string PollName { get { return pollName; } }
-        public bool Exit { set { isExit = value; } }
+        public bool Exit
+        {
+            set
+            {
+                isExit = value;
+                if (value)
+                {
+                    foreach (Semaphore sema in semaList)
+                        sema.Release(maxThreadNum);
+                }
+            }
+        }
     }
 }
