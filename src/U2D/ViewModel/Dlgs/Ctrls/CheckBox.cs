@@ -40,6 +40,12 @@ namespace U2D.ViewModel.Dlgs.Ctrls {
             }
             return true;
         }
+        public override void Cleanup(CtlContext ctx) {
+            if(null != checkbox) {
+                checkbox.onStateChange -= this.OnCheckChange;
+            }
+            base.Cleanup(ctx);
+        }
         /// <summary>
         /// 向父窗口发送消息，告知状态改变
         /// <param name="bCk">是否被选中(true：选中  false：不选中)</param>
@@ -58,9 +64,8 @@ namespace U2D.ViewModel.Dlgs.Ctrls {
             }
         }
         private void SetEnable(bool bEnable) {
-            // The early return only covers a present checkbox; with no UICheckbox the next line
-            // dereferences null.
-            if(null != checkbox && checkbox.isEnable == bEnable) {
+            // With no UICheckbox, or no change in state, there is nothing to update.
+            if(null == checkbox || checkbox.isEnable == bEnable) {
                 return;
             }
             checkbox.isEnable = bEnable;
