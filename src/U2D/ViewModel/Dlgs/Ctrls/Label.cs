@@ -38,8 +38,11 @@ namespace U2D.ViewModel.Dlgs.Ctrls {
             if(!base.Create(ctx)) {
                 return false;
             }
-            // Drops any collider reference from an earlier life so OnAddCollider can add a fresh
+            // Removes any collider from an earlier life so OnAddCollider can add a fresh
             // one.
+            if(null != this.txtCollider) {
+                UnityEngine.Object.DestroyImmediate(this.txtCollider);
+            }
             this.txtCollider = null;
             //获取UILabel组件
             if(null == textLb) {
@@ -51,6 +54,9 @@ namespace U2D.ViewModel.Dlgs.Ctrls {
             return true;
         }
         public override void Cleanup(CtlContext ctx) {
+            if(null != textLb) {
+                textLb.onLabelTextChangeInvoke -= this.OnLabelTextChange;
+            }
             textLb = null;
             base.Cleanup(ctx);
         }
