@@ -68,10 +68,10 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 
         public void SetGroupBox(GroupBox groupbox)
         {
-            if (null == group_box)
+            if (null == group_box && null != radioInternal)
             {
                 group_box = groupbox;
-                // Uses radioInternal, which is null when the object has no UIRadioInternal.
+                // Uses radioInternal for the link index, so a radio without UIRadioInternal stays ungrouped.
                 group_box.RegisterRadio(this, radioInternal.link_index);
             }
         }
