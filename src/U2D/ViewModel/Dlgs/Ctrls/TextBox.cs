@@ -60,8 +60,12 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 
         public override void Cleanup( CtlContext ctx )
         {
-            // Only the reference is cleared and the handler stays on the UIInput; a later Create
-            // then adds it again, so each Cleanup and Create cycle can add one more edit notice.
+            // The handler is taken off the UIInput and the reference is cleared, so a later
+            // Create subscribes it exactly once again.
+            if ( null != input )
+            {
+                input.onInputChangeInvoker -= this.OnInputChanged;
+            }
             input = null;
             base.Cleanup( ctx );
         }
