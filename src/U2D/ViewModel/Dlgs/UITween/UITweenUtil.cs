@@ -251,7 +251,7 @@ namespace U2D.ViewModel.Dlgs.UITween
                 return;
             }
 
-            TweenParam<float> sparam = new TweenParam<float>(param.From, param.To, param.Duration / 2);
+            TweenParam<float> sparam = new TweenParam<float>(param.From, param.To, param.Duration / 2, param.Delay, null);
             var tween = TweenUIAlpha(cmdTarget, sparam);
 
             if (times > 0)
@@ -286,7 +286,7 @@ namespace U2D.ViewModel.Dlgs.UITween
                 return;
             }
 
-            TweenParam<Vector3> sparam = new TweenParam<Vector3>(param.From, param.To, param.Duration / 2);
+            TweenParam<Vector3> sparam = new TweenParam<Vector3>(param.From, param.To, param.Duration / 2, param.Delay, null);
             var tween = TweenUIScale(cmdTarget, sparam);
 
             if (times > 0)
@@ -485,7 +485,7 @@ namespace U2D.ViewModel.Dlgs.UITween
                 param.FinishTween(cmdTarget);
                 return;
             }
-            var p1 = new TweenParam<Vector3>(param.From, param.To, param.Duration / 2);
+            var p1 = new TweenParam<Vector3>(param.From, param.To, param.Duration / 2, param.Delay, null);
             var tween = TweenUIRotation(cmdTarget, p1);
 
             if (times > 0)
