@@ -85,7 +85,7 @@ public class U2DActionTween : U2DAction
                 value = easing.ease(time, (float)fromValue, (float)toValue - (float)fromValue, this._duration);
                 break;
             case TYPE_DOUBLE:
-                value = easing.ease(time, (float)fromValue, (float)toValue - (float)fromValue, this._duration);
+                value = (double)easing.ease(time, (float)(double)fromValue, (float)((double)toValue - (double)fromValue), this._duration);
                 break;
             case TYPE_INT:
                 value = easing.ease(time, (int)fromValue, (int)toValue - (int)fromValue, this._duration);
