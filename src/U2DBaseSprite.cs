@@ -267,7 +267,7 @@ public abstract class U2DBaseSprite : MonoBehaviour, IU2DController, IU2DBaseSpr
 		
 		set
 		{
-			if(null != Collection && Collection != value)
+			if(null != value && Collection != value)
 			{
 				sprite.Collection = value.data;
 			}
