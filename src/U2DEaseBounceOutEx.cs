@@ -11,8 +11,8 @@ public class U2DEaseBounceOutEx : U2DEase
 {
     public override float ease(float t, float b, float c, float d)
     {
-        // c can be negative. The travelled distance is measured as a magnitude, and c / distance
-        // then restores the direction. If c is 0, that division makes the result NaN.
+        // c can be negative. The travelled distance is measured as a magnitude, and the sign of c
+        // then restores the direction. If c is 0, the result stays at b.
         float distance = Mathf.Abs(c);
         float time2 = d - 0.1f;
         float startSpeed = ShowRuneMgr.getStartSpeed();
@@ -26,7 +26,7 @@ public class U2DEaseBounceOutEx : U2DEase
             {
                 current = distance;
             }
-            return b + c / distance * current;
+            return b + Mathf.Sign(c) * current;
 
         }
         else if (t <= time2 + 0.05f)
