@@ -18,13 +18,13 @@ using U2D.Extension.Tween.Ease;
             {
                 float current = startSpeed * t + 0.5f * gravity * t * t;
                 // This is a magnitude, so the motion works for either sign of c. If c is 0, the
-                // division below produces NaN.
+                // division below is skipped and b is returned.
                 float distance = Mathf.Abs(c);
                 if (current > distance)
                 {
                     current = distance;
                 }
-                return b + c / distance * current;
+                return distance == 0f ? b : b + c / distance * current;
             }
             return b + c;
         }
