@@ -165,7 +165,7 @@ public class VipDescDlg : Dialog
 
     private void OnLastLevel()
     {
-        if (lastLevel <= 1)
+        if (lastLevel <= 1 || isMoving)
             return;
 
         lastLevel--;
@@ -194,7 +194,7 @@ public class VipDescDlg : Dialog
 
     private void OnNextLevel()
     {
-        if (lastLevel >= 9)
+        if (lastLevel >= 9 || isMoving)
             return;
 
         lastLevel++;
