@@ -189,8 +189,11 @@ public class ZbmmDungeon : BaseDungeon
                         break;
                 }
                 // CreateSoldiers can return null when every cell is empty or already a soldier, so
-                // this list can hold null.
-                delSoldiersList.Add(createRune);
+                // only a created rune is added to this list.
+                if (createRune != null)
+                {
+                    delSoldiersList.Add(createRune);
+                }
             }
             else
             {
