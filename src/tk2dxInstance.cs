@@ -533,6 +533,7 @@ public class tk2dxInstance : MonoBehaviour
                 {
                     // With no pool for the type, or a pool at its cap, the object is destroyed
                     // instead of kept.
+                    UnRegister(sprite);
                     GameObject.DestroyImmediate(sprite.gameObject);
                     return;
                 }
@@ -586,10 +587,10 @@ public class tk2dxInstance : MonoBehaviour
             return;
         }
 
-        tk2dSpriteAnimation animation = go.GetComponent<tk2dSpriteAnimation>();
+        U2DSpriteAnimation animation = go.GetComponent<U2DSpriteAnimation>();
         if (null != animation)
         {
-            GameObject.DestroyObject(animation);
+            this.DestroyObject(animation);
             return;
         }
 
