@@ -71,8 +71,9 @@ namespace tk2dxNS {
 		public static void SetSpriteCollectionData (U2DBaseSprite sprite, string collectionName) {
 			U2DSpriteCollectionData def = tk2dx.FindSpriteCollectionData (collectionName);
 			// Passes the collection's defaultClipName as the sprite name. An unknown
-			// collectionName, or any name while no instance is set, gives a null def and this line
-			// throws.
+			// collectionName, or any name while no instance is set, gives a null def and nothing
+			// is done.
+			if (null == def) return;
 			tk2dx.SetSpriteCollectionData (sprite, def, def.defaultClipName);
 		}
 
