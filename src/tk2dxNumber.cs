@@ -80,8 +80,10 @@ public class tk2dxNumber : tk2dBaseSprite {
 	        Build();
 	    else {
 	        SetGeometry();
+	        SetColors(meshColors);
 	        mesh.Clear();
 	        mesh.vertices = meshVertices;
+	        mesh.colors32 = meshColors;
 	        mesh.uv = meshUvs;
 	        mesh.triangles = meshIndices;
 	        mesh.RecalculateBounds();
@@ -145,7 +147,7 @@ public class tk2dxNumber : tk2dBaseSprite {
 						uvList.Add(def.uvs[j]);
 	                }
 	                foreach (int index in def.indices)
-	                    idxList.Add(index+i*4);
+	                    idxList.Add(index+vList.size-4);
 
 	                x += 1f;
 	                // Get total text width
