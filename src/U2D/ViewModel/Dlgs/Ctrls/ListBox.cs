@@ -35,8 +35,7 @@ namespace U2D.ViewModel.Dlgs.Ctrls
             listbox = GetComponent<UIListBox>();
             if (null != listbox)
             {
-                // This handler is never unsubscribed in Cleanup, so the component keeps a
-                // reference to this wrapper.
+                // Cleanup unsubscribes this handler, so a later Create adds it only once.
                 listbox.onItemClickInvoker += OnCmdTargetItemClick;
             }
             return true;
@@ -44,6 +43,10 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 
         public override void Cleanup(CtlContext ctx)
         {
+            if (null != listbox)
+            {
+                listbox.onItemClickInvoker -= OnCmdTargetItemClick;
+            }
             listbox = null;
             base.Cleanup(ctx);
         }
