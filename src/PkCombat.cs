@@ -331,12 +331,13 @@ public class PkCombat : BaseCombatRoom
                 maxCount = Math.Max(maxCount, length);
                 double wjyRate = 1;
                 // The walk starts at info.index and steps count times along dir. A null cell is
-                // skipped before the step, so the walk stops advancing from that point.
+                // skipped but still stepped past.
                 for(int i = 0 ; i < length ; i++)
                 {
                     rune = GetRuneList()[tempIndex];
                     if (rune == null)
                     {
+                        tempIndex = RuneMgr.Instance.GetIndexByDir(tempIndex, dir);
                         continue;
                     }
                     runeMap.Remove(tempIndex);
