@@ -350,6 +350,7 @@ public class YzzDungeon : BaseDungeon
                     rune = GetRuneList()[tempIndex];
                     if (rune == null)
                     {
+                        tempIndex = RuneMgr.Instance.GetIndexByDir(tempIndex, dir);
                         continue;
                     }
                     runeMap.Remove(tempIndex);
