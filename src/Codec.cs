@@ -446,9 +446,12 @@ public class LotteryInfoImpl : LotteryInfoInf
         // The count and each field number are written as single bytes, so a list longer than 255
         // entries or a field number above 255 does not fit in them.
         int len = fields.Length;
-        // An empty field list returns here without writing even the count byte, unlike the null
-        // case above, which writes a 0.
-        if (len < 1) return;
+        // An empty field list writes a 0 count, the same as the null case above.
+        if (len < 1)
+        {
+            packStream.WriteUint8(0);
+            return;
+        }
         packStream.WriteUint8((uint)len);
         for (int idx = 0; idx < len; idx++)
         {
