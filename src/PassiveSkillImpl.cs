@@ -97,6 +97,7 @@ public class PassiveSkillImpl: PassiveSkillInf
 		int size = data.Length;
 		if (size < 1)
 		{
+			packStream.WriteUint8(0);
 			return;
 		}
 		packStream.WriteUint8((uint)size);
