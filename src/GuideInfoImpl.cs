@@ -52,7 +52,7 @@ public class GuideInfoImpl : GuideInfoInf
     /// <summary>
     /// Unlike the other Serialize methods, this writes exactly the keys the caller passes in
     /// fields, in that order, whether or not they are set. A null packOb writes a single zero byte.
-    /// An empty fields array writes nothing.
+    /// An empty fields array also writes a single zero byte.
     /// </summary>
     public static void Serialize(U2D.Communication.PackOutstream packStream, GuideInfoInf packOb, int[] fields)
     {
@@ -66,7 +66,10 @@ public class GuideInfoImpl : GuideInfoInf
         // be represented.
         int fieldLen = fields.Length;
         if (fieldLen < 1)
+        {
+            packStream.WriteUint8(0);
             return;
+        }
         packStream.WriteUint8((uint)fieldLen);
         for (int x = 0; x < fieldLen; ++x)
         {
