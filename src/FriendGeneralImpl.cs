@@ -136,8 +136,10 @@ public class FriendGeneralImpl : FriendGeneralInf {
 		}
 		// All listed ids are written whether or not they were set.
 		int i_packArrLength = fields.Length;
-		if ( i_packArrLength < 1 )
+		if ( i_packArrLength < 1 ) {
+			packStream.WriteUint8(0);
 			return;
+		}
 		
 		packStream.WriteUint8((uint) i_packArrLength);
 		for (int i=0; i<i_packArrLength; i++)
