@@ -56,10 +56,12 @@ public class SentryImpl:SentryInf{
 			return ;
 		}
 		int len = fields.Length;
-		// With no fields requested nothing is written, so the reader loses its count byte and
-		// reads from the next message instead.
+		// With no fields requested only a zero count byte is written.
 		if(len<1)
+		{
+			packStream.WriteUint8(0);
 			return;
+		}
 		packStream.WriteUint8((uint)len);
 		for(int i=0;i<len;i++)
 		{
