@@ -68,6 +68,7 @@ public class PolarInfoImpl : PolarInfoInf
 		int len = fields.Length;
 		if (len < 1)
 		{
+			packStream.WriteUint8(0);
 			return;
 		}
 		packStream.WriteUint8((uint)len);
