@@ -216,6 +216,7 @@ public class CombatImpl : CombatInf
 		int len = fields.Length;
 		if (len < 1)
 		{
+			packStream.WriteUint8(0);
 			return;
 		}
 		packStream.WriteUint8((uint)len);
