@@ -201,6 +201,7 @@ public class CombatGeneralImpl : CombatGeneralInf
 		int len = fields.Length;
 		if (len < 1)
 		{
+			packStream.WriteUint8(0);
 			return;
 		}
 		packStream.WriteUint8((uint)len);
