@@ -106,10 +106,13 @@ public class ShadowCombatInfoImpl:ShadowCombatInfoInf{
 		int[] fields = new int[len];
 		for(int i=0;i<len;i++)
 			fields[i]=me[i];
-		// Zero set fields means nothing is written, not even a count byte.
+		// Zero set fields means only a zero count byte is written.
 		len=fields.Length;
 		if(len<1)
+		{
+			packStream.WriteUint8(0);
 			return;
+		}
 		packStream.WriteUint8((uint)len);
 		for(int i=0;i<len;i++)
 		{
