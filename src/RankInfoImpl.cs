@@ -48,10 +48,12 @@ public class RankInfoImpl:RankInfoInf{
 			return ;
 		}
 		int len = fields.Length;
-		// An empty field list writes nothing at all, not even a zero count, so the reader then
-		// takes the next message's first byte as this count.
+		// An empty field list becomes a single zero count byte.
 		if(len<1)
+		{
+			packStream.WriteUint8(0);
 			return;
+		}
 		packStream.WriteUint8((uint)len);
 		for(int i=0;i<len;i++)
 		{
