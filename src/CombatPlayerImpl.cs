@@ -59,7 +59,7 @@ public class CombatPlayerImpl : CombatPlayerInf
 
 	/// <summary>
 	/// The caller's fields array decides what is written, whether or not each field was set. An
-	/// empty array writes nothing, not even a count.
+	/// empty array writes a single 0 count.
 	/// </summary>
 	public static void Serialize(PackOutstream packStream, CombatPlayerInf packOb, int[] fields)
 	{
@@ -72,6 +72,7 @@ public class CombatPlayerImpl : CombatPlayerInf
 		int len = fields.Length;
 		if (len < 1)
 		{
+			packStream.WriteUint8(0);
 			return;
 		}
 		packStream.WriteUint8((uint)len);
