@@ -72,6 +72,7 @@ public class DailyInfoImpl : DailyInfoInf
 		int len = fields.Length;
 		if (len < 1)
 		{
+			packStream.WriteUint8(0);
 			return;
 		}
 		packStream.WriteUint8((uint)len);
