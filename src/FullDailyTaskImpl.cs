@@ -291,6 +291,7 @@ public class FullDailyTaskImpl : FullDailyTaskInf
         int[] src = fields;
         if (fieldsLength < 1)
         {
+            packStream.WriteUint8(0);
             return;
         }
 
