@@ -879,7 +879,7 @@ public class SkillMgr : BaseMgrSingleton<SkillMgr>
 		int magnification = (int)(UtilFormula.calcSkillEffectY (general, skill) * 100);
 		if(room.GetFRandom().Random(10000) < magnification && CanTriggerRate())
 		{
-			num = (int)(num * double.Parse(effectData["value"]));
+			num = (int)(num * double.Parse(effectData["value"], System.Globalization.CultureInfo.InvariantCulture));
 		}
 
 		CreateGeneralMoveSeq(player.Id,general.ClassId,general.Star);
@@ -1661,7 +1661,7 @@ public class SkillMgr : BaseMgrSingleton<SkillMgr>
 		int criticalRate = (int)(UtilFormula.calcSkillEffectY(general,skill) * 100);
 		if(room.GetFRandom().Random(10000) < criticalRate)
 		{
-			recNum = (int)(recNum * double.Parse(effectData["value"]));
+			recNum = (int)(recNum * double.Parse(effectData["value"], System.Globalization.CultureInfo.InvariantCulture));
 		}
 		
 		// Heals the caster; the number shown matches the amount after any bonus.
