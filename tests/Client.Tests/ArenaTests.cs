@@ -132,6 +132,11 @@ namespace Client.Tests
 		{
 			using (Play play = Arena())
 			{
+				Open(play, "MainLoginDlg/HuoDongBtn", "ActivityTipsDlg/InfoBtn");
+				Open(play, "ActivityTipsDlg/InfoBtn", "ActivityInfoDlg/CoverImg/CoverPrefab");
+				play.Do("click " + Root + "ActivityInfoDlg/CloseBtn\"");
+				play.Do("click " + Root + "ActivityTipsDlg/CloseBtn\"");
+				Assert.True(play.RunUntil(() => play.Shown("ActivityTipsDlg") == null, 10));
 				Singleton<CombatRoomMgr>.Instance.SetDlgNameBeforeCombat("ActivityDlg");
 				Singleton<CombatRoomMgr>.Instance.TryToStartCombat(new CombatParaImpl { combatType = GlobalConst.COMBAT_TYPE_LHLS, dungeonId = 10 });
 				Assert.True(play.RunUntil(() => Singleton<CombatRoomMgr>.Instance.GetRoom() is LinHuaiLuSu, 15));
