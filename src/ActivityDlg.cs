@@ -24,12 +24,12 @@ public class ActivityDlg : Dialog
 
 	public ActivityDlg(string name, CmdTarget parent) : base(name, parent)
 	{
-		AddMsg((int) UICtlMsg.BN_CLICKED,"CloseBtn", OnCloseBtn);
-        AddMsg((int)UICtlMsg.BN_CLICKED, "ConBtn", OnAddCon);
-        AddVoidMsg((int)UICtlMsg.BN_CLICKED, "PrevBtn", OnPrevBtn);
-        AddVoidMsg((int)UICtlMsg.BN_CLICKED, "NextBtn", OnNextBtn);
-        AddCoroutineMsg((int)UICtlMsg.BN_CLICKED, "ViewBonus", OnViewBonus);
-        AddMsg((int)UICtlMsg.BN_CLICKED, "Info", OnInfo);
+		AddMsg(UICtlMsg.BN_CLICKED,"CloseBtn", OnCloseBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "ConBtn", OnAddCon);
+        AddVoidMsg(UICtlMsg.BN_CLICKED, "PrevBtn", OnPrevBtn);
+        AddVoidMsg(UICtlMsg.BN_CLICKED, "NextBtn", OnNextBtn);
+        AddCoroutineMsg(UICtlMsg.BN_CLICKED, "ViewBonus", OnViewBonus);
+        AddMsg(UICtlMsg.BN_CLICKED, "Info", OnInfo);
         // The stamina refresh hook is registered here and removed in Dispose, so every
         // construction needs a matching Dispose.
         MessageDispatcher.RegisterHook(MessageCode.MSG_UPDATE_PLAYER_INFO_CODE, OnHookRefreshCon);
@@ -48,8 +48,8 @@ public class ActivityDlg : Dialog
         CreateCmdTarget("Back", "BackImg1Dlg/Back2", GetCmdTarget("CommonBack"));
         GetCmdTarget("CommonBack/Back/2 ( Sprite )").Visibled = false;
 
-        SendMsg("Info", (int)UICtlMsg.CM_SET_VISIBLED, false, 0);
-        SendMsg("ViewBonus", (int)UICtlMsg.CM_SET_VISIBLED, false, 0);
+        SendMsg("Info", UICtlMsg.CM_SET_VISIBLED, false, 0);
+        SendMsg("ViewBonus", UICtlMsg.CM_SET_VISIBLED, false, 0);
         
         AddUiSound();
         AddBtnTween();
@@ -97,9 +97,9 @@ public class ActivityDlg : Dialog
 
         // The refill dialog opened from this screen is closed together with it, but only if it is
         // currently visible.
-        if (IsInit && (DlgMgr.SendMsg("AddConDlg", null, (int)UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>()))
+        if (IsInit && (DlgMgr.SendMsg("AddConDlg", null, UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>()))
         {
-            DlgMgr.SendMsg("AddConDlg", null, (int)UICtlMsg.CM_CLOSE, 0, 0);
+            DlgMgr.SendMsg("AddConDlg", null, UICtlMsg.CM_CLOSE, 0, 0);
         }
         listView = null;
         base.Cleanup(ctx);
@@ -115,9 +115,9 @@ public class ActivityDlg : Dialog
 
         var sb = new System.Text.StringBuilder();
         sb.Append(curCon).Append("/").Append(maxCon);
-        SendMsg("Con", (int)UICtlMsg.CM_SET_TEXT, sb.ToString(), 0);
+        SendMsg("Con", UICtlMsg.CM_SET_TEXT, sb.ToString(), 0);
         // The progress bar is set to a fraction of the maximum. For example, 30/60 gives 0.5.
-        SendMsg("Con_pgsb", (int)UICtlMsg.SLM_SET_VALUE, (float)curCon / maxCon, 0);
+        SendMsg("Con_pgsb", UICtlMsg.SLM_SET_VALUE, (float)curCon / maxCon, 0);
     }
 
     private void InitUpdatePointTimer()
@@ -143,7 +143,7 @@ public class ActivityDlg : Dialog
             return;
         }
         string timestr = GlobalFunction.UpdateLeftTime(leftTime, string.Empty);
-        SendMsg("time", (int)UICtlMsg.CM_SET_TEXT, timestr,0);
+        SendMsg("time", UICtlMsg.CM_SET_TEXT, timestr,0);
     }
 
 	// 进入某个关卡
@@ -242,7 +242,7 @@ public class ActivityDlg : Dialog
             preeb = CreateCmdTarget(index.ToString(), "PreOb", goodpage);
             for (int i = 1; i <= LEVEL_PER_DUNGEON; i++)
             {
-                preeb.AddVoidMsg((int)UICtlMsg.BN_CLICKED, string.Format("CombatBtn{0}", i), OnCombatBtn);
+                preeb.AddVoidMsg(UICtlMsg.BN_CLICKED, string.Format("CombatBtn{0}", i), OnCombatBtn);
             }
         }
 
@@ -257,18 +257,18 @@ public class ActivityDlg : Dialog
 
 			// 副本间隔ID
             string key = string.Format("NeedDungeon{0}", i);
-            preeb.SendMsg(key, (int)UICtlMsg.CM_SET_TEXT, curId.ToString(),0);
-            preeb.SendMsg(key, (int)UICtlMsg.CM_SET_VISIBLED, !canCombat, 0);
+            preeb.SendMsg(key, UICtlMsg.CM_SET_TEXT, curId.ToString(),0);
+            preeb.SendMsg(key, UICtlMsg.CM_SET_VISIBLED, !canCombat, 0);
 
             key = string.Format("NeedDungeonBack{0} ( Sprite )", i);
-            preeb.SendMsg(key, (int)UICtlMsg.CM_SET_VISIBLED, !canCombat, 0);
+            preeb.SendMsg(key, UICtlMsg.CM_SET_VISIBLED, !canCombat, 0);
 
             //活动收益说明
             key = string.Format("BonusDesc{0}", i);
             // Attributes are looked up by the level index without the factor of 10. For example,
             // page 1 with slot 2 looks up index 5.
             int cash = ActivityMgr.Instance.GetLhlsAttrib(page * 3 + i, "cash");
-            preeb.SendMsg(key, (int)UICtlMsg.CM_SET_TEXT, string.Format("收益{0}粮草/次", cash), 0);
+            preeb.SendMsg(key, UICtlMsg.CM_SET_TEXT, string.Format("收益{0}粮草/次", cash), 0);
 
             // 进入副本按钮
 			string bt = string.Format("CombatBtn{0}", i);
@@ -278,7 +278,7 @@ public class ActivityDlg : Dialog
 
             key = string.Format("CombatBtn{0}/NeedCon{1}", i, i);
             int needCon = ActivityMgr.Instance.GetLhlsAttrib(page * 3 + i, "con");
-            preeb.SendMsg(key, (int)UICtlMsg.CM_SET_TEXT, needCon.ToString(), 0);
+            preeb.SendMsg(key, UICtlMsg.CM_SET_TEXT, needCon.ToString(), 0);
 		}
         Singleton<GuideLhlsMgr>.Instance.GLTryClkCombatBtn();
 
@@ -344,20 +344,20 @@ public class ActivityDlg : Dialog
         // the last.
         if (listView.CurPage <= 0)
         {
-            SendMsg("PrevBtn", (int)UICtlMsg.CM_SET_VISIBLED, false, 0);
+            SendMsg("PrevBtn", UICtlMsg.CM_SET_VISIBLED, false, 0);
         }
         else
         {
-            SendMsg("PrevBtn", (int)UICtlMsg.CM_SET_VISIBLED, true, 0);
+            SendMsg("PrevBtn", UICtlMsg.CM_SET_VISIBLED, true, 0);
         }
 
         if (listView.CurPage >= 0 && listView.CurPage < 4)
         {
-            SendMsg("NextBtn", (int)UICtlMsg.CM_SET_VISIBLED, true, 0);
+            SendMsg("NextBtn", UICtlMsg.CM_SET_VISIBLED, true, 0);
         }
         else
         {
-            SendMsg("NextBtn", (int)UICtlMsg.CM_SET_VISIBLED, false, 0);
+            SendMsg("NextBtn", UICtlMsg.CM_SET_VISIBLED, false, 0);
         }
     }
 }

@@ -16,8 +16,8 @@ public class ActivityInfoDlg : Dialog {
     public ActivityInfoDlg(string name, CmdTarget parent)
         : base(name, parent)
     {
-        AddMsg((int)UICtlMsg.BN_CLICKED, "CloseBtn", OnCloseBtn);
-        AddMsg((int)UICtlMsg.BN_CLICKED, "Enter", OnEnterBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "CloseBtn", OnCloseBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "Enter", OnEnterBtn);
     }
 
     public override bool Create()
@@ -113,7 +113,7 @@ public class ActivityInfoDlg : Dialog {
         // dialog opens.
         int type = Singleton<ActivityMgr>.Instance.GetCurActivityType();
         string desc = Singleton<ActivityMgr>.Instance.GetActivityDesc(type);
-        SendMsg("Info", (int)UICtlMsg.CM_SET_TEXT, desc, 0);
+        SendMsg("Info", UICtlMsg.CM_SET_TEXT, desc, 0);
     }
 
     public CtlMsgObject OnCloseBtn(object param, object paramEx)

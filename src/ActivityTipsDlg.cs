@@ -15,10 +15,10 @@ public class ActivityTipsDlg : Dialog
 	public ActivityTipsDlg(string name, CmdTarget parent)
 		: base(name, parent)
 	{
-        AddMsg((int)UICtlMsg.BN_CLICKED, "InfoBtn", OnInfoBtn);
-        AddMsg((int)UICtlMsg.BN_CLICKED, "JdzhBtn", OnJdzhBtn);
-        AddMsg((int)UICtlMsg.BN_CLICKED, "CloseBtn", OnCloseBtn);
-		AddMsg((int)UICtlMsg.BN_CLICKED, "LhlsBtn",OnLhlsBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "InfoBtn", OnInfoBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "JdzhBtn", OnJdzhBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "CloseBtn", OnCloseBtn);
+		AddMsg(UICtlMsg.BN_CLICKED, "LhlsBtn",OnLhlsBtn);
 	}
 
     public override bool Create()
@@ -31,8 +31,8 @@ public class ActivityTipsDlg : Dialog
         CreateCmdTarget("Back", "BackImg1Dlg/Back1", GetCmdTarget("CommonBack"));
         GetCmdTarget("CommonBack/Back/2 ( Sprite )").Visibled = false;
         TweenOpenDlg();
-        SendMsg("LeftTime", (int)UICtlMsg.CM_SET_VISIBLED, false, 0);
-        SendMsg("LeftTimeBack ( Sprite )", (int)UICtlMsg.CM_SET_VISIBLED, false, 0);
+        SendMsg("LeftTime", UICtlMsg.CM_SET_VISIBLED, false, 0);
+        SendMsg("LeftTimeBack ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false, 0);
 
         return true;
     }

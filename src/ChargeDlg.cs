@@ -17,24 +17,24 @@ public class ChargeDlg : Dialog {
 	int curType = -1;
 
 	public ChargeDlg(string name, CmdTarget parent) : base(name, parent) {
-		AddMsg( (int)UICtlMsg.BN_CLICKED, "Type1Btn", OnTypeBtn );
-		AddMsg( (int)UICtlMsg.BN_CLICKED, "Type2Btn", OnTypeBtn );
-		AddMsg( (int)UICtlMsg.BN_CLICKED, "Type3Btn", OnTypeBtn );
-		AddMsg( (int)UICtlMsg.BN_CLICKED, "Type4Btn", OnTypeBtn );
+		AddMsg( UICtlMsg.BN_CLICKED, "Type1Btn", OnTypeBtn );
+		AddMsg( UICtlMsg.BN_CLICKED, "Type2Btn", OnTypeBtn );
+		AddMsg( UICtlMsg.BN_CLICKED, "Type3Btn", OnTypeBtn );
+		AddMsg( UICtlMsg.BN_CLICKED, "Type4Btn", OnTypeBtn );
 
 		// Press-down shows the highlight and press-up hides it, so the highlight only lasts while
 		// a button is held; the click handler then starts the charge.
-		AddMsg( (int)UICtlMsg.BN_PRESS_UP, "Type1Btn", OnClickBtnUp );
-		AddMsg( (int)UICtlMsg.BN_PRESS_UP, "Type2Btn", OnClickBtnUp );
-		AddMsg( (int)UICtlMsg.BN_PRESS_UP, "Type3Btn", OnClickBtnUp );
-		AddMsg( (int)UICtlMsg.BN_PRESS_UP, "Type4Btn", OnClickBtnUp );
+		AddMsg( UICtlMsg.BN_PRESS_UP, "Type1Btn", OnClickBtnUp );
+		AddMsg( UICtlMsg.BN_PRESS_UP, "Type2Btn", OnClickBtnUp );
+		AddMsg( UICtlMsg.BN_PRESS_UP, "Type3Btn", OnClickBtnUp );
+		AddMsg( UICtlMsg.BN_PRESS_UP, "Type4Btn", OnClickBtnUp );
 
-		AddMsg( (int)UICtlMsg.BN_PRESS_DOWN, "Type1Btn", OnClickBtnDown );
-		AddMsg( (int)UICtlMsg.BN_PRESS_DOWN, "Type2Btn", OnClickBtnDown );
-		AddMsg( (int)UICtlMsg.BN_PRESS_DOWN, "Type3Btn", OnClickBtnDown );
-		AddMsg( (int)UICtlMsg.BN_PRESS_DOWN, "Type4Btn", OnClickBtnDown );
+		AddMsg( UICtlMsg.BN_PRESS_DOWN, "Type1Btn", OnClickBtnDown );
+		AddMsg( UICtlMsg.BN_PRESS_DOWN, "Type2Btn", OnClickBtnDown );
+		AddMsg( UICtlMsg.BN_PRESS_DOWN, "Type3Btn", OnClickBtnDown );
+		AddMsg( UICtlMsg.BN_PRESS_DOWN, "Type4Btn", OnClickBtnDown );
 
-		AddMsg( (int)UICtlMsg.BN_CLICKED, "CloseBtn", OnCloseBtn );
+		AddMsg( UICtlMsg.BN_CLICKED, "CloseBtn", OnCloseBtn );
 		// Registered here and removed in Dispose; a dialog that is never disposed stays hooked to
 		// player-info updates.
 		MessageDispatcher.RegisterHook( MessageCode.MSG_UPDATE_PLAYER_INFO_CODE, OnHookPlayerInfo );
@@ -73,16 +73,16 @@ public class ChargeDlg : Dialog {
 	}
 
 	public void ShowDesc() {
-		SendMsg("Desc1", (int) UICtlMsg.CM_SET_TEXT, "91豆10", 0);
-		SendMsg("Desc2", (int) UICtlMsg.CM_SET_TEXT, "91豆50", 0);
-		SendMsg("Desc3", (int) UICtlMsg.CM_SET_TEXT, "91豆100", 0);
-		SendMsg("Desc4", (int) UICtlMsg.CM_SET_TEXT, "91豆500", 0);
+		SendMsg("Desc1", UICtlMsg.CM_SET_TEXT, "91豆10", 0);
+		SendMsg("Desc2", UICtlMsg.CM_SET_TEXT, "91豆50", 0);
+		SendMsg("Desc3", UICtlMsg.CM_SET_TEXT, "91豆100", 0);
+		SendMsg("Desc4", UICtlMsg.CM_SET_TEXT, "91豆500", 0);
 	}
 
 	public void ShowMyJunLing() {
 		SgmrzPlayer me = Singleton<MeMgr>.Instance.GetMe ();
 		string jl = me.GetFEconomy().GoldCoin.ToString();
-		SendMsg("MyJunLing", (int) UICtlMsg.CM_SET_TEXT, jl, 0);
+		SendMsg("MyJunLing", UICtlMsg.CM_SET_TEXT, jl, 0);
 	}
 
 	/// <summary>
@@ -115,17 +115,17 @@ public class ChargeDlg : Dialog {
 	}
 
 	public void ShowSelectImg( int type) {
-		SendMsg("Select1 ( Sprite )", (int) UICtlMsg.CM_SET_VISIBLED, type == 1, 0);
-		SendMsg("Select2 ( Sprite )", (int) UICtlMsg.CM_SET_VISIBLED, type == 2, 0);
-		SendMsg("Select3 ( Sprite )", (int) UICtlMsg.CM_SET_VISIBLED, type == 3, 0);
-		SendMsg("Select4 ( Sprite )", (int) UICtlMsg.CM_SET_VISIBLED, type == 4, 0);
+		SendMsg("Select1 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, type == 1, 0);
+		SendMsg("Select2 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, type == 2, 0);
+		SendMsg("Select3 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, type == 3, 0);
+		SendMsg("Select4 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, type == 4, 0);
 	}
 
 	public void HideSelectImg() {
-		SendMsg("Select1 ( Sprite )", (int) UICtlMsg.CM_SET_VISIBLED, false, 0);
-		SendMsg("Select2 ( Sprite )", (int) UICtlMsg.CM_SET_VISIBLED, false, 0);
-		SendMsg("Select3 ( Sprite )", (int) UICtlMsg.CM_SET_VISIBLED, false, 0);
-		SendMsg("Select4 ( Sprite )", (int) UICtlMsg.CM_SET_VISIBLED, false, 0);
+		SendMsg("Select1 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false, 0);
+		SendMsg("Select2 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false, 0);
+		SendMsg("Select3 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false, 0);
+		SendMsg("Select4 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false, 0);
 	}
 
 	/// <summary>

@@ -185,13 +185,13 @@ public class DailyTaskMgr : BaseMgrSingleton<DailyTaskMgr>
     IEnumerator CoroutineOpenDailyTaskDlg(int index)
     {
         // Asks the dialog whether it is open; if not, waits for it to load before pushing data.
-        bool isOpen = DlgMgr.SendMsg("DailyTaskDlg", null, (int)UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>();
+        bool isOpen = DlgMgr.SendMsg("DailyTaskDlg", null, UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>();
         if (!isOpen)
         {
             yield return U2DHelper.Instance.StartCoroutine(LoadUtil.CoroutineTryOpenDlg("DailyTaskDlg", string.Empty));
         }
 
-        DlgMgr.SendMsg("DailyTaskDlg", null, (int)UICtlMsg.CM_CALL_METHOD, "SetAllTaskInfo", index);
+        DlgMgr.SendMsg("DailyTaskDlg", null, UICtlMsg.CM_CALL_METHOD, "SetAllTaskInfo", index);
     }
 
     void MsgOpenDlg(Channel channel, int msgNo, params object[] args)

@@ -28,12 +28,12 @@ public class FriendTalkDlg : ModalDlg
     int state = 0;
     public FriendTalkDlg(string name, CmdTarget parent) : base(name, parent)
     {
-        this.AddMsg((int)UICtlMsg.BN_CLICKED, "SmallCloseBtn", OnCloseBtn);
-        this.AddMsg((int)UICtlMsg.BN_CLICKED, "SendBtn", OnFriendTalk);
-        this.AddMsg((int)UICtlMsg.BN_CLICKED, "ConfirmBtn", OnConfirmBtn);
-        this.AddMsg((int)UICtlMsg.BN_CLICKED, "ReplyBtn", OnReplyBtn);
-        this.AddMsg((int)UICtlMsg.BN_CLICKED, "Content", OnChangeText);
-        this.AddMsg((int)UICtlMsg.BN_CLICKED, "DeleteBtn", OnDeleteBtn);
+        this.AddMsg(UICtlMsg.BN_CLICKED, "SmallCloseBtn", OnCloseBtn);
+        this.AddMsg(UICtlMsg.BN_CLICKED, "SendBtn", OnFriendTalk);
+        this.AddMsg(UICtlMsg.BN_CLICKED, "ConfirmBtn", OnConfirmBtn);
+        this.AddMsg(UICtlMsg.BN_CLICKED, "ReplyBtn", OnReplyBtn);
+        this.AddMsg(UICtlMsg.BN_CLICKED, "Content", OnChangeText);
+        this.AddMsg(UICtlMsg.BN_CLICKED, "DeleteBtn", OnDeleteBtn);
     }
 
     /// <summary>
@@ -334,7 +334,7 @@ public class FriendTalkDlg : ModalDlg
     CtlMsgObject OnConfirmBtn(object param, object paramEx) //接受
     {
         // Queries MessageDlg visibility before the state checks. The result is never used.
-        CtlMsgObject obj = DlgMgr.SendMsg("MessageDlg", null, (int)UICtlMsg.CM_GET_VISIBLED, 0, 0);
+        CtlMsgObject obj = DlgMgr.SendMsg("MessageDlg", null, UICtlMsg.CM_GET_VISIBLED, 0, 0);
         bool bMap = obj.GetValue<bool>();
         if (state != READ_STATE)
         {

@@ -20,7 +20,7 @@ public class FuChouDlg : Dialog
 {
     public FuChouDlg(string name, CmdTarget parent) : base(name, parent)
     {
-        this.AddMsg((int)UICtlMsg.BN_CLICKED, "CloseBtn", OnCloseBtn);
+        this.AddMsg(UICtlMsg.BN_CLICKED, "CloseBtn", OnCloseBtn);
 
         // Hooks are registered in the constructor and removed only in Dispose, not in Cleanup.
         // OnHookRefresh therefore checks Visibled itself.
@@ -48,7 +48,7 @@ public class FuChouDlg : Dialog
         obList = new Dictionary<int, List<CmdTarget>>();
 
         GlobalFunction.CreateCommonCoverImg(this);
-        SendMsg("Content", (int)UICtlMsg.CM_SET_TEXT, string.Empty, 0);
+        SendMsg("Content", UICtlMsg.CM_SET_TEXT, string.Empty, 0);
 
         listView = GetCmdTarget("Panel").GetComponent<ListView>();
         listView.onShowGoods = ShowEnemyInfo;
@@ -88,11 +88,11 @@ public class FuChouDlg : Dialog
     void setPreobInfo(ShadowInfo info, CmdTarget ob, CmdTarget p)
     {
         string path = string.Format("Panel/{0}/{1}/", p.name, ob.name);
-        SendMsg(path + "Name", (int)UICtlMsg.CM_SET_TEXT, info.name, 0);
+        SendMsg(path + "Name", UICtlMsg.CM_SET_TEXT, info.name, 0);
 
-        SendMsg(path + "Level", (int)UICtlMsg.CM_SET_TEXT, info.Level.ToString(), 0);
+        SendMsg(path + "Level", UICtlMsg.CM_SET_TEXT, info.Level.ToString(), 0);
 
-        SendMsg(path + "ZhanGong", (int)UICtlMsg.CM_SET_TEXT, info.ZhanGong.ToString(), 0);
+        SendMsg(path + "ZhanGong", UICtlMsg.CM_SET_TEXT, info.ZhanGong.ToString(), 0);
 
         string btnPath = path + "ShanChuBtn";
         CmdTarget ct = GetCmdTarget(btnPath);
@@ -101,36 +101,36 @@ public class FuChouDlg : Dialog
         // Click handlers are keyed by "<row name>/<button>". The row name is the enemy Gid, which
         // GetGidByBtnName reads back from the text before the first slash. Since this runs on
         // every page show, the same handlers may be added again for reused rows.
-        p.AddMsg((int)UICtlMsg.BN_CLICKED, string.Format("{0}/ShanChuBtn", ob.name), OnShanChuBtn);
+        p.AddMsg(UICtlMsg.BN_CLICKED, string.Format("{0}/ShanChuBtn", ob.name), OnShanChuBtn);
 
         //暂时屏蔽短信功能
         btnPath = path + "DuiHuaBtn";
         ct = GetCmdTarget(btnPath);
         AddUISound(btnPath);
         AddBtnTween(ct);
-        p.AddMsg((int)UICtlMsg.BN_CLICKED, string.Format("{0}/DuiHuaBtn", ob.name), OnDuiHuaBtn);
+        p.AddMsg(UICtlMsg.BN_CLICKED, string.Format("{0}/DuiHuaBtn", ob.name), OnDuiHuaBtn);
 
         // Only one of ZhuiShaBtn and FuChouBtn is enabled: pursue after a win, revenge otherwise.
         if (info.WinFlag)
         {
-            SendMsg(path + "ZhuiShaBtn", (int)UICtlMsg.CM_SET_COLLIDER_ENABLED, true, 0);
-            SendMsg(path + "FuChouBtn", (int)UICtlMsg.CM_SET_COLLIDER_ENABLED, false, 0);
+            SendMsg(path + "ZhuiShaBtn", UICtlMsg.CM_SET_COLLIDER_ENABLED, true, 0);
+            SendMsg(path + "FuChouBtn", UICtlMsg.CM_SET_COLLIDER_ENABLED, false, 0);
             btnPath = path + "ZhuiShaBtn";
             ct = GetCmdTarget(btnPath);
             AddUISound(btnPath);
             AddBtnTween(ct);
-            p.AddMsg((int)UICtlMsg.BN_CLICKED, string.Format("{0}/ZhuiShaBtn", ob.name), OnZhuiShaBtn);
+            p.AddMsg(UICtlMsg.BN_CLICKED, string.Format("{0}/ZhuiShaBtn", ob.name), OnZhuiShaBtn);
         }
         else
         {
-            SendMsg(path + "ZhuiShaBtn", (int)UICtlMsg.CM_SET_COLLIDER_ENABLED, false, 0);
-            SendMsg(path + "FuChouBtn", (int)UICtlMsg.CM_SET_COLLIDER_ENABLED, true, 0);
+            SendMsg(path + "ZhuiShaBtn", UICtlMsg.CM_SET_COLLIDER_ENABLED, false, 0);
+            SendMsg(path + "FuChouBtn", UICtlMsg.CM_SET_COLLIDER_ENABLED, true, 0);
 
             btnPath = path + "FuChouBtn";
             ct = GetCmdTarget(btnPath);
             AddUISound(btnPath);
             AddBtnTween(ct);
-            p.AddMsg((int)UICtlMsg.BN_CLICKED, string.Format("{0}/FuChouBtn", ob.name), OnFuChouBtn);
+            p.AddMsg(UICtlMsg.BN_CLICKED, string.Format("{0}/FuChouBtn", ob.name), OnFuChouBtn);
         }
     }
 
@@ -142,11 +142,11 @@ public class FuChouDlg : Dialog
     {
         if (IsInit)
         {
-            CtlMsgObject obj = DlgMgr.SendMsg("FriendTalkDlg", null, (int)UICtlMsg.CM_GET_VISIBLED, 0, 0);
+            CtlMsgObject obj = DlgMgr.SendMsg("FriendTalkDlg", null, UICtlMsg.CM_GET_VISIBLED, 0, 0);
             bool bMap = obj.GetValue<bool>();
             if (bMap)
             {
-                DlgMgr.SendMsg("FriendTalkDlg", null, (int)UICtlMsg.CM_CLOSE, 0, 0);
+                DlgMgr.SendMsg("FriendTalkDlg", null, UICtlMsg.CM_CLOSE, 0, 0);
             }
         }
 

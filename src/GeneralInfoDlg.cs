@@ -78,12 +78,12 @@ public class GeneralInfoDlg : EmbedDlg
 		UITweenUtil.AddButtonTween(GetCmdTarget("NextBtn"));
 		CreateCmdTarget("Back", "BackImg1Dlg/Back2", GetCmdTarget("CommonBack"));
 		// Navigation and action buttons start disabled until SetInfo decides which apply.
-		SendMsg("LastBtn", (int)UICtlMsg.CM_SET_COLLIDER_ENABLED, false);
-		SendMsg("NextBtn", (int)UICtlMsg.CM_SET_COLLIDER_ENABLED, false);
-		SendMsg("XiuZhanBtn", (int)UICtlMsg.CM_SET_COLLIDER_ENABLED, false);
-		SendMsg("CombatBtn", (int)UICtlMsg.CM_SET_COLLIDER_ENABLED, false);
-		SendMsg("EvolutionBtn", (int)UICtlMsg.CM_SET_COLLIDER_ENABLED, false);
-		SendMsg("StrengthBtn", (int)UICtlMsg.CM_SET_COLLIDER_ENABLED, false);
+		SendMsg("LastBtn", UICtlMsg.CM_SET_COLLIDER_ENABLED, false);
+		SendMsg("NextBtn", UICtlMsg.CM_SET_COLLIDER_ENABLED, false);
+		SendMsg("XiuZhanBtn", UICtlMsg.CM_SET_COLLIDER_ENABLED, false);
+		SendMsg("CombatBtn", UICtlMsg.CM_SET_COLLIDER_ENABLED, false);
+		SendMsg("EvolutionBtn", UICtlMsg.CM_SET_COLLIDER_ENABLED, false);
+		SendMsg("StrengthBtn", UICtlMsg.CM_SET_COLLIDER_ENABLED, false);
 		GlobalFunction.TweenOpenDlg(this, delegate
 		{
 			Singleton<GuideMgr>.Instance.GuideClickCombat();
@@ -267,19 +267,19 @@ public class GeneralInfoDlg : EmbedDlg
 		// The arrows are enabled from the position in the list. A one-item list disables both.
 		if(indexInShow == 0)
 		{
-			SendMsg("LastBtn", (int)UICtlMsg.CM_SET_COLLIDER_ENABLED, false);
+			SendMsg("LastBtn", UICtlMsg.CM_SET_COLLIDER_ENABLED, false);
 		}
 		else
 		{
-			SendMsg("LastBtn", (int)UICtlMsg.CM_SET_COLLIDER_ENABLED, true);
+			SendMsg("LastBtn", UICtlMsg.CM_SET_COLLIDER_ENABLED, true);
 		}
 		if(indexInShow == showGeneralList.Count - 1)
 		{
-			SendMsg("NextBtn", (int)UICtlMsg.CM_SET_COLLIDER_ENABLED, false);
+			SendMsg("NextBtn", UICtlMsg.CM_SET_COLLIDER_ENABLED, false);
 		}
 		else
 		{
-			SendMsg("NextBtn", (int)UICtlMsg.CM_SET_COLLIDER_ENABLED, true);
+			SendMsg("NextBtn", UICtlMsg.CM_SET_COLLIDER_ENABLED, true);
 		}
 		isCombat = _general.combatGeneral;
 		UpdateGeneralInfo();
@@ -322,43 +322,43 @@ public class GeneralInfoDlg : EmbedDlg
 		// and combat is on, depending on the hero's battle state.
 		if(canOperate)
 		{
-			SendMsg("EvolutionBtn", (int)UICtlMsg.CM_SET_COLLIDER_ENABLED, true);
-			SendMsg("StrengthBtn", (int)UICtlMsg.CM_SET_COLLIDER_ENABLED, true);
+			SendMsg("EvolutionBtn", UICtlMsg.CM_SET_COLLIDER_ENABLED, true);
+			SendMsg("StrengthBtn", UICtlMsg.CM_SET_COLLIDER_ENABLED, true);
 			if(_general.combatGeneral)
 			{
-				SendMsg("XiuZhanBtn", (int)UICtlMsg.CM_SET_COLLIDER_ENABLED, true);
-				SendMsg("CombatBtn", (int)UICtlMsg.CM_SET_COLLIDER_ENABLED, false);
+				SendMsg("XiuZhanBtn", UICtlMsg.CM_SET_COLLIDER_ENABLED, true);
+				SendMsg("CombatBtn", UICtlMsg.CM_SET_COLLIDER_ENABLED, false);
 			}
 			else
 			{
-				SendMsg("XiuZhanBtn", (int)UICtlMsg.CM_SET_COLLIDER_ENABLED, false);
-				SendMsg("CombatBtn", (int)UICtlMsg.CM_SET_COLLIDER_ENABLED, true);
+				SendMsg("XiuZhanBtn", UICtlMsg.CM_SET_COLLIDER_ENABLED, false);
+				SendMsg("CombatBtn", UICtlMsg.CM_SET_COLLIDER_ENABLED, true);
 			}
 		}
 		else
 		{
-			SendMsg("XiuZhanBtn", (int)UICtlMsg.CM_SET_COLLIDER_ENABLED, false);
-			SendMsg("CombatBtn", (int)UICtlMsg.CM_SET_COLLIDER_ENABLED, false);
-			SendMsg("EvolutionBtn", (int)UICtlMsg.CM_SET_COLLIDER_ENABLED, false);
-			SendMsg("StrengthBtn", (int)UICtlMsg.CM_SET_COLLIDER_ENABLED, false);
+			SendMsg("XiuZhanBtn", UICtlMsg.CM_SET_COLLIDER_ENABLED, false);
+			SendMsg("CombatBtn", UICtlMsg.CM_SET_COLLIDER_ENABLED, false);
+			SendMsg("EvolutionBtn", UICtlMsg.CM_SET_COLLIDER_ENABLED, false);
+			SendMsg("StrengthBtn", UICtlMsg.CM_SET_COLLIDER_ENABLED, false);
 		}
-		SendMsg("Name", (int)UICtlMsg.CM_SET_TEXT, GlobalFunction.GetGeneralNameDescByColor(_general.quality, _general.name));
-		SendMsg("Level", (int)UICtlMsg.CM_SET_TEXT, _general.level + "/" + _general.maxLevel);
-		SendMsg("Life", (int)UICtlMsg.CM_SET_TEXT, _general.maxlife.ToString());
+		SendMsg("Name", UICtlMsg.CM_SET_TEXT, GlobalFunction.GetGeneralNameDescByColor(_general.quality, _general.name));
+		SendMsg("Level", UICtlMsg.CM_SET_TEXT, _general.level + "/" + _general.maxLevel);
+		SendMsg("Life", UICtlMsg.CM_SET_TEXT, _general.maxlife.ToString());
 		int capability = UtilFormula.calcGeneralFightCapability(_general.level, _general.quality, 0, 0);
-		SendMsg("Score", (int)UICtlMsg.CM_SET_TEXT, capability.ToString());
+		SendMsg("Score", UICtlMsg.CM_SET_TEXT, capability.ToString());
 		// "MAX" with a full bar needs both the level cap and exp at or above the threshold.
 		// Otherwise the bar is the ratio, e.g. 30/120 gives 0.25.
 		if(_general.level == _general.maxLevel
 			&& _general.exp >= _general.expToNextLevel)
 		{
-			SendMsg("Exp", (int)UICtlMsg.CM_SET_TEXT, "MAX");
-			SendMsg("Exp_pgsb", (int)UICtlMsg.SLM_SET_VALUE, (float)1);
+			SendMsg("Exp", UICtlMsg.CM_SET_TEXT, "MAX");
+			SendMsg("Exp_pgsb", UICtlMsg.SLM_SET_VALUE, (float)1);
 		}
 		else
 		{
-			SendMsg("Exp", (int)UICtlMsg.CM_SET_TEXT, _general.exp + "/" + _general.expToNextLevel);
-			SendMsg("Exp_pgsb", (int)UICtlMsg.SLM_SET_VALUE, (float)_general.exp / (float)_general.expToNextLevel);
+			SendMsg("Exp", UICtlMsg.CM_SET_TEXT, _general.exp + "/" + _general.expToNextLevel);
+			SendMsg("Exp_pgsb", UICtlMsg.SLM_SET_VALUE, (float)_general.exp / (float)_general.expToNextLevel);
 		}
 		CmdTarget generalInfo = GetCmdTarget("PlayerInfo");
 		CmdTarget tuJianInfo = generalInfo.GetCmdTarget("TuJianInfo");
@@ -366,21 +366,21 @@ public class GeneralInfoDlg : EmbedDlg
 		{
 			tuJianInfo = CreateCmdTarget("GongXiangDlg/TuJianInfo", generalInfo);
 		}
-		tuJianInfo.SendMsg("Name", (int)UICtlMsg.CM_SET_VISIBLED, false);
-		tuJianInfo.SendMsg("PlayerImg ( Sprite )", (int)UICtlMsg.STM_SET_UIATLAS, imgs.GetComponent<UIAtlas>());
-		tuJianInfo.SendMsg("PlayerImg ( Sprite )", (int)UICtlMsg.SPM_SET_SPRITE, _general.portrait);
-		tuJianInfo.SendMsg("33 ( Sprite )", (int)UICtlMsg.SPM_SET_SPRITE, ChangeShowQualityImg(_general.quality));
+		tuJianInfo.SendMsg("Name", UICtlMsg.CM_SET_VISIBLED, false);
+		tuJianInfo.SendMsg("PlayerImg ( Sprite )", UICtlMsg.STM_SET_UIATLAS, imgs.GetComponent<UIAtlas>());
+		tuJianInfo.SendMsg("PlayerImg ( Sprite )", UICtlMsg.SPM_SET_SPRITE, _general.portrait);
+		tuJianInfo.SendMsg("33 ( Sprite )", UICtlMsg.SPM_SET_SPRITE, ChangeShowQualityImg(_general.quality));
 		int numStar = _general.star;
 		int numLightStarIndex = 1;
 		// At most three star sprites exist. star = 5 lights all three, and star = 0 or below hides
 		// all of them. The second loop continues from where the first one stopped.
 		for(numLightStarIndex = 1 ; numLightStarIndex <= System.Math.Min(3, numStar) ; numLightStarIndex++)
 		{
-			SendMsg(string.Format("Star{0} ( Sprite )", numLightStarIndex),  (int)UICtlMsg.CM_SET_VISIBLED, true);
+			SendMsg(string.Format("Star{0} ( Sprite )", numLightStarIndex),  UICtlMsg.CM_SET_VISIBLED, true);
 		}
 		for(; numLightStarIndex <= 3 ; numLightStarIndex++)
 		{
-			SendMsg(string.Format("Star{0} ( Sprite )", numLightStarIndex),  (int)UICtlMsg.CM_SET_VISIBLED, false);
+			SendMsg(string.Format("Star{0} ( Sprite )", numLightStarIndex),  UICtlMsg.CM_SET_VISIBLED, false);
 		}
 		ShowSkill skill = _general.skill;
 		if(skill == null)
@@ -397,12 +397,12 @@ public class GeneralInfoDlg : EmbedDlg
 		foreach(string key in requirePolarVar.Keys)
 		{
 			string widgetName = string.Format("polar{0}Num", index.ToString());
-			SendMsg(widgetName, (int)UICtlMsg.CM_SET_VISIBLED, true);
-			SendMsg(widgetName, (int)UICtlMsg.CM_SET_TEXT, requirePolarVar[key].ToString());
+			SendMsg(widgetName, UICtlMsg.CM_SET_VISIBLED, true);
+			SendMsg(widgetName, UICtlMsg.CM_SET_TEXT, requirePolarVar[key].ToString());
 
 			widgetName = string.Format("Polar{0} ( Sprite )", index.ToString());
-			SendMsg(widgetName, (int)UICtlMsg.CM_SET_VISIBLED, true);
-			SendMsg(widgetName, (int)UICtlMsg.SPM_SET_SPRITE, GetImgByPolar(key));
+			SendMsg(widgetName, UICtlMsg.CM_SET_VISIBLED, true);
+			SendMsg(widgetName, UICtlMsg.SPM_SET_SPRITE, GetImgByPolar(key));
 
 			index++;
 		}
@@ -411,9 +411,9 @@ public class GeneralInfoDlg : EmbedDlg
 		for(; index <= 2; index++)
 		{
 			string widgetName = string.Format("polar{0}Num", index.ToString());
-			SendMsg(widgetName, (int)UICtlMsg.CM_SET_VISIBLED, false);
+			SendMsg(widgetName, UICtlMsg.CM_SET_VISIBLED, false);
 			widgetName = string.Format("Polar{0} ( Sprite )", index.ToString());
-			SendMsg(widgetName, (int)UICtlMsg.CM_SET_VISIBLED, false);
+			SendMsg(widgetName, UICtlMsg.CM_SET_VISIBLED, false);
 		}
 
 		// isCombat is set in SetGeneralInfo before this refresh, so stepping to another hero never

@@ -573,12 +573,12 @@ public class GeneralMgr : BaseMgrSingleton<GeneralMgr>
     }
     public void MsgSellGenerals(Channel channel, int msgNo, params Object[] args)
     {
-        if (DlgMgr.SendMsg(ConstDefine.GENERAL_LIST_DLG, null, (int)UICtlMsg.CM_GET_VISIBLED).GetValue<bool>())
+        if (DlgMgr.SendMsg(ConstDefine.GENERAL_LIST_DLG, null, UICtlMsg.CM_GET_VISIBLED).GetValue<bool>())
         {
             // The result is forwarded only while the general list dialog is visible. Otherwise it
             // is dropped.
             DlgMgr.SendMsg(ConstDefine.GENERAL_LIST_DLG, null, 
-                (int)UICtlMsg.CM_CALL_METHOD, SgmzrString.SELL_RESULT, null);
+                UICtlMsg.CM_CALL_METHOD, SgmzrString.SELL_RESULT, null);
         }
     }
 
@@ -843,10 +843,10 @@ public class GeneralMgr : BaseMgrSingleton<GeneralMgr>
         int num = (int)args[0];
         // The strengthen result is shown only if its dialog is open.
         if (DlgMgr.SendMsg(ConstDefine.GENERAL_STRENGTH_DLG, 
-            null, (int)UICtlMsg.CM_GET_VISIBLED).GetValue<bool>())
+            null, UICtlMsg.CM_GET_VISIBLED).GetValue<bool>())
         {
             DlgMgr.SendMsg(ConstDefine.GENERAL_STRENGTH_DLG, null,
-                 (int)UICtlMsg.CM_CALL_METHOD, SgmzrString.STRENGTH_RESULT, num);
+                 UICtlMsg.CM_CALL_METHOD, SgmzrString.STRENGTH_RESULT, num);
         }
     }
 

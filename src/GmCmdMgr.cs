@@ -148,7 +148,7 @@ public class GmCmdMgr : BaseMgrSingleton<GmCmdMgr>
         // The refresh message is sent only after the open coroutine finishes, so the dialog exists
         // before it is refreshed.
         yield return U2DHelper.Instance.StartCoroutine(LoadUtil.CoroutineTryOpenDlg("GmCmdDlg", string.Empty));
-        DlgMgr.SendMsg("GmCmdDlg", string.Empty, (int)UICtlMsg.CM_CALL_METHOD, "RefreshDlg", null);
+        DlgMgr.SendMsg("GmCmdDlg", string.Empty, UICtlMsg.CM_CALL_METHOD, "RefreshDlg", null);
     }
     public void OnUpdatePlayerInfo(int msgNo)
     {
@@ -156,13 +156,13 @@ public class GmCmdMgr : BaseMgrSingleton<GmCmdMgr>
         {
             // The dialog is refreshed only if it is already open. When GM rights are lost, an open
             // dialog is closed instead.
-            if(DlgMgr.SendMsg("GmCmdDlg", string.Empty, (int)UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>())
-                DlgMgr.SendMsg("GmCmdDlg", string.Empty, (int)UICtlMsg.CM_CALL_METHOD, "RefreshDlg", null);
+            if(DlgMgr.SendMsg("GmCmdDlg", string.Empty, UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>())
+                DlgMgr.SendMsg("GmCmdDlg", string.Empty, UICtlMsg.CM_CALL_METHOD, "RefreshDlg", null);
         }
         else
         {
-            if (DlgMgr.SendMsg("GmCmdDlg", string.Empty, (int)UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>())
-                DlgMgr.SendMsg("GmCmdDlg", string.Empty, (int)UICtlMsg.CM_CLOSE, 0, 0);
+            if (DlgMgr.SendMsg("GmCmdDlg", string.Empty, UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>())
+                DlgMgr.SendMsg("GmCmdDlg", string.Empty, UICtlMsg.CM_CLOSE, 0, 0);
         }
     }
     public void OnMsgGmReply(Channel channel, int msgNo, params object[] args)
@@ -171,7 +171,7 @@ public class GmCmdMgr : BaseMgrSingleton<GmCmdMgr>
         // later. args[0] must be a string.
         infoList.Add((string)args[0]);
 
-        if (DlgMgr.SendMsg("GmCmdDlg", null, (int)UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>())
+        if (DlgMgr.SendMsg("GmCmdDlg", null, UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>())
             GlobalFunction.Prompt((string)args[0]);
     }
     void SendGmCmd(string cmdName, string cmdParas)

@@ -17,11 +17,11 @@ public class GongXiangDlg : Dialog {
 
     public GongXiangDlg(string name, CmdTarget parent) : base(name, parent)
     {
-        AddMsg((int)UICtlMsg.GX_GET_PREOB_GAMEOBJECT, null, GetObjectByType);
-        AddMsg((int)UICtlMsg.GX_SET_PREOB_GAMEOBJECT, null, AddObjectByType);
-        AddMsg((int)UICtlMsg.GX_CREATE_PREOBPOOL, null, CreatePrePool);
-        AddMsg((int)UICtlMsg.GX_REMOVE_PREOBPOOL, null, RemovePrePool);
-        AddMsg((int)UICtlMsg.GX_ISHAVE_PREOBPOOL, null, IsHavePreObject);
+        AddMsg(UICtlMsg.GX_GET_PREOB_GAMEOBJECT, null, GetObjectByType);
+        AddMsg(UICtlMsg.GX_SET_PREOB_GAMEOBJECT, null, AddObjectByType);
+        AddMsg(UICtlMsg.GX_CREATE_PREOBPOOL, null, CreatePrePool);
+        AddMsg(UICtlMsg.GX_REMOVE_PREOBPOOL, null, RemovePrePool);
+        AddMsg(UICtlMsg.GX_ISHAVE_PREOBPOOL, null, IsHavePreObject);
     }
 
     private const int MAX_PREOBJECT_NUM = 100;

@@ -272,7 +272,7 @@ public class ItemMgr:BaseMgrSingleton<ItemMgr> {
 			param["classId"] = itemClassId;
 			param["num"] = itemNum;
 
-			DlgMgr.SendMsg("ShopDlg", null, (int)UICtlMsg.CM_CALL_METHOD, "SetBuyAni", param);
+			DlgMgr.SendMsg("ShopDlg", null, UICtlMsg.CM_CALL_METHOD, "SetBuyAni", param);
 		}
 	}
 

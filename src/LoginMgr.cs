@@ -154,8 +154,8 @@ public class LoginMgr:BaseMgrSingleton<LoginMgr>
 		else if (result == 2)
 		{
             //隐藏选角与进入按钮，弹出错误提示
-            DlgMgr.SendMsg("LoginDlg", "ShowEnter/EnterBtn", (int)UICtlMsg.CM_SET_COLLIDER_ENABLED, true, 0);
-			DlgMgr.SendMsg("LoginDlg", "ShowEnter/ExitBtn", (int)UICtlMsg.CM_SET_COLLIDER_ENABLED, true, 0);
+            DlgMgr.SendMsg("LoginDlg", "ShowEnter/EnterBtn", UICtlMsg.CM_SET_COLLIDER_ENABLED, true, 0);
+			DlgMgr.SendMsg("LoginDlg", "ShowEnter/ExitBtn", UICtlMsg.CM_SET_COLLIDER_ENABLED, true, 0);
 			string errorCode = _asynLoginRequest.getErrorCode();
 			BackToLoginScene(errorCode, 3);
 			return;

@@ -86,7 +86,7 @@ public class LotteryMgr : BaseMgrSingleton<LotteryMgr>
         GlobalFunction.HideLoadingDlg("LotteryDlg");
         // The check keeps a second LotteryDlg from opening when a late server reply arrives while
         // the dialog is already showing.
-        if (!DlgMgr.SendMsg("LotteryDlg", null, (int)UICtlMsg.CM_GET_VISIBLED).GetValue<bool>())
+        if (!DlgMgr.SendMsg("LotteryDlg", null, UICtlMsg.CM_GET_VISIBLED).GetValue<bool>())
         {
              yield return U2DHelper.Instance.StartCoroutine(MainDlg.CoroutineOpenDlg("LotteryDlg"));
         }
@@ -109,9 +109,9 @@ public class LotteryMgr : BaseMgrSingleton<LotteryMgr>
         {
             TryToOpenDlg();
         }
-        else if (DlgMgr.SendMsg("LotteryDlg", string.Empty, (int)UICtlMsg.CM_GET_VISIBLED).GetValue<bool>())
+        else if (DlgMgr.SendMsg("LotteryDlg", string.Empty, UICtlMsg.CM_GET_VISIBLED).GetValue<bool>())
         {
-            DlgMgr.SendMsg("LotteryDlg", string.Empty, (int)UICtlMsg.CM_CALL_METHOD, "SetInfo", null);
+            DlgMgr.SendMsg("LotteryDlg", string.Empty, UICtlMsg.CM_CALL_METHOD, "SetInfo", null);
         }
     }
 
@@ -230,7 +230,7 @@ public class LotteryMgr : BaseMgrSingleton<LotteryMgr>
 
         // The dialog answers true while a spin is animating. Blocking is refused then, so the
         // wheel cannot change mid-spin.
-        CtlMsgObject ret = DlgMgr.SendMsg("LotteryDlg", null, (int)UICtlMsg.LD_GET_LOTTERY_FLAG);
+        CtlMsgObject ret = DlgMgr.SendMsg("LotteryDlg", null, UICtlMsg.LD_GET_LOTTERY_FLAG);
         bool canSelect = ret.GetValue<bool>();
         if (canSelect)
         {

@@ -70,14 +70,14 @@ public class MDShowBtnDlg : Dialog {
     public static void TryShowZhanYiBtn() {
         {
             // If the campaign button is already visible, the animation is not replayed.
-            var rtn = DlgMgr.SendMsg("MainDlg", "Panel/Grid/ZhanYiBtn", (int)UICtlMsg.CM_GET_VISIBLED, 0, 0);
+            var rtn = DlgMgr.SendMsg("MainDlg", "Panel/Grid/ZhanYiBtn", UICtlMsg.CM_GET_VISIBLED, 0, 0);
             if (rtn.GetValue<bool>()) {
                 return;
             }
         }
 
         if (Singleton<GuideMgr>.Instance.IsFinishGuideByType("guideComabt3")) {
-            DlgMgr.SendMsg("MainDlg", null, (int)UICtlMsg.CM_CALL_METHOD, "HideBtn", "Panel/Grid/JiaoChengBtn");
+            DlgMgr.SendMsg("MainDlg", null, UICtlMsg.CM_CALL_METHOD, "HideBtn", "Panel/Grid/JiaoChengBtn");
             ShowButton("ZhanYiBtn");
         }
     }
@@ -93,7 +93,7 @@ public class MDShowBtnDlg : Dialog {
         yield return CmdTarget.StartCoroutine(LoadUtil.CoroutineTryOpenDlg("MDShowBtnDlg", string.Empty));
 
         // The animation waits until the loading screen is gone, so it is not played behind it.
-        while (DlgMgr.SendMsg("LoadingDlg", null, (int)UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>()) {
+        while (DlgMgr.SendMsg("LoadingDlg", null, UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>()) {
             yield return 0;
         }
         Singleton<DynamicAtlasMgr>.Instance.ApplyFor("yingzizhan_box", "MDShowBtnDlg", (bool isDirect) => {

@@ -108,7 +108,7 @@ public class MeMgr : BaseMgrSingleton<MeMgr>
         // Nothing opens until the "Game" level is loaded, or if MainLoginDlg is already open.
         // MainDlg is opened first and MainLoginDlg opens on top of it.
         if (!Singleton<LoadLevelMgr>.Instance.IsLevelLoaded("Game")
-            || DlgMgr.SendMsg("MainLoginDlg", null, (int)UICtlMsg.CM_GET_VISIBLED).GetValue<bool>())
+            || DlgMgr.SendMsg("MainLoginDlg", null, UICtlMsg.CM_GET_VISIBLED).GetValue<bool>())
         {
             yield break;
         }
@@ -304,7 +304,7 @@ public class MeMgr : BaseMgrSingleton<MeMgr>
     public IEnumerator CoroutineOpenAddConDlg(int type)
     {
         yield return U2DHelper.Instance.StartCoroutine(LoadUtil.OpenDlg("AddConDlg", string.Empty));
-        DlgMgr.SendMsg("AddConDlg", null, (int)UICtlMsg.CM_CALL_METHOD, "ChangeSelectType", type);
+        DlgMgr.SendMsg("AddConDlg", null, UICtlMsg.CM_CALL_METHOD, "ChangeSelectType", type);
     }
 
     public int GetMaxCanEnterDungeonId()

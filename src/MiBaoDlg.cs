@@ -68,9 +68,9 @@ public class MiBaoDlg : EmbedDlg
 	
 	public MiBaoDlg(string name, CmdTarget parent) : base(name, parent)
 	{
-		AddMsg((int)UICtlMsg.BN_CLICKED, "DefenseBtn", new UIMsgTransDelegate.MsgFunc(OnDefenseBtn));
-		AddMsg((int)UICtlMsg.BN_CLICKED, "AvengeBtn", new UIMsgTransDelegate.MsgFunc(OnAvengeBtn));
-		AddMsg((int)UICtlMsg.BN_CLICKED, "MiBaoBtn", new UIMsgTransDelegate.MsgFunc(OnMiBaoBtn));
+		AddMsg(UICtlMsg.BN_CLICKED, "DefenseBtn", new UIMsgTransDelegate.MsgFunc(OnDefenseBtn));
+		AddMsg(UICtlMsg.BN_CLICKED, "AvengeBtn", new UIMsgTransDelegate.MsgFunc(OnAvengeBtn));
+		AddMsg(UICtlMsg.BN_CLICKED, "MiBaoBtn", new UIMsgTransDelegate.MsgFunc(OnMiBaoBtn));
 		
 		MiBaoPreob = new Dictionary<int, CmdTarget>();
 		MiBaoItemPreob = new Dictionary<int, CmdTarget>();
@@ -114,7 +114,7 @@ public class MiBaoDlg : EmbedDlg
 		UITweenUtil.AddButtonTween(GetCmdTarget("AvengeBtn"));
 		UITweenUtil.AddButtonTween(GetCmdTarget("MiBaoBtn"));
 		CreateCmdTarget("Back", "BackImg1Dlg/Back2", GetCmdTarget("CommonBack"));
-		SendMsg("Scroll Bar", (int)UICtlMsg.SBM_SET_VISIBLE, false, 0);
+		SendMsg("Scroll Bar", UICtlMsg.SBM_SET_VISIBLE, false, 0);
 		
 		// 弹开动画  
 		GlobalFunction.TweenOpenDlg(this);
@@ -246,7 +246,7 @@ public class MiBaoDlg : EmbedDlg
 		Singleton<MiBaoMgr>.Instance.TryToOpenRevengeDlg();
 		
 		// Saved here so the list comes back at the same spot once the revenge dialog returns.
-		scrollValue = SendMsg("Scroll Bar", (int)UICtlMsg.SBM_GET_VALUE, 0, 0).GetValue<float>();
+		scrollValue = SendMsg("Scroll Bar", UICtlMsg.SBM_GET_VALUE, 0, 0).GetValue<float>();
 		
 		return null;
 	}
@@ -383,7 +383,7 @@ public class MiBaoDlg : EmbedDlg
             }
         }
         
-        SendMsg("Scroll Bar", (int)UICtlMsg.SBM_SET_VALUE, scrollValue, 0);
+        SendMsg("Scroll Bar", UICtlMsg.SBM_SET_VALUE, scrollValue, 0);
         
         GetComponent<UIPanel>().Refresh();
 	}
@@ -410,9 +410,9 @@ public class MiBaoDlg : EmbedDlg
 		GetCmdTarget<Label>(string.Format("{0}/Level", preobNameStr)).Text = levelStr;
 		if (dlgState == MIBAOSTATE)
 		{
-			ob.AddMsg((int)UICtlMsg.BN_CLICKED, string.Format("{0},ShowItemBtn", info.type), new UIMsgTransDelegate.MsgFunc(OnShowItem));
-			ob.AddMsg((int)UICtlMsg.BN_CLICKED, string.Format("{0},HideItemBtn", info.type), new UIMsgTransDelegate.MsgFunc(OnHideItem));
-			ob.AddMsg((int)UICtlMsg.BN_CLICKED, string.Format("{0},ComposeBtn", info.type), new UIMsgTransDelegate.MsgFunc(OnComposeBtn));
+			ob.AddMsg(UICtlMsg.BN_CLICKED, string.Format("{0},ShowItemBtn", info.type), new UIMsgTransDelegate.MsgFunc(OnShowItem));
+			ob.AddMsg(UICtlMsg.BN_CLICKED, string.Format("{0},HideItemBtn", info.type), new UIMsgTransDelegate.MsgFunc(OnHideItem));
+			ob.AddMsg(UICtlMsg.BN_CLICKED, string.Format("{0},ComposeBtn", info.type), new UIMsgTransDelegate.MsgFunc(OnComposeBtn));
 		
 			GetCmdTarget(string.Format("{0}/{1},ShowItemBtn", preobNameStr, info.type)).Visibled = true;
 			GetCmdTarget(string.Format("{0}/{1},HideItemBtn", preobNameStr, info.type)).Visibled = false;
@@ -471,7 +471,7 @@ public class MiBaoDlg : EmbedDlg
 			GetCmdTarget(string.Format("{0}/{1},HideItemBtn", preobNameStr, info.type)).Visibled = false;
 			GetCmdTarget(string.Format("{0}/{1},ComposeBtn", preobNameStr, info.type)).Visibled = false;
 			GetCmdTarget(string.Format("{0}/{1},Defense1Btn", preobNameStr, info.type)).Visibled = true;
-			ob.AddMsg((int)UICtlMsg.BN_CLICKED, string.Format("{0},Defense1Btn", info.type), new UIMsgTransDelegate.MsgFunc(OnAddDefense));
+			ob.AddMsg(UICtlMsg.BN_CLICKED, string.Format("{0},Defense1Btn", info.type), new UIMsgTransDelegate.MsgFunc(OnAddDefense));
 			
 			GetCmdTarget(string.Format("{0}/StateDesc", preobNameStr)).Visibled = false;
 			GetCmdTarget(string.Format("{0}/TimeDesc", preobNameStr)).Visibled = false;
@@ -576,9 +576,9 @@ public class MiBaoDlg : EmbedDlg
 		Grid.GetComponent<UIGrid>().Reposition();
 		
 		// Setting the scroll to 0 and then back forces the bar to refresh for the shorter content.
-		float tempScrollValue = SendMsg("Scroll Bar", (int)UICtlMsg.SBM_GET_VALUE, 0, 0).GetValue<float>();
-		SendMsg("Scroll Bar", (int)UICtlMsg.SBM_SET_VALUE, 0f, 0);
-		SendMsg("Scroll Bar", (int)UICtlMsg.SBM_SET_VALUE, tempScrollValue, 0);
+		float tempScrollValue = SendMsg("Scroll Bar", UICtlMsg.SBM_GET_VALUE, 0, 0).GetValue<float>();
+		SendMsg("Scroll Bar", UICtlMsg.SBM_SET_VALUE, 0f, 0);
+		SendMsg("Scroll Bar", UICtlMsg.SBM_SET_VALUE, tempScrollValue, 0);
 		
 		GetCmdTarget(string.Format("Panel/Grid/{0}0/{1},ShowItemBtn", type, type)).Visibled = true;
         GetCmdTarget(string.Format("Panel/Grid/{0}0/{1},HideItemBtn", type, type)).Visibled = false;
@@ -614,7 +614,7 @@ public class MiBaoDlg : EmbedDlg
 				// 务必先设置Name，以便在行为 ClickPerformer 中查找根节点，并作为ParamObject传给 OnRobBtn
 				CmdTarget Item = GetCmdTarget(string.Format("{0}/Level{1}/{2}/ItemBtn", preobNameStr, i+1, classId));
 				Item.name = classId.ToString();
-				MiBaoItemOb.AddMsg((int)UICtlMsg.BN_CLICKED, Item.name, new UIMsgTransDelegate.MsgFunc(OnRobBtn));
+				MiBaoItemOb.AddMsg(UICtlMsg.BN_CLICKED, Item.name, new UIMsgTransDelegate.MsgFunc(OnRobBtn));
 				
 				// Add throws if this class id is already mapped.
 				ItemClassIdToPath.Add(classId, string.Format("{0}/Level{1}/{2}", preobNameStr, i+1, classId));	
@@ -643,7 +643,7 @@ public class MiBaoDlg : EmbedDlg
 		int classId = int.Parse(param.ToString());
 		
 		Singleton<MiBaoMgr>.Instance.TryToOpenRobDlg(classId);
-		scrollValue = SendMsg("Scroll Bar", (int)UICtlMsg.SBM_GET_VALUE, 0, 0).GetValue<float>();
+		scrollValue = SendMsg("Scroll Bar", UICtlMsg.SBM_GET_VALUE, 0, 0).GetValue<float>();
 		
 		return null;
 	}
@@ -755,7 +755,7 @@ public class MiBaoDlg : EmbedDlg
 		table["general"] = general;
 		table["generalList"] = generalList;
 		table["operatorId"] = true;
-        DlgMgr.SendMsg("GeneralInfoDlg", null, (int)UICtlMsg.CM_CALL_METHOD, "SetInfo", table);
+        DlgMgr.SendMsg("GeneralInfoDlg", null, UICtlMsg.CM_CALL_METHOD, "SetInfo", table);
         
         isOpening = false;
 	}

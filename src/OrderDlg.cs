@@ -13,8 +13,8 @@ public class OrderDlg : Dialog
 
     public OrderDlg(string name, CmdTarget parent) : base(name, parent)
     {
-        AddCoroutineMsg((int)UICtlMsg.BN_CLICKED, "2", OnDetialBtn);
-        AddCoroutineMsg((int)UICtlMsg.BN_CLICKED, "1", onSimpleBtn);
+        AddCoroutineMsg(UICtlMsg.BN_CLICKED, "2", OnDetialBtn);
+        AddCoroutineMsg(UICtlMsg.BN_CLICKED, "1", onSimpleBtn);
     }
 
     public override bool Create()
@@ -33,26 +33,26 @@ public class OrderDlg : Dialog
     public void SetInfo(string _dlgName)
     {
         dlgName = "GeneralListDlg";
-        DlgMgr.SendMsg("OrderDlg",null, (int)UICtlMsg.CM_SET_VISIBLED, true);
+        DlgMgr.SendMsg("OrderDlg",null, UICtlMsg.CM_SET_VISIBLED, true);
     }
 
     public IEnumerator OnDetialBtn(object param, object paramEx)
     {
-        if (!DlgMgr.SendMsg(dlgName, null, (int)UICtlMsg.CM_GET_VISIBLED).GetValue<bool>())
+        if (!DlgMgr.SendMsg(dlgName, null, UICtlMsg.CM_GET_VISIBLED).GetValue<bool>())
         {
             yield return StartCoroutine(LoadUtil.CoroutineTryOpenDlg(dlgName));
         }
-        DlgMgr.SendMsg(dlgName, null, (int)UICtlMsg.CM_CALL_METHOD, "ChangeOrderType", 1);
+        DlgMgr.SendMsg(dlgName, null, UICtlMsg.CM_CALL_METHOD, "ChangeOrderType", 1);
         Cleanup();
     }
 
     public IEnumerator onSimpleBtn(object param, object paramEx)
     {
-        if (!DlgMgr.SendMsg(dlgName, null, (int)UICtlMsg.CM_GET_VISIBLED).GetValue<bool>())
+        if (!DlgMgr.SendMsg(dlgName, null, UICtlMsg.CM_GET_VISIBLED).GetValue<bool>())
         {
             yield return StartCoroutine(LoadUtil.CoroutineTryOpenDlg(dlgName));
         }
-        DlgMgr.SendMsg(dlgName, null, (int)UICtlMsg.CM_CALL_METHOD, "ChangeOrderType", 0);
+        DlgMgr.SendMsg(dlgName, null, UICtlMsg.CM_CALL_METHOD, "ChangeOrderType", 0);
         Cleanup();
     }
 

@@ -99,7 +99,7 @@ public class PlayerlevelUpDlg : Dialog
                 table["cleanFightDlg"] = cleanFightDlg;
                 table["isChaoYue"] = isChaoYue;
                 yield return StartCoroutine(LoadUtil.CoroutineTryOpenDlg("ShowScoreDlg", name));
-                DlgMgr.SendMsg("ShowScoreDlg", string.Empty, (int)UICtlMsg.CM_CALL_METHOD, "SetInfo", table);
+                DlgMgr.SendMsg("ShowScoreDlg", string.Empty, UICtlMsg.CM_CALL_METHOD, "SetInfo", table);
             }
             else
             {

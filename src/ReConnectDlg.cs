@@ -8,8 +8,8 @@ public class ReConnectDlg : ModalDlg
     public ReConnectDlg(string name, CmdTarget parent)
         : base(name, parent)
     {
-        AddMsg((int)UICtlMsg.BN_CLICKED, "0", OnReConnectBtn);
-        AddMsg((int)UICtlMsg.BN_CLICKED, "1", OnCancelBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "0", OnReConnectBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "1", OnCancelBtn);
     }
 
     public override void AddAcceptInputs()

@@ -44,19 +44,19 @@ public class RuneLoginDlg : Dialog
 
     public void ShowEnterGroup()
     {
-        SendMsg("ShowEnter", (int)UICtlMsg.CM_SET_VISIBLED, true);
-        SendMsg("ShowLogin", (int)UICtlMsg.CM_SET_VISIBLED, false);
+        SendMsg("ShowEnter", UICtlMsg.CM_SET_VISIBLED, true);
+        SendMsg("ShowLogin", UICtlMsg.CM_SET_VISIBLED, false);
         
         CmdTarget enterGroupCmd = GetCmdTarget("ShowEnter");
-        enterGroupCmd.AddMsg((int)UICtlMsg.BN_CLICKED, "EnterBtn", OnEnterBtn);
-        enterGroupCmd.AddMsg((int)UICtlMsg.BN_CLICKED, "ExitBtn", OnExitBtn);
+        enterGroupCmd.AddMsg(UICtlMsg.BN_CLICKED, "EnterBtn", OnEnterBtn);
+        enterGroupCmd.AddMsg(UICtlMsg.BN_CLICKED, "ExitBtn", OnExitBtn);
     }
 
     public CtlMsgObject OnEnterBtn(object param, object paramEx)
     {
         SdkHelper.LoginSdk();
-        SendMsg("ShowEnter/EnterBtn", (int)UICtlMsg.CM_SET_VISIBLED, false);
-        SendMsg("ShowEnter/ExitBtn", (int)UICtlMsg.CM_SET_VISIBLED, false);
+        SendMsg("ShowEnter/EnterBtn", UICtlMsg.CM_SET_VISIBLED, false);
+        SendMsg("ShowEnter/ExitBtn", UICtlMsg.CM_SET_VISIBLED, false);
         return null;
     }
 
@@ -68,38 +68,38 @@ public class RuneLoginDlg : Dialog
 
     public void ShowLoginGroup()
     {
-        SendMsg("ShowLogin/AccountPopupList/Label", (int)UICtlMsg.CM_SET_TEXT, "点击输入账号");
-        SendMsg("ShowLogin/Password/label", (int)UICtlMsg.CM_SET_TEXT, "点击输入密码");
-        SendMsg("ShowEnter", (int)UICtlMsg.CM_SET_VISIBLED, false);
-        SendMsg("ShowLogin", (int)UICtlMsg.CM_SET_VISIBLED, true);
+        SendMsg("ShowLogin/AccountPopupList/Label", UICtlMsg.CM_SET_TEXT, "点击输入账号");
+        SendMsg("ShowLogin/Password/label", UICtlMsg.CM_SET_TEXT, "点击输入密码");
+        SendMsg("ShowEnter", UICtlMsg.CM_SET_VISIBLED, false);
+        SendMsg("ShowLogin", UICtlMsg.CM_SET_VISIBLED, true);
         AudioClipUtil.AddUISound(GetCmdTarget("ShowLogin/Connect"), "button_click");
         AudioClipUtil.AddUISound(GetCmdTarget("ShowLogin/Reg"), "button_click");
         UITweenUtil.AddButtonTween(GetCmdTarget("ShowLogin/Connect"));
         UITweenUtil.AddButtonTween(GetCmdTarget("ShowLogin/Reg"));
-        SendMsg("ShowLogin/AccountList", (int)UICtlMsg.CBM_SETCHECK, false);
+        SendMsg("ShowLogin/AccountList", UICtlMsg.CBM_SETCHECK, false);
         LoadLocalInfo();
         CmdTarget loginGroupCmd = GetCmdTarget("ShowLogin");
-        loginGroupCmd.AddMsg((int)UICtlMsg.BN_CLICKED, "Connect", OnEnterGame);
-        loginGroupCmd.AddMsg((int)UICtlMsg.BN_CLICKED, "Reg", OnRegAccount);
-        loginGroupCmd.AddMsg((int)UICtlMsg.CN_SETFOCUS, "Account", OnAccountSelect);
-        loginGroupCmd.AddMsg((int)UICtlMsg.CBN_CHECKED, "AccountList", OnAccountCk);
-        loginGroupCmd.AddMsg((int)UICtlMsg.CBN_UNCHECKED, "AccountList", OnAccountUnCk);
-        loginGroupCmd.AddMsg((int)UICtlMsg.CN_SETFOCUS, "AccountList", OnAccountSelect);
-        loginGroupCmd.AddMsg((int)UICtlMsg.PLN_SELECTION_CHANGE, "AccountPopupList", OnAccountSelectChange);
-        SendMsg("ShowLogin/ServerIp", (int)UICtlMsg.CM_SET_TEXT, string.Empty);
-        SendMsg("ShowLogin/ServerIp", (int)UICtlMsg.CM_SET_VISIBLED, false);
-        SendMsg("ShowLogin/Tips", (int)UICtlMsg.CM_SET_TEXT, string.Empty);
-        SendMsg("ShowLogin/Tips", (int)UICtlMsg.CM_SET_VISIBLED, false);
+        loginGroupCmd.AddMsg(UICtlMsg.BN_CLICKED, "Connect", OnEnterGame);
+        loginGroupCmd.AddMsg(UICtlMsg.BN_CLICKED, "Reg", OnRegAccount);
+        loginGroupCmd.AddMsg(UICtlMsg.CN_SETFOCUS, "Account", OnAccountSelect);
+        loginGroupCmd.AddMsg(UICtlMsg.CBN_CHECKED, "AccountList", OnAccountCk);
+        loginGroupCmd.AddMsg(UICtlMsg.CBN_UNCHECKED, "AccountList", OnAccountUnCk);
+        loginGroupCmd.AddMsg(UICtlMsg.CN_SETFOCUS, "AccountList", OnAccountSelect);
+        loginGroupCmd.AddMsg(UICtlMsg.PLN_SELECTION_CHANGE, "AccountPopupList", OnAccountSelectChange);
+        SendMsg("ShowLogin/ServerIp", UICtlMsg.CM_SET_TEXT, string.Empty);
+        SendMsg("ShowLogin/ServerIp", UICtlMsg.CM_SET_VISIBLED, false);
+        SendMsg("ShowLogin/Tips", UICtlMsg.CM_SET_TEXT, string.Empty);
+        SendMsg("ShowLogin/Tips", UICtlMsg.CM_SET_VISIBLED, false);
     }
 
     CtlMsgObject OnEnterGame(object param, object paramEx)
     {
         bool canLogin = true;
 
-        SendMsg("ShowLogin/Connect", (int)UICtlMsg.CM_SET_COLLIDER_ENABLED, true);
-        string account = SendMsg("ShowLogin/Account", (int)UICtlMsg.CM_GET_TEXT, string.Empty).GetValue<string>();
-        string password = SendMsg("ShowLogin/Password", (int)UICtlMsg.CM_GET_TEXT, string.Empty).GetValue<string>();
-        string ip = SendMsg("ShowLogin/ServerIp", (int)UICtlMsg.CM_GET_TEXT, string.Empty).GetValue<string>();
+        SendMsg("ShowLogin/Connect", UICtlMsg.CM_SET_COLLIDER_ENABLED, true);
+        string account = SendMsg("ShowLogin/Account", UICtlMsg.CM_GET_TEXT, string.Empty).GetValue<string>();
+        string password = SendMsg("ShowLogin/Password", UICtlMsg.CM_GET_TEXT, string.Empty).GetValue<string>();
+        string ip = SendMsg("ShowLogin/ServerIp", UICtlMsg.CM_GET_TEXT, string.Empty).GetValue<string>();
 
         if (string.IsNullOrEmpty(account) || string.IsNullOrEmpty(password))
         {
@@ -113,10 +113,10 @@ public class RuneLoginDlg : Dialog
             {
                 ip = Global.GetProperty("aaa_ip");
                 port = int.Parse(Global.GetProperty("aaa_port"));
-                SendMsg("ShowLogin/Tips", (int)UICtlMsg.CM_SET_TEXT, string.Format("ip不输入则为默认服务器({0})！", ip));
+                SendMsg("ShowLogin/Tips", UICtlMsg.CM_SET_TEXT, string.Format("ip不输入则为默认服务器({0})！", ip));
             }
 
-            if (SendMsg("ShowLogin/SavePassword", (int)UICtlMsg.CBM_GETCHECK).GetValue<bool>())
+            if (SendMsg("ShowLogin/SavePassword", UICtlMsg.CBM_GETCHECK).GetValue<bool>())
             {
                 SaveAccount(account, password);
             }
@@ -137,14 +137,14 @@ public class RuneLoginDlg : Dialog
             GlobalFunction.ShowLoadingDlg(name, true,()=>
             {
                 LoginMgr.Instance.DisconnectAll();       
-                SendMsg("ShowLogin/Connect", (int)UICtlMsg.CM_SET_COLLIDER_ENABLED, false);
+                SendMsg("ShowLogin/Connect", UICtlMsg.CM_SET_COLLIDER_ENABLED, false);
             });
             canLogin = false;
         }
 
         if (canLogin)
         {
-            SendMsg("ShowLogin/Connect", (int)UICtlMsg.CM_SET_COLLIDER_ENABLED, false);
+            SendMsg("ShowLogin/Connect", UICtlMsg.CM_SET_COLLIDER_ENABLED, false);
         }
         return null;
     }
@@ -152,7 +152,7 @@ public class RuneLoginDlg : Dialog
 
     private void LoadLocalInfo()
     {
-        SendMsg("ShowLogin/AccountPopupList", (int)UICtlMsg.PLM_CLEARITEM);
+        SendMsg("ShowLogin/AccountPopupList", UICtlMsg.PLM_CLEARITEM);
         accountList = new System.Collections.Generic.Dictionary<string, string>();
         accountOrderList = new System.Collections.Generic.List<string>();
         int count = 0;
@@ -192,32 +192,32 @@ public class RuneLoginDlg : Dialog
 
             if (i < SHOW_ACCOUT_NUM)
             {
-                SendMsg("ShowLogin/AccountPopupList", (int)UICtlMsg.PLM_ADDITEM, account);
+                SendMsg("ShowLogin/AccountPopupList", UICtlMsg.PLM_ADDITEM, account);
             }
         }
 
         account = (string)LocalStoreUtil.Get("account");
         if (account != null)
         {
-            SendMsg("ShowLogin/Account", (int)UICtlMsg.CM_SET_TEXT, account);
-            SendMsg("ShowLogin/AccountPopupList", (int)UICtlMsg.PLM_SETCURSEL, account);
+            SendMsg("ShowLogin/Account", UICtlMsg.CM_SET_TEXT, account);
+            SendMsg("ShowLogin/AccountPopupList", UICtlMsg.PLM_SETCURSEL, account);
         }
 
         password = (string)LocalStoreUtil.Get("password");
         if (password != null)
         {
-            SendMsg("ShowLogin/Password", (int)UICtlMsg.CM_SET_TEXT, password);
+            SendMsg("ShowLogin/Password", UICtlMsg.CM_SET_TEXT, password);
         }
 
         string tempIP = (string)LocalStoreUtil.Get("ip");
         if (tempIP != null)
         {
-            SendMsg("ShowLogin/ServerIp", (int)UICtlMsg.CM_SET_TEXT, tempIP);
+            SendMsg("ShowLogin/ServerIp", UICtlMsg.CM_SET_TEXT, tempIP);
         }
 
         if (LocalStoreUtil.HasKey("SavePassword"))
         {
-            SendMsg("ShowLogin/SavePassword", (int)UICtlMsg.CBM_SETCHECK, (bool)LocalStoreUtil.Get("SavePassword"));
+            SendMsg("ShowLogin/SavePassword", UICtlMsg.CBM_SETCHECK, (bool)LocalStoreUtil.Get("SavePassword"));
         }
     }
 
@@ -255,10 +255,10 @@ public class RuneLoginDlg : Dialog
             tempCount++;
         }
 
-        string account = SendMsg("ShowLogin/Account", (int)UICtlMsg.CM_GET_TEXT).GetValue<string>();
-        password = SendMsg("ShowLogin/Password", (int)UICtlMsg.CM_GET_TEXT).GetValue<string>();
-        bool isSavePassword = SendMsg("ShowLogin/SavePassword", (int)UICtlMsg.CBM_GETCHECK).GetValue<bool>();
-        string ip = SendMsg("ShowLogin/ServerIp", (int)UICtlMsg.CM_GET_TEXT).GetValue<string>();
+        string account = SendMsg("ShowLogin/Account", UICtlMsg.CM_GET_TEXT).GetValue<string>();
+        password = SendMsg("ShowLogin/Password", UICtlMsg.CM_GET_TEXT).GetValue<string>();
+        bool isSavePassword = SendMsg("ShowLogin/SavePassword", UICtlMsg.CBM_GETCHECK).GetValue<bool>();
+        string ip = SendMsg("ShowLogin/ServerIp", UICtlMsg.CM_GET_TEXT).GetValue<string>();
 
         LocalStoreUtil.Put("account", account);
         if (isSavePassword)
@@ -315,44 +315,44 @@ public class RuneLoginDlg : Dialog
         bool bSelect = (bool)paramEx;
         if (!bSelect)
         {
-            SendMsg("ShowLogin/AccountPopupList", (int)UICtlMsg.PLM_POPUP_LIST, false);
-            SendMsg("ShowLogin/AccountList", (int)UICtlMsg.CBM_SETCHECK, false);
+            SendMsg("ShowLogin/AccountPopupList", UICtlMsg.PLM_POPUP_LIST, false);
+            SendMsg("ShowLogin/AccountList", UICtlMsg.CBM_SETCHECK, false);
         }
         return null;
     }
 
     public CtlMsgObject OnAccountCk(object param, object paramEx)
     {
-        string account = SendMsg("ShowLogin/Account", (int)UICtlMsg.CM_GET_TEXT).GetValue<string>();
-        SendMsg("ShowLogin/AccountPopupList", (int)UICtlMsg.PLM_SETCURSEL, account);
-        SendMsg("ShowLogin/AccountPopupList", (int)UICtlMsg.PLM_POPUP_LIST);
+        string account = SendMsg("ShowLogin/Account", UICtlMsg.CM_GET_TEXT).GetValue<string>();
+        SendMsg("ShowLogin/AccountPopupList", UICtlMsg.PLM_SETCURSEL, account);
+        SendMsg("ShowLogin/AccountPopupList", UICtlMsg.PLM_POPUP_LIST);
         return null;
     }
 
     public CtlMsgObject OnAccountUnCk(object param, object paramEx)
     {
-        SendMsg("ShowLogin/AccountPopupList", (int)UICtlMsg.PLM_POPUP_LIST, false);
+        SendMsg("ShowLogin/AccountPopupList", UICtlMsg.PLM_POPUP_LIST, false);
         return null;
     }
 
     public CtlMsgObject OnAccountSelectChange(object param, object paramEx)
     {
         string account = paramEx as string;
-        SendMsg("ShowLogin/Account", (int)UICtlMsg.CM_SET_TEXT, paramEx);
+        SendMsg("ShowLogin/Account", UICtlMsg.CM_SET_TEXT, paramEx);
         string password;
         if (accountList.TryGetValue(account, out password))
         {
-            SendMsg("ShowLogin/Password", (int)UICtlMsg.CM_SET_TEXT, password);
+            SendMsg("ShowLogin/Password", UICtlMsg.CM_SET_TEXT, password);
         }
         else
         {
-            SendMsg("ShowLogin/Password", (int)UICtlMsg.CM_SET_TEXT, string.Empty);
+            SendMsg("ShowLogin/Password", UICtlMsg.CM_SET_TEXT, string.Empty);
         }
         return null;
     }
 
     private void SetGrayButton(bool gray)
     {
-        SendMsg("ShowLogin/Connect", (int)UICtlMsg.BM_SET_GRAY, gray);
+        SendMsg("ShowLogin/Connect", UICtlMsg.BM_SET_GRAY, gray);
     }
 }

@@ -23,23 +23,23 @@ public class ShadowCombatDlg : EmbedDlg
 
 	public ShadowCombatDlg(string name, CmdTarget parent) : base(name, parent)
 	{
-		AddMsg( (int)UICtlMsg.BN_CLICKED, "RefreshBtn", OnRefreshBtn);
-		AddMsg( (int)UICtlMsg.BN_CLICKED, "BoxBtn", OnClickTreasureBox);
-		AddMsg( (int)UICtlMsg.BN_CLICKED, "ChanllengePointBtn", OnAddChanllengePoint);
-		AddMsg( (int)UICtlMsg.BN_CLICKED, "FuChouBtn", OnFuChouBtn);
-		AddMsg( (int)UICtlMsg.BN_CLICKED, "ZhanGongRankBtn", OnZhanGongRankBtn);
+		AddMsg( UICtlMsg.BN_CLICKED, "RefreshBtn", OnRefreshBtn);
+		AddMsg( UICtlMsg.BN_CLICKED, "BoxBtn", OnClickTreasureBox);
+		AddMsg( UICtlMsg.BN_CLICKED, "ChanllengePointBtn", OnAddChanllengePoint);
+		AddMsg( UICtlMsg.BN_CLICKED, "FuChouBtn", OnFuChouBtn);
+		AddMsg( UICtlMsg.BN_CLICKED, "ZhanGongRankBtn", OnZhanGongRankBtn);
 		
-		AddCoroutineMsg( (int)UICtlMsg.BN_CLICKED, "BackBtn", OnReturnBtn);
+		AddCoroutineMsg( UICtlMsg.BN_CLICKED, "BackBtn", OnReturnBtn);
 		// Both pages use the same four handlers. A slot number means the same on either page
 		// because indexToGid always describes the page being shown.
-		AddMsg( (int)UICtlMsg.BN_CLICKED, "Panel/0/Enemy1", OnClickEnemy1);
-		AddMsg( (int)UICtlMsg.BN_CLICKED, "Panel/0/Enemy2", OnClickEnemy2);
-		AddMsg( (int)UICtlMsg.BN_CLICKED, "Panel/0/Enemy3", OnClickEnemy3);
-		AddMsg( (int)UICtlMsg.BN_CLICKED, "Panel/0/Enemy4", OnClickEnemy4);
-		AddMsg( (int)UICtlMsg.BN_CLICKED, "Panel/1/Enemy1", OnClickEnemy1);
-		AddMsg( (int)UICtlMsg.BN_CLICKED, "Panel/1/Enemy2", OnClickEnemy2);
-		AddMsg( (int)UICtlMsg.BN_CLICKED, "Panel/1/Enemy3", OnClickEnemy3);
-		AddMsg( (int)UICtlMsg.BN_CLICKED, "Panel/1/Enemy4", OnClickEnemy4);
+		AddMsg( UICtlMsg.BN_CLICKED, "Panel/0/Enemy1", OnClickEnemy1);
+		AddMsg( UICtlMsg.BN_CLICKED, "Panel/0/Enemy2", OnClickEnemy2);
+		AddMsg( UICtlMsg.BN_CLICKED, "Panel/0/Enemy3", OnClickEnemy3);
+		AddMsg( UICtlMsg.BN_CLICKED, "Panel/0/Enemy4", OnClickEnemy4);
+		AddMsg( UICtlMsg.BN_CLICKED, "Panel/1/Enemy1", OnClickEnemy1);
+		AddMsg( UICtlMsg.BN_CLICKED, "Panel/1/Enemy2", OnClickEnemy2);
+		AddMsg( UICtlMsg.BN_CLICKED, "Panel/1/Enemy3", OnClickEnemy3);
+		AddMsg( UICtlMsg.BN_CLICKED, "Panel/1/Enemy4", OnClickEnemy4);
 		
 		MessageDispatcher.RegisterHook(MessageCode.MSG_SHADOW_ENEMY_CODE,OnHookRefresh);
 		MessageDispatcher.RegisterHook(MessageCode.MSG_UPDATE_PLAYER_INFO_CODE, OnHookRefresh);

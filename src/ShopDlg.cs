@@ -21,9 +21,9 @@ public class ShopDlg : EmbedDlg
     public ShopDlg(string name, CmdTarget parent)
         : base(name, parent)
     {
-        AddCoroutineMsg((int)UICtlMsg.BN_CLICKED, "ReturnBtn", OnReturnBtn);
-        AddMsg((int)UICtlMsg.BN_CLICKED, "BuyBtn", OnBuyBtn);
-        AddCoroutineMsg((int)UICtlMsg.BN_CLICKED, "ChongZhiBtn", OnChongZhiBtn);
+        AddCoroutineMsg(UICtlMsg.BN_CLICKED, "ReturnBtn", OnReturnBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "BuyBtn", OnBuyBtn);
+        AddCoroutineMsg(UICtlMsg.BN_CLICKED, "ChongZhiBtn", OnChongZhiBtn);
 
         // This hook is registered once per dialog instance and removed in Dispose, so the two
         // calls must stay paired.
@@ -88,18 +88,18 @@ public class ShopDlg : EmbedDlg
     {
         if (!itemDict.ContainsKey(chooseClassId))
         {
-            SendMsg("Name", (int)UICtlMsg.CM_SET_TEXT, string.Empty, 0);
-            SendMsg("Value", (int)UICtlMsg.CM_SET_TEXT, string.Empty, 0);
-            SendMsg("Desc", (int)UICtlMsg.CM_SET_TEXT, string.Empty, 0);
-            SendMsg("BuyBtn", (int)UICtlMsg.CM_SET_COLLIDER_ENABLED, true, 0);
+            SendMsg("Name", UICtlMsg.CM_SET_TEXT, string.Empty, 0);
+            SendMsg("Value", UICtlMsg.CM_SET_TEXT, string.Empty, 0);
+            SendMsg("Desc", UICtlMsg.CM_SET_TEXT, string.Empty, 0);
+            SendMsg("BuyBtn", UICtlMsg.CM_SET_COLLIDER_ENABLED, true, 0);
         }
         else
         {
             ItemData info = itemDict[chooseClassId];
-            SendMsg("Name", (int)UICtlMsg.CM_SET_TEXT, info.Name, 0);
-            SendMsg("Value", (int)UICtlMsg.CM_SET_TEXT, info.JunLing.ToString() + "军令", 0);
-            SendMsg("Desc", (int)UICtlMsg.CM_SET_TEXT, info.Desc, 0);
-            SendMsg("BuyBtn", (int)UICtlMsg.CM_SET_COLLIDER_ENABLED, false, 0);
+            SendMsg("Name", UICtlMsg.CM_SET_TEXT, info.Name, 0);
+            SendMsg("Value", UICtlMsg.CM_SET_TEXT, info.JunLing.ToString() + "军令", 0);
+            SendMsg("Desc", UICtlMsg.CM_SET_TEXT, info.Desc, 0);
+            SendMsg("BuyBtn", UICtlMsg.CM_SET_COLLIDER_ENABLED, false, 0);
         }
     }
 
@@ -140,7 +140,7 @@ public class ShopDlg : EmbedDlg
             UIDragPanelContents ct = ob.AddComponent<UIDragPanelContents>();
             ct.draggablePanel = Panel.GetComponent<UIDraggablePanel>();
 
-            Grid.AddMsg((int)UICtlMsg.BN_CLICKED, ob.name, OnObjectClick);
+            Grid.AddMsg(UICtlMsg.BN_CLICKED, ob.name, OnObjectClick);
 
             U2D.ViewModel.Dlgs.Ctrls.Sprite spr = ob.GetCmdTarget<U2D.ViewModel.Dlgs.Ctrls.Sprite>("Img ( Sprite )");
             spr.OnSetUIAtlas(itemImgs.GetComponent<UIAtlas>(), 0);
@@ -181,7 +181,7 @@ public class ShopDlg : EmbedDlg
             ob1.Pos = new Vector2(0, 0);
         }
 
-        SendMsg("JunLing", (int)UICtlMsg.CM_SET_TEXT, Singleton<MeMgr>.Instance.GetMe().GetFEconomy().GoldCoin.ToString(), 0);
+        SendMsg("JunLing", UICtlMsg.CM_SET_TEXT, Singleton<MeMgr>.Instance.GetMe().GetFEconomy().GoldCoin.ToString(), 0);
         SetItemInfo();
     }
 
@@ -293,7 +293,7 @@ public class ShopDlg : EmbedDlg
             return;
         }
 
-        SendMsg("JunLing", (int)UICtlMsg.CM_SET_TEXT, Singleton<MeMgr>.Instance.GetMe().GetFEconomy().GoldCoin.ToString(), 0);
+        SendMsg("JunLing", UICtlMsg.CM_SET_TEXT, Singleton<MeMgr>.Instance.GetMe().GetFEconomy().GoldCoin.ToString(), 0);
     }
 
     public void SetBuyAni(Hashtable table)

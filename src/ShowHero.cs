@@ -18,7 +18,7 @@ public class ShowHero : ShowPlayer
 
     public void OnClick()
     {
-        CtlMsgObject msg = U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("FightDlg", null, (int)UICtlMsg.CM_CALL_METHOD, "OnHeroClick", null);
+        CtlMsgObject msg = U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("FightDlg", null, UICtlMsg.CM_CALL_METHOD, "OnHeroClick", null);
     }
 
 }

@@ -26,7 +26,7 @@ public class ShowMonster : ShowPlayer
 
     public void OnClick()
     {
-        CtlMsgObject msg = U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("FightDlg", null, (int)UICtlMsg.CM_CALL_METHOD, "OnMonsterClick", null);
+        CtlMsgObject msg = U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("FightDlg", null, UICtlMsg.CM_CALL_METHOD, "OnMonsterClick", null);
     }
 
 }

@@ -166,7 +166,7 @@ public class SkillAction : ExecuteNode
     {
         // "hitId" is required here; if the fighter is not found, the origin is used.
         int id = (int)magicMap["hitId"];
-        CtlMsgObject obj = U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("FightDlg", null, (int)UICtlMsg.FD_GET_SHOWPLAYER, id,0);
+        CtlMsgObject obj = U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("FightDlg", null, UICtlMsg.FD_GET_SHOWPLAYER, id,0);
         ShowPlayer player = obj.GetValue<ShowPlayer>();
         if(null != player)
         {
@@ -179,7 +179,7 @@ public class SkillAction : ExecuteNode
     Vector2 GetOurPos()
     {
         int id = (int)magicMap["attackId"];
-        CtlMsgObject obj = U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("FightDlg", null, (int)UICtlMsg.FD_GET_SHOWPLAYER, id,0);
+        CtlMsgObject obj = U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("FightDlg", null, UICtlMsg.FD_GET_SHOWPLAYER, id,0);
         ShowPlayer player = obj.GetValue<ShowPlayer>();
         if(null != player)
         {

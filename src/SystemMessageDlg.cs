@@ -151,7 +151,7 @@ public class SystemMessageDlg : Dialog
 
     public void SetSystemText(string text)
     {
-        SendMsg("Content", (int)UICtlMsg.CM_SET_TEXT, text, 0);
+        SendMsg("Content", UICtlMsg.CM_SET_TEXT, text, 0);
     }
 
     public void ShowContentTween()

@@ -34,7 +34,7 @@ public class TuJianDlg:EmbedDlg
 
     public TuJianDlg(string name, CmdTarget parent) : base(name, parent)
     {
-        AddVoidMsg((int)UICtlMsg.BN_CLICKED, "ReturnBtn", OnReturnBtn);
+        AddVoidMsg(UICtlMsg.BN_CLICKED, "ReturnBtn", OnReturnBtn);
     }
 
     /**
@@ -163,14 +163,14 @@ public class TuJianDlg:EmbedDlg
                 generalObj.AddComponent<ListViewContent>().listView = listView;
                 // The press handler is attached to the panel, so the tapped cell's name (its 0-9
                 // slot index) comes in as the parameter.
-                spr.AddCoroutineMsg((int)UICtlMsg.STN_PRESS, null, OnObjectClick);
+                spr.AddCoroutineMsg(UICtlMsg.STN_PRESS, null, OnObjectClick);
                 ctrlList.Add(generalObj);
             }
 
-            generalObj.SendMsg("PlayerImg ( Sprite )", (int)UICtlMsg.STM_SET_UIATLAS, imgs.GetComponent<UIAtlas>(), 0);
-            generalObj.SendMsg("PlayerImg ( Sprite )", (int)UICtlMsg.SPM_SET_SPRITE, g.portrait, 0);
-            generalObj.SendMsg("33 ( Sprite )", (int)UICtlMsg.SPM_SET_SPRITE, ChangeShowQualityImg(g.quality), 0);
-            generalObj.SendMsg("Name", (int)UICtlMsg.CM_SET_TEXT, g.name, 0);
+            generalObj.SendMsg("PlayerImg ( Sprite )", UICtlMsg.STM_SET_UIATLAS, imgs.GetComponent<UIAtlas>(), 0);
+            generalObj.SendMsg("PlayerImg ( Sprite )", UICtlMsg.SPM_SET_SPRITE, g.portrait, 0);
+            generalObj.SendMsg("33 ( Sprite )", UICtlMsg.SPM_SET_SPRITE, ChangeShowQualityImg(g.quality), 0);
+            generalObj.SendMsg("Name", UICtlMsg.CM_SET_TEXT, g.name, 0);
 
             // Grey cover is added at most once for a hero not in the player's used list and
             // removed once that hero is owned.

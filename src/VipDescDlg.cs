@@ -26,10 +26,10 @@ public class VipDescDlg : Dialog
 
     public VipDescDlg(string name, CmdTarget parent) : base(name, parent)
     {
-        AddMsg((int)UICtlMsg.BN_CLICKED, "CloseBtn", OnCloseBtn);
-        AddMsg((int)UICtlMsg.IBN_DRAG, "BackImg ( Sprite )", OnDrag);
-        AddMsg((int)UICtlMsg.BN_CLICKED, "LastBtn", OnLastBtn);
-        AddMsg((int)UICtlMsg.BN_CLICKED, "NextBtn", OnNextBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "CloseBtn", OnCloseBtn);
+        AddMsg(UICtlMsg.IBN_DRAG, "BackImg ( Sprite )", OnDrag);
+        AddMsg(UICtlMsg.BN_CLICKED, "LastBtn", OnLastBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "NextBtn", OnNextBtn);
     }
 
     /**
@@ -213,10 +213,10 @@ public class VipDescDlg : Dialog
     private void ShowPageBtn()
     {
         // Page buttons are hidden at the ends so no step can go past level 1 or 9.
-        SendMsg("LastBtn", (int)UICtlMsg.CM_SET_VISIBLED, lastLevel > 1, 0);
-        SendMsg("NextBtn", (int)UICtlMsg.CM_SET_VISIBLED, lastLevel < 9, 0);
+        SendMsg("LastBtn", UICtlMsg.CM_SET_VISIBLED, lastLevel > 1, 0);
+        SendMsg("NextBtn", UICtlMsg.CM_SET_VISIBLED, lastLevel < 9, 0);
 
-        SendMsg("CurLevel", (int)UICtlMsg.CM_SET_TEXT, lastLevel.ToString(), 0);
+        SendMsg("CurLevel", UICtlMsg.CM_SET_TEXT, lastLevel.ToString(), 0);
     }
 
     public CtlMsgObject OnLastBtn(object param, object paramEx)

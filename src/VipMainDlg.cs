@@ -20,11 +20,11 @@ public class VipMainDlg : EmbedDlg
     public VipMainDlg(string name, CmdTarget parent)
         : base(name, parent)
     {
-        AddMsg((int)UICtlMsg.BN_CLICKED, "AddBtn", OnAddBtn);
-        AddMsg((int)UICtlMsg.BN_CLICKED, "ChargeBtn", OnChargeBtn);
-        AddMsg((int)UICtlMsg.BN_CLICKED, "CloseBtn", OnCloseBtn);
-        AddCoroutineMsg((int)UICtlMsg.BN_CLICKED, "ShoppingBtn", OnShoppingBtn);
-        AddCoroutineMsg((int)UICtlMsg.BN_CLICKED, "InfoBtn", OnInfoBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "AddBtn", OnAddBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "ChargeBtn", OnChargeBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "CloseBtn", OnCloseBtn);
+        AddCoroutineMsg(UICtlMsg.BN_CLICKED, "ShoppingBtn", OnShoppingBtn);
+        AddCoroutineMsg(UICtlMsg.BN_CLICKED, "InfoBtn", OnInfoBtn);
         // The hook on message 10166 redraws the panel whenever player info arrives; Dispose must
         // unregister it or the handler outlives the panel.
         MessageDispatcher.RegisterHook(10166, OnHookPlayerInfo);
@@ -58,9 +58,9 @@ public class VipMainDlg : EmbedDlg
     {
         // If the level-details dialog opened from here is still visible, it is toggled away so it
         // does not outlive this panel.
-        if (IsInit && DlgMgr.SendMsg("VipDescDlg", null, (int)UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>())
+        if (IsInit && DlgMgr.SendMsg("VipDescDlg", null, UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>())
         {
-            DlgMgr.SendMsg("VipDescDlg", null, (int)UICtlMsg.CM_SET_VISIBLED, false, 0);
+            DlgMgr.SendMsg("VipDescDlg", null, UICtlMsg.CM_SET_VISIBLED, false, 0);
         }
         base.Cleanup(ctx);
     }
@@ -116,14 +116,14 @@ public class VipMainDlg : EmbedDlg
         {
             vipExpShow = string.Format("{0}/{1}", vipExp, leverUpExpNeed);
         }
-        SendMsg("VipExp", (int)UICtlMsg.CM_SET_TEXT, vipExpShow, 0);
+        SendMsg("VipExp", UICtlMsg.CM_SET_TEXT, vipExpShow, 0);
 
         //进度条
-        SendMsg("ExpBar", (int)UICtlMsg.SLM_SET_VALUE, (float)vipExp / (float)leverUpExpNeed, 0);
+        SendMsg("ExpBar", UICtlMsg.SLM_SET_VALUE, (float)vipExp / (float)leverUpExpNeed, 0);
 
         //等级图片
         string sprName = GetLevelImg(vipLevel);
-        SendMsg("Level ( Sprite )", (int)UICtlMsg.SPM_SET_SPRITE, sprName, 0);
+        SendMsg("Level ( Sprite )", UICtlMsg.SPM_SET_SPRITE, sprName, 0);
     }
 
     /// <summary>
@@ -215,7 +215,7 @@ public class VipMainDlg : EmbedDlg
         int curVip = MeMgr.Instance.GetMe().VipLevel;
         yield return CmdTarget.StartCoroutine(LoadUtil.CoroutineTryOpenDlg("VipDescDlg", string.Empty));
         // Sent only after the coroutine finishes, so the dialog exists before it is positioned.
-        DlgMgr.SendMsg("VipDescDlg", null, (int)UICtlMsg.CM_CALL_METHOD, "ShowInfo", curVip);
+        DlgMgr.SendMsg("VipDescDlg", null, UICtlMsg.CM_CALL_METHOD, "ShowInfo", curVip);
     }
 
     public IEnumerator OnShoppingBtn(object param, object paramEx)

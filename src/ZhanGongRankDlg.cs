@@ -14,7 +14,7 @@ public class ZhanGongRankDlg : Dialog
     public ZhanGongRankDlg(string name, CmdTarget parent)
         : base(name, parent)
     {
-        AddMsg((int)UICtlMsg.BN_CLICKED, "Close", OnCloseBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "Close", OnCloseBtn);
 
     }
 
@@ -64,16 +64,16 @@ public class ZhanGongRankDlg : Dialog
         // Ranks outside 1 to 100, including 0 or negative for unranked, are shown as "100+".
         if (myRank <= 0 || myRank > 100)
         {
-            SendMsg("MyRank", (int)UICtlMsg.CM_SET_TEXT, "100+", 0);
+            SendMsg("MyRank", UICtlMsg.CM_SET_TEXT, "100+", 0);
         }
         else
         {
-            SendMsg("MyRank", (int)UICtlMsg.CM_SET_TEXT, myRank.ToString(), 0);
+            SendMsg("MyRank", UICtlMsg.CM_SET_TEXT, myRank.ToString(), 0);
         }
 
         //更新时间信息
         string time = ShadowCombatMgr.Instance.GetUpdateTimeDesc();
-        SendMsg("RefreshTime", (int)UICtlMsg.CM_SET_TEXT, time, 0);
+        SendMsg("RefreshTime", UICtlMsg.CM_SET_TEXT, time, 0);
     }
 
     /// <summary>
