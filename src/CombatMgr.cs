@@ -88,11 +88,11 @@ public class CombatMgr : BaseMgrSingleton<CombatMgr>
             yield return U2DHelper.Instance.StartCoroutine(LoadUtil.CoroutineTryOpenDlg("FightDlg"));
             // The fight dialog is created hidden so it does not appear half built. It is shown
             // later, once combat setup finishes.
-            DlgMgr.SendMsg(FightDlg.Name, null, (int)FightDlg.CMD.SetVisible, false, 0);//创建 但设置不可现实 待创建完成后打开对话框
+            DlgMgr.SendMsg(FightDlg.Name, null, FightDlg.CMD.SetVisible, false, 0);//创建 但设置不可现实 待创建完成后打开对话框
 
             yield return U2DHelper.Instance.StartCoroutine(LoadUtil.CoroutineTryOpenDlg("CombatPlayerInfoDlg"));
-            DlgMgr.SendMsg(CombatPlayerInfoDlg.Name, null, (int)CombatPlayerInfoDlg.CMD.DO_SOME_THING, "CreateDlgWhenEnterCombat", null);
-            DlgMgr.SendMsg(CombatPlayerInfoDlg.Name, null, (int)CombatPlayerInfoDlg.CMD.SetVisible, false, 0);//创建 但设置不可现实 待创建完成后打开对话框
+            DlgMgr.SendMsg(CombatPlayerInfoDlg.Name, null, CombatPlayerInfoDlg.CMD.DO_SOME_THING, "CreateDlgWhenEnterCombat", null);
+            DlgMgr.SendMsg(CombatPlayerInfoDlg.Name, null, CombatPlayerInfoDlg.CMD.SetVisible, false, 0);//创建 但设置不可现实 待创建完成后打开对话框
 
             this.TryToLoadAudioClip();
 
@@ -151,15 +151,15 @@ public class CombatMgr : BaseMgrSingleton<CombatMgr>
         // 清除等待释放的技能
         SkillMgr.Instance.ResetWaitSkillId();
         // 设置是否允许撤退
-        if (DlgMgr.SendMsg(CombatPlayerInfoDlg.Name, String.Empty, (int)CombatPlayerInfoDlg.CMD.IS_VISIBLE, 0, 0).GetValue<bool>())
+        if (DlgMgr.SendMsg(CombatPlayerInfoDlg.Name, String.Empty, CombatPlayerInfoDlg.CMD.IS_VISIBLE, 0, 0).GetValue<bool>())
         {
-            DlgMgr.SendMsg(CombatPlayerInfoDlg.Name, string.Empty, (int)CombatPlayerInfoDlg.CMD.DO_SOME_THING, "SetFleeBtnState", null);
+            DlgMgr.SendMsg(CombatPlayerInfoDlg.Name, string.Empty, CombatPlayerInfoDlg.CMD.DO_SOME_THING, "SetFleeBtnState", null);
         }
 
         // 设置是否允许释放技能
-        if (DlgMgr.SendMsg(CombatGeneralInfoDlg.Name, string.Empty, (int)CombatGeneralInfoDlg.CMD.IS_VISIBLE, 0, 0).GetValue<bool>())
+        if (DlgMgr.SendMsg(CombatGeneralInfoDlg.Name, string.Empty, CombatGeneralInfoDlg.CMD.IS_VISIBLE, 0, 0).GetValue<bool>())
         {
-            DlgMgr.SendMsg(CombatGeneralInfoDlg.Name, string.Empty, (int)CombatGeneralInfoDlg.CMD.DO_SOME_THING, "SetCastBtnState", null);
+            DlgMgr.SendMsg(CombatGeneralInfoDlg.Name, string.Empty, CombatGeneralInfoDlg.CMD.DO_SOME_THING, "SetCastBtnState", null);
         }
     }
 
@@ -174,14 +174,14 @@ public class CombatMgr : BaseMgrSingleton<CombatMgr>
         }
         isInReceiveAction = true;
         // 设置是否允许撤退
-        if (DlgMgr.SendMsg(CombatPlayerInfoDlg.Name, string.Empty, (int)CombatPlayerInfoDlg.CMD.IS_VISIBLE, 0, 0).GetValue<bool>())
+        if (DlgMgr.SendMsg(CombatPlayerInfoDlg.Name, string.Empty, CombatPlayerInfoDlg.CMD.IS_VISIBLE, 0, 0).GetValue<bool>())
         {
-            DlgMgr.SendMsg(CombatPlayerInfoDlg.Name, string.Empty, (int)CombatPlayerInfoDlg.CMD.DO_SOME_THING, "SetFleeBtnState", null);
+            DlgMgr.SendMsg(CombatPlayerInfoDlg.Name, string.Empty, CombatPlayerInfoDlg.CMD.DO_SOME_THING, "SetFleeBtnState", null);
         }
         // 设置是否允许释放技能
-        if (DlgMgr.SendMsg(CombatGeneralInfoDlg.Name, string.Empty, (int)CombatGeneralInfoDlg.CMD.IS_VISIBLE, 0, 0).GetValue<bool>())
+        if (DlgMgr.SendMsg(CombatGeneralInfoDlg.Name, string.Empty, CombatGeneralInfoDlg.CMD.IS_VISIBLE, 0, 0).GetValue<bool>())
         {
-            DlgMgr.SendMsg(CombatGeneralInfoDlg.Name, string.Empty, (int)CombatGeneralInfoDlg.CMD.DO_SOME_THING, "SetCastBtnState", null);
+            DlgMgr.SendMsg(CombatGeneralInfoDlg.Name, string.Empty, CombatGeneralInfoDlg.CMD.DO_SOME_THING, "SetCastBtnState", null);
         }
     }
 
@@ -201,7 +201,7 @@ public class CombatMgr : BaseMgrSingleton<CombatMgr>
         while (true)
         {
             // 1. 检查动画是否完毕
-            bool result = DlgMgr.SendMsg(FightDlg.Name, string.Empty, (int)FightDlg.CMD.IS_ANI_OVER, 0, 0).GetValue<bool>();
+            bool result = DlgMgr.SendMsg(FightDlg.Name, string.Empty, FightDlg.CMD.IS_ANI_OVER, 0, 0).GetValue<bool>();
             // Once the fight animation reports done, or after more than 5 units of
             // GlobalFunction.GetTime() since the start, the wait ends. Either way one more
             // end-of-frame wait follows before the rewards step, so a hung animation can delay the
@@ -227,7 +227,7 @@ public class CombatMgr : BaseMgrSingleton<CombatMgr>
         if (showCombatBonusDlg)
         {
             //1. CombatBonus 是否为开启状态,如果是开启状态,则直接发送刷新消息
-            bool result = DlgMgr.SendMsg(CombatBonusDlg.Name, null, (int)CombatBonusDlg.CMD.IS_VISIBLE, 0, 0).GetValue<bool>();
+            bool result = DlgMgr.SendMsg(CombatBonusDlg.Name, null, CombatBonusDlg.CMD.IS_VISIBLE, 0, 0).GetValue<bool>();
             // The reward dialog is loaded only when it is not already visible. Either way
             // SetCombatResult below is sent to an open dialog, so a second game over refreshes the
             // same dialog instead of opening another.
@@ -238,7 +238,7 @@ public class CombatMgr : BaseMgrSingleton<CombatMgr>
             }
 
             //3. Dlg 打开的状态下, 给CombatBonus 发送设置战斗结果信息 
-            DlgMgr.SendMsg(CombatBonusDlg.Name, null, (int)CombatBonusDlg.CMD.DO_SOME_THING, "SetCombatResult", table);
+            DlgMgr.SendMsg(CombatBonusDlg.Name, null, CombatBonusDlg.CMD.DO_SOME_THING, "SetCombatResult", table);
         }
         else
         {
@@ -279,15 +279,15 @@ public class CombatMgr : BaseMgrSingleton<CombatMgr>
         }
 
         // 关闭战斗奖励界面
-        if (DlgMgr.SendMsg(CombatBonusDlg.Name, null, (int)CombatBonusDlg.CMD.IS_VISIBLE, 0, 0).GetValue<bool>())
+        if (DlgMgr.SendMsg(CombatBonusDlg.Name, null, CombatBonusDlg.CMD.IS_VISIBLE, 0, 0).GetValue<bool>())
         {
-            DlgMgr.SendMsg(CombatBonusDlg.Name, null, (int)CombatBonusDlg.CMD.CLOSE, 0, 0);
+            DlgMgr.SendMsg(CombatBonusDlg.Name, null, CombatBonusDlg.CMD.CLOSE, 0, 0);
         }
 
         //　关闭玩家的升级对话框
-        if (DlgMgr.SendMsg(PlayerlevelUpDlg.Name, null, (int)PlayerlevelUpDlg.CMD.IS_VISIBLE, 0, 0).GetValue<bool>())
+        if (DlgMgr.SendMsg(PlayerlevelUpDlg.Name, null, PlayerlevelUpDlg.CMD.IS_VISIBLE, 0, 0).GetValue<bool>())
         {
-            DlgMgr.SendMsg(PlayerlevelUpDlg.Name, null, (int)PlayerlevelUpDlg.CMD.CLOSE, 0, 0);
+            DlgMgr.SendMsg(PlayerlevelUpDlg.Name, null, PlayerlevelUpDlg.CMD.CLOSE, 0, 0);
         }
 
         Dialog dlg = DlgMgr.GetCmdTarget<Dialog>(FightDlg.Name);
@@ -302,7 +302,7 @@ public class CombatMgr : BaseMgrSingleton<CombatMgr>
                yield return U2DHelper.Instance.StartCoroutine(LoadUtil.CoroutineTryOpenDlg("CombatPlayerInfoDlg"));
                // The player info dialog gets its combat setup message only when it had to be
                // loaded here. An already-initialised dialog is not set up again.
-               DlgMgr.SendMsg(CombatPlayerInfoDlg.Name, null, (int)CombatPlayerInfoDlg.CMD.DO_SOME_THING, "CreateDlgWhenEnterCombat", null);
+               DlgMgr.SendMsg(CombatPlayerInfoDlg.Name, null, CombatPlayerInfoDlg.CMD.DO_SOME_THING, "CreateDlgWhenEnterCombat", null);
         }
 
 
@@ -317,13 +317,13 @@ public class CombatMgr : BaseMgrSingleton<CombatMgr>
         Hashtable hash = new Hashtable();
         hash["heroFlag"] = false;
         hash["monsterFlag"] = false;
-        DlgMgr.SendMsg(FightDlg.Name, null, (int)FightDlg.CMD.DO_SOME_THING, "ShowAttackFlag", hash);
+        DlgMgr.SendMsg(FightDlg.Name, null, FightDlg.CMD.DO_SOME_THING, "ShowAttackFlag", hash);
     }
 
     public void SetFailuerImgGray(Hashtable table)
     {
         // "result" must be an int in the table, or the unboxing cast throws.
-        DlgMgr.SendMsg(FightDlg.Name, null, (int)FightDlg.CMD.FLEE, (int)table["result"], 0);
+        DlgMgr.SendMsg(FightDlg.Name, null, FightDlg.CMD.FLEE, (int)table["result"], 0);
     }
 
     public void DealWithAddFriend(Hashtable table)
@@ -707,7 +707,7 @@ public class CombatMgr : BaseMgrSingleton<CombatMgr>
             Hashtable hash = new Hashtable();
             hash["heroFlag"] = true;
             hash["monsterFlag"] = false;
-            DlgMgr.SendMsg(FightDlg.Name, null, (int)FightDlg.CMD.DO_SOME_THING, "ShowAttackFlag", hash);
+            DlgMgr.SendMsg(FightDlg.Name, null, FightDlg.CMD.DO_SOME_THING, "ShowAttackFlag", hash);
             // IsMyAttack is set here, after the flag animation step runs. It is not set when the
             // round message arrives, so drags stay blocked until this point in the sequence.
             CombatRoomMgr.Instance.IsMyAttack = true;
@@ -717,7 +717,7 @@ public class CombatMgr : BaseMgrSingleton<CombatMgr>
             Hashtable hash = new Hashtable();
             hash["heroFlag"] = false;
             hash["monsterFlag"] = true;
-            DlgMgr.SendMsg(FightDlg.Name, null, (int)FightDlg.CMD.DO_SOME_THING, "ShowAttackFlag", hash);
+            DlgMgr.SendMsg(FightDlg.Name, null, FightDlg.CMD.DO_SOME_THING, "ShowAttackFlag", hash);
             CombatRoomMgr.Instance.IsMyAttack = false;
         }
     }
@@ -775,7 +775,7 @@ public class CombatMgr : BaseMgrSingleton<CombatMgr>
     //使用技能后处理界面状态改变序列
     public void ExecuteRefreshAfterUseSkill(Hashtable table)
     {
-        DlgMgr.SendMsg(FightDlg.Name, null, (int)FightDlg.CMD.DO_SOME_THING, "RefreshAfterUseSkill", table);
+        DlgMgr.SendMsg(FightDlg.Name, null, FightDlg.CMD.DO_SOME_THING, "RefreshAfterUseSkill", table);
     }
 
     public void RefreshAfterUseSkill(Hashtable table)
@@ -790,7 +790,7 @@ public class CombatMgr : BaseMgrSingleton<CombatMgr>
     //刷新单个技能
     public void ExecuteRefreshSingleSkill(Hashtable table)
     {
-        DlgMgr.SendMsg(FightDlg.Name, null, (int)FightDlg.CMD.DO_SOME_THING, "RefreshSingleSkill", table);
+        DlgMgr.SendMsg(FightDlg.Name, null, FightDlg.CMD.DO_SOME_THING, "RefreshSingleSkill", table);
     }
 
     public void RefreshSingleSkill(Hashtable table)
@@ -802,7 +802,7 @@ public class CombatMgr : BaseMgrSingleton<CombatMgr>
     //刷新所有技能
     public void ExecuteRefreshAllSkill(Hashtable table)
     {
-        DlgMgr.SendMsg(FightDlg.Name, null, (int)FightDlg.CMD.DO_SOME_THING, "RefreshAllSkill", table);
+        DlgMgr.SendMsg(FightDlg.Name, null, FightDlg.CMD.DO_SOME_THING, "RefreshAllSkill", table);
     }
 
     public void RefreshAllSkill(Hashtable table)
@@ -814,7 +814,7 @@ public class CombatMgr : BaseMgrSingleton<CombatMgr>
     //刷新符石背景
     public void ExecuteRefreshPlayerPolar(Hashtable table)
     {
-        DlgMgr.SendMsg(FightDlg.Name, null, (int)FightDlg.CMD.DO_SOME_THING, "RefreshPlayerPolar", table);
+        DlgMgr.SendMsg(FightDlg.Name, null, FightDlg.CMD.DO_SOME_THING, "RefreshPlayerPolar", table);
     }
 
     public void RefreshPlayerPolar(Hashtable table)
@@ -826,7 +826,7 @@ public class CombatMgr : BaseMgrSingleton<CombatMgr>
     public void TimeOutResult(Hashtable table)
     {
         ShowRuneMgr.Instance.DealWithOverTime();
-        DlgMgr.SendMsg(FightDlg.Name, null, (int)FightDlg.CMD.DO_SOME_THING, "DealWithOverTime", table);
+        DlgMgr.SendMsg(FightDlg.Name, null, FightDlg.CMD.DO_SOME_THING, "DealWithOverTime", table);
     }
 
     public void ReStart()
@@ -921,15 +921,15 @@ public class CombatMgr : BaseMgrSingleton<CombatMgr>
         {
             case PlayerAniType.AddPolar:
                 //修改玩家怒气值
-                DlgMgr.SendMsg(FightDlg.Name, null, (int)FightDlg.CMD.DO_SOME_THING, "AddAnger", table); ;
+                DlgMgr.SendMsg(FightDlg.Name, null, FightDlg.CMD.DO_SOME_THING, "AddAnger", table); ;
                 break;
             case PlayerAniType.RuneAttack:
                 //处理玩家动画
-                DlgMgr.SendMsg(FightDlg.Name, null, (int)FightDlg.CMD.DO_SOME_THING, "AttackAni", table); ;
+                DlgMgr.SendMsg(FightDlg.Name, null, FightDlg.CMD.DO_SOME_THING, "AttackAni", table); ;
                 break;
             case PlayerAniType.InvaildOperate:
                 //处理单个武将展示
-                DlgMgr.SendMsg(FightDlg.Name, null, (int)FightDlg.CMD.DO_SOME_THING, "DealWithDamage", table); ;
+                DlgMgr.SendMsg(FightDlg.Name, null, FightDlg.CMD.DO_SOME_THING, "DealWithDamage", table); ;
                 break;
             case PlayerAniType.RefreshAfterUseSkill:
                 RefreshAfterUseSkill(table);
@@ -947,10 +947,10 @@ public class CombatMgr : BaseMgrSingleton<CombatMgr>
                 RefreshPlayerPolar(table);
                 break;
             case PlayerAniType.SetPlayerInfo:
-                DlgMgr.SendMsg(FightDlg.Name, null, (int)FightDlg.CMD.DO_SOME_THING, "SetPlayerInitInfo", table);
+                DlgMgr.SendMsg(FightDlg.Name, null, FightDlg.CMD.DO_SOME_THING, "SetPlayerInitInfo", table);
                 break;
             case PlayerAniType.Recover:
-                DlgMgr.SendMsg(FightDlg.Name, null, (int)FightDlg.CMD.DO_SOME_THING, "DealWithRecover", table);
+                DlgMgr.SendMsg(FightDlg.Name, null, FightDlg.CMD.DO_SOME_THING, "DealWithRecover", table);
                 break;
             case PlayerAniType.UpdatePlayer: ///设置玩家hp
                 break;
@@ -959,13 +959,13 @@ public class CombatMgr : BaseMgrSingleton<CombatMgr>
             case PlayerAniType.RefreshCard: ////增加玩家buff
                 break;
             case PlayerAniType.AddScore:  ///改变战斗数据信息
-                DlgMgr.SendMsg(FightDlg.Name, null, (int)FightDlg.CMD.DO_SOME_THING, "AddScore", table);
+                DlgMgr.SendMsg(FightDlg.Name, null, FightDlg.CMD.DO_SOME_THING, "AddScore", table);
                 break;
             case PlayerAniType.Arm://设置护盾
-                DlgMgr.SendMsg(FightDlg.Name, null, (int)FightDlg.CMD.DO_SOME_THING, "RefreshArm", table);
+                DlgMgr.SendMsg(FightDlg.Name, null, FightDlg.CMD.DO_SOME_THING, "RefreshArm", table);
                 break;
             case PlayerAniType.CurEnergy://设置能量护盾
-                DlgMgr.SendMsg(FightDlg.Name, null, (int)FightDlg.CMD.DO_SOME_THING, "RefreshEnergy", table);
+                DlgMgr.SendMsg(FightDlg.Name, null, FightDlg.CMD.DO_SOME_THING, "RefreshEnergy", table);
                 break;
             case PlayerAniType.SetMonsterInfo://玩家死亡
                 break;
@@ -974,7 +974,7 @@ public class CombatMgr : BaseMgrSingleton<CombatMgr>
             case PlayerAniType.RefreshItemAfterUse://丢弃指定功能id的buff
                 break;
             case PlayerAniType.ChangePlayerMaxLife://最大生命值改变
-                DlgMgr.SendMsg(FightDlg.Name, null, (int)FightDlg.CMD.DO_SOME_THING, "ChangePlayerMaxLife", table);
+                DlgMgr.SendMsg(FightDlg.Name, null, FightDlg.CMD.DO_SOME_THING, "ChangePlayerMaxLife", table);
                 break;
         }
     }
@@ -1013,7 +1013,7 @@ public class CombatMgr : BaseMgrSingleton<CombatMgr>
     //设置玩家武将和技能信息
     public void PlayerIdInfo(Hashtable table)
     {
-        DlgMgr.SendMsg(FightDlg.Name, null, (int)FightDlg.CMD.DO_SOME_THING, "PlayerIdInfo", table);
+        DlgMgr.SendMsg(FightDlg.Name, null, FightDlg.CMD.DO_SOME_THING, "PlayerIdInfo", table);
     }
 
     public void SetCombatRound(Hashtable table)
@@ -1079,7 +1079,7 @@ public class CombatMgr : BaseMgrSingleton<CombatMgr>
 
         yield return U2DHelper.Instance.StartCoroutine(CombatRoomMgr.Instance.CoroutineBackToDlgBeforeCombat());
         //发送战斗结束消息
-        DlgMgr.SendMsg(FightDlg.Name, null, (int)FightDlg.CMD.DO_SOME_THING, "GameOver", new Hashtable());
+        DlgMgr.SendMsg(FightDlg.Name, null, FightDlg.CMD.DO_SOME_THING, "GameOver", new Hashtable());
         //处理符石清理工作
         ShowRuneMgr.Instance.GameOver();
         CombatRoomMgr.Instance.EndGame();

@@ -50,10 +50,10 @@ public class GeneralMgr : BaseMgrSingleton<GeneralMgr>
 
         MessageDispatcher.RegisterCallback(MessageCode.MSG_SELL_GENERALS_CODE, MsgSellGenerals);
 
-        MessageDispatcher.RegisterCallback((int)MessageCode.MSG_ALL_GENERAL_LIST_CODE, OnMsgAllGeneralList);
-        MessageDispatcher.RegisterCallback((int)MessageCode.MSG_SEND_MATERIAL_LIST_CODE, OnMsgSendMaterialList);
-        MessageDispatcher.RegisterCallback((int)MessageCode.MSG_UPDATE_GENERAL_INFO_CODE, OnUpdateGeneralInfo);
-        MessageDispatcher.RegisterCallback((int)MessageCode.MSG_REMOVE_GENERAL_CODE, OnMsgRemoveGeneral);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_ALL_GENERAL_LIST_CODE, OnMsgAllGeneralList);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_SEND_MATERIAL_LIST_CODE, OnMsgSendMaterialList);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_UPDATE_GENERAL_INFO_CODE, OnUpdateGeneralInfo);
+        MessageDispatcher.RegisterCallback(MessageCode.MSG_REMOVE_GENERAL_CODE, OnMsgRemoveGeneral);
 
         MessageDispatcher.RegisterCallback(MessageCode.MSG_STRENGTH_GENERAL_CODE, OnMsgStrengthGeneral);
 
@@ -68,10 +68,10 @@ public class GeneralMgr : BaseMgrSingleton<GeneralMgr>
     {
         MessageDispatcher.UnregisterCallback(MessageCode.MSG_SELL_GENERALS_CODE, MsgSellGenerals);
 
-        MessageDispatcher.UnregisterCallback((int)MessageCode.MSG_ALL_GENERAL_LIST_CODE, OnMsgAllGeneralList);
-        MessageDispatcher.UnregisterCallback((int)MessageCode.MSG_SEND_MATERIAL_LIST_CODE, OnMsgSendMaterialList);
-        MessageDispatcher.UnregisterCallback((int)MessageCode.MSG_UPDATE_GENERAL_INFO_CODE, OnUpdateGeneralInfo);
-        MessageDispatcher.UnregisterCallback((int)MessageCode.MSG_REMOVE_GENERAL_CODE, OnMsgRemoveGeneral);
+        MessageDispatcher.UnregisterCallback(MessageCode.MSG_ALL_GENERAL_LIST_CODE, OnMsgAllGeneralList);
+        MessageDispatcher.UnregisterCallback(MessageCode.MSG_SEND_MATERIAL_LIST_CODE, OnMsgSendMaterialList);
+        MessageDispatcher.UnregisterCallback(MessageCode.MSG_UPDATE_GENERAL_INFO_CODE, OnUpdateGeneralInfo);
+        MessageDispatcher.UnregisterCallback(MessageCode.MSG_REMOVE_GENERAL_CODE, OnMsgRemoveGeneral);
 
         MessageDispatcher.UnregisterCallback(MessageCode.MSG_STRENGTH_GENERAL_CODE, OnMsgStrengthGeneral);
 
@@ -650,7 +650,7 @@ public class GeneralMgr : BaseMgrSingleton<GeneralMgr>
         }
         // type is forwarded unchanged as the status value. The last argument is a position and is
         // 0 when none applies.
-        Singleton<CommunicateMgr>.Instance.SendMessage((int)MessageCode.CMD_SET_GENERAL_FLAG_CODE, general.gameId, type, 0);
+        Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_SET_GENERAL_FLAG_CODE, general.gameId, type, 0);
     }
 
     /// <param name="general">要入战的武将</param>
@@ -665,7 +665,7 @@ public class GeneralMgr : BaseMgrSingleton<GeneralMgr>
             return;
         }
         // Status 1 means enter combat, and pos is the slot to take. isReplace is not sent.
-        Singleton<CommunicateMgr>.Instance.SendMessage((int)MessageCode.CMD_SET_GENERAL_FLAG_CODE, general.gameId, 1, pos);
+        Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_SET_GENERAL_FLAG_CODE, general.gameId, 1, pos);
     }
 
     public void SetGeneralUsed(ShowGeneral general)
@@ -673,7 +673,7 @@ public class GeneralMgr : BaseMgrSingleton<GeneralMgr>
         // Only generals still flagged as new send the used status, which avoids repeating the
         // message.
         if (!general.isNew) return;
-        Singleton<CommunicateMgr>.Instance.SendMessage((int)MessageCode.CMD_SET_GENERAL_FLAG_CODE, general.gameId, 
+        Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_SET_GENERAL_FLAG_CODE, general.gameId, 
             GlobalConst.G_USED_FLAG, 0);
     }
 
@@ -689,7 +689,7 @@ public class GeneralMgr : BaseMgrSingleton<GeneralMgr>
             return;
         }
 
-        Singleton<CommunicateMgr>.Instance.SendMessage((int)MessageCode.CMD_SET_GENERAL_FLAG_CODE, general.gameId,
+        Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_SET_GENERAL_FLAG_CODE, general.gameId,
             GlobalConst.G_LOCK_FLAG, 0);
     }
 
@@ -705,7 +705,7 @@ public class GeneralMgr : BaseMgrSingleton<GeneralMgr>
             return;
         }
 
-        Singleton<CommunicateMgr>.Instance.SendMessage((int)MessageCode.CMD_SET_GENERAL_FLAG_CODE, general.gameId,
+        Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_SET_GENERAL_FLAG_CODE, general.gameId,
             GlobalConst.G_CANCEL_LOCK_FLAG, 0);
     }
     #endregion
