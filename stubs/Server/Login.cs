@@ -21,13 +21,13 @@ namespace Server
 		}
 
 		/// <summary>8: the store's account, session, nickname and channel. Answers 9 {0, auth key, ""}; an empty account fails (-1).</summary>
-		[Request(8)]
+		[Request(MessageCode.CMD_L_LOGIN_CODE)]
 		private void AaaLogin(Session s, object[] args)
 		{
 			string name = (string)args[0];
 			if (string.IsNullOrEmpty(name))
 			{
-				Send(s, 9, -1, string.Empty, "信息有误，登录失败。");
+				Send(s, MessageCode.MSG_L_LOGIN_CODE, -1, string.Empty, "信息有误，登录失败。");
 				return;
 			}
 			Account a = FindAccount(name);
@@ -38,50 +38,50 @@ namespace Server
 			}
 			a.AuthKey = Guid.NewGuid().ToString("N");
 			s.Account = a;
-			Send(s, 9, 0, a.AuthKey, string.Empty);
+			Send(s, MessageCode.MSG_L_LOGIN_CODE, 0, a.AuthKey, string.Empty);
 		}
 
 		/// <summary>10: the server list; this stand-in is one game server, id 1.</summary>
-		[Request(10)]
+		[Request(MessageCode.CMD_L_GET_SERVER_LIST_CODE)]
 		private void AaaServerList(Session s, object[] args)
 		{
-			Send(s, 11, new[] { 1 }, new[] { "127.0.0.1" }, new[] { 1 });
+			Send(s, MessageCode.MSG_L_GET_SERVER_LIST_CODE, new[] { 1 }, new[] { "127.0.0.1" }, new[] { 1 });
 		}
 
 		/// <summary>12: where the game server is. 13 {0, privilege (1 for the GM account), ip, port, seed, ""}.</summary>
-		[Request(12)]
+		[Request(MessageCode.CMD_L_SELECT_SERVER_CODE)]
 		private void AaaSelectServer(Session s, object[] args)
 		{
 			if (s.Account == null || s.Account.AuthKey != (string)args[0])
 			{
-				Send(s, 13, -1, 0, string.Empty, 0, 0, "登录信息有误。");
+				Send(s, MessageCode.MSG_L_SELECT_SERVER_CODE, -1, 0, string.Empty, 0, 0, "登录信息有误。");
 				return;
 			}
-			Send(s, 13, 0, IsGm(s.Account) ? 1 : 0, "127.0.0.1", Options.GamePort, Random.Next(), string.Empty);
+			Send(s, MessageCode.MSG_L_SELECT_SERVER_CODE, 0, IsGm(s.Account) ? 1 : 0, "127.0.0.1", Options.GamePort, Random.Next(), string.Empty);
 			s.Account = null;
 		}
 
 		/// <summary>2: account and auth key. 17 for an existing player, 15 (empty player list) for a new one, 24 for a wrong key.</summary>
-		[Request(2)]
+		[Request(MessageCode.CMD_LOGIN_CODE)]
 		private void GameLogin(Session s, object[] args)
 		{
 			Account a = FindAccount((string)args[0]);
 			if (a == null || a.AuthKey != (string)args[1])
 			{
-				Send(s, 24, "登录信息有误。");
+				Send(s, MessageCode.MSG_LOGIN_FAIL_CODE, "登录信息有误。");
 				return;
 			}
 			s.Account = a;
 			if (a.Player == null)
 			{
-				Send(s, 15, 0, new string[0]);
+				Send(s, MessageCode.MSG_PLAYER_LIST_CODE, 0, new string[0]);
 				return;
 			}
 			StartGame(s);
 		}
 
 		/// <summary>16: account, name, gender, icon. 26 when another player holds the name; else the player is made and enters.</summary>
-		[Request(16)]
+		[Request(MessageCode.CMD_CREATE_PLAYER_CODE)]
 		private void CreatePlayer(Session s, object[] args)
 		{
 			string name = (string)args[1];
@@ -91,7 +91,7 @@ namespace Server
 			}
 			if (Accounts.Values.Any(a => a.Player != null && a.Player.name == name))
 			{
-				Send(s, 26, "该名字已被使用，请换一个。");
+				Send(s, MessageCode.MSG_CREATE_PLAYER_CODE, "该名字已被使用，请换一个。");
 				return;
 			}
 			s.Account.Gid = Guid.NewGuid().ToString("N");
@@ -104,23 +104,23 @@ namespace Server
 		}
 
 		/// <summary>19: account, server token, gid, old and new client token. 20 {0} and 17 with a new token, or 20 {-3}.</summary>
-		[Request(19)]
+		[Request(MessageCode.CMD_TOKEN_LOGIN_CODE)]
 		private void TokenLogin(Session s, object[] args)
 		{
 			Account a = FindAccount((string)args[0]);
 			if (a == null || a.Token != (string)args[1] || a.Gid != (string)args[2])
 			{
-				Send(s, 20, -3);
+				Send(s, MessageCode.MSG_TOKEN_LOGIN_RESULT_CODE, -3);
 				return;
 			}
 			s.Account = a;
-			Send(s, 20, 0);
+			Send(s, MessageCode.MSG_TOKEN_LOGIN_RESULT_CODE, 0);
 			a.Token = Guid.NewGuid().ToString("N");
-			Send(s, 17, a.Gid, a.Token);
+			Send(s, MessageCode.MSG_START_GAME_CODE, a.Gid, a.Token);
 		}
 
 		/// <summary>18: the player leaves; the connection closes.</summary>
-		[Request(18)]
+		[Request(MessageCode.CMD_LOGOUT_CODE)]
 		private void Logout(Session s, object[] args)
 		{
 			s.Account = null;
@@ -153,7 +153,7 @@ namespace Server
 		{
 			Account a = s.Account;
 			a.Token = Guid.NewGuid().ToString("N");
-			Send(s, 17, a.Gid, a.Token);
+			Send(s, MessageCode.MSG_START_GAME_CODE, a.Gid, a.Token);
 			Send(s, MessageCode.MSG_UPDATE_PLAYER_INFO_CODE, a.Player);
 			Send(s, MessageCode.MSG_ALL_GENERAL_LIST_CODE, 0, a.Generals.ToArray());
 			Send(s, MessageCode.MSG_ITEM_LIST_CODE, 0, a.Items.ToArray());
@@ -189,7 +189,7 @@ namespace Server
 		[Command("kick")]
 		private void Kick(string[] words)
 		{
-			SendAll(25, string.Join(" ", words));
+			SendAll(MessageCode.MSG_SERVER_CLOSE_PEER_CODE, string.Join(" ", words));
 		}
 
 		[Command("broadcast")]
