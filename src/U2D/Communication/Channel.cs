@@ -88,7 +88,7 @@ namespace U2D.Communication
 			os.WriteUint8(77);
 			os.WriteUint8(90);
 			os.WriteUint8(0);
-			os.WriteUint16((uint)com.jaldelio.communicate.aio.MessageCode.ECHO_CODE);
+			os.WriteUint16(com.jaldelio.communicate.aio.MessageCode.ECHO_CODE);
 			os.WriteUint16(0);
 			byte[] buffer = os.ToArray();
 			Write(buffer, 0, buffer.Length);

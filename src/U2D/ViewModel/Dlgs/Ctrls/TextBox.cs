@@ -132,9 +132,7 @@ namespace U2D.ViewModel.Dlgs.Ctrls
 
         private void OnInputChanged( UIInput input )
         {
-            // The edit notice uses the bare code 241 instead of a UICtlMsg constant; the parent
-            // has to match on that same number.
-            NotifyParent( 241, name, null );
+            NotifyParent( UICtlMsg.EN_TEXT_CHANGE, name, null );
         }
 
         protected override void OnSubmit()
@@ -171,7 +169,7 @@ namespace U2D.ViewModel.Dlgs.Ctrls
         /// Codes start at this base, and each control kind keeps its own block: Label from 1001,
         /// Image from 1031, Scrollbar from 1061, Sketch from 1091, LocalizationText from 1121,
         /// TextBox from 1151, PopList from 1181, Control from 1200 and CheckBox from 1250. New
-        /// codes must not collide with these or with the bare 12 and 241 that TextBox sends.
+        /// codes must not collide with these or with the bare 12 and EN_TEXT_CHANGE that TextBox sends.
         /// </summary>
         public const int TEST_UICTLMSG_FIRST = 1000;
         /// <summary>
