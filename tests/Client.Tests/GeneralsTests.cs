@@ -305,7 +305,7 @@ namespace Client.Tests
 				Assert.Equal(20, a.Player.materialCapacity);
 				play.Do("click \"Normal UI Root (2D)/ConfirmDlg/CancelBtn\"");
 				play.Do("click \"" + List + "SellBtn\"");
-				U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GeneralListDlg", null, 26, "OnChooseSellGeneral", ShowGeneralMgr.Instance.GetShowGeneralById(g.id));
+				U2D.ViewModel.ViewMgrs.DlgMgr.SendMsg("GeneralListDlg", null, UICtlMsg.CM_CALL_METHOD, "OnChooseSellGeneral", ShowGeneralMgr.Instance.GetShowGeneralById(g.id));
 				Assert.True(play.RunUntil(() => play.Shown("SmallTipsDlg/Content")?.Contains("参战或被锁定的武将不能贩卖！") == true, 3));
 				U2D.DesignPattern.Singleton<CommunicateMgr>.Instance.SendMessage(MessageCode.CMD_SELL_GENERALS_CODE, new[] { g.id });
 				play.Run(1);
