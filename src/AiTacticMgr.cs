@@ -611,7 +611,7 @@ public class AiTacticMgr : U2D.Mgrs.BaseMgrSingleton<AiTacticMgr> {
 			return list [0];
 		}
 		// 目前是随机选一个
-		list.Sort(new Comparer1());
+		list.Sort(new MoveIndexComparer());
 		int index = room.GetFRandom().Random(list.Count);
 		return list [index];
 	}
@@ -1743,7 +1743,7 @@ public class AiTacticMgr : U2D.Mgrs.BaseMgrSingleton<AiTacticMgr> {
 	/// Orders results by zero-padded index pair. For example, (5,12) becomes "05-12" and sorts
 	/// before "10-03". This gives a stable order for the seeded pick in GetMoveResultFromMaxList.
 	/// </summary>
-	public class Comparer1 : IComparer<SingleMoveSimuResult> { 
+	public class MoveIndexComparer : IComparer<SingleMoveSimuResult> { 
 		public int Compare(SingleMoveSimuResult x, SingleMoveSimuResult y) 
 		{ 
 			string keyx = String.Format("{0:D2}-{1:D2}", x.index1, x.index2);

@@ -52,7 +52,7 @@ public class DebugUtil : MonoBehaviour
 
 	#region 对象的名称信息输出
 	/// <summary>
-	/// Groups the loaded objects of the given type by name, orders the names with Comparer1 over
+	/// Groups the loaded objects of the given type by name, orders the names with ObjectCountComparer over
 	/// dict, and logs at most max groups.
 	/// </summary>
 	static public void OutputObjectInfo(int max, Type type)
@@ -83,7 +83,7 @@ public class DebugUtil : MonoBehaviour
 			skeys[j++] = it.Key;
 		}
 
-		Array.Sort(skeys, new Comparer1(dict));
+		Array.Sort(skeys, new ObjectCountComparer(dict));
 		// A max above the number of names is clamped; zero or a negative max logs nothing.
 		if (max > skeys.Length)
 			max = skeys.Length;

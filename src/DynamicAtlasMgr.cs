@@ -264,7 +264,7 @@ public class DynamicAtlasMgr : U2D.Mgrs.BaseMgrSingleton<DynamicAtlasMgr>
 		}
 		
 		//存在部分可用对象，按照使用基数 升序排序，然后删除
-		unusedItems.Sort(new Comparer1());
+		unusedItems.Sort(new RefTimesComparer());
 		int removeCount = atlasDict.Count - MAX_REMAIN_OB;
 		for(int i = 0; i < removeCount; ++i)
 		{
@@ -279,7 +279,7 @@ public class DynamicAtlasMgr : U2D.Mgrs.BaseMgrSingleton<DynamicAtlasMgr>
 	/// Orders by lifetime reference count, not current holders, so rarely used atlases are freed
 	/// first.
 	/// </summary>
-	internal class Comparer1 : IComparer<DynamicAtlas>
+	internal class RefTimesComparer : IComparer<DynamicAtlas>
 	{
 		public int Compare(DynamicAtlas x, DynamicAtlas y)
 		{

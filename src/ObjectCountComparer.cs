@@ -3,10 +3,10 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class Comparer1 : IComparer
+public class ObjectCountComparer : IComparer
 {
     Dictionary<string, LinkedList<UnityEngine.Object>> dict;
-    public Comparer1(Dictionary<string, LinkedList<UnityEngine.Object>> dict)
+    public ObjectCountComparer(Dictionary<string, LinkedList<UnityEngine.Object>> dict)
     {
         this.dict = dict;
     }
