@@ -32,7 +32,7 @@ public class AddConDlg : Dialog
   public AddConDlg(string name, CmdTarget parent) : base(name, parent)
   {
     this.AddMsg(UICtlMsg.BN_CLICKED, "UseBtn", new UIMsgTransDelegate.MsgFunc(this.OnUseBtn));
-    this.AddMsg(1252, "groupBox", new UIMsgTransDelegate.MsgFunc(this.OnSelectType));
+    this.AddMsg(UICtlMsg.GBN_CHECKED, "groupBox", new UIMsgTransDelegate.MsgFunc(this.OnSelectType));
     this.AddMsg(UICtlMsg.BN_CLICKED, "CloseBtn", new UIMsgTransDelegate.MsgFunc(this.OnCloseBtn));
 
     // The same hooks are unregistered in Dispose. Both removal notifications trigger a full
@@ -144,7 +144,7 @@ public class AddConDlg : Dialog
       int classId = curClassIdList[index];
       ItemData itemData = Singleton<U2D.Mgrs.LoadObjectMgr>.Instance.GetObjectData<ItemData>(classId);
       parentNode.SendMsg("ShowInfo/ItemBtn", UICtlMsg.IBM_SET_UIATLAS, itemImgs.GetComponent<UIAtlas>(), 0);
-      parentNode.SendMsg("ShowInfo/ItemBtn", 122, itemData.Icon, 1);
+      parentNode.SendMsg("ShowInfo/ItemBtn", UICtlMsg.BM_SET_NORMAL_IMG, itemData.Icon, 1);
       parentNode.SendMsg("ShowInfo/ItemBtn", UICtlMsg.IBM_SET_SCALE, 0.8f, 0.8f);
 
       int amount = Singleton<ItemMgr>.Instance.GetItemAmount(classId);
@@ -295,7 +295,7 @@ public class AddConDlg : Dialog
   public void ChangeSelectType(int type)
   {
     this.selectType = type;
-    SendMsg("groupBox", 1250, this.selectType);
+    SendMsg("groupBox", UICtlMsg.GBM_SETCHECK, this.selectType);
     Label numLabel = GetCmdTarget<Label>("AttribNum");
     // Stops any running number tween so it does not overwrite the label with the other type's
     // value.

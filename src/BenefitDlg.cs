@@ -36,7 +36,7 @@ public class BenefitDlg : Dialog
     this.AddVoidMsg(UICtlMsg.BN_CLICKED, "ExitBtn", new UIMsgTransDelegate.VoidMsgFunc(this.OnExitBtn));
     // Message 3800 is answered by OnGetFinishBtnName with the path of the first claimable reward
     // button.
-    this.AddMsg(3800, null, new UIMsgTransDelegate.MsgFunc(this.OnGetFinishBtnName));
+    this.AddMsg(UICtlMsg.BD_GET_FINISH_BTN_NAME, null, new UIMsgTransDelegate.MsgFunc(this.OnGetFinishBtnName));
     MessageDispatcher.RegisterHook(MessageCode.MSG_BENEFIT_LIST_CODE, OnHook);
     MessageDispatcher.RegisterHook(MessageCode.MSG_BENEFIF_CODE, OnHook);
     MessageDispatcher.RegisterHook(MessageCode.MSG_UPDATE_PLAYER_INFO_CODE, OnHook);
@@ -160,7 +160,7 @@ public class BenefitDlg : Dialog
     bonusItem.SendMsg("FinishRate", UICtlMsg.CM_SET_TEXT, string.Format("完成度：[a7ff99]{0}/{1}[-]", benefit.num, benefit.maxNum));
     // Finished items swap the button sprite to "link_uncomplete". Finished means num is at least
     // maxNum.
-    bonusItem.SendMsg("ItemBtn", 122, benefit.num >= benefit.maxNum ? "link_uncomplete" : "ibtn_ItemBtn_idle");
+    bonusItem.SendMsg("ItemBtn", UICtlMsg.BM_SET_NORMAL_IMG, benefit.num >= benefit.maxNum ? "link_uncomplete" : "ibtn_ItemBtn_idle");
     bonusItem.SendMsg("Complete1 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, benefit.num == benefit.maxNum);
     bonusItem.SendMsg("Complete2 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, benefit.num < benefit.maxNum);
 

@@ -207,12 +207,12 @@ public class FarmDlg : Dialog
         // the count when points are full, or while ShowPointCoroutine has set showPoint.
         if (player.GetFFarm().ActionPoint == player.GetFFarm().getMaxActionPoint() || showPoint)
         {
-            SendMsg("ActionPoint", 7, labelStr,0);
+            SendMsg("ActionPoint", UICtlMsg.CM_SET_TEXT, labelStr,0);
         }
         else
         {
             labelStr = GlobalFunction.UpdateLeftTime(actionPointTime, string.Empty);
-            SendMsg("ActionPoint", 7, labelStr, 0);
+            SendMsg("ActionPoint", UICtlMsg.CM_SET_TEXT, labelStr, 0);
             // This starts the blink cycle only once. The flag is set inside the coroutine and
             // cleared when it ends because the dialog was hidden.
             if (!isShowCoroutineStart)
@@ -329,29 +329,29 @@ public class FarmDlg : Dialog
 
 
         SgmrzPlayer player = MeMgr.Instance.GetMe();
-        SendMsg("ActionPoint", 7, player.GetFFarm().ActionPoint.ToString() + "/" + player.GetFFarm().getMaxActionPoint(),0);
-        SendMsg("ActionPointPro", 210, (float)player.GetFFarm().ActionPoint / (float)player.GetFFarm().getMaxActionPoint(),0);
-        SendMsg("Cash", 7, player.GetFEconomy().Cash.ToString(),0);
+        SendMsg("ActionPoint", UICtlMsg.CM_SET_TEXT, player.GetFFarm().ActionPoint.ToString() + "/" + player.GetFFarm().getMaxActionPoint(),0);
+        SendMsg("ActionPointPro", UICtlMsg.SLM_SET_VALUE, (float)player.GetFFarm().ActionPoint / (float)player.GetFFarm().getMaxActionPoint(),0);
+        SendMsg("Cash", UICtlMsg.CM_SET_TEXT, player.GetFEconomy().Cash.ToString(),0);
 
         // A farm with ExpToNextLevel of 0 gives an Infinity or NaN fill value here.
-        SendMsg("Exp", 7, curFarm.Exp.ToString() + "/" + curFarm.ExpToNextLevel,0);
-        SendMsg("ExpPro", 210, (float)curFarm.Exp / (float)curFarm.ExpToNextLevel,0);
+        SendMsg("Exp", UICtlMsg.CM_SET_TEXT, curFarm.Exp.ToString() + "/" + curFarm.ExpToNextLevel,0);
+        SendMsg("ExpPro", UICtlMsg.SLM_SET_VALUE, (float)curFarm.Exp / (float)curFarm.ExpToNextLevel,0);
         // Level 100 and above is shown as "MAX".
         if (curFarm.Level < 100)
-            SendMsg("FarmLevel", 7, curFarm.Level.ToString(),0);
+            SendMsg("FarmLevel", UICtlMsg.CM_SET_TEXT, curFarm.Level.ToString(),0);
         else
-            SendMsg("FarmLevel", 7, "MAX",0);
+            SendMsg("FarmLevel", UICtlMsg.CM_SET_TEXT, "MAX",0);
 
-        SendMsg("FarmName", 7, curFarm.OwnerName + "的农场",0);
+        SendMsg("FarmName", UICtlMsg.CM_SET_TEXT, curFarm.OwnerName + "的农场",0);
 
-        SendMsg("GoldCoin", 7, player.GetFEconomy().GoldCoin.ToString(),0);
+        SendMsg("GoldCoin", UICtlMsg.CM_SET_TEXT, player.GetFEconomy().GoldCoin.ToString(),0);
         if (FarmMgr.Instance.IsMyFarm())
         {
-            SendMsg("HomeBtn", 3, false, 0);
+            SendMsg("HomeBtn", UICtlMsg.CM_SET_VISIBLED, false, 0);
         }
         else
         {
-            SendMsg("HomeBtn", 3, true, 0);
+            SendMsg("HomeBtn", UICtlMsg.CM_SET_VISIBLED, true, 0);
         }
     }
   
@@ -529,11 +529,11 @@ public class FarmDlg : Dialog
 
         if (curFarm.sentry != null)
         {
-            SendMsg("SentryBtn", 3, true,0);
+            SendMsg("SentryBtn", UICtlMsg.CM_SET_VISIBLED, true,0);
         }
         else
         {
-            SendMsg("SentryBtn", 3, false, 0);
+            SendMsg("SentryBtn", UICtlMsg.CM_SET_VISIBLED, false, 0);
         }
     }
 
@@ -551,17 +551,17 @@ public class FarmDlg : Dialog
 
         if (showPos > 0)
         {
-            SendMsg("ShopInfo/LastBtn", 3, true,0);
+            SendMsg("ShopInfo/LastBtn", UICtlMsg.CM_SET_VISIBLED, true,0);
         }
         else
-            SendMsg("ShopInfo/LastBtn", 3, false,0);
+            SendMsg("ShopInfo/LastBtn", UICtlMsg.CM_SET_VISIBLED, false,0);
 
         if (showPos + SHOPSHOWNUM < shopInfoList.Count)
         {
-            SendMsg("ShopInfo/NextBtn", 3, true,0);
+            SendMsg("ShopInfo/NextBtn", UICtlMsg.CM_SET_VISIBLED, true,0);
         }
         else
-            SendMsg("ShopInfo/NextBtn", 3, false,0);
+            SendMsg("ShopInfo/NextBtn", UICtlMsg.CM_SET_VISIBLED, false,0);
 
 
         int i = 0;
@@ -717,7 +717,7 @@ public class FarmDlg : Dialog
         int maxIndex = (shopInfoList.Count + SHOPSHOWNUM - 1) / SHOPSHOWNUM;
         int curIndex = (showPos / SHOPSHOWNUM) + 1;
 
-        SendMsg("ShopInfo/ItemNum", 7, curIndex.ToString() + "/" + maxIndex.ToString(),0);
+        SendMsg("ShopInfo/ItemNum", UICtlMsg.CM_SET_TEXT, curIndex.ToString() + "/" + maxIndex.ToString(),0);
     }
 
     public CtlMsgObject OnLastBtn(System.Object param, System.Object paramEx)
@@ -825,7 +825,7 @@ public class FarmDlg : Dialog
             // unchanged.
             return;
         }
-        SendMsg("ShopInfo/groundBox", 1250, state, 0);
+        SendMsg("ShopInfo/groundBox", UICtlMsg.GBM_SETCHECK, state, 0);
         
         CmdTarget shopOb = GetCmdTarget("ShopInfo");
         shopOb.Visibled = true;
@@ -905,17 +905,17 @@ public class FarmDlg : Dialog
 
         if (showPos > 0)
         {
-            SendMsg("FriendInfo/LastBtn", 3, true,0);
+            SendMsg("FriendInfo/LastBtn", UICtlMsg.CM_SET_VISIBLED, true,0);
         }
         else
-            SendMsg("FriendInfo/LastBtn", 3, false,0);
+            SendMsg("FriendInfo/LastBtn", UICtlMsg.CM_SET_VISIBLED, false,0);
 
         if (showPos + FRIENDSHOWNUM < friendFarmInfoList.Count)
         {
-            SendMsg("FriendInfo/NextBtn", 3, true,0);
+            SendMsg("FriendInfo/NextBtn", UICtlMsg.CM_SET_VISIBLED, true,0);
         }
         else
-            SendMsg("FriendInfo/NextBtn", 3, false, 0);
+            SendMsg("FriendInfo/NextBtn", UICtlMsg.CM_SET_VISIBLED, false, 0);
 
         int i = 0;
 
@@ -980,7 +980,7 @@ public class FarmDlg : Dialog
         int maxIndex = (friendFarmInfoList.Count + FRIENDSHOWNUM - 1) / FRIENDSHOWNUM;
         int curIndex = (showPos / FRIENDSHOWNUM) + 1;
 
-        SendMsg("FriendInfo/FriendNum", 7, curIndex.ToString() + "/" + maxIndex.ToString(),0);
+        SendMsg("FriendInfo/FriendNum", UICtlMsg.CM_SET_TEXT, curIndex.ToString() + "/" + maxIndex.ToString(),0);
 
     }
     public CtlMsgObject OnLogBtn(System.Object param, System.Object paramEx)
@@ -1026,19 +1026,19 @@ public class FarmDlg : Dialog
 
         if (logIndex > 0)
         {
-            SendMsg("LogInfo/LastBtn", 3, true,0);
+            SendMsg("LogInfo/LastBtn", UICtlMsg.CM_SET_VISIBLED, true,0);
         }
         else
-            SendMsg("LogInfo/LastBtn", 3, false, 0);
+            SendMsg("LogInfo/LastBtn", UICtlMsg.CM_SET_VISIBLED, false, 0);
 
         if (logIndex < logList.Count - 1)
         {
-            SendMsg("LogInfo/NextBtn", 3, true,0);
+            SendMsg("LogInfo/NextBtn", UICtlMsg.CM_SET_VISIBLED, true,0);
         }
         else
-            SendMsg("LogInfo/NextBtn", 3, false, 0);
+            SendMsg("LogInfo/NextBtn", UICtlMsg.CM_SET_VISIBLED, false, 0);
 
-        SendMsg("LogInfo/LogTxt", 7, logList[logIndex],0);
+        SendMsg("LogInfo/LogTxt", UICtlMsg.CM_SET_TEXT, logList[logIndex],0);
     }
    
     public CtlMsgObject OnCloseBtn(System.Object param, System.Object paramEx)

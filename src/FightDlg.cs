@@ -59,9 +59,9 @@ public class FightDlg : Dialog
     public FightDlg(string name, CmdTarget parent)
         : base(name, parent)
     {
-        AddMsg(3000, null, OnSetCombatResult);
-        AddMsg(3001, null, OnGetShowPlayer);
-        AddMsg(3002, null, OnGetDelayAttackEnd);
+        AddMsg(UICtlMsg.FD_SET_COMBAT_RESULT, null, OnSetCombatResult);
+        AddMsg(UICtlMsg.FD_GET_SHOWPLAYER, null, OnGetShowPlayer);
+        AddMsg(UICtlMsg.FD_GET_DELAY_ATTACK_END, null, OnGetDelayAttackEnd);
         AddMsg(UICtlMsg.BN_CLICKED, "Exit", OnFleeBtn);
     }
     #endregion

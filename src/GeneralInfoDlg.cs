@@ -28,15 +28,15 @@ public class GeneralInfoDlg : EmbedDlg
 	public GeneralInfoDlg(string name, CmdTarget parent)
 		: base(name, parent)
 	{
-		AddCoroutineMsg(62, "ReturnBtn", new UIMsgTransDelegate.CoroutineMsgFunc(OnReturnBtn));
-		AddMsg(62, "XiuZhanBtn",new UIMsgTransDelegate.MsgFunc(OnrestBtn));
-		AddCoroutineMsg(62, "EvolutionBtn", new UIMsgTransDelegate.CoroutineMsgFunc(OnEvolutionBtn));
-		AddCoroutineMsg(62, "StrengthBtn", new UIMsgTransDelegate.CoroutineMsgFunc(OnStrengthBtn));
-		AddCoroutineMsg(62, "CombatBtn", new UIMsgTransDelegate.CoroutineMsgFunc(OnCombatBtn));
-		AddMsg(62, "LastBtn", new UIMsgTransDelegate.MsgFunc(OnLastBtn));
-		AddMsg(62, "NextBtn", new UIMsgTransDelegate.MsgFunc(OnNextBtn));
-		AddMsg(3200, "BackImg ( Sprite )", new UIMsgTransDelegate.MsgFunc(OnDrag));
-		AddMsg(3400, "null", new UIMsgTransDelegate.MsgFunc(OnSetInfo));
+		AddCoroutineMsg(UICtlMsg.BN_CLICKED, "ReturnBtn", new UIMsgTransDelegate.CoroutineMsgFunc(OnReturnBtn));
+		AddMsg(UICtlMsg.BN_CLICKED, "XiuZhanBtn",new UIMsgTransDelegate.MsgFunc(OnrestBtn));
+		AddCoroutineMsg(UICtlMsg.BN_CLICKED, "EvolutionBtn", new UIMsgTransDelegate.CoroutineMsgFunc(OnEvolutionBtn));
+		AddCoroutineMsg(UICtlMsg.BN_CLICKED, "StrengthBtn", new UIMsgTransDelegate.CoroutineMsgFunc(OnStrengthBtn));
+		AddCoroutineMsg(UICtlMsg.BN_CLICKED, "CombatBtn", new UIMsgTransDelegate.CoroutineMsgFunc(OnCombatBtn));
+		AddMsg(UICtlMsg.BN_CLICKED, "LastBtn", new UIMsgTransDelegate.MsgFunc(OnLastBtn));
+		AddMsg(UICtlMsg.BN_CLICKED, "NextBtn", new UIMsgTransDelegate.MsgFunc(OnNextBtn));
+		AddMsg(UICtlMsg.DLGS_ONDRAG, "BackImg ( Sprite )", new UIMsgTransDelegate.MsgFunc(OnDrag));
+		AddMsg(UICtlMsg.GIF_SETINFO, "null", new UIMsgTransDelegate.MsgFunc(OnSetInfo));
 		showGeneralList = new List<ShowGeneral>();
 		MessageDispatcher.RegisterHook(10168, new MessageDispatcher.MessageHook(HookMsgUpdateGeneral));
 	}
@@ -389,7 +389,7 @@ public class GeneralInfoDlg : EmbedDlg
 			// prompt keep their previous values.
 			return;
 		}
-		SendMsg("SkillDesc", 7, skill.desc);
+		SendMsg("SkillDesc", UICtlMsg.CM_SET_TEXT, skill.desc);
 		Dictionary<string, int> requirePolarVar =  skill.NeedPolarVar;
 		int index = 1;
 		// Each element need fills the next numbered slot in dictionary enumeration order. Only two

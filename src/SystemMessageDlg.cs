@@ -70,9 +70,9 @@ public class SystemMessageDlg : Dialog
         // Message 5 sets a position and 6 reads one back, so the text keeps its offset from the
         // background image, e.g. background at (100,50) and text offset (20,-10) puts the text at
         // (120,40).
-        SendMsg("BackImg ( Sprite )", 5, pos.x, pos.y);
-        Vector2 temp = SendMsg("Content", 6, 0, 0).GetValue<Vector2>();
-        SendMsg("Content", 5, pos.x + temp.x, pos.y + temp.y);
+        SendMsg("BackImg ( Sprite )", UICtlMsg.CM_SET_POS, pos.x, pos.y);
+        Vector2 temp = SendMsg("Content", UICtlMsg.CM_GET_POS, 0, 0).GetValue<Vector2>();
+        SendMsg("Content", UICtlMsg.CM_SET_POS, pos.x + temp.x, pos.y + temp.y);
     }
 
     public void OpenTween()
@@ -144,9 +144,9 @@ public class SystemMessageDlg : Dialog
     {        
         // Message 1095 mirrors the background sprite, and the text is moved to a fixed x on the
         // flipped side while its y is kept.
-        SendMsg("BackImg ( Sprite )", 1095, true, 0);
-        Vector2 temp = SendMsg("Content", 6, 0, 0).GetValue<Vector2>();
-        SendMsg("Content", 5, -190f, temp.y);
+        SendMsg("BackImg ( Sprite )", UICtlMsg.STM_FLIP_HORIZONTAL, true, 0);
+        Vector2 temp = SendMsg("Content", UICtlMsg.CM_GET_POS, 0, 0).GetValue<Vector2>();
+        SendMsg("Content", UICtlMsg.CM_SET_POS, -190f, temp.y);
     }
 
     public void SetSystemText(string text)
