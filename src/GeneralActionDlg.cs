@@ -33,8 +33,8 @@ public class GeneralActionDlg : Dialog
     public GeneralActionDlg(string name, CmdTarget parent)
         : base(name, parent)
     {
-        AddMsg(3300, null, OnSetOwner);
-        AddMsg(3301, null, OnSetGeneral);
+        AddMsg(UICtlMsg.GAD_SETOWNER, null, OnSetOwner);
+        AddMsg(UICtlMsg.GAD_SETGENERAL, null, OnSetGeneral);
     }
 
     public override bool Create()

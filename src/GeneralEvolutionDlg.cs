@@ -39,7 +39,7 @@ public class GeneralEvolutionDlg : EmbedDlg {
 	private bool isStartTextAni = false;
 
 	public GeneralEvolutionDlg(string name, U2D.ViewModel.Dlgs.Ctrls.CmdTarget parent) : base(name, parent) {
-		AddCoroutineMsg(62, "ReturnBtn", OnBackBtn);
+		AddCoroutineMsg(UICtlMsg.BN_CLICKED, "ReturnBtn", OnBackBtn);
 		MessageDispatcher.RegisterHook(10168, HookMsgUpdateGeneral);
 		MessageDispatcher.RegisterHook(10172, HookMsgUpdateItem);
 	}
@@ -74,8 +74,8 @@ public class GeneralEvolutionDlg : EmbedDlg {
 		UITweenUtil.TweenUIAlpha(GetCmdTarget("PlayerInfo/Evolution ( Sprite )"), new TweenParam<float>(0f, 1f, 1f, 0f));
 		tipsList = new List<string>(7);
 		classIdToNum = new Dictionary<int, int>(3);
-		SendMsg("TextImg ( Sprite )", 3, false);
-		SendMsg("Cash", 3, false);
+		SendMsg("TextImg ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+		SendMsg("Cash", UICtlMsg.CM_SET_VISIBLED, false);
 		return true;
 	}
 
@@ -213,12 +213,12 @@ public class GeneralEvolutionDlg : EmbedDlg {
 			file.AddComponent<BoxCollider>().size = new Vector3(147, 148, 0);
 			file.GetComponent<BoxCollider>().center = new Vector3(0, 0, -0.005f);
 			parent.AddMsg(3202, "TuJianInfo", OnEvolutionBtn);
-			file.SendMsg("Name", 3, false);
+			file.SendMsg("Name", UICtlMsg.CM_SET_VISIBLED, false);
 		}
-		file.SendMsg("PlayerImg ( Sprite )", 1091, this.generalPortraitImg.GetComponent<UIAtlas>());
-		file.SendMsg("PlayerImg ( Sprite )", 90, general.portrait);
-		file.SendMsg("33 ( Sprite )", 90, ChangeShowQualityImg(general.quality));
-		SendMsg("Name", 7, GlobalFunction.GetGeneralNameDescByColor(general.quality, general.name));
+		file.SendMsg("PlayerImg ( Sprite )", UICtlMsg.STM_SET_UIATLAS, this.generalPortraitImg.GetComponent<UIAtlas>());
+		file.SendMsg("PlayerImg ( Sprite )", UICtlMsg.SPM_SET_SPRITE, general.portrait);
+		file.SendMsg("33 ( Sprite )", UICtlMsg.SPM_SET_SPRITE, ChangeShowQualityImg(general.quality));
+		SendMsg("Name", UICtlMsg.CM_SET_TEXT, GlobalFunction.GetGeneralNameDescByColor(general.quality, general.name));
 		int star = 1;
 		// Lit stars are capped at three. Any remaining star sprites up to three are hidden by the
 		// following loop, which reuses star.
@@ -243,10 +243,10 @@ public class GeneralEvolutionDlg : EmbedDlg {
 		if(desc.Contains("Y")) {
 			oldSkillY = UtilFormula.calcSkillEffectY(general.skill.classId, general.quality, general.BasicAttackEffect, general.level);
 		}
-		SendMsg("Score", 7, oldScore.ToString());
-		SendMsg("Level", 7, oldLevel.ToString());
-		SendMsg("Life", 7, oldLife.ToString());
-		SendMsg("SkillDesc", 7, general.skill.desc);
+		SendMsg("Score", UICtlMsg.CM_SET_TEXT, oldScore.ToString());
+		SendMsg("Level", UICtlMsg.CM_SET_TEXT, oldLevel.ToString());
+		SendMsg("Life", UICtlMsg.CM_SET_TEXT, oldLife.ToString());
+		SendMsg("SkillDesc", UICtlMsg.CM_SET_TEXT, general.skill.desc);
 		int needCash = DesignPattern.Singleton<GeneralEvolutionMgr>.Instance.getNeedCashByStarAndQuality(general.star, general.quality);
 		CmdTarget Cash = GetCmdTarget("Cash");
 		if(Cash != null) {
@@ -303,12 +303,12 @@ public class GeneralEvolutionDlg : EmbedDlg {
 			int cid = DesignPattern.Singleton<GeneralMgr>.Instance.GetGeneralClassIdByQualityAndClassId(qua, general.classId);
 			GeneralData General = DesignPattern.Singleton<LoadObjectMgr>.Instance.GetObjectData<GeneralData>(cid);
 			int life = UtilFormula.calcGeneralLife(level2, nextStar, General.BasicLifeEffect);
-			SendMsg("Score", 7, oldScore.ToString() + "[00FF00] + " + (score - oldScore) + "[-]");
-			SendMsg("Life", 7, oldLife.ToString() + "[00FF00] + " + (life - oldLife) + "[-]");
+			SendMsg("Score", UICtlMsg.CM_SET_TEXT, oldScore.ToString() + "[00FF00] + " + (score - oldScore) + "[-]");
+			SendMsg("Life", UICtlMsg.CM_SET_TEXT, oldLife.ToString() + "[00FF00] + " + (life - oldLife) + "[-]");
 			string strLevel = string.Format("{0}[00FF00] + {1}[-]/{2}[00FF00] + {3}[-]", oldLevel, (level2 - oldLevel), oldMaxLevel, (maxLevel2 - oldMaxLevel));
-			SendMsg("Level", 7, strLevel);
+			SendMsg("Level", UICtlMsg.CM_SET_TEXT, strLevel);
 			SgmrzGeneral sgmrzGeneral = DesignPattern.Singleton<GeneralMgr>.Instance.getGeneralById(general.gameId);
-			SendMsg("SkillDesc", 7, GlobalFunction.GetGeneralSkillDesc(sgmrzGeneral, 1, qua));
+			SendMsg("SkillDesc", UICtlMsg.CM_SET_TEXT, GlobalFunction.GetGeneralSkillDesc(sgmrzGeneral, 1, qua));
 		}
 		SetMatrialAndViceGeneralInfo();
 		SetIsCanEvolution();
@@ -321,11 +321,11 @@ public class GeneralEvolutionDlg : EmbedDlg {
 		}
 		StringBuilder msg = new StringBuilder();
 		if(!CanEvolution(msg, materialIds)) {
-			SendMsg("PlayerInfo/Evolution ( Sprite )", 3, false);
+			SendMsg("PlayerInfo/Evolution ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
 			HideEvolutionAni(null);
 			tipsList.Remove("canEvolution");
 		} else {
-			SendMsg("PlayerInfo/Evolution ( Sprite )", 3, true);
+			SendMsg("PlayerInfo/Evolution ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true);
 			CanEvolutionAni();
 			tipsList.Add("canEvolution");
 		}
@@ -354,18 +354,18 @@ public class GeneralEvolutionDlg : EmbedDlg {
 		// visible. Slot contents are then refilled in order: items first, then heroes.
 		for(int i = 1;i <= 3;i++) {
 			CmdTarget file = GetCmdTarget(string.Format("materail{0}/{0}", i));
-			file.SendMsg("BuyBtn", 3, false);
-			file.SendMsg("ReplaceBtn", 3, false);
-			file.SendMsg("QImg ( Sprite )", 3, false);
-			file.SendMsg("MaterialImg ( Sprite )", 3, false);
-			file.SendMsg("NoMaterial ( Sprite )", 3, false);
-			file.SendMsg("Gray ( Sprite )", 3, false);
-			file.SendMsg("Back1 ( Sprite )", 3, false);
-			file.SendMsg("Condition", 7, string.Empty);
-			file.SendMsg("ConditionValue", 7, string.Empty);
-			file.SendMsg("MaterialName", 7, string.Empty);
-			file.SendMsg("Num", 7, string.Empty);
-			file.SendMsg("NumValue", 7, string.Empty);
+			file.SendMsg("BuyBtn", UICtlMsg.CM_SET_VISIBLED, false);
+			file.SendMsg("ReplaceBtn", UICtlMsg.CM_SET_VISIBLED, false);
+			file.SendMsg("QImg ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+			file.SendMsg("MaterialImg ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+			file.SendMsg("NoMaterial ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+			file.SendMsg("Gray ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+			file.SendMsg("Back1 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+			file.SendMsg("Condition", UICtlMsg.CM_SET_TEXT, string.Empty);
+			file.SendMsg("ConditionValue", UICtlMsg.CM_SET_TEXT, string.Empty);
+			file.SendMsg("MaterialName", UICtlMsg.CM_SET_TEXT, string.Empty);
+			file.SendMsg("Num", UICtlMsg.CM_SET_TEXT, string.Empty);
+			file.SendMsg("NumValue", UICtlMsg.CM_SET_TEXT, string.Empty);
 		}
 		ShowGeneral general = DesignPattern.Singleton<ShowGeneralMgr>.Instance.GetShowGeneralById(this.mainGeneralId);
 		if(general == null) {
@@ -404,54 +404,54 @@ public class GeneralEvolutionDlg : EmbedDlg {
 							viceGeneralIds.Add(classIds[0]);
 							SgmrzGeneral Gen = DesignPattern.Singleton<GeneralMgr>.Instance.getGeneralById(classIds[0]);
 							CmdTarget file = this.GetCmdTarget(string.Format("materail{0}/{0}", i1));
-							file.SendMsg("MaterialImg ( Sprite )", 3, true);
-							file.SendMsg("MaterialImg ( Sprite )", 1091, this.generalPortraitImg.GetComponent<UIAtlas>());
-							file.SendMsg("MaterialImg ( Sprite )", 90, Gen.GetPortrait());
+							file.SendMsg("MaterialImg ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true);
+							file.SendMsg("MaterialImg ( Sprite )", UICtlMsg.STM_SET_UIATLAS, this.generalPortraitImg.GetComponent<UIAtlas>());
+							file.SendMsg("MaterialImg ( Sprite )", UICtlMsg.SPM_SET_SPRITE, Gen.GetPortrait());
 							IAtlas.Sprite spri = this.generalPortraitImg.GetComponent<UIAtlas>().GetSprite(Gen.GetPortrait());
-							file.SendMsg("MaterialImg ( Sprite )", 1092, (float)(spri.outer.width * 0.75), (float)(spri.outer.height * 0.75));
-							file.SendMsg("QImg ( Sprite )", 3, true);
-							file.SendMsg("QImg ( Sprite )", 90, ChangeMaterialImg(Gen.GetQuality()));
-							file.SendMsg("Back1 ( Sprite )", 3, true);
-							file.SendMsg("MaterialName", 7, string.Format("{0}级{1}星{2}", Gen.Level, Gen.Star, Gen.Name));
-							file.SendMsg("Num", 7, "数量");
-							file.SendMsg("NumValue", 7, "1");
-							file.SendMsg("Condition", 7, "条件");
-							file.SendMsg("ConditionValue", 7, string.Format("{0}级{1}", needLevel, Gen.Name));
+							file.SendMsg("MaterialImg ( Sprite )", UICtlMsg.STM_SET_SCALE, (float)(spri.outer.width * 0.75), (float)(spri.outer.height * 0.75));
+							file.SendMsg("QImg ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true);
+							file.SendMsg("QImg ( Sprite )", UICtlMsg.SPM_SET_SPRITE, ChangeMaterialImg(Gen.GetQuality()));
+							file.SendMsg("Back1 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true);
+							file.SendMsg("MaterialName", UICtlMsg.CM_SET_TEXT, string.Format("{0}级{1}星{2}", Gen.Level, Gen.Star, Gen.Name));
+							file.SendMsg("Num", UICtlMsg.CM_SET_TEXT, "数量");
+							file.SendMsg("NumValue", UICtlMsg.CM_SET_TEXT, "1");
+							file.SendMsg("Condition", UICtlMsg.CM_SET_TEXT, "条件");
+							file.SendMsg("ConditionValue", UICtlMsg.CM_SET_TEXT, string.Format("{0}级{1}", needLevel, Gen.Name));
 							// The key is the 1-based slot index. The value is "id,needLevel" for a
 							// hero slot, or a bare item class id for an item slot. The button
 							// handlers parse whichever form they expect.
 							ctlToClassId[i1] = string.Format("{0},{1}", Gen.Id, needLevel);
 							CmdTarget matrialFile = this.GetCmdTarget("materail" + i1);
-							matrialFile.AddCoroutineMsg(62, string.Format("{0}/MaterialBtn", file.name), OnShowMyGeneralBtn);
+							matrialFile.AddCoroutineMsg(UICtlMsg.BN_CLICKED, string.Format("{0}/MaterialBtn", file.name), OnShowMyGeneralBtn);
 							// Removing the chosen hero keeps the next slot from reusing it.
 							// classIds[0] then moves on to the next candidate.
 							classIds.Remove(Gen.Id);
 						} else {
 							GeneralData characterDesc = DesignPattern.Singleton<LoadObjectMgr>.Instance.GetObjectData<GeneralData>(cid);
 							CmdTarget file1 = GetCmdTarget(string.Format("materail{0}/{0}", i1));
-							file1.SendMsg("MaterialImg ( Sprite )", 3, true);
-							file1.SendMsg("MaterialImg ( Sprite )", 1091, this.generalPortraitImg.GetComponent<UIAtlas>());
-							file1.SendMsg("MaterialImg ( Sprite )", 90, characterDesc.Portrait);
+							file1.SendMsg("MaterialImg ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true);
+							file1.SendMsg("MaterialImg ( Sprite )", UICtlMsg.STM_SET_UIATLAS, this.generalPortraitImg.GetComponent<UIAtlas>());
+							file1.SendMsg("MaterialImg ( Sprite )", UICtlMsg.SPM_SET_SPRITE, characterDesc.Portrait);
 							IAtlas.Sprite test = this.generalPortraitImg.GetComponent<UIAtlas>().GetSprite(characterDesc.Portrait);
-							file1.SendMsg("MaterialImg ( Sprite )", 1092, (float)(test.outer.width * 0.75), (float)(test.outer.height * 0.75));
-							file1.SendMsg("QImg ( Sprite )", 3, true);
-							file1.SendMsg("QImg ( Sprite )", 90, ChangeMaterialImg(characterDesc.Quality));
-							file1.SendMsg("Gray ( Sprite )", 3, true);
-							file1.SendMsg("Back1 ( Sprite )", 3, true);
-							file1.SendMsg("MaterialName", 7, characterDesc.Name);
-							file1.SendMsg("Num", 7, "数量");
-							file1.SendMsg("NumValue", 7, "1");
-							file1.SendMsg("Condition", 7, "条件");
+							file1.SendMsg("MaterialImg ( Sprite )", UICtlMsg.STM_SET_SCALE, (float)(test.outer.width * 0.75), (float)(test.outer.height * 0.75));
+							file1.SendMsg("QImg ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true);
+							file1.SendMsg("QImg ( Sprite )", UICtlMsg.SPM_SET_SPRITE, ChangeMaterialImg(characterDesc.Quality));
+							file1.SendMsg("Gray ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true);
+							file1.SendMsg("Back1 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true);
+							file1.SendMsg("MaterialName", UICtlMsg.CM_SET_TEXT, characterDesc.Name);
+							file1.SendMsg("Num", UICtlMsg.CM_SET_TEXT, "数量");
+							file1.SendMsg("NumValue", UICtlMsg.CM_SET_TEXT, "1");
+							file1.SendMsg("Condition", UICtlMsg.CM_SET_TEXT, "条件");
 							string str = string.Empty;
 							if(condition == "noGeneral") {
 								str = "武将不足";
 							} else {
 								str = "武将等级不够";
 							}
-							file1.SendMsg("ConditionValue", 7, string.Format("{0}级{1}（{2}）", needLevel, characterDesc.Name, str));
+							file1.SendMsg("ConditionValue", UICtlMsg.CM_SET_TEXT, string.Format("{0}级{1}（{2}）", needLevel, characterDesc.Name, str));
 							ctlToClassId[i1] = characterDesc.ClassId + "," + needLevel;
 							CmdTarget matrialFile2 = this.GetCmdTarget("materail" + i1);
-							matrialFile2.AddCoroutineMsg(62, string.Format("{0}/MaterialBtn", file1.name), OnShowGeneralBtn);
+							matrialFile2.AddCoroutineMsg(UICtlMsg.BN_CLICKED, string.Format("{0}/MaterialBtn", file1.name), OnShowGeneralBtn);
 							this.tipsList.Add(condition);
 						}
 						i1++;
@@ -461,9 +461,9 @@ public class GeneralEvolutionDlg : EmbedDlg {
 					if(classIds.Count > 0) {
 						for(;temp < i1;temp++) {
 							CmdTarget file1 = GetCmdTarget(string.Format("materail{0}/{0}", temp));
-							file1.SendMsg("ReplaceBtn", 3, true);
+							file1.SendMsg("ReplaceBtn", UICtlMsg.CM_SET_VISIBLED, true);
 							CmdTarget matrialFile = this.GetCmdTarget("materail" + temp);
-							matrialFile.AddCoroutineMsg(62, string.Format("{0}/ReplaceBtn", file1.name), OnSelectBtn);
+							matrialFile.AddCoroutineMsg(UICtlMsg.BN_CLICKED, string.Format("{0}/ReplaceBtn", file1.name), OnSelectBtn);
 						}
 						this.tipsList.Add("replace");
 					} else {
@@ -486,7 +486,7 @@ public class GeneralEvolutionDlg : EmbedDlg {
 		// Any slots not used, up to the fixed three, show the empty-material sprite.
 		for(;i1 <= 3;i1++) {
 			CmdTarget characterLv = this.GetCmdTarget(string.Format("materail{0}/{0}", i1));
-			characterLv.SendMsg("NoMaterial ( Sprite )", 3, true);
+			characterLv.SendMsg("NoMaterial ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true);
 		}
 	}
 
@@ -510,21 +510,21 @@ public class GeneralEvolutionDlg : EmbedDlg {
 			ItemData item = DesignPattern.Singleton<LoadObjectMgr>.Instance.GetObjectData<ItemData>(cid);
 			string icon = item.Icon;
 			CmdTarget file = this.GetCmdTarget(string.Format("materail{0}/{0}", i));
-			file.SendMsg("MaterialImg ( Sprite )", 3, true);
-			file.SendMsg("MaterialImg ( Sprite )", 1091, this.itemImg.GetComponent<UIAtlas>());
-			file.SendMsg("MaterialImg ( Sprite )", 90, icon);
+			file.SendMsg("MaterialImg ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true);
+			file.SendMsg("MaterialImg ( Sprite )", UICtlMsg.STM_SET_UIATLAS, this.itemImg.GetComponent<UIAtlas>());
+			file.SendMsg("MaterialImg ( Sprite )", UICtlMsg.SPM_SET_SPRITE, icon);
 			IAtlas.Sprite sprite = this.itemImg.GetComponent<UIAtlas>().GetSprite(icon);
-			file.SendMsg("MaterialImg ( Sprite )", 1092, (float)(sprite.outer.width * 0.6), (float)(sprite.outer.height * 0.6));
-			file.SendMsg("MaterialName", 7, item.Name);
-			file.SendMsg("Condition", 7, "掉落");
-			file.SendMsg("ConditionValue", 7, GetDungeonDescWithItem(cid));
-			file.SendMsg("Back1 ( Sprite )", 3, true);
+			file.SendMsg("MaterialImg ( Sprite )", UICtlMsg.STM_SET_SCALE, (float)(sprite.outer.width * 0.6), (float)(sprite.outer.height * 0.6));
+			file.SendMsg("MaterialName", UICtlMsg.CM_SET_TEXT, item.Name);
+			file.SendMsg("Condition", UICtlMsg.CM_SET_TEXT, "掉落");
+			file.SendMsg("ConditionValue", UICtlMsg.CM_SET_TEXT, GetDungeonDescWithItem(cid));
+			file.SendMsg("Back1 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true);
 			if(hasNum >= needNum) {
-				file.SendMsg("Gray ( Sprite )", 3, false);
+				file.SendMsg("Gray ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
 				// If this item was short at the last refresh and is now enough, the count animates
 				// from the old amount to the new one and confirms that the materials were filled.
 				if(classIdToNum.ContainsKey(cid)) {
-					file.SendMsg("Num", 7, "数量");
+					file.SendMsg("Num", UICtlMsg.CM_SET_TEXT, "数量");
 					int temp = classIdToNum[cid];
 					CmdTarget numCmdTarget = file.GetCmdTarget("NumValue");
 					TweenNumber tn = TweenNumber.Begin(numCmdTarget.gameObject, 1.2f, temp, hasNum);
@@ -536,20 +536,20 @@ public class GeneralEvolutionDlg : EmbedDlg {
 						GlobalFunction.Prompt("成功补齐材料", 1);
 					};
 				} else {
-					file.SendMsg("Num", 7, "数量");
-					file.SendMsg("NumValue", 7, string.Format("{0}/{1}", hasNum, needNum));
+					file.SendMsg("Num", UICtlMsg.CM_SET_TEXT, "数量");
+					file.SendMsg("NumValue", UICtlMsg.CM_SET_TEXT, string.Format("{0}/{1}", hasNum, needNum));
 				}
 				tipsList.Remove("noMaterial");
 				// The item is no longer short, so it is dropped from the shortage map. That keeps
 				// it out of the noMaterial tip.
 				classIdToNum.Remove(cid);
 			} else {
-				file.SendMsg("Gray ( Sprite )", 3, true);
-				file.SendMsg("Num", 7, "数量");
-				file.SendMsg("NumValue", 7, string.Format("{0}/{1}", hasNum, needNum));
-				file.SendMsg("BuyBtn", 3, true);
+				file.SendMsg("Gray ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true);
+				file.SendMsg("Num", UICtlMsg.CM_SET_TEXT, "数量");
+				file.SendMsg("NumValue", UICtlMsg.CM_SET_TEXT, string.Format("{0}/{1}", hasNum, needNum));
+				file.SendMsg("BuyBtn", UICtlMsg.CM_SET_VISIBLED, true);
 				CmdTarget matrialFile = this.GetCmdTarget("materail" + i);
-				matrialFile.AddMsg(62, string.Format("{0}/BuyBtn", file.name), OnMaterialBtn);
+				matrialFile.AddMsg(UICtlMsg.BN_CLICKED, string.Format("{0}/BuyBtn", file.name), OnMaterialBtn);
 				this.tipsList.Add("noMaterial");
 				// Add would throw on a duplicate key, but the map is cleared at the start and each
 				// key appears once in needMaterials, so this stays safe.
@@ -652,11 +652,11 @@ public class GeneralEvolutionDlg : EmbedDlg {
 				this.SendMsg(string.Format("Star{0} ( Sprite )", i), 3, false);
 			}
 			CmdTarget parent = GetCmdTarget("PlayerInfo");
-			parent.SendMsg("TuJianInfo/33 ( Sprite )", 90 , ChangeShowQualityImg(general.quality));
+			parent.SendMsg("TuJianInfo/33 ( Sprite )", UICtlMsg.SPM_SET_SPRITE , ChangeShowQualityImg(general.quality));
 			CmdTarget file = this.CreateCmdTarget("xx", "GongXiangDlg/TuJianInfo", this);
-			file.SendMsg("33 ( Sprite )", 90, ChangeShowQualityImg(general.quality));
-			file.SendMsg("Name", 3, false);
-			file.SendMsg("PlayerImg ( Sprite )", 3, false);
+			file.SendMsg("33 ( Sprite )", UICtlMsg.SPM_SET_SPRITE, ChangeShowQualityImg(general.quality));
+			file.SendMsg("Name", UICtlMsg.CM_SET_VISIBLED, false);
+			file.SendMsg("PlayerImg ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
 			file.Visibled = false;
 			GlobalFunction.PushImgAni(parent, file, 0.1f, 0, 0.3f, 2f, delegate {
 				ShowImgAni1(general);
@@ -873,19 +873,19 @@ public class GeneralEvolutionDlg : EmbedDlg {
 		viceGeneralIds.Add(id);
 		SgmrzGeneral Gen=DesignPattern.Singleton<GeneralMgr>.Instance.getGeneralById(id);
 		CmdTarget file=GetCmdTarget(string.Format("materail{0}/{0}",index));
-		file.SendMsg("MaterialImg ( Sprite )",3,true);
-		file.SendMsg("MaterialImg ( Sprite )",1091,this.generalPortraitImg.GetComponent<UIAtlas>());
-		file.SendMsg("MaterialImg ( Sprite )",90,Gen.GetPortrait());
+		file.SendMsg("MaterialImg ( Sprite )",UICtlMsg.CM_SET_VISIBLED,true);
+		file.SendMsg("MaterialImg ( Sprite )",UICtlMsg.STM_SET_UIATLAS,this.generalPortraitImg.GetComponent<UIAtlas>());
+		file.SendMsg("MaterialImg ( Sprite )",UICtlMsg.SPM_SET_SPRITE,Gen.GetPortrait());
 		IAtlas.Sprite spri=this.generalPortraitImg.GetComponent<UIAtlas>().GetSprite(Gen.GetPortrait());
-		file.SendMsg("MaterialImg ( Sprite )",1092,(float)(spri.outer.width * 0.75),(float)(spri.outer.height*0.75));
-		file.SendMsg("QImg ( Sprite )",90,ChangeMaterialImg(Gen.GetQuality()));
-		file.SendMsg("Gray ( Sprite )",3,false);
-		file.SendMsg("Back1 ( Sprite )",3,true);
-		file.SendMsg("MaterialName",7,string.Format("{0}级{1}星{2}",Gen.Level,Gen.Star,Gen.Name));
-		file.SendMsg("Num",7,"数量");
-		file.SendMsg("NumValue",7,"1");
-		file.SendMsg("Condition",7,"条件");
-		file.SendMsg("ConditionValue",7,string.Format("{0}级{1}",needLevel,Gen.Name));
+		file.SendMsg("MaterialImg ( Sprite )",UICtlMsg.STM_SET_SCALE,(float)(spri.outer.width * 0.75),(float)(spri.outer.height*0.75));
+		file.SendMsg("QImg ( Sprite )",UICtlMsg.SPM_SET_SPRITE,ChangeMaterialImg(Gen.GetQuality()));
+		file.SendMsg("Gray ( Sprite )",UICtlMsg.CM_SET_VISIBLED,false);
+		file.SendMsg("Back1 ( Sprite )",UICtlMsg.CM_SET_VISIBLED,true);
+		file.SendMsg("MaterialName",UICtlMsg.CM_SET_TEXT,string.Format("{0}级{1}星{2}",Gen.Level,Gen.Star,Gen.Name));
+		file.SendMsg("Num",UICtlMsg.CM_SET_TEXT,"数量");
+		file.SendMsg("NumValue",UICtlMsg.CM_SET_TEXT,"1");
+		file.SendMsg("Condition",UICtlMsg.CM_SET_TEXT,"条件");
+		file.SendMsg("ConditionValue",UICtlMsg.CM_SET_TEXT,string.Format("{0}级{1}",needLevel,Gen.Name));
 		GlobalFunction.Prompt("更换成功",2);
 	}
 
@@ -1087,6 +1087,6 @@ public class GeneralEvolutionDlg : EmbedDlg {
 		if(aniTimerId != -1) {
 			TimerUtil.DeleteTimer(aniTimerId);
 		}
-		this.SendMsg("PlayerInfo/Magic ( Sprite )", 3, false);
+		this.SendMsg("PlayerInfo/Magic ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
 	}
 }

@@ -94,14 +94,14 @@ public class GeneralListDlg : EmbedDlg
     {
         // Every hook registered below has a matching UnregisterHook in Dispose. Add or remove them
         // in pairs so no handler outlives the dialog.
-        AddMsg(62, "DoSellBtn", OnDoSellBtn);
-        AddMsg(62, "ResetBtn", OnResetBtn);
-        AddMsg(62, "SellBtn", OnSellBtn);
-        AddMsg(62, "SimpleBtn", OnSimpleBtn);
-        AddMsg(62, "DetialBtn", OnDetialBtn);
-        AddMsg(62, "KuoBao", OnAddBtn);
-        AddMsg(1252, "groupBox", OnShowTypeBtn);
-        AddMsg(3500, null, OnGetBtnName);
+        AddMsg(UICtlMsg.BN_CLICKED, "DoSellBtn", OnDoSellBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "ResetBtn", OnResetBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "SellBtn", OnSellBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "SimpleBtn", OnSimpleBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "DetialBtn", OnDetialBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "KuoBao", OnAddBtn);
+        AddMsg(UICtlMsg.GBN_CHECKED, "groupBox", OnShowTypeBtn);
+        AddMsg(UICtlMsg.GL_GET_BTN_NAME, null, OnGetBtnName);
 
         // The handlers return early while the dialog is hidden, so events that arrive off screen
         // never rebuild the list.
@@ -402,8 +402,8 @@ public class GeneralListDlg : EmbedDlg
                 // Click and hover handlers are added on the panel, not the box; the handlers read
                 // the box name as the id.
                 p.AddMsg(3202, null, OnObjectClick);
-                p.AddMsg(3203, null, OnMouseMove);
-                p.AddMsg(3204, null, OnMouseLeave);
+                p.AddMsg(UICtlMsg.DLGS_MOUSEMOVE, null, OnMouseMove);
+                p.AddMsg(UICtlMsg.DLGS_MOUSELEAVE, null, OnMouseLeave);
             }
             else
             {
@@ -418,8 +418,8 @@ public class GeneralListDlg : EmbedDlg
                 preob.AddComponent<ListViewContent>().listView = listView;
 
                 p.AddMsg(3202, null, OnObjectClick);
-                p.AddMsg(3203, null, OnMouseMove);
-                p.AddMsg(3204, null, OnMouseLeave);
+                p.AddMsg(UICtlMsg.DLGS_MOUSEMOVE, null, OnMouseMove);
+                p.AddMsg(UICtlMsg.DLGS_MOUSELEAVE, null, OnMouseLeave);
             }
         }
         else
@@ -434,7 +434,7 @@ public class GeneralListDlg : EmbedDlg
             // as its box.
             backgrounde.name = preob.name;
 
-            preob.AddMsg(62, null, OnObjectClick);
+            preob.AddMsg(UICtlMsg.BN_CLICKED, null, OnObjectClick);
         }
         preob.Visibled = true;
         return preob;
@@ -451,7 +451,7 @@ public class GeneralListDlg : EmbedDlg
             return;
         }
 
-        SendMsg("groupBox", 1250, showType, 0);
+        SendMsg("groupBox", UICtlMsg.GBM_SETCHECK, showType, 0);
         int num = listView.ShowNumInPage;
         // Pages alternate between two panel cells, so page 2 reuses the boxes of page 0.
         int cell = curPage % 2;
@@ -501,7 +501,7 @@ public class GeneralListDlg : EmbedDlg
                     addBtn = CreateCmdTarget("KuoBao", panel);
                 }
                 addBtn.Pos = new Vector2(-360, 60);
-                panel.AddMsg(62, "KuoBao", OnAddBtn);
+                panel.AddMsg(UICtlMsg.BN_CLICKED, "KuoBao", OnAddBtn);
                 slot = 1;
             }
             else
@@ -558,8 +558,8 @@ public class GeneralListDlg : EmbedDlg
         }
         orderType = SIMPLEORDERTYPE;
 
-        SendMsg("DetialBtn", 3, true, 0);
-        SendMsg("SimpleBtn", 3, false, 0);
+        SendMsg("DetialBtn", UICtlMsg.CM_SET_VISIBLED, true, 0);
+        SendMsg("SimpleBtn", UICtlMsg.CM_SET_VISIBLED, false, 0);
 
         // The order mode changes the page size and layout, so the whole list is rebuilt.
         ChangeShowType(showType);
@@ -574,8 +574,8 @@ public class GeneralListDlg : EmbedDlg
         }
         orderType = DETAILORDERTYPE;
 
-        SendMsg("DetialBtn", 3, false, 0);
-        SendMsg("SimpleBtn", 3, true, 0);
+        SendMsg("DetialBtn", UICtlMsg.CM_SET_VISIBLED, false, 0);
+        SendMsg("SimpleBtn", UICtlMsg.CM_SET_VISIBLED, true, 0);
 
         ChangeShowType(showType);
         return null;
@@ -617,13 +617,13 @@ public class GeneralListDlg : EmbedDlg
         //根据信息显示模式设置button
         if (orderType == SIMPLEORDERTYPE)
         {
-            SendMsg("DetialBtn", 3, true, 0);
-            SendMsg("SimpleBtn", 3, false, 0);
+            SendMsg("DetialBtn", UICtlMsg.CM_SET_VISIBLED, true, 0);
+            SendMsg("SimpleBtn", UICtlMsg.CM_SET_VISIBLED, false, 0);
         }
         else
         {
-            SendMsg("DetialBtn", 3, false, 0);
-            SendMsg("SimpleBtn", 3, true, 0);
+            SendMsg("DetialBtn", UICtlMsg.CM_SET_VISIBLED, false, 0);
+            SendMsg("SimpleBtn", UICtlMsg.CM_SET_VISIBLED, true, 0);
         }
 
         //确定显示类型
@@ -635,36 +635,36 @@ public class GeneralListDlg : EmbedDlg
 
         if (campState == SELLSTATE)
         {
-            SendMsg("DoSellBtn", 3, true, 0);		//贩卖按钮显示
-            SendMsg("ResetBtn", 3, true, 0);	        //重设按钮显示
-            SendMsg("SellBtn", 3, false, 0);	    //贩卖显示武将按钮隐藏
+            SendMsg("DoSellBtn", UICtlMsg.CM_SET_VISIBLED, true, 0);		//贩卖按钮显示
+            SendMsg("ResetBtn", UICtlMsg.CM_SET_VISIBLED, true, 0);	        //重设按钮显示
+            SendMsg("SellBtn", UICtlMsg.CM_SET_VISIBLED, false, 0);	    //贩卖显示武将按钮隐藏
             ChangeShowType(showTp);		    //贩卖状态下要显示武将及材料
 
         }
         else if (campState == SELECTVICESTATE)
         {
-            SendMsg("DoSellBtn", 3, false, 0);		//贩卖按钮隐藏
-            SendMsg("ResetBtn", 3, false, 0);	        //重设按钮隐藏
-            SendMsg("SellBtn", 3, false, 0);	    //贩卖显示武将按钮隐藏
-            SendMsg("SimpleBtn", 3, false, 0);      //隐藏
-            SendMsg("DetialBtn", 3, false, 0);      //隐藏
-            SendMsg("GeneralBtn", 3, false, 0);     //隐藏
-            SendMsg("MaterialBtn", 3, false, 0);     //隐藏
-            SendMsg("ItemBtn", 3, false, 0);     //隐藏
+            SendMsg("DoSellBtn", UICtlMsg.CM_SET_VISIBLED, false, 0);		//贩卖按钮隐藏
+            SendMsg("ResetBtn", UICtlMsg.CM_SET_VISIBLED, false, 0);	        //重设按钮隐藏
+            SendMsg("SellBtn", UICtlMsg.CM_SET_VISIBLED, false, 0);	    //贩卖显示武将按钮隐藏
+            SendMsg("SimpleBtn", UICtlMsg.CM_SET_VISIBLED, false, 0);      //隐藏
+            SendMsg("DetialBtn", UICtlMsg.CM_SET_VISIBLED, false, 0);      //隐藏
+            SendMsg("GeneralBtn", UICtlMsg.CM_SET_VISIBLED, false, 0);     //隐藏
+            SendMsg("MaterialBtn", UICtlMsg.CM_SET_VISIBLED, false, 0);     //隐藏
+            SendMsg("ItemBtn", UICtlMsg.CM_SET_VISIBLED, false, 0);     //隐藏
             ChangeShowType(GENERALTYPE);		    //选择副将状态下只显示武将
         }
         else if (campState == ORIGINALSTATE)
         {
-            SendMsg("DoSellBtn", 3, false, 0);		//贩卖按钮隐藏
-            SendMsg("ResetBtn", 3, false, 0);	        //重设按钮隐藏
-            SendMsg("SellBtn", 3, true, 0);	        //贩卖显示武将按钮显示
+            SendMsg("DoSellBtn", UICtlMsg.CM_SET_VISIBLED, false, 0);		//贩卖按钮隐藏
+            SendMsg("ResetBtn", UICtlMsg.CM_SET_VISIBLED, false, 0);	        //重设按钮隐藏
+            SendMsg("SellBtn", UICtlMsg.CM_SET_VISIBLED, true, 0);	        //贩卖显示武将按钮显示
             ChangeShowType(showTp);
         }
         else
         {
-            SendMsg("DoSellBtn", 3, false, 0);		//贩卖按钮隐藏
-            SendMsg("ResetBtn", 3, false, 0);	        //重设按钮隐藏
-            SendMsg("SellBtn", 3, true, 0);	        //贩卖显示武将按钮显示
+            SendMsg("DoSellBtn", UICtlMsg.CM_SET_VISIBLED, false, 0);		//贩卖按钮隐藏
+            SendMsg("ResetBtn", UICtlMsg.CM_SET_VISIBLED, false, 0);	        //重设按钮隐藏
+            SendMsg("SellBtn", UICtlMsg.CM_SET_VISIBLED, true, 0);	        //贩卖显示武将按钮显示
             ChangeShowType(GENERALTYPE);		//只显示武将
         }
 
@@ -1306,23 +1306,23 @@ public class GeneralListDlg : EmbedDlg
     {
         if (campState == SELLSTATE)
         {
-            SendMsg("Desc", 7, "获得粮草", 0);
-            SendMsg("Num", 7, sellCash.ToString(), 0);
+            SendMsg("Desc", UICtlMsg.CM_SET_TEXT, "获得粮草", 0);
+            SendMsg("Num", UICtlMsg.CM_SET_TEXT, sellCash.ToString(), 0);
         }
         else if (showType == GENERALTYPE)
         {
-            SendMsg("Desc", 7, "武将数量", 0);
-            SendMsg("Num", 7, goodsList.Count.ToString(), 0);
+            SendMsg("Desc", UICtlMsg.CM_SET_TEXT, "武将数量", 0);
+            SendMsg("Num", UICtlMsg.CM_SET_TEXT, goodsList.Count.ToString(), 0);
         }
         else if (showType == MATERIALTYPE)
         {
-            SendMsg("Desc", 7, "经验书数量", 0);
-            SendMsg("Num", 7, goodsList.Count.ToString() + "/" + DesignPattern.Singleton<MeMgr>.Instance.GetMe().MaterialCapacity, 0);
+            SendMsg("Desc", UICtlMsg.CM_SET_TEXT, "经验书数量", 0);
+            SendMsg("Num", UICtlMsg.CM_SET_TEXT, goodsList.Count.ToString() + "/" + DesignPattern.Singleton<MeMgr>.Instance.GetMe().MaterialCapacity, 0);
         }
         else if (showType == ITEMTYPE)
         {
-            SendMsg("Desc", 7, "道具种类", 0);
-            SendMsg("Num", 7, goodsList.Count.ToString(), 0);
+            SendMsg("Desc", UICtlMsg.CM_SET_TEXT, "道具种类", 0);
+            SendMsg("Num", UICtlMsg.CM_SET_TEXT, goodsList.Count.ToString(), 0);
         }
     }
 
@@ -1708,16 +1708,16 @@ public class GeneralListDlg : EmbedDlg
     {
         if (star == 0)
         {
-            ob.SendMsg("StarBack ( Sprite )", 3, false, 0);
+            ob.SendMsg("StarBack ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false, 0);
         }
         else
         {
-            ob.SendMsg("StarBack ( Sprite )", 3, true, 0);
+            ob.SendMsg("StarBack ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true, 0);
         }
 
-        ob.SendMsg("Star1 ( Sprite )", 3, star >= 1, 0);
-        ob.SendMsg("Star2 ( Sprite )", 3, star >= 2, 0);
-        ob.SendMsg("Star3 ( Sprite )", 3, star >= 3, 0);
+        ob.SendMsg("Star1 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, star >= 1, 0);
+        ob.SendMsg("Star2 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, star >= 2, 0);
+        ob.SendMsg("Star3 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, star >= 3, 0);
     }
 
     public void OnDragFinished()

@@ -86,11 +86,11 @@ public class GeneralStrengthDlg : EmbedDlg
 	{
 		// The back button runs as a coroutine so it can wait for GeneralInfoDlg to open. The
 		// isOpening guard stops repeated taps from opening it twice.
-		AddCoroutineMsg(62, "ReturnBtn", OnBackBtn);
-		AddMsg(1252, "groupBox", OnShowTypeBtn);
-		AddMsg(62, "SelectBtn", OnSelectBtn);
-		AddMsg(62, "UnselectBtn", OnUnSelectBtn);
-		AddMsg(3601, string.Empty, OnGetViceId);
+		AddCoroutineMsg(UICtlMsg.BN_CLICKED, "ReturnBtn", OnBackBtn);
+		AddMsg(UICtlMsg.GBN_CHECKED, "groupBox", OnShowTypeBtn);
+		AddMsg(UICtlMsg.BN_CLICKED, "SelectBtn", OnSelectBtn);
+		AddMsg(UICtlMsg.BN_CLICKED, "UnselectBtn", OnUnSelectBtn);
+		AddMsg(UICtlMsg.GS_GET_VICE, string.Empty, OnGetViceId);
 		MessageDispatcher.RegisterHook(10180, HookMsgRemoveGoods);
 		MessageDispatcher.RegisterHook(10318, HookMsgRemoveGoods);
 		MessageDispatcher.RegisterHook(10166, HookMsgUpdatePlayerInfo);
@@ -140,8 +140,8 @@ public class GeneralStrengthDlg : EmbedDlg
 			AudioClipUtil.LoadAudioClip("general-strength", AudioType.MPEG);
 		}
 		InitData();
-		SendMsg("SelectBtn", 3, true);
-		SendMsg("UnselectBtn", 3, false);
+		SendMsg("SelectBtn", UICtlMsg.CM_SET_VISIBLED, true);
+		SendMsg("UnselectBtn", UICtlMsg.CM_SET_VISIBLED, false);
 		GlobalFunction.TweenOpenDlg(this, delegate
 		{
 			TriggerGuide();
@@ -414,7 +414,7 @@ public class GeneralStrengthDlg : EmbedDlg
 			itemIds = new Dictionary<int, int>();
 		}
 		PreobDict = new Dictionary<int, List<CmdTarget>>();
-		SendMsg("q ( Sprite )", 3, false);
+		SendMsg("q ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
 		CmdTarget cmdTarget = GetCmdTarget("q ( Sprite )");
 		tipImg = cmdTarget.AddComponent<TweenPosition>();
 		tipImg.style = UITweener.Style.Once;
@@ -437,8 +437,8 @@ public class GeneralStrengthDlg : EmbedDlg
 		TipsDict.Add("noBook", "已消耗所有经验书，可通过战役自动战斗更快捷的获得经验书");
 		TipsDict.Add("canEvolution", "该武将可通过进化操作，提升最大等级");
 		canShowTips = new List<string>(TipsDict.Count);
-		SendMsg("TipPanel/Tip1", 7, string.Empty);
-		SendMsg("TipPanel/Tip2", 7, string.Empty);
+		SendMsg("TipPanel/Tip1", UICtlMsg.CM_SET_TEXT, string.Empty);
+		SendMsg("TipPanel/Tip2", UICtlMsg.CM_SET_TEXT, string.Empty);
 	}
 
 	public void SetMainGeneral(int id)
@@ -457,16 +457,16 @@ public class GeneralStrengthDlg : EmbedDlg
 		{
 			cmdTarget2 = CreateCmdTarget("GongXiangDlg/TuJianInfo", cmdTarget);
 		}
-		cmdTarget2.SendMsg("Name", 3, false);
-		cmdTarget2.SendMsg("PlayerImg ( Sprite )", 1091, imgs.GetComponent<UIAtlas>());
-		cmdTarget2.SendMsg("PlayerImg ( Sprite )", 90, general.portrait);
-		cmdTarget2.SendMsg("33 ( Sprite )", 90, ChangeShowQualityImg(general.quality));
+		cmdTarget2.SendMsg("Name", UICtlMsg.CM_SET_VISIBLED, false);
+		cmdTarget2.SendMsg("PlayerImg ( Sprite )", UICtlMsg.STM_SET_UIATLAS, imgs.GetComponent<UIAtlas>());
+		cmdTarget2.SendMsg("PlayerImg ( Sprite )", UICtlMsg.SPM_SET_SPRITE, general.portrait);
+		cmdTarget2.SendMsg("33 ( Sprite )", UICtlMsg.SPM_SET_SPRITE, ChangeShowQualityImg(general.quality));
 		// The portrait gets a collider so clicking it sends the upgrade through
 		// OnClickStrengthBtn.
 		cmdTarget2.AddComponent<BoxCollider>().size = new Vector3(147f, 148f, 0f);
 		cmdTarget2.GetComponent<BoxCollider>().center = new Vector3(0f, 0f, -0.005f);
 		cmdTarget.AddMsg(3202, "TuJianInfo", OnClickStrengthBtn);
-		SendMsg("Name", 7, GlobalFunction.GetGeneralNameDescByColor(general.quality, general.name));
+		SendMsg("Name", UICtlMsg.CM_SET_TEXT, GlobalFunction.GetGeneralNameDescByColor(general.quality, general.name));
 		int num = 1;
 		// Lights stars up to 3; higher star counts still show three.
 		for (num = 1; num <= Math.Min(3, general.star); num++)
@@ -662,11 +662,11 @@ public class GeneralStrengthDlg : EmbedDlg
 	{
 		if (bookIds.Contains(g.gameId))
 		{
-			p.SendMsg("ChooseFlag ( Sprite )", 3, true);
+			p.SendMsg("ChooseFlag ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true);
 		}
 		else
 		{
-			p.SendMsg("ChooseFlag ( Sprite )", 3, false);
+			p.SendMsg("ChooseFlag ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
 		}
 	}
 
@@ -674,11 +674,11 @@ public class GeneralStrengthDlg : EmbedDlg
 	{
 		if (viceGeneralIds.Contains(g.gameId))
 		{
-			p.SendMsg("ChooseFlag ( Sprite )", 3, true);
+			p.SendMsg("ChooseFlag ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true);
 		}
 		else
 		{
-			p.SendMsg("ChooseFlag ( Sprite )", 3, false);
+			p.SendMsg("ChooseFlag ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
 		}
 	}
 
@@ -686,11 +686,11 @@ public class GeneralStrengthDlg : EmbedDlg
 	{
 		if (itemIds.ContainsKey(item.gameId))
 		{
-			p.SendMsg("ChooseFlag ( Sprite )", 3, true);
+			p.SendMsg("ChooseFlag ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true);
 		}
 		else
 		{
-			p.SendMsg("ChooseFlag ( Sprite )", 3, false);
+			p.SendMsg("ChooseFlag ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
 		}
 	}
 
@@ -780,59 +780,59 @@ public class GeneralStrengthDlg : EmbedDlg
 		int num = 0;
 		if (exp == 0)
 		{
-			SendMsg("Level", 7, general.level + "/" + general.maxLevel);
+			SendMsg("Level", UICtlMsg.CM_SET_TEXT, general.level + "/" + general.maxLevel);
 			if (general.level == Singleton<GeneralEvolutionMgr>.Instance.GetMaxLevelByStarAndQuality(general.star, general.quality) && general.exp >= general.expToNextLevel)
 			{
-				SendMsg("Exp", 7, "MAX");
-				SendMsg("Exp_pgsb", 210, 1f);
+				SendMsg("Exp", UICtlMsg.CM_SET_TEXT, "MAX");
+				SendMsg("Exp_pgsb", UICtlMsg.SLM_SET_VALUE, 1f);
 			}
 			else
 			{
-				SendMsg("Exp", 7, general.exp + "/" + general.expToNextLevel);
-				SendMsg("Exp_pgsb", 210, (float)general.exp / (float)general.expToNextLevel);
+				SendMsg("Exp", UICtlMsg.CM_SET_TEXT, general.exp + "/" + general.expToNextLevel);
+				SendMsg("Exp_pgsb", UICtlMsg.SLM_SET_VALUE, (float)general.exp / (float)general.expToNextLevel);
 			}
-			SendMsg("Life", 7, general.maxlife.ToString());
+			SendMsg("Life", UICtlMsg.CM_SET_TEXT, general.maxlife.ToString());
 			int num2 = UtilFormula.calcGeneralFightCapability(general.level, general.quality, 0, 0);
-			SendMsg("Score", 7, num2.ToString());
-			SendMsg("SkillDesc", 7, general.skill.desc);
+			SendMsg("Score", UICtlMsg.CM_SET_TEXT, num2.ToString());
+			SendMsg("SkillDesc", UICtlMsg.CM_SET_TEXT, general.skill.desc);
 		}
 		else
 		{
 			num = Singleton<GeneralStrengthMgr>.Instance.CalcAddLevel(general, exp);
-			SendMsg("Level", 7, general.level + "[00FF00] + " + num + "[-]/" + general.maxLevel);
+			SendMsg("Level", UICtlMsg.CM_SET_TEXT, general.level + "[00FF00] + " + num + "[-]/" + general.maxLevel);
 			int num3 = Singleton<GeneralStrengthMgr>.Instance.calcLeftExpAfterStrength(general, exp, num);
 			int num4 = Singleton<GeneralStrengthMgr>.Instance.CalcNeedExpForNextLevel(general, num);
 			// MAX is shown once the level reaches the star/quality cap and the leftover experience
 			// fills the last bar.
 			if (num + general.level >= Singleton<GeneralEvolutionMgr>.Instance.GetMaxLevelByStarAndQuality(general.star, general.quality) && num3 >= num4)
 			{
-				SendMsg("Exp", 7, "MAX");
-				SendMsg("Exp_pgsb", 210, 1f);
+				SendMsg("Exp", UICtlMsg.CM_SET_TEXT, "MAX");
+				SendMsg("Exp_pgsb", UICtlMsg.SLM_SET_VALUE, 1f);
 			}
 			else
 			{
-				SendMsg("Exp", 7, num3 + "/" + num4);
-				SendMsg("Exp_pgsb", 210, (float)num3 / (float)num4);
+				SendMsg("Exp", UICtlMsg.CM_SET_TEXT, num3 + "/" + num4);
+				SendMsg("Exp_pgsb", UICtlMsg.SLM_SET_VALUE, (float)num3 / (float)num4);
 			}
 			int num5 = UtilFormula.calcGeneralLife(general.level + num, general.star, general.BasicLifeEffect);
-			SendMsg("Life", 7, general.maxlife + "[00FF00] + " + (num5 - general.maxlife) + "[-]");
+			SendMsg("Life", UICtlMsg.CM_SET_TEXT, general.maxlife + "[00FF00] + " + (num5 - general.maxlife) + "[-]");
 			int num6 = UtilFormula.calcGeneralFightCapability(general.level, general.quality, 0, 0);
 			int num7 = UtilFormula.calcGeneralFightCapability(general.level + num, general.quality, 0, 0);
-			SendMsg("Score", 7, num6 + "[00FF00] + " + (num7 - num6) + "[-]");
+			SendMsg("Score", UICtlMsg.CM_SET_TEXT, num6 + "[00FF00] + " + (num7 - num6) + "[-]");
 			SgmrzGeneral generalById = Singleton<GeneralMgr>.Instance.getGeneralById(general.gameId);
-			SendMsg("SkillDesc", 7, GlobalFunction.GetGeneralSkillDesc(generalById, num, generalById.GetQuality()));
+			SendMsg("SkillDesc", UICtlMsg.CM_SET_TEXT, GlobalFunction.GetGeneralSkillDesc(generalById, num, generalById.GetQuality()));
 		}
-		SendMsg("Cash", 7, needCash + "/" + Singleton<MeMgr>.Instance.GetMe().GetFEconomy().Cash);
-		SendMsg("TotalExp", 7, exp.ToString());
+		SendMsg("Cash", UICtlMsg.CM_SET_TEXT, needCash + "/" + Singleton<MeMgr>.Instance.GetMe().GetFEconomy().Cash);
+		SendMsg("TotalExp", UICtlMsg.CM_SET_TEXT, exp.ToString());
 		if (exp == 0 && attack == 0 && life == 0)
 		{
-			SendMsg("PlayerInfo/Strength ( Sprite )", 3, false);
+			SendMsg("PlayerInfo/Strength ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
 			canStength = false;
 			HideStrengthAni(null);
 		}
 		else
 		{
-			SendMsg("PlayerInfo/Strength ( Sprite )", 3, true);
+			SendMsg("PlayerInfo/Strength ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true);
 			canStength = true;
 			CanStrengthAni();
 		}
@@ -1166,9 +1166,9 @@ public class GeneralStrengthDlg : EmbedDlg
 		}
 		// Only the total after the slash is updated; the cost part before it is read back from the
 		// label and kept.
-		string value = SendMsg("Cash", 8, 0).GetValue<string>();
+		string value = SendMsg("Cash", UICtlMsg.CM_GET_TEXT, 0).GetValue<string>();
 		string[] array = value.Split('/');
-		SendMsg("Cash", 7, array[0] + "/" + Singleton<MeMgr>.Instance.GetMe().GetFEconomy().Cash);
+		SendMsg("Cash", UICtlMsg.CM_SET_TEXT, array[0] + "/" + Singleton<MeMgr>.Instance.GetMe().GetFEconomy().Cash);
 	}
 
 	public void HookMsgItemInfo(int msgNo)
@@ -1274,8 +1274,8 @@ public class GeneralStrengthDlg : EmbedDlg
 			}
 			isAutoSelect = true;
 			UpdateInfo();
-			SendMsg("SelectBtn", 3, false);
-			SendMsg("UnselectBtn", 3, true);
+			SendMsg("SelectBtn", UICtlMsg.CM_SET_VISIBLED, false);
+			SendMsg("UnselectBtn", UICtlMsg.CM_SET_VISIBLED, true);
 			return null;
 		}
 		return null;
@@ -1286,8 +1286,8 @@ public class GeneralStrengthDlg : EmbedDlg
 		RemoveAllViceGeneral(true);
 		isAutoSelect = false;
 		UpdateInfo();
-		SendMsg("SelectBtn", 3, true);
-		SendMsg("UnselectBtn", 3, false);
+		SendMsg("SelectBtn", UICtlMsg.CM_SET_VISIBLED, true);
+		SendMsg("UnselectBtn", UICtlMsg.CM_SET_VISIBLED, false);
 		return null;
 	}
 
@@ -1361,15 +1361,15 @@ public class GeneralStrengthDlg : EmbedDlg
 	{
 		if (type == 0)
 		{
-			SendMsg("q ( Sprite )", 90, "slc_q");
+			SendMsg("q ( Sprite )", UICtlMsg.SPM_SET_SPRITE, "slc_q");
 		}
 		else if (type == 1)
 		{
-			SendMsg("q ( Sprite )", 90, "link_2");
+			SendMsg("q ( Sprite )", UICtlMsg.SPM_SET_SPRITE, "link_2");
 		}
 		else if (type == 2)
 		{
-			SendMsg("q ( Sprite )", 90, "link_1");
+			SendMsg("q ( Sprite )", UICtlMsg.SPM_SET_SPRITE, "link_1");
 		}
 		CmdTarget cmdTarget = GetCmdTarget("q ( Sprite )");
 		cmdTarget.Visibled = true;
@@ -1389,8 +1389,8 @@ public class GeneralStrengthDlg : EmbedDlg
 		itemIds.Clear();
 		needCash = 0;
 		SetExtraInfo(mainShowGeneral, 0, 0, 0);
-		SendMsg("SelectBtn", 3, true);
-		SendMsg("UnselectBtn", 3, false);
+		SendMsg("SelectBtn", UICtlMsg.CM_SET_VISIBLED, true);
+		SendMsg("UnselectBtn", UICtlMsg.CM_SET_VISIBLED, false);
 		int newScore = UtilFormula.calcGeneralFightCapability(mainShowGeneral.level, mainShowGeneral.quality, 0, 0);
 		int newLevel = mainShowGeneral.level;
 		int newLife = mainShowGeneral.maxlife;
@@ -1544,7 +1544,7 @@ public class GeneralStrengthDlg : EmbedDlg
 		if (cmdTarget2 != null)
 		{
 			cmdTarget2.name = g.gameId.ToString();
-			cmdTarget.AddMsg(62, null, OnObjectClick);
+			cmdTarget.AddMsg(UICtlMsg.BN_CLICKED, null, OnObjectClick);
 			cmdTarget2.AddComponent<ListViewContent>().listView = listView;
 		}
 		cmdTarget.Visibled = true;
@@ -1562,7 +1562,7 @@ public class GeneralStrengthDlg : EmbedDlg
 		{
 			return;
 		}
-		SendMsg("groupBox", 1250, showType);
+		SendMsg("groupBox", UICtlMsg.GBM_SETCHECK, showType);
 		int showNumInPage = listView.ShowNumInPage;
 		int num = curPage % 2;
 		// Index of the first goods on this page; with 3 per page, page 2 starts at index 6.
@@ -1636,9 +1636,9 @@ public class GeneralStrengthDlg : EmbedDlg
 
 	public void ShowStar(int star, CmdTarget ob)
 	{
-		ob.SendMsg("Star1 ( Sprite )", 3, star >= 1);
-		ob.SendMsg("Star2 ( Sprite )", 3, star >= 2);
-		ob.SendMsg("Star3 ( Sprite )", 3, star >= 3);
+		ob.SendMsg("Star1 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, star >= 1);
+		ob.SendMsg("Star2 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, star >= 2);
+		ob.SendMsg("Star3 ( Sprite )", UICtlMsg.CM_SET_VISIBLED, star >= 3);
 	}
 
 	private void StartTextAni(string tipName)
@@ -1788,7 +1788,7 @@ public class GeneralStrengthDlg : EmbedDlg
 		{
 			TimerUtil.DeleteTimer(aniTimerId);
 		}
-		SendMsg("PlayerInfo/Magic ( Sprite )", 3, false);
+		SendMsg("PlayerInfo/Magic ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
 	}
 
 	public void HookStrengthFail(int msgNo)

@@ -26,7 +26,7 @@ public class GmCmdDlg : Dialog
     public GmCmdDlg(string name, CmdTarget parent)
         : base(name, parent)
     {
-        AddMsg(62, "CloseBtn", OnCloseBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "CloseBtn", OnCloseBtn);
         MessageDispatcher.RegisterHook(10166, OnUpdatePlayerInfo);
         MessageDispatcher.RegisterHook(10168, OnUpdateGeneralInfo);
         MessageDispatcher.RegisterHook(10344, OnMessageBroadCast);
@@ -55,63 +55,63 @@ public class GmCmdDlg : Dialog
 
         GlobalFunction.CreateCommonCoverImg(this);
 
-        SendMsg("TipLabel2", 7, string.Empty, 0);
-        SendMsg("TipLabel3", 7, string.Empty, 0);
+        SendMsg("TipLabel2", UICtlMsg.CM_SET_TEXT, string.Empty, 0);
+        SendMsg("TipLabel3", UICtlMsg.CM_SET_TEXT, string.Empty, 0);
 
         CmdTarget cloneGeneralCmd = GetCmdTarget("CloneGeneral");
 
         #region 创建武将
 
-        cloneGeneralCmd.AddMsg(62, "SmallCloseBtn", OnSmallCloseBtn);
-        cloneGeneralCmd.AddMsg(62, "confirmBtn", OnConfirmBtn);
-        cloneGeneralCmd.AddMsg(1201, "Quality", OnQualitySelect);
-        cloneGeneralCmd.AddMsg(152, "QualityList", OnQualityCk);
-        cloneGeneralCmd.AddMsg(153, "QualityList", OnQualityUnCk);
-        cloneGeneralCmd.AddMsg(1201, "QualityList", OnQualitySelect);
-        cloneGeneralCmd.AddMsg(270, "QualityPopupList", OnQualitySelectChange);
-        cloneGeneralCmd.AddMsg(1201, "Star", OnStarSelect);
-        cloneGeneralCmd.AddMsg(152, "StarList", OnStarCk);
-        cloneGeneralCmd.AddMsg(153, "StarList", OnStarUnCk);
-        cloneGeneralCmd.AddMsg(1201, "StarList", OnStarSelect);
-        cloneGeneralCmd.AddMsg(270, "StarPopupList", OnStarSelectChange);
-        cloneGeneralCmd.AddMsg(241, "Level", OnInputNum);
+        cloneGeneralCmd.AddMsg(UICtlMsg.BN_CLICKED, "SmallCloseBtn", OnSmallCloseBtn);
+        cloneGeneralCmd.AddMsg(UICtlMsg.BN_CLICKED, "confirmBtn", OnConfirmBtn);
+        cloneGeneralCmd.AddMsg(UICtlMsg.CN_SETFOCUS, "Quality", OnQualitySelect);
+        cloneGeneralCmd.AddMsg(UICtlMsg.CBN_CHECKED, "QualityList", OnQualityCk);
+        cloneGeneralCmd.AddMsg(UICtlMsg.CBN_UNCHECKED, "QualityList", OnQualityUnCk);
+        cloneGeneralCmd.AddMsg(UICtlMsg.CN_SETFOCUS, "QualityList", OnQualitySelect);
+        cloneGeneralCmd.AddMsg(UICtlMsg.PLN_SELECTION_CHANGE, "QualityPopupList", OnQualitySelectChange);
+        cloneGeneralCmd.AddMsg(UICtlMsg.CN_SETFOCUS, "Star", OnStarSelect);
+        cloneGeneralCmd.AddMsg(UICtlMsg.CBN_CHECKED, "StarList", OnStarCk);
+        cloneGeneralCmd.AddMsg(UICtlMsg.CBN_UNCHECKED, "StarList", OnStarUnCk);
+        cloneGeneralCmd.AddMsg(UICtlMsg.CN_SETFOCUS, "StarList", OnStarSelect);
+        cloneGeneralCmd.AddMsg(UICtlMsg.PLN_SELECTION_CHANGE, "StarPopupList", OnStarSelectChange);
+        cloneGeneralCmd.AddMsg(UICtlMsg.EN_TEXT_CHANGE, "Level", OnInputNum);
         cloneGeneralCmd.Visibled = false;
         #endregion
 
         //删除道具 dialog
         CmdTarget delItemCmd = GetCmdTarget("DelItem");
-        delItemCmd.AddMsg(62, "CfmBtn", OnCfmDelItem);
-        delItemCmd.AddMsg(62, "CancelBtn", OnCancelDelItem);
+        delItemCmd.AddMsg(UICtlMsg.BN_CLICKED, "CfmBtn", OnCfmDelItem);
+        delItemCmd.AddMsg(UICtlMsg.BN_CLICKED, "CancelBtn", OnCancelDelItem);
         delItemCmd.Visibled = false;
 
         //删除武将 dialog
         CmdTarget delGeneralCmd = GetCmdTarget("DelGeneral");
-        delGeneralCmd.AddMsg(62, "CfmBtn", OnCfmDelGeneral);
-        delGeneralCmd.AddMsg(62, "CancelBtn", OnCancelDelGeneral);
+        delGeneralCmd.AddMsg(UICtlMsg.BN_CLICKED, "CfmBtn", OnCfmDelGeneral);
+        delGeneralCmd.AddMsg(UICtlMsg.BN_CLICKED, "CancelBtn", OnCancelDelGeneral);
         delGeneralCmd.Visibled = false;
 
         //封号
         CmdTarget blockUserCmd = GetCmdTarget("BlockUser");
-        blockUserCmd.AddMsg(62, "CfmBtn", OnCfmBlockUser);
-        blockUserCmd.AddMsg(62, "CancelBtn", OnCancelBlockUser);
+        blockUserCmd.AddMsg(UICtlMsg.BN_CLICKED, "CfmBtn", OnCfmBlockUser);
+        blockUserCmd.AddMsg(UICtlMsg.BN_CLICKED, "CancelBtn", OnCancelBlockUser);
         blockUserCmd.Visibled = false;
 
         //公告
         CmdTarget broadCastCmd = GetCmdTarget("Broadcast");
-        broadCastCmd.AddMsg(62, "CfmBtn", OnCfmBroadcast);
-        broadCastCmd.AddMsg(62, "CancelBtn", OnCancelBroadcast);
+        broadCastCmd.AddMsg(UICtlMsg.BN_CLICKED, "CfmBtn", OnCfmBroadcast);
+        broadCastCmd.AddMsg(UICtlMsg.BN_CLICKED, "CancelBtn", OnCancelBroadcast);
         broadCastCmd.Visibled = false;
 
         //系统提示
         CmdTarget sysTipsCmd = GetCmdTarget("SysTips");
-        sysTipsCmd.AddMsg(62, "CfmBtn", OnCfmSysTips);
-        sysTipsCmd.AddMsg(62, "CancelBtn", OnCancelSysTips);
+        sysTipsCmd.AddMsg(UICtlMsg.BN_CLICKED, "CfmBtn", OnCfmSysTips);
+        sysTipsCmd.AddMsg(UICtlMsg.BN_CLICKED, "CancelBtn", OnCancelSysTips);
         sysTipsCmd.Visibled = false;
 
         //删除系统公告
         CmdTarget delSysIdCmd = GetCmdTarget("DelSysBroadcast");
-        delSysIdCmd.AddMsg(62, "CfmBtn", OnCfmDelBroadcast);
-        delSysIdCmd.AddMsg(62, "CancelBtn", OnCancelDelBroadcast);
+        delSysIdCmd.AddMsg(UICtlMsg.BN_CLICKED, "CfmBtn", OnCfmDelBroadcast);
+        delSysIdCmd.AddMsg(UICtlMsg.BN_CLICKED, "CancelBtn", OnCancelDelBroadcast);
         delSysIdCmd.Visibled = false;
 
         return true;
@@ -148,8 +148,8 @@ public class GmCmdDlg : Dialog
         clearPanelList(panel2List);
         clearPanelList(panel3List);
 
-        SendMsg("TipLabel2", 7, string.Empty, 0);
-        SendMsg("TipLabel3", 7, string.Empty, 0);
+        SendMsg("TipLabel2", UICtlMsg.CM_SET_TEXT, string.Empty, 0);
+        SendMsg("TipLabel3", UICtlMsg.CM_SET_TEXT, string.Empty, 0);
 
         // A player without GM level has the console closed instead of built; CheckCmdNameLevel
         // then filters each button by command name.
@@ -191,7 +191,7 @@ public class GmCmdDlg : Dialog
             item.AddComponent<UIDragPanelContents>().draggablePanel = panel1Cmd.GetComponent<UIDraggablePanel>();
             // The button name doubles as the command key; OnShowPanel2 receives it as param and
             // also stores it in state for the update hooks.
-            cmd1Grid.AddMsg(62, item.name, OnShowPanel2);
+            cmd1Grid.AddMsg(UICtlMsg.BN_CLICKED, item.name, OnShowPanel2);
             panel1List.Add(item);
         }
 
@@ -274,13 +274,13 @@ public class GmCmdDlg : Dialog
         clearPanelList(panel2List);
         clearPanelList(panel3List);
 
-        SendMsg("TipLabel2", 7, string.Empty, 0);
-        SendMsg("TipLabel3", 7, string.Empty, 0);
+        SendMsg("TipLabel2", UICtlMsg.CM_SET_TEXT, string.Empty, 0);
+        SendMsg("TipLabel3", UICtlMsg.CM_SET_TEXT, string.Empty, 0);
 
 
         CmdTarget panel2Cmd = GetCmdTarget("Panel2");
         CmdTarget cmd2Grid = GetCmdTarget("Panel2/Grid");
-        SendMsg("TipLabel2", 7, "请选择要发布的公告类型", 0);
+        SendMsg("TipLabel2", UICtlMsg.CM_SET_TEXT, "请选择要发布的公告类型", 0);
 
         Dictionary<string, string> cmdName2Desc = new Dictionary<string, string>();
 
@@ -297,7 +297,7 @@ public class GmCmdDlg : Dialog
             CmdTarget item = CreateCmdTarget(name, "Btn", cmd2Grid);
             item.GetCmdTarget<Label>("Label").Text = cmdName2Desc[name];
             item.AddComponent<UIDragPanelContents>().draggablePanel = panel2Cmd.GetComponent<UIDraggablePanel>();
-            cmd2Grid.AddMsg(62, item.name, OnSelectBroadcastType);
+            cmd2Grid.AddMsg(UICtlMsg.BN_CLICKED, item.name, OnSelectBroadcastType);
             panel2List.Add(item);
         }
 
@@ -345,10 +345,10 @@ public class GmCmdDlg : Dialog
     {
         clearPanelList(panel3List);
 
-        SendMsg("TipLabel2", 7, string.Empty, 0);
-        SendMsg("TipLabel3", 7, string.Empty, 0);
+        SendMsg("TipLabel2", UICtlMsg.CM_SET_TEXT, string.Empty, 0);
+        SendMsg("TipLabel3", UICtlMsg.CM_SET_TEXT, string.Empty, 0);
 
-        SendMsg("TipLabel3", 7, "请选择要删除的公告", 0);
+        SendMsg("TipLabel3", UICtlMsg.CM_SET_TEXT, "请选择要删除的公告", 0);
 
     }
 
@@ -359,19 +359,19 @@ public class GmCmdDlg : Dialog
         ISerializeableObject obj = Singleton<BroadcastMgr>.Instance.GetBroadcastMessage((string)param);
         if (obj != null)
         {
-            cmdtg.SendMsg("Caption", 7, obj.Get("caption"), 0);
-            cmdtg.SendMsg("StartTime", 7, obj.Get("startTime"), 0);
-            cmdtg.SendMsg("EndTime", 7, obj.Get("lastTime"), 0);
+            cmdtg.SendMsg("Caption", UICtlMsg.CM_SET_TEXT, obj.Get("caption"), 0);
+            cmdtg.SendMsg("StartTime", UICtlMsg.CM_SET_TEXT, obj.Get("startTime"), 0);
+            cmdtg.SendMsg("EndTime", UICtlMsg.CM_SET_TEXT, obj.Get("lastTime"), 0);
             // The explicit cast assumes the stored interval is boxed as a long; a boxed int would
             // throw InvalidCastException.
             long interval = (long)obj.Get("interval");
-            cmdtg.SendMsg("Interval", 7, string.Format("{0}秒", interval / 1000), 0);
-            cmdtg.SendMsg("Content", 7, obj.Get("content"), 0);
-            cmdtg.SendMsg("Times", 7, obj.Get("broadcastTimes").ToString(), 0);
-            cmdtg.SendMsg("BroadcastId", 7, param, 0);
+            cmdtg.SendMsg("Interval", UICtlMsg.CM_SET_TEXT, string.Format("{0}秒", interval / 1000), 0);
+            cmdtg.SendMsg("Content", UICtlMsg.CM_SET_TEXT, obj.Get("content"), 0);
+            cmdtg.SendMsg("Times", UICtlMsg.CM_SET_TEXT, obj.Get("broadcastTimes").ToString(), 0);
+            cmdtg.SendMsg("BroadcastId", UICtlMsg.CM_SET_TEXT, param, 0);
             // The id is written into the label and the field is then set with message 3 and false;
             // OnCfmDelBroadcast later reads the id back from this field.
-            cmdtg.SendMsg("BroadcastId", 3, false, 0);
+            cmdtg.SendMsg("BroadcastId", UICtlMsg.CM_SET_VISIBLED, false, 0);
         }
     }
 
@@ -395,12 +395,12 @@ public class GmCmdDlg : Dialog
         clearPanelList(panel2List);
         clearPanelList(panel3List);
 
-        SendMsg("TipLabel2", 7, string.Empty, 0);
-        SendMsg("TipLabel3", 7, string.Empty, 0);
+        SendMsg("TipLabel2", UICtlMsg.CM_SET_TEXT, string.Empty, 0);
+        SendMsg("TipLabel3", UICtlMsg.CM_SET_TEXT, string.Empty, 0);
 
         CmdTarget panel2Cmd = GetCmdTarget("Panel2");
         CmdTarget cmd2Grid = GetCmdTarget("Panel2/Grid");
-        SendMsg("TipLabel2", 7, "请选择要设置的玩家属性", 0);
+        SendMsg("TipLabel2", UICtlMsg.CM_SET_TEXT, "请选择要设置的玩家属性", 0);
 
         Dictionary<string, string> cmdName2Desc = new Dictionary<string, string>();
         cmdName2Desc.Add("junling", "设置军令");
@@ -420,7 +420,7 @@ public class GmCmdDlg : Dialog
             CmdTarget item = CreateCmdTarget(name, "Btn", cmd2Grid);
             item.GetCmdTarget<Label>("Label").Text = cmdName2Desc[name];
             item.AddComponent<UIDragPanelContents>().draggablePanel = panel2Cmd.GetComponent<UIDraggablePanel>();
-            cmd2Grid.AddMsg(62, item.name, OnSetSignalPlayerInfo);
+            cmd2Grid.AddMsg(UICtlMsg.BN_CLICKED, item.name, OnSetSignalPlayerInfo);
             panel2List.Add(item);
         }
 
@@ -502,8 +502,8 @@ public class GmCmdDlg : Dialog
         clearPanelList(panel2List);
         clearPanelList(panel3List);
 
-        SendMsg("TipLabel2", 7, string.Empty, 0);
-        SendMsg("TipLabel3", 7, string.Empty, 0);
+        SendMsg("TipLabel2", UICtlMsg.CM_SET_TEXT, string.Empty, 0);
+        SendMsg("TipLabel3", UICtlMsg.CM_SET_TEXT, string.Empty, 0);
 
 
         List<ShowGeneral> generalList = Singleton<ShowGeneralMgr>.Instance.GetAllShowGeneralList();
@@ -513,7 +513,7 @@ public class GmCmdDlg : Dialog
             return;
         }
 
-        SendMsg("TipLabel2", 7, "请选择要设置的武将", 0);
+        SendMsg("TipLabel2", UICtlMsg.CM_SET_TEXT, "请选择要设置的武将", 0);
         CmdTarget panel2Cmd = GetCmdTarget("Panel2");
         CmdTarget cmd2Grid = GetCmdTarget("Panel2/Grid");
         foreach (ShowGeneral general in generalList)
@@ -521,7 +521,7 @@ public class GmCmdDlg : Dialog
             CmdTarget item = CreateCmdTarget(general.gameId.ToString(), "Btn", cmd2Grid);
             item.GetCmdTarget<Label>("Label").Text = string.Format("{0}级{1}星{2}", general.level, general.star, general.name);
             item.AddComponent<UIDragPanelContents>().draggablePanel = panel2Cmd.GetComponent<UIDraggablePanel>();
-            cmd2Grid.AddMsg(62, item.name, OnSetSignalGeneralInfo);
+            cmd2Grid.AddMsg(UICtlMsg.BN_CLICKED, item.name, OnSetSignalGeneralInfo);
             panel2List.Add(item);
         }
 
@@ -533,10 +533,10 @@ public class GmCmdDlg : Dialog
     public CtlMsgObject OnSetSignalGeneralInfo(object param, object paramEx)
     {
         clearPanelList(panel3List);
-        SendMsg("TipLabel3", 7, string.Empty, 0);
+        SendMsg("TipLabel3", UICtlMsg.CM_SET_TEXT, string.Empty, 0);
         CmdTarget panel3Cmd = GetCmdTarget("Panel3");
         CmdTarget cmd3Grid = GetCmdTarget("Panel3/Grid");
-        SendMsg("TipLabel3", 7, "请选择要设置的武将属性", 0);
+        SendMsg("TipLabel3", UICtlMsg.CM_SET_TEXT, "请选择要设置的武将属性", 0);
 
         int id = int.Parse(param.ToString());
         Dictionary<string, string> cmdName3Desc = new Dictionary<string, string>();
@@ -560,7 +560,7 @@ public class GmCmdDlg : Dialog
             CmdTarget item = CreateCmdTarget(name, "Btn", cmd3Grid);
             item.GetCmdTarget<Label>("Label").Text = cmdName3Desc[name];
             item.AddComponent<UIDragPanelContents>().draggablePanel = panel3Cmd.GetComponent<UIDraggablePanel>();
-            cmd3Grid.AddMsg(62, item.name, _OnSetSignalGeneralInfo);
+            cmd3Grid.AddMsg(UICtlMsg.BN_CLICKED, item.name, _OnSetSignalGeneralInfo);
             panel3List.Add(item);
         }
 
@@ -648,10 +648,10 @@ public class GmCmdDlg : Dialog
     {
         clearPanelList(panel2List);
         clearPanelList(panel3List);
-        SendMsg("TipLabel2", 7, string.Empty, 0);
-        SendMsg("TipLabel3", 7, string.Empty, 0);
+        SendMsg("TipLabel2", UICtlMsg.CM_SET_TEXT, string.Empty, 0);
+        SendMsg("TipLabel3", UICtlMsg.CM_SET_TEXT, string.Empty, 0);
 
-        SendMsg("TipLabel2", 7, "请选择要克隆的武将", 0);
+        SendMsg("TipLabel2", UICtlMsg.CM_SET_TEXT, "请选择要克隆的武将", 0);
 
         CmdTarget panel2Cmd = GetCmdTarget("Panel2");
         CmdTarget cmd2Grid = GetCmdTarget("Panel2/Grid");
@@ -672,7 +672,7 @@ public class GmCmdDlg : Dialog
             CmdTarget item = CreateCmdTarget(classId.ToString(), "Btn", cmd2Grid);
             item.GetCmdTarget<Label>("Label").Text = generalName[classId];
             item.AddComponent<UIDragPanelContents>().draggablePanel = panel2Cmd.GetComponent<UIDraggablePanel>();
-            cmd2Grid.AddMsg(62, item.name, __OnCloneGeneral);
+            cmd2Grid.AddMsg(UICtlMsg.BN_CLICKED, item.name, __OnCloneGeneral);
             panel2List.Add(item);
         }
         // Sorting is turned on only for this one Reposition and then switched off, so the other
@@ -701,18 +701,18 @@ public class GmCmdDlg : Dialog
         // Defaults for a fresh dialog are level 1, stars 1..3 with 1 selected, and all five
         // qualities with "普通" selected. This matches OnSmallCloseBtn and OnConfirmBtn clearing
         // both popups with 1187.
-        cgTarget.SendMsg("Level", 7, "1", 0);
-        cgTarget.SendMsg("StarPopupList", 1182, "1", 0);
-        cgTarget.SendMsg("StarPopupList", 1182, "2", 0);
-        cgTarget.SendMsg("StarPopupList", 1182, "3", 0);
-        cgTarget.SendMsg("StarPopupList", 1188, "1", 0);
+        cgTarget.SendMsg("Level", UICtlMsg.CM_SET_TEXT, "1", 0);
+        cgTarget.SendMsg("StarPopupList", UICtlMsg.PLM_ADDITEM, "1", 0);
+        cgTarget.SendMsg("StarPopupList", UICtlMsg.PLM_ADDITEM, "2", 0);
+        cgTarget.SendMsg("StarPopupList", UICtlMsg.PLM_ADDITEM, "3", 0);
+        cgTarget.SendMsg("StarPopupList", UICtlMsg.PLM_SETCURSEL, "1", 0);
 
-        cgTarget.SendMsg("QualityPopupList", 1182, "普通", 0);
-        cgTarget.SendMsg("QualityPopupList", 1182, "士", 0);
-        cgTarget.SendMsg("QualityPopupList", 1182, "将", 0);
-        cgTarget.SendMsg("QualityPopupList", 1182, "王", 0);
-        cgTarget.SendMsg("QualityPopupList", 1182, "帝", 0);
-        cgTarget.SendMsg("QualityPopupList", 1188, "普通", 0);
+        cgTarget.SendMsg("QualityPopupList", UICtlMsg.PLM_ADDITEM, "普通", 0);
+        cgTarget.SendMsg("QualityPopupList", UICtlMsg.PLM_ADDITEM, "士", 0);
+        cgTarget.SendMsg("QualityPopupList", UICtlMsg.PLM_ADDITEM, "将", 0);
+        cgTarget.SendMsg("QualityPopupList", UICtlMsg.PLM_ADDITEM, "王", 0);
+        cgTarget.SendMsg("QualityPopupList", UICtlMsg.PLM_ADDITEM, "帝", 0);
+        cgTarget.SendMsg("QualityPopupList", UICtlMsg.PLM_SETCURSEL, "普通", 0);
     }
 
     public void cfmCloneGeneral(Hashtable table)
@@ -733,8 +733,8 @@ public class GmCmdDlg : Dialog
         clearPanelList(panel2List);
         clearPanelList(panel3List);
 
-        SendMsg("TipLabel2", 7, "请选择要克隆的道具", 0);
-        SendMsg("TipLabel3", 7, string.Empty, 0);
+        SendMsg("TipLabel2", UICtlMsg.CM_SET_TEXT, "请选择要克隆的道具", 0);
+        SendMsg("TipLabel3", UICtlMsg.CM_SET_TEXT, string.Empty, 0);
 
         CmdTarget panel2Cmd = GetCmdTarget("Panel2");
         CmdTarget cmd2Grid = GetCmdTarget("Panel2/Grid");
@@ -788,7 +788,7 @@ public class GmCmdDlg : Dialog
             CmdTarget item = CreateCmdTarget(prop.ClassId.ToString(), "Btn", cmd2Grid);
             item.GetCmdTarget<Label>("Label").Text = prop.Name;
             item.AddComponent<UIDragPanelContents>().draggablePanel = panel2Cmd.GetComponent<UIDraggablePanel>();
-            cmd2Grid.AddMsg(62, item.name, _OnCloneItem);
+            cmd2Grid.AddMsg(UICtlMsg.BN_CLICKED, item.name, _OnCloneItem);
             panel2List.Add(item);
         }
 
@@ -855,8 +855,8 @@ public class GmCmdDlg : Dialog
         bool isEditMode = (bool)paramEx;
         if (!isEditMode)
         {
-            SendMsg("CloneGeneral/QualityPopupList", 11, false, 0);
-            SendMsg("CloneGeneral/QualityList", 150, false, 0);
+            SendMsg("CloneGeneral/QualityPopupList", UICtlMsg.CM_SET_FOCUS, false, 0);
+            SendMsg("CloneGeneral/QualityList", UICtlMsg.CBM_SETCHECK, false, 0);
         }
         return null;
     }
@@ -866,27 +866,27 @@ public class GmCmdDlg : Dialog
 
         // The current text of the field is pushed as the popup's selection (1188) before the popup
         // is opened with 1181, so it opens on the value shown.
-        string selection = SendMsg("CloneGeneral/Quality", 8, 0, 0).GetValue<string>();
-        SendMsg("CloneGeneral/QualityPopupList", 1188, selection, 0);
-        SendMsg("CloneGeneral/QualityPopupList", 1181, 0, 0);
+        string selection = SendMsg("CloneGeneral/Quality", UICtlMsg.CM_GET_TEXT, 0, 0).GetValue<string>();
+        SendMsg("CloneGeneral/QualityPopupList", UICtlMsg.PLM_SETCURSEL, selection, 0);
+        SendMsg("CloneGeneral/QualityPopupList", UICtlMsg.PLM_POPUP_LIST, 0, 0);
 
         return null;
     }
 
     public CtlMsgObject OnQualityUnCk(object param, object paramEx)
     {
-        SendMsg("CloneGeneral/QualityPopupList", 11, false, 0);
+        SendMsg("CloneGeneral/QualityPopupList", UICtlMsg.CM_SET_FOCUS, false, 0);
         return null;
     }
 
     public CtlMsgObject OnQualitySelectChange(object param, object paramEx)
     {
         int qua = getQulaityByDesc((paramEx as string));
-        SendMsg("CloneGeneral/Quality", 7, paramEx, 0);
+        SendMsg("CloneGeneral/Quality", UICtlMsg.CM_SET_TEXT, paramEx, 0);
 
         //获取各个item
         CmdTarget cgTarget = GetCmdTarget("CloneGeneral");
-        string str = cgTarget.SendMsg("Level", 8, string.Empty, 0).GetValue<string>();
+        string str = cgTarget.SendMsg("Level", UICtlMsg.CM_GET_TEXT, string.Empty, 0).GetValue<string>();
         if (str.Length == 0)
         {
             return null;
@@ -898,7 +898,7 @@ public class GmCmdDlg : Dialog
             return null;
         }
 
-        string str2 = cgTarget.SendMsg("Star", 8, 0, 0).GetValue<string>();
+        string str2 = cgTarget.SendMsg("Star", UICtlMsg.CM_GET_TEXT, 0, 0).GetValue<string>();
         int star = 0;
         if (!int.TryParse(str2, out star))
         {
@@ -926,12 +926,12 @@ public class GmCmdDlg : Dialog
 
         // Message 1187 empties the popup before the allowed stars are added again with 1182; 1188
         // then selects the larger of the minimum and the current star.
-        cgTarget.SendMsg("StarPopupList", 1187, 0, 0);
+        cgTarget.SendMsg("StarPopupList", UICtlMsg.PLM_CLEARITEM, 0, 0);
         for (int i = s; i <= maxS; i++)
         {
-            cgTarget.SendMsg("StarPopupList", 1182, i.ToString(), 0);
+            cgTarget.SendMsg("StarPopupList", UICtlMsg.PLM_ADDITEM, i.ToString(), 0);
         }
-        cgTarget.SendMsg("StarPopupList", 1188, System.Math.Max(s, star).ToString(), 0);
+        cgTarget.SendMsg("StarPopupList", UICtlMsg.PLM_SETCURSEL, System.Math.Max(s, star).ToString(), 0);
 
         return null;
     }
@@ -941,8 +941,8 @@ public class GmCmdDlg : Dialog
         bool isEditMode = (bool)paramEx;
         if (!isEditMode)
         {
-            SendMsg("CloneGeneral/StarPopupList", 11, false, 0);
-            SendMsg("CloneGeneral/StarList", 150, false, 0);
+            SendMsg("CloneGeneral/StarPopupList", UICtlMsg.CM_SET_FOCUS, false, 0);
+            SendMsg("CloneGeneral/StarList", UICtlMsg.CBM_SETCHECK, false, 0);
         }
         return null;
     }
@@ -950,22 +950,22 @@ public class GmCmdDlg : Dialog
     public CtlMsgObject OnStarCk(object param, object paramEx)
     {
 
-        string selection = SendMsg("CloneGeneral/Star", 8, 0, 0).GetValue<string>();
-        SendMsg("CloneGeneral/StarPopupList", 1188, selection, 0);
-        SendMsg("CloneGeneral/StarPopupList", 1181, 0, 0);
+        string selection = SendMsg("CloneGeneral/Star", UICtlMsg.CM_GET_TEXT, 0, 0).GetValue<string>();
+        SendMsg("CloneGeneral/StarPopupList", UICtlMsg.PLM_SETCURSEL, selection, 0);
+        SendMsg("CloneGeneral/StarPopupList", UICtlMsg.PLM_POPUP_LIST, 0, 0);
         return null;
     }
 
 
     public CtlMsgObject OnStarUnCk(object param, object paramEx)
     {
-        SendMsg("CloneGeneral/StarPopupList", 11, false, 0);
+        SendMsg("CloneGeneral/StarPopupList", UICtlMsg.CM_SET_FOCUS, false, 0);
         return null;
     }
 
     public CtlMsgObject OnStarSelectChange(object param, object paramEx)
     {
-        SendMsg("CloneGeneral/Star", 7, paramEx, 0);
+        SendMsg("CloneGeneral/Star", UICtlMsg.CM_SET_TEXT, paramEx, 0);
         return null;
     }
 
@@ -975,8 +975,8 @@ public class GmCmdDlg : Dialog
         cgTarget.Visibled = false;
         cloneClassId = 0;
 
-        cgTarget.SendMsg("QualityPopupList", 1187, 0, 0);
-        cgTarget.SendMsg("StarPopupList", 1187, 0, 0);
+        cgTarget.SendMsg("QualityPopupList", UICtlMsg.PLM_CLEARITEM, 0, 0);
+        cgTarget.SendMsg("StarPopupList", UICtlMsg.PLM_CLEARITEM, 0, 0);
         return null;
     }
 
@@ -990,17 +990,17 @@ public class GmCmdDlg : Dialog
             return null;
         }
 
-        string lvlStr = cgTarget.SendMsg("Level", 8, 0, 0).GetValue<string>();
+        string lvlStr = cgTarget.SendMsg("Level", UICtlMsg.CM_GET_TEXT, 0, 0).GetValue<string>();
         int lvl = 0;
         if (!int.TryParse(lvlStr, out lvl))
         {
             return null;
         }
 
-        string qlyStr = cgTarget.SendMsg("Quality", 8, 0, 0).GetValue<string>();
+        string qlyStr = cgTarget.SendMsg("Quality", UICtlMsg.CM_GET_TEXT, 0, 0).GetValue<string>();
         int qly = getQulaityByDesc(qlyStr);
 
-        string starStr = cgTarget.SendMsg("Star", 8, 0, 0).GetValue<string>();
+        string starStr = cgTarget.SendMsg("Star", UICtlMsg.CM_GET_TEXT, 0, 0).GetValue<string>();
         int star = 0;
         if (!int.TryParse(starStr, out star))
         {
@@ -1019,8 +1019,8 @@ public class GmCmdDlg : Dialog
         cgTarget.Visibled = false;
         cloneClassId = 0;
 
-        cgTarget.SendMsg("QualityPopupList", 1187, 0, 0);
-        cgTarget.SendMsg("StarPopupList", 1187, 0, 0);
+        cgTarget.SendMsg("QualityPopupList", UICtlMsg.PLM_CLEARITEM, 0, 0);
+        cgTarget.SendMsg("StarPopupList", UICtlMsg.PLM_CLEARITEM, 0, 0);
         return null;
     }
 
@@ -1048,7 +1048,7 @@ public class GmCmdDlg : Dialog
     public CtlMsgObject OnInputNum(object param, object paramEx)
     {
         CmdTarget cgTarget = GetCmdTarget("CloneGeneral");
-        string str = cgTarget.SendMsg("Level", 8, string.Empty, 0).GetValue<string>();
+        string str = cgTarget.SendMsg("Level", UICtlMsg.CM_GET_TEXT, string.Empty, 0).GetValue<string>();
         if (str.Length == 0)
         {
             return null;
@@ -1057,29 +1057,29 @@ public class GmCmdDlg : Dialog
         int lvl = 0;
         if (!int.TryParse(str, out lvl))
         {
-            cgTarget.SendMsg("Level", 7, "1", 0);
+            cgTarget.SendMsg("Level", UICtlMsg.CM_SET_TEXT, "1", 0);
             lvl = 1;
         }
         // The level is clamped to 1..150 here, the same cap that _OnSetSignalGeneralInfo uses for
         // sgLevel. Text that does not parse becomes 1.
         if (lvl > 150)
         {
-            cgTarget.SendMsg("Level", 7, "150", 0);
+            cgTarget.SendMsg("Level", UICtlMsg.CM_SET_TEXT, "150", 0);
             lvl = 150;
         }
         if (lvl < 1)
         {
-            cgTarget.SendMsg("Level", 7, "1", 0);
+            cgTarget.SendMsg("Level", UICtlMsg.CM_SET_TEXT, "1", 0);
             lvl = 1;
         }
 
 
         // An unknown description maps to 1, the same as "普通", so an empty quality field counts as
         // the lowest quality.
-        string qlyStr = cgTarget.SendMsg("Quality", 8, 0, 0).GetValue<string>();
+        string qlyStr = cgTarget.SendMsg("Quality", UICtlMsg.CM_GET_TEXT, 0, 0).GetValue<string>();
         int qly = getQulaityByDesc(qlyStr);
 
-        string starStr = cgTarget.SendMsg("Star", 8, 0, 0).GetValue<string>();
+        string starStr = cgTarget.SendMsg("Star", UICtlMsg.CM_GET_TEXT, 0, 0).GetValue<string>();
         int star = 0;
         if (!int.TryParse(starStr, out star))
         {
@@ -1101,23 +1101,23 @@ public class GmCmdDlg : Dialog
             maxS = 1;
         }
 
-        cgTarget.SendMsg("StarPopupList", 1187, 0, 0);
+        cgTarget.SendMsg("StarPopupList", UICtlMsg.PLM_CLEARITEM, 0, 0);
         for (int i = s; i <= maxS; i++)
         {
-            cgTarget.SendMsg("StarPopupList", 1182, i.ToString(), 0);
+            cgTarget.SendMsg("StarPopupList", UICtlMsg.PLM_ADDITEM, i.ToString(), 0);
         }
-        cgTarget.SendMsg("StarPopupList", 1188, System.Math.Max(s, star).ToString(), 0);
+        cgTarget.SendMsg("StarPopupList", UICtlMsg.PLM_SETCURSEL, System.Math.Max(s, star).ToString(), 0);
 
 
-        cgTarget.SendMsg("QualityPopupList", 1187, 0, 0);
+        cgTarget.SendMsg("QualityPopupList", UICtlMsg.PLM_CLEARITEM, 0, 0);
         // Qualities below the level's minimum q are left out of the list, and the selection
         // becomes max(q, chosen), so the dialog cannot hold a quality under what the level gives.
         for (int i = q; i <= 5; i++)
         {
-            cgTarget.SendMsg("QualityPopupList", 1182, GlobalFunction.GetDescByQuality(i), 0);
+            cgTarget.SendMsg("QualityPopupList", UICtlMsg.PLM_ADDITEM, GlobalFunction.GetDescByQuality(i), 0);
         }
 
-        cgTarget.SendMsg("QualityPopupList", 1188, GlobalFunction.GetDescByQuality(System.Math.Max(q, qly)), 0);
+        cgTarget.SendMsg("QualityPopupList", UICtlMsg.PLM_SETCURSEL, GlobalFunction.GetDescByQuality(System.Math.Max(q, qly)), 0);
 
         return null;
     }
@@ -1127,14 +1127,14 @@ public class GmCmdDlg : Dialog
     {
         CmdTarget cmdTarget = GetCmdTarget("DelItem");
 
-        string userName = cmdTarget.SendMsg("NameInput", 8, 0, 0).GetValue<string>();
+        string userName = cmdTarget.SendMsg("NameInput", UICtlMsg.CM_GET_TEXT, 0, 0).GetValue<string>();
         if (string.IsNullOrEmpty(userName))
         {
             GlobalFunction.Prompt("用户名不能为空", 2);
             return null;
         }
 
-        string classIdStr = cmdTarget.SendMsg("ClassIdInput", 8, 0, 0).GetValue<string>();
+        string classIdStr = cmdTarget.SendMsg("ClassIdInput", UICtlMsg.CM_GET_TEXT, 0, 0).GetValue<string>();
         if (string.IsNullOrEmpty(classIdStr))
         {
             GlobalFunction.Prompt("道具classId不能为空", 2);
@@ -1150,7 +1150,7 @@ public class GmCmdDlg : Dialog
             return null;
         }
 
-        string numStr = cmdTarget.SendMsg("NumInput", 8, 0, 0).GetValue<string>();
+        string numStr = cmdTarget.SendMsg("NumInput", UICtlMsg.CM_GET_TEXT, 0, 0).GetValue<string>();
         if (string.IsNullOrEmpty(numStr))
         {
             GlobalFunction.Prompt("数量不能为空", 2);
@@ -1165,7 +1165,7 @@ public class GmCmdDlg : Dialog
             return null;
         }
 
-        string reason = cmdTarget.SendMsg("ReasonInput", 8, 0, 0).GetValue<string>();
+        string reason = cmdTarget.SendMsg("ReasonInput", UICtlMsg.CM_GET_TEXT, 0, 0).GetValue<string>();
 
         ISerializeableObject param2 = SerializeableFactory.CreateSerializeableObject();
         param2.Put("userName", userName);
@@ -1192,21 +1192,21 @@ public class GmCmdDlg : Dialog
     {
         CmdTarget cmdTarget = GetCmdTarget("DelGeneral");
 
-        string userName = cmdTarget.SendMsg("NameInput", 8, 0, 0).GetValue<string>();
+        string userName = cmdTarget.SendMsg("NameInput", UICtlMsg.CM_GET_TEXT, 0, 0).GetValue<string>();
         if (string.IsNullOrEmpty(userName))
         {
             GlobalFunction.Prompt("用户名不能为空", 2);
             return null;
         }
 
-        string iid = cmdTarget.SendMsg("IIDInput", 8, 0, 0).GetValue<string>();
+        string iid = cmdTarget.SendMsg("IIDInput", UICtlMsg.CM_GET_TEXT, 0, 0).GetValue<string>();
         if (string.IsNullOrEmpty(iid))
         {
             GlobalFunction.Prompt("iid不能为空", 2);
             return null;
         }
 
-        string reason = cmdTarget.SendMsg("ReasonInput", 8, 0, 0).GetValue<string>();
+        string reason = cmdTarget.SendMsg("ReasonInput", UICtlMsg.CM_GET_TEXT, 0, 0).GetValue<string>();
 
         ISerializeableObject param2 = SerializeableFactory.CreateSerializeableObject();
         param2.Put("userName", userName);
@@ -1231,13 +1231,13 @@ public class GmCmdDlg : Dialog
     CtlMsgObject OnCfmBlockUser(object param, object paramEx)
     {
         CmdTarget cmdTarget = GetCmdTarget("BlockUser");
-        string name = cmdTarget.SendMsg("NameInput", 8, 0, 0).GetValue<string>();
+        string name = cmdTarget.SendMsg("NameInput", UICtlMsg.CM_GET_TEXT, 0, 0).GetValue<string>();
         if (string.IsNullOrEmpty(name))
         {
             GlobalFunction.Prompt("玩家名称不能为空。", 2);
             return null;
         }
-        string timeStr = cmdTarget.SendMsg("TimeInput", 8, 0, 0).GetValue<string>();
+        string timeStr = cmdTarget.SendMsg("TimeInput", UICtlMsg.CM_GET_TEXT, 0, 0).GetValue<string>();
         if (string.IsNullOrEmpty(timeStr))
         {
             GlobalFunction.Prompt("时间不能为空。", 2);
@@ -1249,7 +1249,7 @@ public class GmCmdDlg : Dialog
         {
             return null;
         }
-        string reason = cmdTarget.SendMsg("ReasonInput", 8, 0, 0).GetValue<string>();
+        string reason = cmdTarget.SendMsg("ReasonInput", UICtlMsg.CM_GET_TEXT, 0, 0).GetValue<string>();
 
         ISerializeableObject param2 = SerializeableFactory.CreateSerializeableObject();
         param2.Put("name", name);
@@ -1363,7 +1363,7 @@ public class GmCmdDlg : Dialog
     {
         CmdTarget cmdTarget = GetCmdTarget("Broadcast");
 
-        string startTime = cmdTarget.SendMsg("StartTimeInput", 8, 0, 0).GetValue<string>();
+        string startTime = cmdTarget.SendMsg("StartTimeInput", UICtlMsg.CM_GET_TEXT, 0, 0).GetValue<string>();
         if (string.IsNullOrEmpty(startTime))
         {
             GlobalFunction.Prompt("开始时间不能为空", 2);
@@ -1378,7 +1378,7 @@ public class GmCmdDlg : Dialog
             return null;
         }
 
-        string endTime = cmdTarget.SendMsg("EndTimeInput", 8, 0, 0).GetValue<string>();
+        string endTime = cmdTarget.SendMsg("EndTimeInput", UICtlMsg.CM_GET_TEXT, 0, 0).GetValue<string>();
         if (string.IsNullOrEmpty(endTime))
         {
             GlobalFunction.Prompt("结束时间不能为空", 2);
@@ -1392,7 +1392,7 @@ public class GmCmdDlg : Dialog
             return null;
         }
 
-        string interval = cmdTarget.SendMsg("IntervalInput", 8, 0, 0).GetValue<string>();
+        string interval = cmdTarget.SendMsg("IntervalInput", UICtlMsg.CM_GET_TEXT, 0, 0).GetValue<string>();
         if (string.IsNullOrEmpty(interval))
         {
             GlobalFunction.Prompt("间隔时间配置有误", 2);
@@ -1408,14 +1408,14 @@ public class GmCmdDlg : Dialog
             return null;
         }
 
-        string caption = cmdTarget.SendMsg("CaptionInput", 8, 0, 0).GetValue<string>();
+        string caption = cmdTarget.SendMsg("CaptionInput", UICtlMsg.CM_GET_TEXT, 0, 0).GetValue<string>();
         if (string.IsNullOrEmpty(caption))
         {
             GlobalFunction.Prompt("标题不能为空", 2);
             return null;
         }
 
-        string timesStr = cmdTarget.SendMsg("TimesInput", 8, 0, 0).GetValue<string>();
+        string timesStr = cmdTarget.SendMsg("TimesInput", UICtlMsg.CM_GET_TEXT, 0, 0).GetValue<string>();
         if (string.IsNullOrEmpty(timesStr))
         {
             GlobalFunction.Prompt("次数不能为空", 2);
@@ -1423,7 +1423,7 @@ public class GmCmdDlg : Dialog
         }
 
         int times = int.Parse(timesStr);
-        string content = cmdTarget.SendMsg("ContentInput", 8, 0, 0).GetValue<string>();
+        string content = cmdTarget.SendMsg("ContentInput", UICtlMsg.CM_GET_TEXT, 0, 0).GetValue<string>();
         ISerializeableObject param2 = SerializeableFactory.CreateSerializeableObject();
 
         // The sysBroadcast command takes a type field: 1 in DelSysBroadcast, 2 to publish and 3 to
@@ -1457,8 +1457,8 @@ public class GmCmdDlg : Dialog
     {
         CmdTarget cmdTarget = GetCmdTarget("SysTips");
         // Receiver and content go out without any empty check, unlike the other dialogs.
-        string reveiver = cmdTarget.SendMsg("RecieveInput", 8, 0, 0).GetValue<string>();
-        string content = cmdTarget.SendMsg("ContentInput", 8, 0, 0).GetValue<string>();
+        string reveiver = cmdTarget.SendMsg("RecieveInput", UICtlMsg.CM_GET_TEXT, 0, 0).GetValue<string>();
+        string content = cmdTarget.SendMsg("ContentInput", UICtlMsg.CM_GET_TEXT, 0, 0).GetValue<string>();
 
         ISerializeableObject param2 = SerializeableFactory.CreateSerializeableObject();
         param2.Put("recieveName", reveiver);
@@ -1488,7 +1488,7 @@ public class GmCmdDlg : Dialog
             param2.Put("type", 3);
             // The broadcast id is read back from the dialog field, not taken from the MessageDict
             // key, so it has to parse as an int.
-            param2.Put("broadcastId", int.Parse(cmdTarget.SendMsg("BroadcastId", 8, 0, 0).GetValue<string>()));
+            param2.Put("broadcastId", int.Parse(cmdTarget.SendMsg("BroadcastId", UICtlMsg.CM_GET_TEXT, 0, 0).GetValue<string>()));
 
             Singleton<GmCmdMgr>.Instance.SendMsg("sysBroadcast", param2.ToString());
             cmdTarget.Visibled = false;

@@ -18,18 +18,18 @@ public class MainDlg : Dialog
 	public MainDlg(string name, CmdTarget parent)
 		: base(name, parent)
 	{
-		AddMsg(62, "Panel/Grid/LeiTaiBtn", OnChallengeBtn);
-		AddCoroutineMsg(62, "Panel/Grid/JunYingBtn", OnEnterCampDlg);
-		AddCoroutineMsg(62, "Panel/Grid/ZhanYiBtn", OnEnterWarDlg);
-		AddCoroutineMsg(62, "Panel/Grid/JiaoChengBtn", OnJiaoChengBtn);
-		AddCoroutineMsg(62, "Panel/Grid/ChongZhiBtn", OnShoppingBtn);
-		AddCoroutineMsg(62, "Panel/Grid/ZhaoMuBtn", OnRecruitBtn);
-		AddMsg(62, "Panel/Grid/ChouJiangBtn", OnLotteryBtn);
-		AddCoroutineMsg(62, "Panel/Grid/HaoYouBtn", onEnterFriendDlg);
-		AddCoroutineMsg(62, "Panel/Grid/MiBaoBtn", OnTreasureBtn);
-		AddMsg(62, "Panel/Grid/LingDiBtn", OnLingDiBtn);
-		AddCoroutineMsg(62, "Panel/Grid/QiTaBtn", OnSettingBtn);
-		AddCoroutineMsg(62, "Panel/Grid/ShouYeBtn", OnShouYeBtn);
+		AddMsg(UICtlMsg.BN_CLICKED, "Panel/Grid/LeiTaiBtn", OnChallengeBtn);
+		AddCoroutineMsg(UICtlMsg.BN_CLICKED, "Panel/Grid/JunYingBtn", OnEnterCampDlg);
+		AddCoroutineMsg(UICtlMsg.BN_CLICKED, "Panel/Grid/ZhanYiBtn", OnEnterWarDlg);
+		AddCoroutineMsg(UICtlMsg.BN_CLICKED, "Panel/Grid/JiaoChengBtn", OnJiaoChengBtn);
+		AddCoroutineMsg(UICtlMsg.BN_CLICKED, "Panel/Grid/ChongZhiBtn", OnShoppingBtn);
+		AddCoroutineMsg(UICtlMsg.BN_CLICKED, "Panel/Grid/ZhaoMuBtn", OnRecruitBtn);
+		AddMsg(UICtlMsg.BN_CLICKED, "Panel/Grid/ChouJiangBtn", OnLotteryBtn);
+		AddCoroutineMsg(UICtlMsg.BN_CLICKED, "Panel/Grid/HaoYouBtn", onEnterFriendDlg);
+		AddCoroutineMsg(UICtlMsg.BN_CLICKED, "Panel/Grid/MiBaoBtn", OnTreasureBtn);
+		AddMsg(UICtlMsg.BN_CLICKED, "Panel/Grid/LingDiBtn", OnLingDiBtn);
+		AddCoroutineMsg(UICtlMsg.BN_CLICKED, "Panel/Grid/QiTaBtn", OnSettingBtn);
+		AddCoroutineMsg(UICtlMsg.BN_CLICKED, "Panel/Grid/ShouYeBtn", OnShouYeBtn);
 		MessageDispatcher.RegisterHook(10188, HookRefreshMessageNum);
 		MessageDispatcher.RegisterHook(10262, HookRefreshMessageNum);
 		MessageDispatcher.RegisterHook(10202, HookRefreshMessageNum);
@@ -94,11 +94,11 @@ public class MainDlg : Dialog
 		AudioClipUtil.AddUISound("MainDlg", "Panel/Grid/QiTaBtn", "button_click");
 		AudioClipUtil.AddUISound("MainDlg", "Panel/Grid/ChouJiangBtn", "button_click");
 		AudioClipUtil.LoadAudioClip("swith-ui", AudioType.WAV);
-		SendMsg("LeftSprite", 3, false, 0);
-		SendMsg("RightSprite", 3, false, 0);
+		SendMsg("LeftSprite", UICtlMsg.CM_SET_VISIBLED, false, 0);
+		SendMsg("RightSprite", UICtlMsg.CM_SET_VISIBLED, false, 0);
 		CreateCmdTarget("Back1", "BackImg1Dlg/Back1", GetCmdTarget("CommonBack"));
 		CreateCmdTarget("Back2", "BackImg1Dlg/Back2", GetCmdTarget("CommonBack"));
-		SendMsg("Scroll Bar", 3, false, 0);
+		SendMsg("Scroll Bar", UICtlMsg.CM_SET_VISIBLED, false, 0);
 		SortButtons();
 		RefreshBtnVisible();
 		CmdTarget cmdTarget = GetCmdTarget("Panel");
@@ -111,7 +111,7 @@ public class MainDlg : Dialog
 		// Saves the banner's resting position before any tween has moved it; ShowTips resets to
 		// this position each cycle.
 		oldNotifyPos = cmdTarget2.Pos;
-		SendMsg("NotifyPanel/Notify", 7, string.Empty, 0);
+		SendMsg("NotifyPanel/Notify", UICtlMsg.CM_SET_TEXT, string.Empty, 0);
 		InitShowTipsTimer();
 		RefreshLotteryNum();
 		return true;
@@ -150,9 +150,9 @@ public class MainDlg : Dialog
 		// The banner is moved back to the position saved in Create before each slide, so the
 		// offsets from earlier cycles do not build up. It slides in from two of its heights below
 		// that point over 1 s.
-		SendMsg("NotifyPanel/Notify", 5, oldNotifyPos.x, oldNotifyPos.y);
+		SendMsg("NotifyPanel/Notify", UICtlMsg.CM_SET_POS, oldNotifyPos.x, oldNotifyPos.y);
 		string msg = Singleton<TipsMessageMgr>.Instance.RandomGetString();
-		SendMsg("NotifyPanel/Notify", 7, msg, 0);
+		SendMsg("NotifyPanel/Notify", UICtlMsg.CM_SET_TEXT, msg, 0);
 		CmdTarget cmdTarget = GetCmdTarget("NotifyPanel/Notify");
 		UITweenUtil.TweenUIPosition(cmdTarget, new TweenParam<Vector2>(new Vector2(cmdTarget.Pos.x, cmdTarget.Pos.y - cmdTarget.Height * 2f), cmdTarget.Pos, 1f));
 		InitHideTipsTimer();
@@ -241,7 +241,7 @@ public class MainDlg : Dialog
 
 	private void NotifyMsg(string msg)
 	{
-		SendMsg("Notify", 7, msg, 0);
+		SendMsg("Notify", UICtlMsg.CM_SET_TEXT, msg, 0);
 	}
 
 	private void SortButtons()
@@ -437,11 +437,11 @@ public class MainDlg : Dialog
 		{
 			if (num > 99)
 			{
-				SendMsg("Panel/Grid/HaoYouBtn/MessTip/Num", 7, "99+", 0);
+				SendMsg("Panel/Grid/HaoYouBtn/MessTip/Num", UICtlMsg.CM_SET_TEXT, "99+", 0);
 			}
 			else
 			{
-				SendMsg("Panel/Grid/HaoYouBtn/MessTip/Num", 7, num.ToString(), 0);
+				SendMsg("Panel/Grid/HaoYouBtn/MessTip/Num", UICtlMsg.CM_SET_TEXT, num.ToString(), 0);
 			}
 			cmdTarget.Visibled = true;
 		}
@@ -470,15 +470,15 @@ public class MainDlg : Dialog
 
 	private void SetBtnVisible(int dungeonId)
 	{
-		SendMsg("Panel/Grid/ChouJiangBtn", 3, dungeonId >= 7, 0);
-		SendMsg("Panel/Grid/LeiTaiBtn", 3, dungeonId >= 11, 0);
-		SendMsg("Panel/Grid/ChongZhiBtn", 3, false, 0);
-		SendMsg("Panel/Grid/ZhanYiBtn", 3, ShowZhanYiBtn(), 0);
-		SendMsg("Panel/Grid/JiaoChengBtn", 3, ShowJiaoChengBtn(), 0);
-		SendMsg("Panel/Grid/HaoYouBtn", 3, false, 0);
-		SendMsg("Panel/Grid/MiBaoBtn", 3, false, 0);
-		SendMsg("Panel/Grid/LingDiBtn", 3, false, 0);
-		SendMsg("Panel/Grid/ZhaoMuBtn", 3, false, 0);
+		SendMsg("Panel/Grid/ChouJiangBtn", UICtlMsg.CM_SET_VISIBLED, dungeonId >= 7, 0);
+		SendMsg("Panel/Grid/LeiTaiBtn", UICtlMsg.CM_SET_VISIBLED, dungeonId >= 11, 0);
+		SendMsg("Panel/Grid/ChongZhiBtn", UICtlMsg.CM_SET_VISIBLED, false, 0);
+		SendMsg("Panel/Grid/ZhanYiBtn", UICtlMsg.CM_SET_VISIBLED, ShowZhanYiBtn(), 0);
+		SendMsg("Panel/Grid/JiaoChengBtn", UICtlMsg.CM_SET_VISIBLED, ShowJiaoChengBtn(), 0);
+		SendMsg("Panel/Grid/HaoYouBtn", UICtlMsg.CM_SET_VISIBLED, false, 0);
+		SendMsg("Panel/Grid/MiBaoBtn", UICtlMsg.CM_SET_VISIBLED, false, 0);
+		SendMsg("Panel/Grid/LingDiBtn", UICtlMsg.CM_SET_VISIBLED, false, 0);
+		SendMsg("Panel/Grid/ZhaoMuBtn", UICtlMsg.CM_SET_VISIBLED, false, 0);
 		Reposition();
 	}
 
@@ -538,7 +538,7 @@ public class MainDlg : Dialog
 
 	public void SetImgTwinkle()
 	{
-		float value = SendMsg("Scroll Bar", 301, 0, 0).GetValue<float>();
+		float value = SendMsg("Scroll Bar", UICtlMsg.SBM_GET_VALUE, 0, 0).GetValue<float>();
 		UIGrid component = GetCmdTarget("Panel/Grid").GetComponent<UIGrid>();
 		Transform transform = component.transform;
 		int num = 0;
@@ -559,19 +559,19 @@ public class MainDlg : Dialog
 		}
 		if (value == 0f)
 		{
-			SendMsg("LeftSprite", 3, false, 0);
+			SendMsg("LeftSprite", UICtlMsg.CM_SET_VISIBLED, false, 0);
 		}
 		if (value > 0f)
 		{
-			SendMsg("LeftSprite", 3, true, 0);
+			SendMsg("LeftSprite", UICtlMsg.CM_SET_VISIBLED, true, 0);
 		}
 		if (value == 1f)
 		{
-			SendMsg("RightSprite", 3, false, 0);
+			SendMsg("RightSprite", UICtlMsg.CM_SET_VISIBLED, false, 0);
 		}
 		if (value < 1f)
 		{
-			SendMsg("RightSprite", 3, true, 0);
+			SendMsg("RightSprite", UICtlMsg.CM_SET_VISIBLED, true, 0);
 		}
 	}
 
@@ -750,12 +750,12 @@ public class MainDlg : Dialog
 		// hides it.
 		if (freeTimes > 0)
 		{
-			SendMsg("Panel/Grid/ChouJiangBtn/MessTip", 3, true, 0);
-			SendMsg("Panel/Grid/ChouJiangBtn/MessTip/Num", 7, freeTimes.ToString(), 0);
+			SendMsg("Panel/Grid/ChouJiangBtn/MessTip", UICtlMsg.CM_SET_VISIBLED, true, 0);
+			SendMsg("Panel/Grid/ChouJiangBtn/MessTip/Num", UICtlMsg.CM_SET_TEXT, freeTimes.ToString(), 0);
 		}
 		else
 		{
-			SendMsg("Panel/Grid/ChouJiangBtn/MessTip", 3, false, 0);
+			SendMsg("Panel/Grid/ChouJiangBtn/MessTip", UICtlMsg.CM_SET_VISIBLED, false, 0);
 		}
 	}
 

@@ -15,12 +15,12 @@ public class MainLoginDlg : Dialog, IEmbedDlg
     public MainLoginDlg(string name, U2D.ViewModel.Dlgs.Ctrls.CmdTarget parent) : 
             base(name, parent)
     {
-        this.AddMsg(62, "ConBtn", new U2D.ViewModel.Dlgs.Ctrls.UIMsgTransDelegate.MsgFunc(this.OnAddConBtn));
-        this.AddMsg(62, "CashBtn", new U2D.ViewModel.Dlgs.Ctrls.UIMsgTransDelegate.MsgFunc(this.OnAddCashBtn));
-        this.AddMsg(62, "RenWuBtn", new U2D.ViewModel.Dlgs.Ctrls.UIMsgTransDelegate.MsgFunc(this.OnDailyTaskBtn));
+        this.AddMsg(UICtlMsg.BN_CLICKED, "ConBtn", new U2D.ViewModel.Dlgs.Ctrls.UIMsgTransDelegate.MsgFunc(this.OnAddConBtn));
+        this.AddMsg(UICtlMsg.BN_CLICKED, "CashBtn", new U2D.ViewModel.Dlgs.Ctrls.UIMsgTransDelegate.MsgFunc(this.OnAddCashBtn));
+        this.AddMsg(UICtlMsg.BN_CLICKED, "RenWuBtn", new U2D.ViewModel.Dlgs.Ctrls.UIMsgTransDelegate.MsgFunc(this.OnDailyTaskBtn));
         this.AddVoidMsg(62, "benefit/BenefitBtn", new U2D.ViewModel.Dlgs.Ctrls.UIMsgTransDelegate.VoidMsgFunc(this.OnBenefitBtn));
-        this.AddCoroutineMsg(62, "HuoDongBtn", new U2D.ViewModel.Dlgs.Ctrls.UIMsgTransDelegate.CoroutineMsgFunc(this.OnActivityBtn));
-        this.AddMsg(62, "GmBtn", new U2D.ViewModel.Dlgs.Ctrls.UIMsgTransDelegate.MsgFunc(this.OnGmBtn));
+        this.AddCoroutineMsg(UICtlMsg.BN_CLICKED, "HuoDongBtn", new U2D.ViewModel.Dlgs.Ctrls.UIMsgTransDelegate.CoroutineMsgFunc(this.OnActivityBtn));
+        this.AddMsg(UICtlMsg.BN_CLICKED, "GmBtn", new U2D.ViewModel.Dlgs.Ctrls.UIMsgTransDelegate.MsgFunc(this.OnGmBtn));
         MessageDispatcher.RegisterHook(10166, new MessageDispatcher.MessageHook(this.OnHookPlayerInfo));
         MessageDispatcher.RegisterHook(10162, new MessageDispatcher.MessageHook(this.OnHookPlayerInfo));
         MessageDispatcher.RegisterHook(10320, new MessageDispatcher.MessageHook(this.OnHookBeneift));
@@ -55,7 +55,7 @@ public class MainLoginDlg : Dialog, IEmbedDlg
 
         // Cache the designed stamina-label position once; ModifyConPos restores it whenever the
         // countdown is visible, so it must be read before anything moves the label.
-        initConPos = SendMsg("Con", 6, 0, 0).GetValue<Vector2>();
+        initConPos = SendMsg("Con", UICtlMsg.CM_GET_POS, 0, 0).GetValue<Vector2>();
 
         ShowButton("benefit", false);
         AddBtnTween();
@@ -142,7 +142,7 @@ public class MainLoginDlg : Dialog, IEmbedDlg
     private void RefreshBenefitBtn()
     {
         bool hasFinishTaks = BenefitMgr.Instance.HasFinishTask;
-        SendMsg("benefit/NewSp ( Sprite )", 3, hasFinishTaks, 0);
+        SendMsg("benefit/NewSp ( Sprite )", UICtlMsg.CM_SET_VISIBLED, hasFinishTaks, 0);
 
         if (hasFinishTaks)
         {
@@ -151,12 +151,12 @@ public class MainLoginDlg : Dialog, IEmbedDlg
             StartCoroutine(ShowBenefitBtnAni());
 
             int num = BenefitMgr.Instance.GetCanBonusTask();
-            SendMsg("benefit/MessTip", 3, true, 0);
-            SendMsg("benefit/MessTip/Num", 7, num.ToString(), 0);
+            SendMsg("benefit/MessTip", UICtlMsg.CM_SET_VISIBLED, true, 0);
+            SendMsg("benefit/MessTip/Num", UICtlMsg.CM_SET_TEXT, num.ToString(), 0);
         }
         else
         {
-            SendMsg("benefit/MessTip", 3, false, 0);
+            SendMsg("benefit/MessTip", UICtlMsg.CM_SET_VISIBLED, false, 0);
         }
     }
 
@@ -273,8 +273,8 @@ public class MainLoginDlg : Dialog, IEmbedDlg
 
     private void InitUpdateConAndFightPoint()
     {
-        SendMsg("Contime", 3, false, 0);
-        SendMsg("Contime", 7, string.Empty, 0);
+        SendMsg("Contime", UICtlMsg.CM_SET_VISIBLED, false, 0);
+        SendMsg("Contime", UICtlMsg.CM_SET_TEXT, string.Empty, 0);
         ModifyConPos();
 
         // Polls every 500 ms so the stamina countdown text stays current.
@@ -306,15 +306,15 @@ public class MainLoginDlg : Dialog, IEmbedDlg
         }
 
         string show = GlobalFunction.UpdateLeftTime(time, string.Empty);
-        SendMsg("Contime", 7, show, 0);
+        SendMsg("Contime", UICtlMsg.CM_SET_TEXT, show, 0);
 
         if (string.IsNullOrEmpty(show))
         {
-            SendMsg("Contime", 3, false, 0);
+            SendMsg("Contime", UICtlMsg.CM_SET_VISIBLED, false, 0);
         }
         else
         {
-            SendMsg("Contime", 3, true, 0);
+            SendMsg("Contime", UICtlMsg.CM_SET_VISIBLED, true, 0);
         }
 
         // Run after the visibility change, because the label position depends on whether the
@@ -330,26 +330,26 @@ public class MainLoginDlg : Dialog, IEmbedDlg
             return;
         }
 
-        SendMsg("Name", 7, player.Name, 0);
-        SendMsg("Level", 7, player.Level.ToString(), 0);
-        SendMsg("Goldcoin", 7, player.GetFEconomy().GoldCoin.ToString(), 0);
-        SendMsg("Cash", 7, player.GetFEconomy().Cash.ToString(), 0);
+        SendMsg("Name", UICtlMsg.CM_SET_TEXT, player.Name, 0);
+        SendMsg("Level", UICtlMsg.CM_SET_TEXT, player.Level.ToString(), 0);
+        SendMsg("Goldcoin", UICtlMsg.CM_SET_TEXT, player.GetFEconomy().GoldCoin.ToString(), 0);
+        SendMsg("Cash", UICtlMsg.CM_SET_TEXT, player.GetFEconomy().Cash.ToString(), 0);
         int fc = UtilFormula.calcPlayerTotalFightCapability(MeMgr.Instance.GetMe());
-        SendMsg("FightCapability", 7, fc.ToString(), 0);
+        SendMsg("FightCapability", UICtlMsg.CM_SET_TEXT, fc.ToString(), 0);
 
-        SendMsg("Exp", 7, player.Exp.ToString() + "/" + player.ExpToNextLevel.ToString(), 0);
+        SendMsg("Exp", UICtlMsg.CM_SET_TEXT, player.Exp.ToString() + "/" + player.ExpToNextLevel.ToString(), 0);
         // The progress fraction is computed in float, so Exp 50 of 200 gives 0.25 rather than 0
         // from integer division.
-        SendMsg("Exp_pgsb", 210, (float)player.Exp / (float)player.ExpToNextLevel, 0);
-        SendMsg("Con", 7, player.GetFCon().Con.ToString() + "/" + player.GetFCon().getMaxCon().ToString(), 0);
-        SendMsg("Con_pgsb", 210, (float)player.GetFCon().Con / (float)player.GetFCon().getMaxCon(), 0);
+        SendMsg("Exp_pgsb", UICtlMsg.SLM_SET_VALUE, (float)player.Exp / (float)player.ExpToNextLevel, 0);
+        SendMsg("Con", UICtlMsg.CM_SET_TEXT, player.GetFCon().Con.ToString() + "/" + player.GetFCon().getMaxCon().ToString(), 0);
+        SendMsg("Con_pgsb", UICtlMsg.SLM_SET_VALUE, (float)player.GetFCon().Con / (float)player.GetFCon().getMaxCon(), 0);
         if (GmCmdMgr.Instance.CheckGmLevel())
         {
-            SendMsg("GmBtn", 3, true, 0);
+            SendMsg("GmBtn", UICtlMsg.CM_SET_VISIBLED, true, 0);
         }
         else
         {
-            SendMsg("GmBtn", 3, false, 0);
+            SendMsg("GmBtn", UICtlMsg.CM_SET_VISIBLED, false, 0);
         }
     }
 
@@ -359,16 +359,16 @@ public class MainLoginDlg : Dialog, IEmbedDlg
     /// </summary>
     private void ModifyConPos()
     {
-        if (SendMsg("Contime", 4, 0, 0).GetValue<bool>())
+        if (SendMsg("Contime", UICtlMsg.CM_GET_VISIBLED, 0, 0).GetValue<bool>())
         {
-            SendMsg("Con", 5, initConPos.x, initConPos.y);
+            SendMsg("Con", UICtlMsg.CM_SET_POS, initConPos.x, initConPos.y);
         }
         else
         {
             CmdTarget foreGround = GetCmdTarget("Con_pgsb/pgsb_Con_pgsb_foreground ( Foreground )");
             CmdTarget pgsb = GetCmdTarget("Con_pgsb");
             Vector2 v = new Vector2(pgsb.Pos.x + foreGround.Width / 2, initConPos.y);
-            SendMsg("Con", 5, v.x, v.y);
+            SendMsg("Con", UICtlMsg.CM_SET_POS, v.x, v.y);
         }
     }
 
@@ -413,10 +413,10 @@ public class MainLoginDlg : Dialog, IEmbedDlg
         {
             if (num>99)
             {
-                SendMsg("MessTip/Num", 7, "99+", 0);
+                SendMsg("MessTip/Num", UICtlMsg.CM_SET_TEXT, "99+", 0);
             }else
             {
-                SendMsg("MessTip/Num", 7, num.ToString(), 0);
+                SendMsg("MessTip/Num", UICtlMsg.CM_SET_TEXT, num.ToString(), 0);
             }
                 
                 btn.Visibled = true;

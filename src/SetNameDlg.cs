@@ -25,9 +25,9 @@ public class SetNameDlg : Dialog
     public SetNameDlg(string name, CmdTarget parent)
         : base(name, parent)
     {
-        AddMsg(62, "EnterGame", OnCfmBtn);
-        AddMsg(1252, "groupBox", OnShowTypeBtn);
-        AddMsg(1201, "Name", OnInputName);
+        AddMsg(UICtlMsg.BN_CLICKED, "EnterGame", OnCfmBtn);
+        AddMsg(UICtlMsg.GBN_CHECKED, "groupBox", OnShowTypeBtn);
+        AddMsg(UICtlMsg.CN_SETFOCUS, "Name", OnInputName);
         MessageDispatcher.RegisterHook(26, OnHookMsgCreatePlayer);
     }
 
@@ -49,8 +49,8 @@ public class SetNameDlg : Dialog
         AddUISound("WeiBtn");
         AddUISound("SuBtn");
         AddBtnTween(GetCmdTarget("EnterGame"));
-        SendMsg("Name/label", 7, string.Empty, 0);
-        SendMsg("groupBox", 1250, TYPE_WEI, 0);
+        SendMsg("Name/label", UICtlMsg.CM_SET_TEXT, string.Empty, 0);
+        SendMsg("groupBox", UICtlMsg.GBM_SETCHECK, TYPE_WEI, 0);
         TryToChangeShowType(TYPE_WEI);
         CmdTarget tipImg = GetCmdTarget("TipImg ( Sprite )");
         if (tipImg != null)
@@ -123,7 +123,7 @@ public class SetNameDlg : Dialog
         string account = GetAccount();
         if (string.IsNullOrEmpty(account))
         {
-            SendMsg("TipImg ( Sprite )", 3, true, 0);
+            SendMsg("TipImg ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true, 0);
         }
     }
 
@@ -206,13 +206,13 @@ public class SetNameDlg : Dialog
         {
             yield break;
         }
-        SendMsg("PlayerImg ( Sprite )", 3, true, 0);
-        SendMsg("PlayerImg ( Sprite )", 1091, atlas.GetComponent<UIAtlas>(), 0);
+        SendMsg("PlayerImg ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true, 0);
+        SendMsg("PlayerImg ( Sprite )", UICtlMsg.STM_SET_UIATLAS, atlas.GetComponent<UIAtlas>(), 0);
         string showIcon = Singleton<GeneralMgr>.Instance.GetPlayerImgName(icon, 1);
-        SendMsg("PlayerImg ( Sprite )", 90, showIcon, 1);
+        SendMsg("PlayerImg ( Sprite )", UICtlMsg.SPM_SET_SPRITE, showIcon, 1);
         IAtlas.Sprite sprite = atlas.GetComponent<UIAtlas>().GetSprite(showIcon);
         // The sprite is drawn at 1.4 times its outer size, so a 100x150 sprite shows as 140x210.
-        SendMsg("PlayerImg ( Sprite )", 1092, (float)(sprite.outer.width * 1.4), (float)(sprite.outer.height * 1.4));
+        SendMsg("PlayerImg ( Sprite )", UICtlMsg.STM_SET_SCALE, (float)(sprite.outer.width * 1.4), (float)(sprite.outer.height * 1.4));
     }
 
     private void OnHookMsgCreatePlayer(int msgNo)
@@ -223,7 +223,7 @@ public class SetNameDlg : Dialog
         }
         // The create-player hook sends false to "EnterGame". OnCfmBtn sent true after
         // CreatePlayer.
-        SendMsg("EnterGame", 120, false, 0);
+        SendMsg("EnterGame", UICtlMsg.BM_SET_GRAY, false, 0);
     }
 
     private CtlMsgObject OnCfmBtn(object param, object paramEx)
@@ -246,14 +246,14 @@ public class SetNameDlg : Dialog
         if (account.Length != 0)
         {
             request.CreatePlayer(account, 0, icon);
-            SendMsg("EnterGame", 120, true, 0);
+            SendMsg("EnterGame", UICtlMsg.BM_SET_GRAY, true, 0);
         }
         return null;
     }
 
     public string GetAccount()
     {
-        return SendMsg("Name", 8, string.Empty, 0).GetValue<string>();
+        return SendMsg("Name", UICtlMsg.CM_GET_TEXT, string.Empty, 0).GetValue<string>();
     }
 
     public void BindAsynLoginRequest(AsynLoginRequest request)
@@ -263,7 +263,7 @@ public class SetNameDlg : Dialog
 
     public CtlMsgObject OnInputName(object param, object paramEx)
     {
-        SendMsg("TipImg ( Sprite )", 3, false, 0);
+        SendMsg("TipImg ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false, 0);
         return null;
     }
 }

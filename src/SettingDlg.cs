@@ -22,19 +22,19 @@ public class SettingDlg : Dialog
     public SettingDlg(string name, CmdTarget parent)
         : base(name, parent)
     {
-        AddMsg(62, "CloseBtn", OnCloseBtn);
-        AddMsg(62, "DevelopBtn", OnDevelopBtn);
-        AddMsg(62, "HelpBtn", OnHelpBtn);
-        AddMsg(62, "InstructionBtn", OnInstructionBtn);
-        AddMsg(62, "SoundOffBtn", OnSoundOffBtn);
-        AddMsg(62, "SoundOnBtn", OnSoundOnBtn);
-        AddMsg(62, "MusicOffBtn", OnMusicOffBtn);
-        AddMsg(62, "MusicOnBtn", OnMusicOnBtn);
-        AddMsg(62, "LastBtn", OnLastBtn);
-        AddMsg(62, "NextBtn", OnNextBtn);
-        AddMsg(62, "LogoutBtn", OnLogoutBtn);
-        AddMsg(62, "JiaoChengBtn", OnJiaoChengBtn);
-        AddCoroutineMsg(62, "ReturnBtn", OnReturnBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "CloseBtn", OnCloseBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "DevelopBtn", OnDevelopBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "HelpBtn", OnHelpBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "InstructionBtn", OnInstructionBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "SoundOffBtn", OnSoundOffBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "SoundOnBtn", OnSoundOnBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "MusicOffBtn", OnMusicOffBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "MusicOnBtn", OnMusicOnBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "LastBtn", OnLastBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "NextBtn", OnNextBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "LogoutBtn", OnLogoutBtn);
+        AddMsg(UICtlMsg.BN_CLICKED, "JiaoChengBtn", OnJiaoChengBtn);
+        AddCoroutineMsg(UICtlMsg.BN_CLICKED, "ReturnBtn", OnReturnBtn);
     }
 
     public override bool Create()
