@@ -741,7 +741,6 @@ public class GeneralEvolutionDlg : EmbedDlg {
 						life.Text=newLife.ToString();
 						// The screen is rebuilt from here once the life tween ends. If life did
 						// not increase, RebuildLater rebuilds it after the same time.
-						_star = general.star;
 						SetGeneralInfo(general.gameId);
 					}));
 				};
