@@ -905,9 +905,8 @@ public class RuneMgr : BaseMgrSingleton<RuneMgr>
     {
         Rune[] runeList = cob.GetRuneList();
         Hashtable sendMap = destroyRuneByIndex;
-        // Mutating the table while iterating it throws, so SpecialRuneEffect must not add keys
-        // here. DoWithDestroyRune iterates a copy for this reason.
-        foreach (DictionaryEntry de in sendMap)
+        // SpecialRuneEffect adds keys to the table, so a copy is iterated, as in DoWithDestroyRune.
+        foreach (DictionaryEntry de in new Hashtable(sendMap))
         {
             int index = (int)de.Key;
             if (runeList[index] != null && SpecialEffectMgr.Instance.IsInStatus(runeList[index], 

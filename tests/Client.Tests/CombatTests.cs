@@ -230,7 +230,9 @@ namespace Client.Tests
 				BaseCombatRoom room = MyTurn(play);
 				// 过河拆桥 needs 4 wood and 2 water, then one rune: a universal one (cell 0) is refused.
 				Rune[] board = SetBoard(room, 0, 8);
-				int universal = board[0].id, bottom = board[60].id;
+				int universal = board[0].id, bottom = board[60].id, besideBomb = board[29].id;
+				board[28].SetStatus(1);
+				board[27].SetStatus(8);
 				room.AddPlayerPolar(new System.Collections.Generic.Dictionary<string, int> { { "Wood", 4 }, { "Water", 2 } }, room.GetCurId());
 				MyTurn(play);
 				play.Do("click \"Fight UI Root (2D)/FightDlg/heroSkill1/0/heroSkill1\"");
@@ -243,8 +245,9 @@ namespace Client.Tests
 					play.Do("click \"-Runes/" + rune.name + "\"");
 					Assert.True(cell != 0 || play.RunUntil(() => play.Shown("SmallTipsDlg/Content")?.Contains("不能选择万能棋子。") == true, 5));
 				}
-				// Column 4 (cells 4, 12, ..., 60) is cleared; column 0 with the universal rune stays.
+				// Column 4 (cells 4, 12, ..., 60) and the bomb at 28 clears its neighbours after 27's ice breaks; column 0 with the universal rune stays.
 				Assert.True(play.RunUntil(() => !room.GetRuneList().Any(r => r != null && r.id == bottom), 5));
+				Assert.DoesNotContain(room.GetRuneList(), r => r != null && r.id == besideBomb);
 				Assert.Contains(room.GetRuneList(), r => r != null && r.id == universal);
 			}
 		}
