@@ -1231,7 +1231,7 @@ public class RuneMgr : BaseMgrSingleton<RuneMgr>
                 if (runeList[i] == null)
                 {
                     List<int> selectRuneClassIdList = new List<int>();
-                    if (prepareRunes != null && prepareRunes.Count > 0)
+                    if (prepareRunes != null && prepareRunes.ContainsKey(i))
                     {
                         selectRuneClassIdList = prepareRunes[i];
                     }
