@@ -2092,6 +2092,7 @@ public class RuneMgr : BaseMgrSingleton<RuneMgr>
                 break;
             }
         }
+        currentIndex = index;
         while (true)
         {
             if (asRow)

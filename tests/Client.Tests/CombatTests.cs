@@ -162,6 +162,13 @@ namespace Client.Tests
 				room.SwitchRune(hero, 18, 26);
 				Assert.DoesNotContain(room.GetRuneList(), r => r.id == fallen);
 
+				// A universal rune swapped to the left edge (8 to 0) makes a line with the two runes on its right.
+				room = MyTurn(play);
+				board = SetBoard(room, 8, 8, 1, 5, 2, 5);
+				int universal = board[8].id;
+				room.SwitchRune(hero, 0, 8);
+				Assert.DoesNotContain(room.GetRuneList(), r => r.id == universal);
+
 				// A line of 3 clears, the board refills, and the turn passes.
 				room = MyTurn(play);
 				board = SetBoard(room, 0, 1, 1, 1, 10, 1);
