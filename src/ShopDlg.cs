@@ -91,7 +91,7 @@ public class ShopDlg : EmbedDlg
             SendMsg("Name", UICtlMsg.CM_SET_TEXT, string.Empty, 0);
             SendMsg("Value", UICtlMsg.CM_SET_TEXT, string.Empty, 0);
             SendMsg("Desc", UICtlMsg.CM_SET_TEXT, string.Empty, 0);
-            SendMsg("BuyBtn", UICtlMsg.CM_SET_COLLIDER_ENABLED, true, 0);
+            SendMsg("BuyBtn", UICtlMsg.CM_SET_COLLIDER_ENABLED, false, 0);
         }
         else
         {
@@ -99,7 +99,7 @@ public class ShopDlg : EmbedDlg
             SendMsg("Name", UICtlMsg.CM_SET_TEXT, info.Name, 0);
             SendMsg("Value", UICtlMsg.CM_SET_TEXT, info.JunLing.ToString() + "军令", 0);
             SendMsg("Desc", UICtlMsg.CM_SET_TEXT, info.Desc, 0);
-            SendMsg("BuyBtn", UICtlMsg.CM_SET_COLLIDER_ENABLED, false, 0);
+            SendMsg("BuyBtn", UICtlMsg.CM_SET_COLLIDER_ENABLED, true, 0);
         }
     }
 

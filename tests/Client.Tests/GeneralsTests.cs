@@ -336,6 +336,12 @@ namespace Client.Tests
 				Assert.Equal(10, a.Player.goldCoin);
 				shop.SetBuyItemNum(new System.Collections.Hashtable { { "num", 2 } });
 				Assert.True(play.RunUntil(() => a.Player.goldCoin == 8, 5));
+				// The first item is chosen when the list is built, so its buy button asks for the number.
+				play.Do("click \"Normal UI Root (2D)/ShopDlg/BuyBtn\"");
+				Assert.True(play.RunUntil(() => play.Shown("ConfirmWithInputDlg/ComfirmBtn") != null, 3));
+				play.Do("type \"Normal UI Root (2D)/ConfirmWithInputDlg/Input\" 1");
+				play.Do("click \"Normal UI Root (2D)/ConfirmWithInputDlg/ComfirmBtn\"");
+				Assert.True(play.RunUntil(() => a.Player.goldCoin == 7, 5));
 				Assert.DoesNotContain("<- " + MessageCode.CMD_RECRUIT_GENERAL_CODE, play.Log.ToString());
 				Assert.DoesNotContain("<- " + MessageCode.CMD_QUAN_GENERAL_CODE, play.Log.ToString());
 			}
