@@ -774,7 +774,7 @@ public class SpecialEffectMgr : BaseMgrSingleton<SpecialEffectMgr>
 	public List<Rune> CreateBombRune(BaseCombatRoom cob, Hashtable args){
 		List<Rune> result = new List<Rune>();
 
-		List<Hashtable> collisionList = (List<Hashtable>)args["collisionList"];
+		List<CollisionInfo> collisionList = (List<CollisionInfo>)args["collisionList"];
 		Hashtable destroyRuneByIndex = (Hashtable)args["destroyRuneByIndex"];
 
 		if (collisionList == null || collisionList.Count == 0 || destroyRuneByIndex == null || destroyRuneByIndex.Count == 0) {
@@ -785,15 +785,15 @@ public class SpecialEffectMgr : BaseMgrSingleton<SpecialEffectMgr>
 		
 		bool foundPos = false;
 		for (int i = 0; i < collisionList.Count; i ++) {
-			Hashtable info = collisionList[i];
+			CollisionInfo info = collisionList[i];
 			
-			if (info == null || info.Count == 0) {
+			if (info == null) {
 				continue;
 			}
 			
-			int count = (int)info["count"];
-			int index = (int)info["index"];
-			int dir = (int)info["dir"];
+			int count = info.count;
+			int index = info.index;
+			int dir = info.dir;
 			
 			foundPos = false;
 			Rune rune = null;
@@ -865,7 +865,7 @@ public class SpecialEffectMgr : BaseMgrSingleton<SpecialEffectMgr>
 	public List<Rune> CreateLaserRune(BaseCombatRoom cob, Hashtable args){
 		List<Rune> result = new List<Rune>();
 		
-		List<Hashtable> collisionList = (List<Hashtable>)args["collisionList"];
+		List<CollisionInfo> collisionList = (List<CollisionInfo>)args["collisionList"];
 		Hashtable destroyRuneByIndex = (Hashtable)args["destroyRuneByIndex"];
 		
 		if (collisionList == null || collisionList.Count == 0 || destroyRuneByIndex == null || destroyRuneByIndex.Count == 0) {
@@ -877,35 +877,35 @@ public class SpecialEffectMgr : BaseMgrSingleton<SpecialEffectMgr>
 		// runeList2 keeps the order in which runes were first seen. A rune matched under two polar
 		// keys is listed twice, and the second attempt is rejected because flag 2 is already
 		// present.
-		Dictionary<Rune, Dictionary<string, List<Hashtable>>> runeMap = new Dictionary<Rune, Dictionary<string, List<Hashtable>>>();
+		Dictionary<Rune, Dictionary<string, List<CollisionInfo>>> runeMap = new Dictionary<Rune, Dictionary<string, List<CollisionInfo>>>();
 		List<Rune> runeList2 = new List<Rune>();
 
 		for (int i = 0; i < collisionList.Count; i ++) {
-			Hashtable info = collisionList[i];
+			CollisionInfo info = collisionList[i];
 			
-			if (info == null || info.Count == 0) {
+			if (info == null) {
 				continue;
 			}
 			
-			int count = (int)info["count"];
-			int index = (int)info["index"];
-			int dir = (int)info["dir"];
+			int count = info.count;
+			int index = info.index;
+			int dir = info.dir;
 			
-			string polar = (string)info["polar"];
+			string polar = info.polar;
 
 			for (int j = 0; j < count; j++) {
 				if (runeList[index] != null) {
 					Rune rune = runeList[index];
 
-					Dictionary<string, List<Hashtable>> polarMap;
+					Dictionary<string, List<CollisionInfo>> polarMap;
 					if(!runeMap.TryGetValue(rune, out polarMap)) {
-						polarMap = new Dictionary<string, List<Hashtable>>();
+						polarMap = new Dictionary<string, List<CollisionInfo>>();
 						runeMap.Add(rune, polarMap);
 					}
 
-					List<Hashtable> regList;
+					List<CollisionInfo> regList;
 					if(!polarMap.TryGetValue(polar, out regList)) {
-						regList = new List<Hashtable>();
+						regList = new List<CollisionInfo>();
 						regList.Add(info);
 						runeList2.Add(rune);
 						polarMap.Add(polar, regList);
@@ -1268,7 +1268,7 @@ public class SpecialEffectMgr : BaseMgrSingleton<SpecialEffectMgr>
 	public List<Rune> CreateRadiRune(BaseCombatRoom cob, Hashtable args){
 		List<Rune> result = new List<Rune>();
 		
-		List<Hashtable> collisionList = (List<Hashtable>)args["collisionList"];
+		List<CollisionInfo> collisionList = (List<CollisionInfo>)args["collisionList"];
 		Hashtable destroyRuneByIndex = (Hashtable)args["destroyRuneByIndex"];
 		
 		if (collisionList == null || collisionList.Count == 0 || destroyRuneByIndex == null || destroyRuneByIndex.Count == 0) {
@@ -1279,14 +1279,14 @@ public class SpecialEffectMgr : BaseMgrSingleton<SpecialEffectMgr>
 		
 		bool foundPos = false;
 		for (int i = 0; i < collisionList.Count; i ++) {
-			Hashtable info = collisionList[i];
+			CollisionInfo info = collisionList[i];
 			
-			if (info == null || info.Count == 0) {
+			if (info == null) {
 				continue;
 			}
-			int count = (int)info["count"];
-			int index = (int)info["index"];
-			int dir = (int)info["dir"];
+			int count = info.count;
+			int index = info.index;
+			int dir = info.dir;
 
 			//五连珠生成
 			if (count != 5) {
