@@ -239,16 +239,16 @@ public class SpecialEffectMgr : BaseMgrSingleton<SpecialEffectMgr>
 
 					if(ret != null && ret.Count != 0) {
 						foreach(Rune rune in ret) {
-							indexList.Add(rune.id);
+							indexList.Add(rune.pos);
 						}
 
 						// The keys are copied first, because removing entries from a Dictionary
 						// while enumerating it directly would throw.
 						foreach(string key in new List<string>(allCollisionInfo.Keys)) {
-							foreach(int id in indexList) {
-								// A key is dropped when its text contains the frozen rune's id as
-								// a substring.
-								if(key.Contains(id.ToString())) {
+							foreach(int index in indexList) {
+								// A key "low,high" is dropped when one of its two cells is the
+								// frozen rune's.
+								if(Array.IndexOf(key.Split(','), index.ToString()) >= 0) {
 									allCollisionInfo.Remove(key);
 									break;
 								}
