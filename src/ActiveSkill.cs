@@ -238,8 +238,8 @@ public class ActiveSkill : BaseSkill
 	}
 
 	/// <summary>
-	/// A skill that needs no runes never selects one. The forbidden list is a substring test, so
-	/// class 1 also matches inside "12".
+	/// A skill that needs no runes never selects one. The forbidden list is matched by whole
+	/// numbers, so class 1 does not match "12".
 	/// </summary>
 	public bool CanSelectRune(int runeClassId)
 	{
@@ -248,7 +248,7 @@ public class ActiveSkill : BaseSkill
 			return false;
 		}
 		string forbiddenSelectRuneClassId = GetForbiddenSelectRuneClassId();
-		if (forbiddenSelectRuneClassId.Contains(runeClassId.ToString()))
+		if (System.Text.RegularExpressions.Regex.IsMatch(forbiddenSelectRuneClassId, "\\b" + runeClassId + "\\b"))
 		{
 			return false;
 		}

@@ -146,8 +146,8 @@ public class ShowSkill
         set { _canTouch = value; }
     }
     /// <summary>
-    /// Returns false when the skill takes no runes, or when the rune class id's decimal text occurs
-    /// anywhere in the forbidden string (a substring match).
+    /// Returns false when the skill takes no runes, or when the rune class id stands as a whole
+    /// number in the forbidden string.
     /// </summary>
     public bool CanSelectRune(int runeClassId)
     {
@@ -156,7 +156,7 @@ public class ShowSkill
             return false;
         }
 
-        if (_forbiddenSelectRuneClassid.Contains(runeClassId.ToString()))
+        if (System.Text.RegularExpressions.Regex.IsMatch(_forbiddenSelectRuneClassid, "\\b" + runeClassId + "\\b"))
         {
             return false;
         }
