@@ -7,13 +7,14 @@ using U2D.Model ;
 using U2D.Model.Feature.Common ;
 using U2D.ViewModel.ViewMgrs ;
 using U2D.DesignPattern ;
+using U2D.Util ;
 
 /// <summary>
 /// Energy race mode: the hero gains energy from destroyed runes and loses it to timed attacks;
 /// reaching maxEnergy wins and reaching 0 loses.
 /// </summary>
 public class CcshDungeon : BaseDungeon {
-    System.Threading.Timer attackTimer ;
+    long attackTimerId ;
     int playerLevel = 10 ;
     int monster_level = 10 ;
     float ratio = 0.5f ;
@@ -30,9 +31,8 @@ public class CcshDungeon : BaseDungeon {
 
     public override void Dispose() {
         base.Dispose() ;
-        // attackTimer is created only in StartCombat, so it may still be null here.
-        if (attackTimer != null)
-            attackTimer.Dispose() ;
+        // attackTimerId is set only in StartCombat; deleting an id that was never set does nothing.
+        TimerUtil.DeleteTimer(attackTimerId) ;
     }
 
     public override void StartCombat() {
@@ -65,9 +65,9 @@ public class CcshDungeon : BaseDungeon {
         maxEnergy = int.Parse((string)ReadCombatInfo("init_energy")) + int.Parse((string)ReadCombatInfo("enemy_energy")) ;
         fightDlg = U2D.ViewModel.ViewMgrs.DlgMgr.GetCmdTarget("FightDlg") as FightDlg ;
         updateEnergy(player.Life, maxEnergy) ;
-        // The first attack comes after 1 to 3 seconds; the period of -1 makes it one-shot, and
+        // The first attack comes after 1 to 3 seconds; the period of 0 makes it one-shot, and
         // tryToAttack re-arms it each time.
-        attackTimer = new System.Threading.Timer(tryToAttack, null, (GetFRandom().Random(3) + 1) * 1000, -1) ;
+        attackTimerId = TimerUtil.SetTimer((GetFRandom().Random(3) + 1) * 1000, 0, tryToAttack, null) ;
     }
 
     public override void InvaildMove() {
@@ -75,7 +75,8 @@ public class CcshDungeon : BaseDungeon {
     }
 
     /// <summary>
-    /// Runs on a thread-pool thread, not the Unity main thread.
+    /// Runs on the main thread from TimerUtil, as EndRound does, so the two never change Life at
+    /// the same time.
     /// </summary>
     public void tryToAttack(System.Object ob) {
         PId pid = (PId)Singleton<IdMgr>.Instance.GetObjectById(CombatCharacterIdList [0]) ;
@@ -103,7 +104,7 @@ public class CcshDungeon : BaseDungeon {
         }
         // It is re-armed only while the hero still has energy, so attacks stop once energy reaches
         // 0.
-        attackTimer.Change((GetFRandom().Random(3) + 1) * 1000, -1) ;
+        attackTimerId = TimerUtil.SetTimer((GetFRandom().Random(3) + 1) * 1000, 0, tryToAttack, null) ;
     }
 
     /// <summary>
