@@ -87,7 +87,7 @@ public class FriendMgr : BaseMgrSingleton <FriendMgr>
 	public int GetFriendIndexByIid(string _iid) {
 		int index = 0;
 		foreach(string iid in friendMap.Keys) {
-			if (iid.Equals(_iid)) {
+			if (iid.Equals(_iid.ToUpper())) {
 				return index;
 			}
 			index++;
