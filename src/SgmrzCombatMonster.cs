@@ -109,6 +109,7 @@ public class SgmrzCombatMonster : SgmrzCombatCharacter
     {
         fromType = 1;
         this.AddComponent<PId>(new object[] { info.id });
+        this.SetIcon(info.icon);
         this.Attack = info.attack;
         this.Exp = info.exp;
         this.ExpToNextLevel = info.expToNextLevel;
