@@ -15,10 +15,7 @@ public class UICtlMsg : U2D.ViewModel.Dlgs.Ctrls.UICtlMsg
 
 	public const int RD_GETRUNE = 3101;
 
-	/// <summary>
-	/// Shares 3202 with DLGS_ONCLICK.
-	/// </summary>
-	public const int RD_GETRUNE_BY_XY = 3202;
+	public const int RD_GETRUNE_BY_XY = 3102;
 
 	public const int DLGS_ONDRAG = 3200;
 
