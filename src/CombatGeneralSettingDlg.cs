@@ -82,24 +82,24 @@ public class CombatGeneralSettingDlg : Dialog {
                     cmdTarget.SendMsg(string.Format("Anger{0}", indexAnger + 1), UICtlMsg.CM_SET_TEXT, d.Value.ToString(), null);
                     indexAnger += 1;
                 }
-                // The layout has two element rows, and unused rows are hidden. A skill needing
-                // more than two elements would address rows that are not there.
-                for (; indexAnger < 2; ++indexAnger) {
-                    cmdTarget.SendMsg(string.Format("Anger{0}Img ( Sprite )", indexAnger + 1), UICtlMsg.CM_SET_VISIBLED, false);
-                    cmdTarget.SendMsg(string.Format("Anger{0}", indexAnger + 1), UICtlMsg.CM_SET_VISIBLED, false);
-                }
-                cmdTarget.SendMsg("Border ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true);
-                cmdTarget.SendMsg("Border ( Sprite )", UICtlMsg.SPM_SET_SPRITE, GetKuangImgName(general.quality), 1);
-                cmdTarget.SendMsg("GeneralImg ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true);
-                cmdTarget.SendMsg("GeneralImg ( Sprite )", UICtlMsg.STM_SET_UIATLAS, imgs.GetComponent<UIAtlas>());
-                cmdTarget.SendMsg("GeneralImg ( Sprite )", UICtlMsg.SPM_SET_SPRITE, general.portrait);
-                cmdTarget.SendMsg("TipSprite ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
-                cmdTarget.SendMsg("Name", UICtlMsg.CM_SET_VISIBLED, true);
-                cmdTarget.SendMsg("Name", UICtlMsg.CM_SET_TEXT, general.name);
-                cmdTarget.SendMsg("Level", UICtlMsg.CM_SET_VISIBLED, true);
-                cmdTarget.SendMsg("Level", UICtlMsg.CM_SET_TEXT, general.level.ToString());
-                cmdTarget.SendMsg("LevelImg ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true);
             }
+            // The layout has two element rows, and unused rows are hidden. A skill needing
+            // more than two elements would address rows that are not there.
+            for (; indexAnger < 2; ++indexAnger) {
+                cmdTarget.SendMsg(string.Format("Anger{0}Img ( Sprite )", indexAnger + 1), UICtlMsg.CM_SET_VISIBLED, false);
+                cmdTarget.SendMsg(string.Format("Anger{0}", indexAnger + 1), UICtlMsg.CM_SET_VISIBLED, false);
+            }
+            cmdTarget.SendMsg("Border ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true);
+            cmdTarget.SendMsg("Border ( Sprite )", UICtlMsg.SPM_SET_SPRITE, GetKuangImgName(general.quality), 1);
+            cmdTarget.SendMsg("GeneralImg ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true);
+            cmdTarget.SendMsg("GeneralImg ( Sprite )", UICtlMsg.STM_SET_UIATLAS, imgs.GetComponent<UIAtlas>());
+            cmdTarget.SendMsg("GeneralImg ( Sprite )", UICtlMsg.SPM_SET_SPRITE, general.portrait);
+            cmdTarget.SendMsg("TipSprite ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
+            cmdTarget.SendMsg("Name", UICtlMsg.CM_SET_VISIBLED, true);
+            cmdTarget.SendMsg("Name", UICtlMsg.CM_SET_TEXT, general.name);
+            cmdTarget.SendMsg("Level", UICtlMsg.CM_SET_VISIBLED, true);
+            cmdTarget.SendMsg("Level", UICtlMsg.CM_SET_TEXT, general.level.ToString());
+            cmdTarget.SendMsg("LevelImg ( Sprite )", UICtlMsg.CM_SET_VISIBLED, true);
         } else {
             cmdTarget.SendMsg("Anger1Img ( Sprite )", UICtlMsg.CM_SET_VISIBLED, false);
             cmdTarget.SendMsg("Anger1", UICtlMsg.CM_SET_VISIBLED, false);
