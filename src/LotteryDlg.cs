@@ -358,6 +358,13 @@ public class LotteryDlg : EmbedDlg {
         SetRotationImgInfo(showImg, curIndex);
 
         isLoadingAtlas = false;
+        // The slots' fly-back may have ended during the load; tryToEndMove then left the buttons
+        // grey for this method to switch back.
+        if (Array.TrueForAll(endMove, moved => moved)) {
+            SendMsg("YaoJiangBtn", UICtlMsg.BM_SET_GRAY, false);
+            SendMsg("JunLingBtn", UICtlMsg.BM_SET_GRAY, false);
+            SendMsg("RefreshBtn", UICtlMsg.BM_SET_GRAY, false);
+        }
     }
 
     private void SetRotationImgInfo(Sprite t, int index) {
