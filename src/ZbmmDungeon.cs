@@ -219,8 +219,8 @@ public class ZbmmDungeon : BaseDungeon
 
     }
     /// <summary>
-    /// Walks count-1 cells from the match start along dir, tallying cavalry and infantry runes;
-    /// with count 5 it visits 4 cells.
+    /// Walks the match's count cells from its start along dir, tallying cavalry and infantry
+    /// runes.
     /// </summary>
     int DealWithScore(CollisionInfo info)
     {
@@ -232,7 +232,7 @@ public class ZbmmDungeon : BaseDungeon
         int runeIndex = info.index;
         int dir = info.dir;
         Rune[] runeList = GetRuneList();
-        for(index = 1; index < count; ++index)
+        for(index = 0; index < count; ++index)
         {
             Rune rune = null;
             if((rune = runeList[runeIndex]) != null)
