@@ -439,9 +439,9 @@ public class RuneMgr : BaseMgrSingleton<RuneMgr>
     }
 
     /// <summary>
-    /// Guide layouts are stored column by column: config[x][y] is the class id at column x, row y.
-    /// All 8 columns 0..7 must be present. A guide fixed layout still passes through
-    /// RemoveCanDestroyRune, so it can be rerolled.
+    /// Guide layouts are stored row by row, as the files' "row" key says: config[y][x] is the class
+    /// id at row y, column x. All 8 rows 0..7 must be present. A guide fixed layout still passes
+    /// through RemoveCanDestroyRune, so it can be rerolled.
     /// </summary>
     public void InitGuideRune(bool refreshImmediately, Hashtable runeInfo, BaseCombatRoom cob)
     {
@@ -468,8 +468,8 @@ public class RuneMgr : BaseMgrSingleton<RuneMgr>
             int[] arr = config[clo];
             for (int raw = 0; raw < 8; raw++)
             {
-                // BuildIndex takes (x, y). Here "raw" is the row inside the column array and "clo"
-                // is the column.
+                // BuildIndex takes (x, y). Here "clo" is the row key and "raw" the column inside
+                // that row's array.
                 index = this.BuildIndex(raw, clo);
                 classId = arr[raw];
                 Rune rune = cob.CreateRune(index, classId, true);
