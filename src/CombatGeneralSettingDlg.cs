@@ -149,8 +149,11 @@ public class CombatGeneralSettingDlg : Dialog {
             return;
         }
 
-        // An unknown button name gives position 0, which still goes through the level check.
+        // Any other control, such as the cover around the dialog, gives position 0 and is ignored.
         int pos = GetGeneralPos((string)param);
+        if (pos == 0) {
+            return;
+        }
         int limitLevel = GlobalFunction.GetRequireGeneralLevelByCombatPos(pos);
         if (general.level < limitLevel) {
             GlobalFunction.Prompt(string.Format("武将等级不足{0}级，不能参战到此武将位。", limitLevel), 3);

@@ -113,6 +113,10 @@ namespace Client.Tests
 				Assert.Contains("text=0/44", play.Shown("GeneralInfoDlg/Exp"));
 				play.Do("click \"Normal UI Root (2D)/GeneralInfoDlg/CombatBtn\"");
 				Assert.True(play.RunUntil(() => play.Shown("CombatGeneralSettingDlg/General1Btn") != null, 5));
+				// A tap on the darkened cover around the positions puts the general nowhere.
+				play.Do("click \"Normal UI Root (2D)/CombatGeneralSettingDlg/CoverImg/CoverPrefab\"");
+				play.Run(1);
+				Assert.False(g.isCombat);
 				play.Do("click \"Normal UI Root (2D)/CombatGeneralSettingDlg/General1Btn\"");
 				Assert.True(play.RunUntil(() => play.Shown("ConfirmDlg/Content")?.Contains("你确定要替换此出战武将吗？") == true && play.Shown("ConfirmDlg/CfmBtn") != null, 3));
 				play.Do("click \"Normal UI Root (2D)/ConfirmDlg/CfmBtn\"");
