@@ -79,6 +79,9 @@ public class CcshDungeon : BaseDungeon {
     /// the same time.
     /// </summary>
     public void tryToAttack(System.Object ob) {
+        // A game already won or lost takes no more attacks, and the timer is not re-armed.
+        if (IsInState(CombatStateType.EndGame))
+            return ;
         PId pid = (PId)Singleton<IdMgr>.Instance.GetObjectById(CombatCharacterIdList [0]) ;
         SgmrzCombatCharacter character = pid.GetParents<SgmrzCombatCharacter>() ;
         if (character == null)
