@@ -4,6 +4,7 @@ using U2D.Model;
 using U2D.Model.Feature.Common;
 using U2D.Mgrs;
 using System.Threading;
+using U2D.Util;
 
 /// <summary>
 /// Timed rune-matching run: matches of non-soldier runes turn one rune into a soldier, soldier
@@ -15,7 +16,7 @@ public class ZbmmDungeon : BaseDungeon
     /// Default length in seconds; StartCombat overrides it when combatInfo carries PLAYTIME.
     /// </summary>
     int playTime = 90;
-    Timer endTimer;
+    long endTimerId;
     long endTime;
     /// <summary>
     /// Never set in the shown code; when true, EndRound restarts the clock from now instead of
@@ -34,10 +35,8 @@ public class ZbmmDungeon : BaseDungeon
     public override void Dispose()
     {
         base.Dispose();
-        if (endTimer != null)
-        {
-            endTimer.Dispose();
-        }
+        // Deleting an id that was never set does nothing.
+        TimerUtil.DeleteTimer(endTimerId);
     }
     public override void StartCombat()
     {
@@ -70,9 +69,9 @@ public class ZbmmDungeon : BaseDungeon
         // endTime is in the same seconds unit as GlobalFunction.GetTime(), so it can be compared
         // and extended by whole seconds.
         endTime = GlobalFunction.GetTime() + playTime;
-        // One-shot System.Threading.Timer: it fires once after playTime seconds on a thread-pool
-        // thread, not on the Unity main thread, and passes curId as its state.
-        endTimer = new Timer(new TimerCallback(TryToEndGame), curId, playTime * 1000, Timeout.Infinite);
+        // One-shot TimerUtil timer: it fires once after playTime seconds on the main thread, as
+        // EndRound runs, and passes curId as its state.
+        endTimerId = TimerUtil.SetTimer(playTime * 1000, 0, new TimerCallback(TryToEndGame), curId);
     }
     /// <summary>
     /// The timer callback receives its state as object, so the id is unboxed here before the base
@@ -89,10 +88,12 @@ public class ZbmmDungeon : BaseDungeon
     public override void EndRound()
     {
         base.EndRound();
+        // Stops here if base.EndRound already ended the game.
+        if (IsInState(CombatStateType.EndGame))
+            return;
 
-        // The id is cast straight to the combat character, so curId must always refer to a
-        // SgmrzCombatCharacter.
-        SgmrzCombatCharacter hero = (SgmrzCombatCharacter)IdMgr.Instance.GetObjectById(curId);
+        // IdMgr holds the character's PId, whose parent is the combat character.
+        SgmrzCombatCharacter hero = ((PId)IdMgr.Instance.GetObjectById(curId)).GetParents<SgmrzCombatCharacter>();
         // Score collected this round is converted into a total only when positive, so empty rounds
         // add nothing and show no animation.
         if(score > 0)
@@ -130,7 +131,8 @@ public class ZbmmDungeon : BaseDungeon
             }
             
             // Re-arms the one-shot timer to the new deadline, converting seconds to milliseconds.
-            endTimer.Change((endTime - GlobalFunction.GetTime())*1000, Timeout.Infinite);
+            TimerUtil.DeleteTimer(endTimerId);
+            endTimerId = TimerUtil.SetTimer((endTime - GlobalFunction.GetTime())*1000, 0, new TimerCallback(TryToEndGame), curId);
         }
         round++;
         // Cleared after use so a bonus applies to only one round.
